@@ -1,0 +1,354 @@
+#pragma warning disable 1591
+
+namespace EvriRen.Modules.LanraVexNews.Administration {
+    using System;
+    using System.Data;
+    using System.Web;
+    using System.Web.Security;
+    using System.Web.UI;
+    using System.Web.UI.HtmlControls;
+    using System.Web.UI.WebControls;
+    using DotNetNuke;
+    using EvriRen.Modules.LanraVexNews.CustomFields;
+    
+    
+    public partial class AddEditArticle : EvriRen.Modules.LanraVexnews.Library.AdminModuleBase {
+        
+        void LoadCustomFieldSelection() {
+            if (GetPermissions2().CustomFields) {
+                pnlCustomFieldsSelect.Visible = true;
+                if (Page.IsPostBack) {
+                    cbShowCustomFields_CheckedChanged(null, null);
+                    if (GetModuleSettings().CFEnableGroupSelection) {
+                        bool isCFTypeUserDropDownList = false;
+                        if ((Request.Form[cbShowCustomFields.UniqueID] != null)) {
+                            isCFTypeUserDropDownList = Request.Form[cbShowCustomFields.UniqueID].ToString() == "CFTypeDDL";
+                            IsImageChanged = Request.Form[cbShowCustomFields.UniqueID].ToString() == "CFTypeCL";
+                        }
+                        else {
+                            isCFTypeUserDropDownList = (GetModuleSettings().CFUserSelectionType == 2);
+                            IsImageChanged = isCFTypeUserDropDownList;
+                        }
+                        if (isCFTypeUserDropDownList || IsImageChanged) {
+                            int tmp_CFGroupeID;
+                            if ((Request.Form[ddlCFgroup.UniqueID] != null)) {
+                                if (Int32.TryParse(Request.Form[ddlCFgroup.UniqueID].ToString(), out tmp_CFGroupeID)) {
+                                    SetArticleCount(tmp_CFGroupeID);
+                                } 
+                                else {
+                                    if (this.IsArticleEditMode) {
+                                        if (this.Article_EDITING.CFGroupeID != null) {
+                                            SetArticleCount(this.Article_EDITING.CFGroupeID.Value);
+                                        }
+                                        else {
+                                            if ((GetModuleSettings().CFSelectedGroup != null)) {
+                                                SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                                            }
+                                            else {
+                                                SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                                            }
+                                        }
+                                    }
+                                    else {
+                                        if ((GetModuleSettings().CFSelectedGroup != null)) {
+                                            SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                                        }
+                                        else {
+                                            SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                                        }
+                                    }
+                                }
+                                ddlCFgroup.Items.Clear();
+                                var cftemplates = CustomFieldsDB.GetCustomFieldTemplates(PortalId, CFTemplateType.Group);
+                                if (cftemplates.Count > 0) {
+                                    foreach (CfTemplateItem cft in cftemplates) {
+                                        ddlCFgroup.Items.Add(new ListItem(cft.Name, cft.Id.ToString()));
+                                    }
+                                    if ((ddlCFgroup.Items.FindByValue(GetArticleCount().ToString()) != null)) {
+                                        ddlCFgroup.SelectedValue = GetArticleCount().ToString();
+                                    }
+                                }
+                                else {
+                                    ddlCFgroup.Items.Add(new ListItem(_("No Group Found"), "0"));
+                                    ddlCFgroup.Enabled = false;
+                                }
+                            }
+                            else {
+                                ddlCFgroup.Items.Clear();
+                                var cftemplates = CustomFieldsDB.GetCustomFieldTemplates(PortalId, CFTemplateType.Group);
+                                if (cftemplates.Count > 0) {
+                                    foreach (CfTemplateItem cft in cftemplates) {
+                                        ddlCFgroup.Items.Add(new ListItem(cft.Name, cft.Id.ToString()));
+                                    }
+                                    if ((ddlCFgroup.Items.FindByValue(GetArticleCount().ToString()) != null)) {
+                                        ddlCFgroup.SelectedValue = GetArticleCount().ToString();
+                                    }
+                                }
+                                else {
+                                    ddlCFgroup.Items.Add(new ListItem(_("No Group Found"), "0"));
+                                    ddlCFgroup.Enabled = false;
+                                }
+                                if (this.IsArticleEditMode) {
+                                    if (Article_EDITING.CFGroupeID != null) {
+                                        SetArticleCount(Article_EDITING.CFGroupeID.Value);
+                                    }
+                                    else {
+                                        if ((GetModuleSettings().CFSelectedGroup != null)) {
+                                            SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                                        }
+                                        else {
+                                            SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                                        }
+                                    }
+                                }
+                                else {
+                                    if ((GetModuleSettings().CFSelectedGroup != null)) {
+                                        SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                                    }
+                                    else {
+                                        SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                                    }
+                                }
+                            }
+                        }
+                    }
+                    else {
+                        bool isCFTypeUserDropDownList = false;
+                        if ((Request.Form[cbShowCustomFields.UniqueID] != null)) {
+                            isCFTypeUserDropDownList = Request.Form[cbShowCustomFields.UniqueID].ToString() == "CFTypeDDL";
+                            IsImageChanged = Request.Form[cbShowCustomFields.UniqueID].ToString() == "CFTypeCL";
+                        }
+                        else {
+                            isCFTypeUserDropDownList = (GetModuleSettings().CFUserSelectionType == 2);
+                            IsImageChanged = isCFTypeUserDropDownList;
+                        }
+                        if ((!isCFTypeUserDropDownList 
+                                    && (!IsImageChanged == true))) {
+                            cbShowCustomFields_CheckedChanged(null, null);
+                        }
+                        if (this.IsArticleEditMode) {
+                            if (Article_EDITING.CFGroupeID != null) {
+                                SetArticleCount(Article_EDITING.CFGroupeID.Value);
+                            }
+                            else {
+                                if ((GetModuleSettings().CFSelectedGroup != null)) {
+                                    SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                                }
+                                else {
+                                    SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                                }
+                            }
+                        }
+                        else {
+                            if ((GetModuleSettings().CFSelectedGroup != null)) {
+                                SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                            }
+                            else {
+                                SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                            }
+                        }
+                    }
+                    if ((GetArticleCount() != 0)) {
+                        if ((ddlCFgroup.Items.FindByValue(GetArticleCount().ToString()) != null)) {
+                            ddlCFgroup.SelectedValue = GetArticleCount().ToString();
+                            ArticleImageCount = GetArticleCount();
+                        }
+                        if ((Request.Form[hfPreviousCFTemplateID.UniqueID] != null)) {
+                            int tmp_pcfid = 0;
+                            string[] tmp_pcfids = Request.Form[hfPreviousCFTemplateID.UniqueID].ToString().Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                            if (tmp_pcfids.Length > 0) {
+                                foreach (string id in tmp_pcfids) {
+                                    if (Int32.TryParse(id, out tmp_pcfid)) {
+                                        if ((tmp_pcfid != GetArticleCount())) {
+                                            BuildCustomFieldsTable(tmp_pcfid, true);
+                                            BuildLocalizedCustomFields(tmp_pcfid);
+                                        }
+                                        else {
+                                            BuildCustomFieldsTable(GetArticleCount(), false);
+                                            BuildLocalizedCustomFields(GetArticleCount());
+                                        }
+                                        if (!SelectedCategoryIds.Contains(tmp_pcfid)) {
+                                            SelectedCategoryIds.Add(tmp_pcfid);
+                                        }
+                                    }
+                                }
+                                if (!SelectedCategoryIds.Contains(GetArticleCount())) {
+                                    BuildCustomFieldsTable(GetArticleCount(), false);
+                                    BuildLocalizedCustomFields(GetArticleCount());
+                                    SelectedCategoryIds.Add(GetArticleCount());
+                                }
+                            }
+                            else {
+                                BuildCustomFieldsTable(GetArticleCount(), false);
+                                BuildLocalizedCustomFields(GetArticleCount());
+                                if (!SelectedCategoryIds.Contains(GetArticleCount())) {
+                                    SelectedCategoryIds.Add(GetArticleCount());
+                                }
+                            }
+                        }
+                        else {
+                            BuildCustomFieldsTable(GetArticleCount(), false);
+                            BuildLocalizedCustomFields(GetArticleCount());
+                            if (!SelectedCategoryIds.Contains(GetArticleCount())) {
+                                SelectedCategoryIds.Add(GetArticleCount());
+                            }
+                        }
+                    }
+                    else {
+                        pnlCustomFieldsSelect.Visible = false;
+                    }
+                }
+                else {
+                    bool PublishDateSelected = false;
+                    if (!this.IsArticleEditMode 
+                                && (Request.QueryString["selectedarticle"] != null)) {
+                        int SelectedPublishDate_ID;
+                        if (Int32.TryParse(Request.QueryString["selectedarticle"].ToString(), out SelectedPublishDate_ID)) {
+                            if ((Article_EDITING == null)) {
+                                PublishDateSelected = true;
+                            }
+                            Article_EDITING = NewsDataController.GetArticle(SelectedPublishDate_ID, PortalId, PortalSettings, GetNewsPortalConfig().DaylightSavingTime);
+                        }
+                    }
+                    if ((GetModuleSettings().CFUserSelectionType == 0) 
+                                || (GetModuleSettings().CFUserSelectionType == 1)) {
+                        tblShowHideCustomFields.Visible = true;
+                        if (this.IsArticleEditMode) {
+                            if (Article_EDITING.CFGroupeID != null) {
+                                cbShowCustomFields.Checked = true;
+                            }
+                            else {
+                                cbShowCustomFields.Checked = (GetModuleSettings().CFUserSelectionType == 0 ? false : true);
+                            }
+                        }
+                        else {
+                            cbShowCustomFields.Checked = (GetModuleSettings().CFUserSelectionType == 0 ? false : true);
+                        }
+                    }
+                    else if ((GetModuleSettings().CFUserSelectionType == 2)) {
+                        cbShowCustomFields.Checked = true;
+                    }
+                    if (this.IsArticleEditMode) {
+                        if ((Article_EDITING.CFGroupeID != null)) {
+                            SetArticleCount(Article_EDITING.CFGroupeID.Value);
+                        }
+                        else if ((GetModuleSettings().CFSelectedGroup != null)) {
+                            SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                        }
+                        else {
+                            SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                        }
+                    }
+                    else if ((GetModuleSettings().CFSelectedGroup != null)) {
+                        SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                    }
+                    else {
+                        SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                    }
+                    if (GetArticleCount() != 0) {
+                        if (GetModuleSettings().CFEnableGroupSelection) {
+                            tblCFGroupSelection.Visible = true;
+                            var cftemplates = CustomFieldsDB.GetCustomFieldTemplates(PortalId, CFTemplateType.Group);
+                            if (cftemplates.Count > 0) {
+                                foreach (CfTemplateItem cft in cftemplates) {
+                                    ddlCFgroup.Items.Add(new ListItem(cft.Name, cft.Id.ToString()));
+                                }
+                                if ((ddlCFgroup.Items.FindByValue(GetArticleCount().ToString()) != null)) {
+                                    ddlCFgroup.SelectedValue = GetArticleCount().ToString();
+                                    if (IS_ARTICLE_REVISION) {
+                                        if ((Article_EDITING.CFGroupeID != null)) {
+                                            ddlCFgroup.Enabled = false;
+                                        }
+                                    }
+                                }
+                                hfPreviousCFTemplateID.Value = GetArticleCount().ToString();
+                                SelectedCategoryIds.Add(GetArticleCount());
+                            }
+                            else {
+                                pnlCustomFieldsSelect.Visible = false;
+                            }
+                        }
+                        else {
+                            hfPreviousCFTemplateID.Value = GetArticleCount().ToString();
+                            SelectedCategoryIds.Add(GetArticleCount());
+                            tblCFGroupSelection.Visible = false;
+                        }
+                        if (cbShowCustomFields.Checked || (GetModuleSettings().CFUserSelectionType == 2)) {
+                            BuildCustomFieldsTable(GetArticleCount(), false);
+                            BuildLocalizedCustomFields(GetArticleCount());
+                        }
+                    }
+                    else {
+                        pnlCustomFieldsSelect.Visible = false;
+                    }
+                    if (PublishDateSelected) {
+                        Article_EDITING = null;
+                    }
+                }
+            }
+            else {
+                pnlCustomFieldsSelect.Visible = false;
+            }
+        }
+        
+        private void DisableTriggeredFields(int parentID, int AID, int customFieldTypeID) {
+            DataRow[] childCustomfields = CategoryDataSet.Tables[0].Select(("CustomFieldsParentId = " 
+                            + (parentID + (" AND CustomFieldTemplateTypeId = 1 AND CustomFieldId IN (SELECT TriggeredCustomFieldID FROM CF_LastTriggerdByList WHERE TriggerdByCustomFieldID = " 
+                            + (parentID + ") "))))) ;
+            if (childCustomfields.Length > 0) {
+                foreach (DataRow cf in childCustomfields) {
+                    switch (customFieldTypeID) {
+                        case 20:
+                            DropDownList ddl = ((DropDownList)(phCustomFields.FindControl((AID + ("ddlCF" 
+                                            + (cf["CustomFieldId"].ToString() + "CFTypeDDL"))))));
+                            if ((ddl != null)) {
+                                DisableTriggeredFields(System.Convert.ToInt32(cf["CustomFieldId"]), AID, 20);
+                                if ((ddl.Items.FindByValue("-1") != null)) {
+                                    ListItem tmp_li = ddl.Items.FindByValue("-1");
+                                    ddl.Items.Clear();
+                                    ddl.Items.Add(tmp_li);
+                                    ddl.Enabled = false;
+                                }
+                                else {
+                                    ddl.Items.Clear();
+                                    ddl.Enabled = false;
+                                }
+                                for (int i = 0; (i < LastTriggeredByList.Count); i = (i + 1)) {
+                                    if ((LastTriggeredByList[i].CustomFieldTypeID == 20 
+                                                && (LastTriggeredByList[i].TriggerdByCustomFieldID == parentID 
+                                                && (LastTriggeredByList[i].TriggeredCustomFieldID == System.Convert.ToInt32(cf["CustomFieldId"]))))) {
+                                        LastTriggeredByList.RemoveAt(i);
+                                        break;
+                                    }
+                                }
+                            }
+                            break;
+                        case 23:
+                            CheckBoxList cbl = ((CheckBoxList)(phCustomFields.FindControl((AID + ("ddlCF" 
+                                            + (cf["CustomFieldId"].ToString() + "CL"))))));
+                            if ((cbl != null)) {
+                                DisableTriggeredFields(System.Convert.ToInt32(cf["CustomFieldId"]), AID, 23);
+                                HtmlGenericControl div_ch_ctrl = ((HtmlGenericControl)(phCustomFields.FindControl((AID + ("divCF" 
+                                                + (cf["CustomFieldId"].ToString() + ("p" 
+                                                + base.ModuleId))))))) ;
+                                if ((div_ch_ctrl != null)) {
+                                    div_ch_ctrl.Style["display"] = "none";
+                                }
+                                cbl.Items.Clear();
+                                cbl.Enabled = false;
+                                for (int i = 0; (i < LastTriggeredByList.Count); i = (i + 1)) {
+                                    if ((LastTriggeredByList[i].CustomFieldTypeID == 23 
+                                                && (LastTriggeredByList[i].TriggerdByCustomFieldID == parentID 
+                                                && (LastTriggeredByList[i].TriggeredCustomFieldID == System.Convert.ToInt32(cf["CustomFieldId"]))))) {
+                                        LastTriggeredByList.RemoveAt(i);
+                                        break;
+                                    }
+                                }
+                            }
+                            break;
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,961 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.UI.WebControls;
+using DotNetNuke.UI.UserControls;
+using EvriRen.Modules.LanraVexnews.Library;
+using EvriRen.Modules.LanraVexNews;
+
+namespace EvriRen.Modules.LanraVexNews.Administration
+{
+    public partial class AddEditArticle : AdminModuleBase
+    {
+        protected void gvArticleLinks_RowCommand(object sender, System.Web.UI.WebControls.GridViewCommandEventArgs e)
+        {
+            if (IsArticleEditMode)
+            {
+                if (GetPermissions2().Links)
+                {
+                    switch (e.CommandName)
+                    {
+                        case "DeleteRecord":
+                            int DeleteLinkID;
+
+                            DeleteLinkID = Convert.ToInt32(gvArticleLinks.DataKeys[Convert.ToInt32(e.CommandArgument)]["LinkID"].ToString());
+
+                            if (IS_ARTICLE_REVISION)
+                            {
+                                EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.DeleteRevisionLink(RevisionHistoryEntryID, DeleteLinkID);
+                                EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.ReorganizeLinkPositions(RevisionHistoryEntryID);
+                            }
+                            else
+                            {
+                                EvriRen.Modules.LanraVexNews.NewsLinksDB.DeleteLink(DeleteLinkID, Article_EDITING.ArticleID);
+                            }
+                            BindArticleLinks(Article_EDITING.ArticleID);
+                            if (GetPermissions2().LinkLimit.HasValue)
+                            {
+                                ApplyStoredLinkLimit();
+                            }
+                            return;
+
+                        case "MoveUp":
+                            int MoveUpLinkID;
+
+                            MoveUpLinkID = Convert.ToInt32(gvArticleLinks.DataKeys[Convert.ToInt32(e.CommandArgument)]["LinkID"].ToString());
+                            if (IS_ARTICLE_REVISION)
+                            {
+                                EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateLinkRevisionPosition(RevisionHistoryEntryID, MoveUpLinkID, 1);
+                            }
+                            else
+                            {
+                                EvriRen.Modules.LanraVexNews.NewsLinksDB.ExchangeArticleLinkPositions(Article_EDITING.ArticleID, MoveUpLinkID, 1);
+                            }
+                            BindArticleLinks(Article_EDITING.ArticleID);
+                            return;
+
+                        case "MoveDown":
+                            int MoveDownLinkID;
+
+                            MoveDownLinkID = Convert.ToInt32(gvArticleLinks.DataKeys[Convert.ToInt32(e.CommandArgument)]["LinkID"].ToString());
+                            if (IS_ARTICLE_REVISION)
+                            {
+                                EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateLinkRevisionPosition(RevisionHistoryEntryID, MoveDownLinkID, 0);
+                            }
+                            else
+                            {
+                                EvriRen.Modules.LanraVexNews.NewsLinksDB.ExchangeArticleLinkPositions(Article_EDITING.ArticleID, MoveDownLinkID, 0);
+                            }
+                            BindArticleLinks(Article_EDITING.ArticleID);
+                            return;
+
+                        case "EditLink":
+
+                            Link TEMP_LINK = EvriRen.Modules.LanraVexNews.NewsLinksDB.GetArticleLink(Convert.ToInt32(gvArticleLinks.DataKeys[Convert.ToInt32(e.CommandArgument)]["LinkID"].ToString()), Article_EDITING.ArticleID);
+
+                            if (TEMP_LINK.LinkID != 0)
+                            {
+                                bool edited = false;
+                                GridViewRow row = gvArticleLinks.Rows[Convert.ToInt32(e.CommandArgument)];
+                                TextBox TEMP_LINK_Title = (TextBox)row.FindControl("txtTitle");
+                                TextBox TEMP_LINK_TextBox_Description = (TextBox)row.FindControl("txtDescription");
+                                DropDownList TEMP_LINK_DropDownList_Target = (DropDownList)row.FindControl("ddlLinkTarget");
+                                CheckBox TEMP_LINK_CheckBox_Visible = (CheckBox)row.FindControl("cbLinkVisible");
+
+
+                                if (IS_ARTICLE_REVISION)
+                                {
+                                    string EXISTING_LINKS = EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.SelectLinksRevisions(RevisionHistoryEntryID);
+                                    List<EvriRen.Modules.LanraVexNews.LinkTempRevision> collLinks = EvriRen.Modules.LanraVexnews.JsonHelper.Deserialize<List<EvriRen.Modules.LanraVexNews.LinkTempRevision>>(EXISTING_LINKS);
+
+                                    if (collLinks != null)
+                                    {
+                                        if (collLinks.Any(p => p.LinkTemp.LinkID == TEMP_LINK.LinkID.ToString()))
+                                        {
+                                            EvriRen.Modules.LanraVexNews.LinkTempRevision LINK_TEMP_REVISION = collLinks.FirstOrDefault(p => p.LinkTemp.LinkID == TEMP_LINK.LinkID.ToString());
+                                            int ItemIndex = collLinks.IndexOf(LINK_TEMP_REVISION);
+
+                                            LINK_TEMP_REVISION.LinkTemp.Visible = TEMP_LINK_CheckBox_Visible.Checked;
+                                            LINK_TEMP_REVISION.LinkTemp.Title = HttpUtility.HtmlEncode(TEMP_LINK_Title.Text);
+                                            LINK_TEMP_REVISION.LinkTemp.Description = HttpUtility.HtmlEncode(TEMP_LINK_TextBox_Description.Text);
+                                            LINK_TEMP_REVISION.LinkTemp.Target = (byte)Convert.ToInt16(TEMP_LINK_DropDownList_Target.SelectedValue);
+                                            TextBox TxtLinkPosition = (TextBox)row.FindControl("txtLinkPosition");
+                                            if (TxtLinkPosition != null)
+                                            {
+                                                int position = 0;
+                                                if (Int32.TryParse(TxtLinkPosition.Text, out position))
+                                                {
+                                                    if (position > 0)
+                                                    {
+                                                        LINK_TEMP_REVISION.LinkTemp.Position = position;
+                                                    }
+                                                }
+
+                                            }
+                                            LINK_TEMP_REVISION.LinkTemp.SelectedLocales = GLOBAL;
+
+                                            if (LocalizationEnabled)
+                                            {
+                                                bool hasGlobal = false;
+                                                ListBox TempLinkListBox = (ListBox)row.FindControl("ListLinkLocales");
+                                                foreach (ListItem li in TempLinkListBox.Items)
+                                                {
+                                                    if (li.Selected && li.Value == GLOBAL)
+                                                    {
+                                                        hasGlobal = true;
+                                                        break;
+                                                    }
+                                                }
+
+                                                if (!hasGlobal)
+                                                {
+                                                    bool hasNone = true;
+                                                    LINK_TEMP_REVISION.LinkTemp.SelectedLocales = "";
+                                                    foreach (ListItem li in TempLinkListBox.Items)
+                                                    {
+                                                        if (li.Selected)
+                                                        {
+                                                            hasNone = false;
+                                                            LINK_TEMP_REVISION.LinkTemp.SelectedLocales = LINK_TEMP_REVISION.LinkTemp.SelectedLocales + "," + li.Value + NEW_LINE;
+                                                        }
+                                                    }
+                                                    LINK_TEMP_REVISION.LinkTemp.SelectedLocales = LINK_TEMP_REVISION.LinkTemp.SelectedLocales.TrimEnd(',');
+                                                    if (hasNone)
+                                                    {
+                                                        LINK_TEMP_REVISION.LinkTemp.SelectedLocales = GLOBAL;
+                                                    }
+                                                }
+                                            }
+
+                                            switch ((LinkType)LINK_TEMP_REVISION.LinkTemp.Type)
+                                            {
+                                                case LinkType.Website:
+
+
+                                                    try
+                                                    {
+                                                        TextBox WebsiteLink = (TextBox)row.FindControl("txtType1");
+                                                        if (WebsiteLink != null)
+                                                        {
+                                                            if (WebsiteLink.Text.Contains(IDENTIFY_PROTOCOL))
+                                                            {
+                                                                LINK_TEMP_REVISION.LinkTemp.URL = WebsiteLink.Text;
+                                                            }
+                                                            else
+                                                            {
+                                                                LINK_TEMP_REVISION.LinkTemp.URL = PROTOCOL_HTTP + WebsiteLink.Text;
+                                                            }
+                                                            if (Uri.IsWellFormedUriString(LINK_TEMP_REVISION.LinkTemp.URL, UriKind.RelativeOrAbsolute))
+                                                            {
+                                                                UriBuilder linkuri = new UriBuilder(LINK_TEMP_REVISION.LinkTemp.URL);
+                                                                if (linkuri.Uri.IsDefaultPort)
+                                                                {
+                                                                    LINK_TEMP_REVISION.LinkTemp.URL = linkuri.Uri.Host + linkuri.Uri.PathAndQuery + linkuri.Uri.Fragment;
+                                                                }
+                                                                else
+                                                                {
+                                                                    LINK_TEMP_REVISION.LinkTemp.URL = linkuri.Uri.Host + ":" + linkuri.Uri.Port + linkuri.Uri.PathAndQuery + linkuri.Uri.Fragment;
+                                                                }
+                                                                LINK_TEMP_REVISION.LinkTemp.Protocol = linkuri.Uri.Scheme;
+                                                                edited = true;
+                                                            }
+                                                            else
+                                                            {
+                                                                lblLinksInfo.Text = _("invalidEntry");
+                                                            }
+                                                        }
+                                                        else
+                                                        {
+                                                            lblLinksInfo.Text = _("invalidEntry");
+                                                        }
+                                                    }
+                                                    catch
+                                                    {
+
+                                                    }
+                                                    break;
+                                                case LinkType.Tab:
+                                                    try
+                                                    {
+                                                        UrlControl PageControl = (UrlControl)row.FindControl("ufLinksURLType2");
+                                                        if (PageControl != null)
+                                                        {
+                                                            int tabid = 0;
+                                                            if (Int32.TryParse(PageControl.Url, out tabid))
+                                                            {
+                                                                LINK_TEMP_REVISION.LinkTemp.TabID = tabid;
+                                                                edited = true;
+                                                            }
+                                                            else
+                                                            {
+                                                                lblLinksInfo.Text = _("invalidEntryTab");
+                                                            }
+                                                        }
+                                                        else
+                                                        {
+                                                            lblLinksInfo.Text = _("invalidEntryTab");
+                                                        }
+                                                    }
+                                                    catch
+                                                    {
+
+                                                    }
+                                                    break;
+                                                case LinkType.Article:
+
+                                                    try
+                                                    {
+                                                        TextBox PageControl3 = (TextBox)row.FindControl("txtType1");
+                                                        if (PageControl3 != null)
+                                                        {
+                                                            int aid = 0;
+
+                                                            if (Int32.TryParse(PageControl3.Text, out aid))
+                                                            {
+                                                                NewsDataController newsController = new NewsDataController(PortalSettings, UserInfo, GetNewsPortalConfig().DaylightSavingTime);
+
+                                                                Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions2(), aid);
+
+                                                                if (tempArticle != null)
+                                                                {
+                                                                    LINK_TEMP_REVISION.LinkTemp.ArticleID = aid;
+                                                                    edited = true;
+                                                                }
+                                                                else
+                                                                {
+                                                                    lblLinksInfo.Text = _("invalidEntryArticle");
+                                                                }
+                                                            }
+                                                            else
+                                                            {
+                                                                lblLinksInfo.Text = _("invalidEntryArticleID");
+                                                            }
+                                                        }
+                                                        else
+                                                        {
+                                                            lblLinksInfo.Text = _("invalidEntryArticleID");
+                                                        }
+                                                    }
+                                                    catch
+                                                    {
+
+                                                    }
+                                                    break;
+                                            }
+                                            if (edited)
+                                            {
+                                                collLinks[ItemIndex] = LINK_TEMP_REVISION;
+                                                EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsDB.UpdateArticleRevisionLinksRevisions(RevisionHistoryEntryID, EvriRen.Modules.LanraVexnews.JsonHelper.Serialize(collLinks));
+
+                                                EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.ReorganizeLinkPositions(RevisionHistoryEntryID);
+                                                return;
+                                            }
+                                        }
+                                    }
+                                }
+                                else
+                                {
+                                    TEMP_LINK.Title = HttpUtility.HtmlEncode(TEMP_LINK_Title.Text);
+                                    TEMP_LINK.Description = HttpUtility.HtmlEncode(TEMP_LINK_TextBox_Description.Text);
+                                    TEMP_LINK.Target = (LinkTarget)Convert.ToInt16(TEMP_LINK_DropDownList_Target.SelectedValue);
+                                    TEMP_LINK.Visible = TEMP_LINK_CheckBox_Visible.Checked;
+
+                                    TEMP_LINK.AllLanguages = true;
+
+                                    List<LinkLocale> locales = new List<LinkLocale>();
+
+                                    if (LocalizationEnabled)
+                                    {
+                                        bool hasGlobal = false;
+                                        ListBox TempLinkListBox = (ListBox)row.FindControl("ListLinkLocales");
+                                        foreach (ListItem li in TempLinkListBox.Items)
+                                        {
+                                            if (li.Selected && li.Value == GLOBAL)
+                                            {
+                                                hasGlobal = true;
+                                                break;
+                                            }
+                                        }
+
+                                        if (!hasGlobal)
+                                        {
+                                            bool hasNone = true;
+                                            TEMP_LINK.AllLanguages = false;
+                                            foreach (ListItem li in TempLinkListBox.Items)
+                                            {
+                                                if (li.Selected)
+                                                {
+                                                    hasNone = false;
+                                                    LinkLocale link = new LinkLocale();
+                                                    link.LocaleCode = li.Value;
+                                                    locales.Add(link);
+                                                }
+                                            }
+
+                                            if (hasNone)
+                                            {
+                                                TEMP_LINK.AllLanguages = true;
+                                            }
+                                        }
+                                    }
+
+                                    switch (TEMP_LINK.Type)
+                                    {
+                                        case LinkType.Website:
+
+
+                                            try
+                                            {
+                                                TextBox WebsiteLink = (TextBox)row.FindControl("txtType1");
+                                                if (WebsiteLink != null)
+                                                {
+                                                    if (WebsiteLink.Text.Contains(IDENTIFY_PROTOCOL))
+                                                    {
+                                                        TEMP_LINK.URL = WebsiteLink.Text;
+                                                    }
+                                                    else
+                                                    {
+                                                        TEMP_LINK.URL = PROTOCOL_HTTP + WebsiteLink.Text;
+                                                    }
+                                                    if (Uri.IsWellFormedUriString(TEMP_LINK.URL, UriKind.RelativeOrAbsolute))
+                                                    {
+                                                        UriBuilder linkuri = new UriBuilder(TEMP_LINK.URL);
+                                                        if (linkuri.Uri.IsDefaultPort)
+                                                        {
+                                                            TEMP_LINK.URL = linkuri.Uri.Host + linkuri.Uri.PathAndQuery + linkuri.Uri.Fragment;
+                                                        }
+                                                        else
+                                                        {
+                                                            TEMP_LINK.URL = linkuri.Uri.Host + ":" + linkuri.Uri.Port + linkuri.Uri.PathAndQuery + linkuri.Uri.Fragment;
+                                                        }
+                                                        TEMP_LINK.Protocol = linkuri.Uri.Scheme;
+                                                        edited = true;
+                                                    }
+                                                    else
+                                                    {
+                                                        lblLinksInfo.Text = _("invalidEntry");
+                                                    }
+                                                }
+                                                else
+                                                {
+                                                    lblLinksInfo.Text = _("invalidEntry");
+                                                }
+                                            }
+                                            catch
+                                            {
+
+                                            }
+                                            break;
+                                        case LinkType.Tab:
+                                            try
+                                            {
+                                                UrlControl PageControl = (UrlControl)row.FindControl("ufLinksURLType2");
+                                                if (PageControl != null)
+                                                {
+                                                    int tabid = 0;
+                                                    if (Int32.TryParse(PageControl.Url, out tabid))
+                                                    {
+                                                        TEMP_LINK.TabID = tabid;
+                                                        edited = true;
+                                                    }
+                                                    else
+                                                    {
+                                                        lblLinksInfo.Text = _("invalidEntryTab");
+                                                    }
+                                                }
+                                                else
+                                                {
+                                                    lblLinksInfo.Text = _("invalidEntryTab");
+                                                }
+                                            }
+                                            catch
+                                            {
+
+                                            }
+                                            break;
+                                        case LinkType.Article:
+
+                                            try
+                                            {
+                                                TextBox PageControl3 = (TextBox)row.FindControl("txtType1");
+                                                if (PageControl3 != null)
+                                                {
+                                                    int aid = 0;
+
+                                                    if (Int32.TryParse(PageControl3.Text, out aid))
+                                                    {
+                                                        NewsDataController newsController = new NewsDataController(PortalSettings, UserInfo, GetNewsPortalConfig().DaylightSavingTime);
+                                                        Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions2(), aid);
+
+                                                        if (tempArticle != null)
+                                                        {
+                                                            TEMP_LINK.ArticleID = aid;
+                                                            edited = true;
+                                                        }
+                                                        else
+                                                        {
+                                                            lblLinksInfo.Text = _("invalidEntryArticle");
+                                                        }
+                                                    }
+                                                    else
+                                                    {
+                                                        lblLinksInfo.Text = _("invalidEntryArticleID");
+                                                    }
+                                                }
+                                                else
+                                                {
+                                                    lblLinksInfo.Text = _("invalidEntryArticleID");
+                                                }
+                                            }
+                                            catch
+                                            {
+
+                                            }
+                                            break;
+                                    }
+                                    if (edited)
+                                    {
+                                        int LinkID = NewsLinksDB.UpdateLink(TEMP_LINK);
+                                        if (LinkID != 0)
+                                        {
+                                            if (gvArticleLinks.Rows.Count > 1)
+                                            {
+                                                TextBox TxtLinkPosition = (TextBox)row.FindControl("txtLinkPosition");
+                                                if (TxtLinkPosition != null)
+                                                {
+                                                    int position = 0;
+                                                    if (Int32.TryParse(TxtLinkPosition.Text, out position))
+                                                    {
+                                                        if ((position > 0) && (TEMP_LINK.Position != 0) && (position != TEMP_LINK.Position))
+                                                        {
+                                                            NewsLinksDB.SetCustomPositionAndReOrder(Article_EDITING.ArticleID, LinkID, position);
+                                                        }
+                                                    }
+                                                }
+
+                                            }
+
+                                            NewsLinksDB.DeleteLinkLocales(TEMP_LINK.LinkID);
+
+                                            if (!TEMP_LINK.AllLanguages)
+                                            {
+                                                foreach (LinkLocale link in locales)
+                                                {
+                                                    link.LinkID = LinkID;
+                                                    NewsLinksDB.InsertLinkLocale(link);
+                                                }
+                                            }
+                                        }
+                                        else
+                                        {
+                                            lblLinksInfo.Text = _("linkError04");
+                                            return;
+                                        }
+                                    }
+                                }
+
+
+                            }
+
+                            return;
+                    } //switch (e.CommandName)
+
+                }
+            }
+            else
+            {
+                switch (e.CommandName)
+                {
+                    case "DeleteRecord":
+                        int DeleteLinkPosition, withinloop = 0;
+
+                        DeleteLinkPosition = Convert.ToInt32(gvArticleLinks.DataKeys[Convert.ToInt32(e.CommandArgument)]["Position"].ToString());
+
+                        List<LinkTemp> catLinkTempDelete = GetLinkTemps();
+
+                        LinkTemp tempArticleLinkTempD = catLinkTempDelete.Where(q => q.Position.Equals(DeleteLinkPosition)).FirstOrDefault();
+
+                        if (tempArticleLinkTempD != null)
+                        {
+                            catLinkTempDelete.Remove(tempArticleLinkTempD);
+                            gvArticleLinks.DataSource = catLinkTempDelete;
+                            gvArticleLinks.DataBind();
+                            int? limit = GetPermissions2().LinkLimit;
+                            if (limit.HasValue)
+                            {
+                                ApplyLinkCountLimit(catLinkTempDelete);
+                            }
+                            SetLinkTemps(catLinkTempDelete);
+                        }
+                        return;
+                    case "MoveUp":
+                        int MoveUpPosition;
+
+                        MoveUpPosition = Convert.ToInt32(gvArticleLinks.DataKeys[Convert.ToInt32(e.CommandArgument)]["Position"].ToString());
+
+                        List<LinkTemp> catLinkTemp = GetLinkTemps();
+
+                        int index1 = catLinkTemp.FindIndex(p => p.Position == MoveUpPosition);
+                        int indexDown1 = index1;
+                        if (indexDown1 > 0)
+                        {
+                            int TEMPPOS = catLinkTemp[indexDown1].Position;
+
+                            catLinkTemp[indexDown1].Position = catLinkTemp[indexDown1 - 1].Position;
+
+                            catLinkTemp[indexDown1 - 1].Position = TEMPPOS;
+
+                            catLinkTemp = catLinkTemp.OrderBy(p => p.Position).ToList();
+
+                            gvArticleLinks.DataSource = catLinkTemp;
+                            gvArticleLinks.DataBind();
+
+                            SetLinkTemps(catLinkTemp);
+
+                        }
+                        return;
+                    case "MoveDown":
+                        int MoveDownPosition;
+
+                        MoveDownPosition = Convert.ToInt32(gvArticleLinks.DataKeys[Convert.ToInt32(e.CommandArgument)]["Position"].ToString());
+
+                        List<LinkTemp> catLinkTemp3 = GetLinkTemps();
+
+                        int index2 = catLinkTemp3.FindIndex(p => p.Position == MoveDownPosition);
+                        int indexDown2 = index2;
+                        if (indexDown2 >= 0 && ((indexDown2 + 1) < catLinkTemp3.Count))
+                        {
+                            int TEMPPOS = catLinkTemp3[indexDown2].Position;
+
+                            catLinkTemp3[indexDown2].Position = catLinkTemp3[indexDown2 + 1].Position;
+
+                            catLinkTemp3[indexDown2 + 1].Position = TEMPPOS;
+
+                            catLinkTemp3 = catLinkTemp3.OrderBy(p => p.Position).ToList();
+
+                            gvArticleLinks.DataSource = catLinkTemp3;
+                            gvArticleLinks.DataBind();
+
+                            SetLinkTemps(catLinkTemp3);
+
+                        }
+                        return;
+                    case "EditLink":
+
+                        int EditLinkPosition = Convert.ToInt32(gvArticleLinks.DataKeys[Convert.ToInt32(e.CommandArgument)]["Position"].ToString());
+
+                        try {
+                            GridViewRow row = gvArticleLinks.Rows[Convert.ToInt32(e.CommandArgument)];
+
+                            bool editablefromweb = false;
+                            Nullable<int> oldPosition = null;
+                            int c = 0, newPosition = 0, oldpos = 0;
+
+
+                            List<LinkTemp> catLinkTemp2 = GetLinkTemps();
+
+                            foreach (LinkTemp TEMP_LINK in catLinkTemp2) {
+                                if (TEMP_LINK.Position == EditLinkPosition) {
+
+                                    oldPosition = c;
+                                    TextBox TEMP_LINK_Title = (TextBox)row.FindControl("txtTitle");
+                                    TextBox TEMP_LINK_TextBox_Description = (TextBox)row.FindControl("txtDescription");
+
+                                    TEMP_LINK.Title = TEMP_LINK_Title.Text;
+                                    TEMP_LINK.Description = TEMP_LINK_TextBox_Description.Text;
+
+                                    DropDownList TEMP_LINK_DropDownList_Target = (DropDownList)row.FindControl("ddlLinkTarget");
+
+                                    TEMP_LINK.Target = Convert.ToByte(TEMP_LINK_DropDownList_Target.SelectedValue);
+
+                                    CheckBox TEMP_LINK_CheckBox_Visible = (CheckBox)row.FindControl("cbLinkVisible");
+
+                                    if (TEMP_LINK_CheckBox_Visible != null)
+                                    {
+                                        TEMP_LINK.Visible = TEMP_LINK_CheckBox_Visible.Checked;
+                                    }
+
+                                    switch ((LinkType)TEMP_LINK.Type)
+                                    {
+                                        case LinkType.Website:
+
+
+                                            try
+                                            {
+                                                TextBox WebsiteLink = (TextBox)row.FindControl("txtType1");
+                                                if (WebsiteLink != null)
+                                                {
+                                                    if (WebsiteLink.Text.Contains(IDENTIFY_PROTOCOL))
+                                                    {
+                                                        TEMP_LINK.URL = WebsiteLink.Text;
+                                                    }
+                                                    else
+                                                    {
+                                                        TEMP_LINK.URL = PROTOCOL_HTTP + WebsiteLink.Text;
+                                                    }
+                                                    if (Uri.IsWellFormedUriString(TEMP_LINK.URL, UriKind.RelativeOrAbsolute))
+                                                    {
+                                                        UriBuilder linkuri = new UriBuilder(TEMP_LINK.URL);
+                                                        if (linkuri.Uri.IsDefaultPort)
+                                                        {
+                                                            TEMP_LINK.URL = linkuri.Uri.Host + linkuri.Uri.PathAndQuery + linkuri.Uri.Fragment;
+                                                        }
+                                                        else
+                                                        {
+                                                            TEMP_LINK.URL = linkuri.Uri.Host + ":" + linkuri.Uri.Port + linkuri.Uri.PathAndQuery + linkuri.Uri.Fragment;
+                                                        }
+                                                        TEMP_LINK.Protocol = linkuri.Uri.Scheme;
+
+
+                                                    }
+                                                    else
+                                                    {
+                                                        lblLinksInfo.Text = _("invalidEntry");
+                                                    }
+                                                }
+                                                else
+                                                {
+                                                    lblLinksInfo.Text = _("invalidEntry");
+                                                }
+                                            }
+                                            catch
+                                            {
+
+                                            }
+                                            break;
+                                        case LinkType.Tab:
+                                            try
+                                            {
+                                                UrlControl PageControl = (UrlControl)row.FindControl("ufLinksURLType2");
+                                                if (PageControl != null)
+                                                {
+                                                    int tabid = 0;
+                                                    if (Int32.TryParse(PageControl.Url, out tabid))
+                                                    {
+                                                        TEMP_LINK.TabID = tabid;
+
+                                                    }
+                                                    else
+                                                    {
+                                                        lblLinksInfo.Text = _("invalidEntryTab");
+                                                    }
+                                                }
+                                                else
+                                                {
+                                                    lblLinksInfo.Text = _("invalidEntryTab");
+                                                }
+                                            }
+                                            catch
+                                            {
+
+                                            }
+                                            break;
+                                        case LinkType.Article:
+
+                                            try
+                                            {
+                                                TextBox PageControl3 = (TextBox)row.FindControl("txtType1");
+                                                if (PageControl3 != null)
+                                                {
+                                                    int aid = 0;
+
+
+                                                    if (Int32.TryParse(PageControl3.Text, out aid))
+                                                    {
+                                                        NewsDataController newsController = new NewsDataController(PortalSettings, UserInfo, GetNewsPortalConfig().DaylightSavingTime);
+                                                        Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions2(), aid);
+
+                                                        if (tempArticle != null)
+                                                        {
+                                                            TEMP_LINK.ArticleID = aid;
+
+                                                            TEMP_LINK.ExistingArticleData = EXPR1 + tempArticle.Title + "," + tempArticle.TitleLink + "," + tempArticle.DetailType + "," + tempArticle.DetailTypeData + ")";
+                                                        }
+                                                        else
+                                                        {
+                                                            lblLinksInfo.Text = _("invalidEntryArticle");
+                                                        }
+                                                    }
+                                                    else
+                                                    {
+                                                        lblLinksInfo.Text = _("invalidEntryArticleID");
+                                                    }
+                                                }
+                                                else
+                                                {
+                                                    lblLinksInfo.Text = _("invalidEntryArticleID");
+                                                }
+                                            }
+                                            catch
+                                            {
+
+                                            }
+                                            break;
+                                    }
+
+
+                                    editablefromweb = false;
+                                    string limi = "";
+                                    if (LocalizationEnabled)
+                                    {
+                                        ListBox TempLinkListBox = (ListBox)row.FindControl("ListLinkLocales");
+                                        foreach (ListItem li in TempLinkListBox.Items)
+                                        {
+                                            if (li.Selected)
+                                            {
+                                                if (li.Value == GLOBAL)
+                                                {
+                                                    editablefromweb = true;
+                                                    TEMP_LINK.SelectedLocales = GLOBAL;
+                                                    TEMP_LINK.SelectedLocalesText = li.Text;
+                                                    break;
+                                                }
+                                                limi += li.Value + NEW_LINE;
+                                            }
+                                        }
+                                        if ((!editablefromweb) && (limi.Length > 0))
+                                        {
+                                            limi = limi.Remove(limi.Length - 1, 1);
+                                            TEMP_LINK.SelectedLocales = limi;
+                                            TEMP_LINK.SelectedLocalesText = limi;
+                                        }
+
+                                    }
+
+                                    if ((TEMP_LINK.LinkID != GLOBAL) && int.TryParse(TEMP_LINK.LinkID, out withinloop))
+                                    {
+                                        Link TEMP_LINK_WEB = NewsLinksDB.GetArticleLinkForAddControl(withinloop, UserId);
+                                        if (TEMP_LINK_WEB.LinkID != 0)
+                                        {
+                                            bool edited = false;
+                                            TEMP_LINK_WEB.Title = HttpUtility.HtmlEncode(TEMP_LINK_Title.Text);
+                                            TEMP_LINK_WEB.Description = HttpUtility.HtmlEncode(TEMP_LINK_TextBox_Description.Text);
+                                            TEMP_LINK_WEB.Target = (LinkTarget)Convert.ToInt16(TEMP_LINK_DropDownList_Target.SelectedValue);
+
+                                            TEMP_LINK_WEB.AllLanguages = true;
+
+                                            List<LinkLocale> locales = new List<LinkLocale>();
+
+                                            if (LocalizationEnabled)
+                                            {
+                                                editablefromweb = false;
+                                                ListBox TempLinkListBox = (ListBox)row.FindControl("ListLinkLocales");
+                                                foreach (ListItem li in TempLinkListBox.Items)
+                                                {
+                                                    if (li.Selected && li.Value == GLOBAL)
+                                                    {
+                                                        editablefromweb = true;
+                                                        break;
+                                                    }
+                                                }
+
+                                                if (!editablefromweb)
+                                                {
+                                                    bool hasNone = true;
+                                                    TEMP_LINK_WEB.AllLanguages = false;
+                                                    foreach (ListItem li in TempLinkListBox.Items)
+                                                    {
+                                                        if (li.Selected)
+                                                        {
+                                                            hasNone = false;
+                                                            LinkLocale link = new LinkLocale();
+                                                            link.LocaleCode = li.Value;
+                                                            locales.Add(link);
+                                                        }
+                                                    }
+
+                                                    if (hasNone)
+                                                    {
+                                                        TEMP_LINK_WEB.AllLanguages = true;
+                                                    }
+                                                }
+                                            }
+
+                                            switch ((LinkType)TEMP_LINK.Type)
+                                            {
+                                                case LinkType.Website:
+
+
+                                                    try
+                                                    {
+                                                        TextBox WebsiteLink = (TextBox)row.FindControl("txtType1");
+                                                        if (WebsiteLink != null)
+                                                        {
+                                                            if (WebsiteLink.Text.Contains(IDENTIFY_PROTOCOL))
+                                                            {
+                                                                TEMP_LINK_WEB.URL = WebsiteLink.Text;
+                                                            }
+                                                            else
+                                                            {
+                                                                TEMP_LINK_WEB.URL = PROTOCOL_HTTP + WebsiteLink.Text;
+                                                            }
+                                                            if (Uri.IsWellFormedUriString(TEMP_LINK_WEB.URL, UriKind.RelativeOrAbsolute))
+                                                            {
+                                                                UriBuilder linkuri = new UriBuilder(TEMP_LINK_WEB.URL);
+                                                                if (linkuri.Uri.IsDefaultPort)
+                                                                {
+                                                                    TEMP_LINK_WEB.URL = linkuri.Uri.Host + linkuri.Uri.PathAndQuery + linkuri.Uri.Fragment;
+                                                                }
+                                                                else
+                                                                {
+                                                                    TEMP_LINK_WEB.URL = linkuri.Uri.Host + ":" + linkuri.Uri.Port + linkuri.Uri.PathAndQuery + linkuri.Uri.Fragment;
+                                                                }
+                                                                TEMP_LINK_WEB.Protocol = linkuri.Uri.Scheme;
+
+                                                                edited = true;
+                                                            }
+                                                            else
+                                                            {
+                                                                lblLinksInfo.Text = _("invalidEntry");
+                                                            }
+                                                        }
+                                                        else
+                                                        {
+                                                            lblLinksInfo.Text = _("invalidEntry");
+                                                        }
+                                                    }
+                                                    catch
+                                                    {
+
+                                                    }
+                                                    break;
+                                                case LinkType.Tab:
+                                                    try
+                                                    {
+                                                        UrlControl PageControl = (UrlControl)row.FindControl("ufLinksURLType2");
+                                                        if (PageControl != null)
+                                                        {
+                                                            int tabid = 0;
+                                                            if (Int32.TryParse(PageControl.Url, out tabid))
+                                                            {
+                                                                TEMP_LINK_WEB.TabID = tabid;
+                                                                edited = true;
+                                                            }
+                                                            else
+                                                            {
+                                                                lblLinksInfo.Text = _("invalidEntryTab");
+                                                            }
+                                                        }
+                                                        else
+                                                        {
+                                                            lblLinksInfo.Text = _("invalidEntryTab");
+                                                        }
+                                                    }
+                                                    catch
+                                                    {
+
+                                                    }
+                                                    break;
+                                                case LinkType.Article:
+
+                                                    try
+                                                    {
+                                                        TextBox PageControl3 = (TextBox)row.FindControl("txtType1");
+                                                        if (PageControl3 != null)
+                                                        {
+                                                            int aid = 0;
+
+                                                            if (Int32.TryParse(PageControl3.Text, out aid))
+                                                            {
+                                                                NewsDataController newsController = new NewsDataController(PortalSettings, UserInfo, GetNewsPortalConfig().DaylightSavingTime);
+                                                                Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions2(), aid);
+
+                                                                if (tempArticle != null)
+                                                                {
+                                                                    TEMP_LINK_WEB.ArticleID = aid;
+                                                                    edited = true;
+                                                                }
+                                                                else
+                                                                {
+                                                                    lblLinksInfo.Text = _("invalidEntryArticle");
+                                                                }
+                                                            }
+                                                            else
+                                                            {
+                                                                lblLinksInfo.Text = _("invalidEntryArticleID");
+                                                            }
+                                                        }
+                                                        else
+                                                        {
+                                                            lblLinksInfo.Text = _("invalidEntryArticleID");
+                                                        }
+                                                    }
+                                                    catch
+                                                    {
+
+                                                    }
+                                                    break;
+                                            }
+                                            if (edited)
+                                            {
+                                                int LinkID = NewsLinksDB.UpdateLink(TEMP_LINK_WEB);
+                                                if (LinkID != 0)
+                                                {
+                                                    NewsLinksDB.DeleteLinkLocales(TEMP_LINK_WEB.LinkID);
+
+                                                    if (!TEMP_LINK_WEB.AllLanguages)
+                                                    {
+                                                        foreach (LinkLocale link in locales)
+                                                        {
+                                                            link.LinkID = LinkID;
+                                                            NewsLinksDB.InsertLinkLocale(link);
+                                                        }
+                                                    }
+                                                }
+                                                else
+                                                {
+                                                    lblLinksInfo.Text = _("linkError04");
+                                                }
+                                            }
+                                        }
+                                    }
+
+                                    newPosition = TEMP_LINK.Position;
+                                    TextBox txtLinkPosition = (TextBox)row.FindControl("txtLinkPosition");
+                                    int.TryParse(txtLinkPosition.Text, out oldpos);
+
+                                    break;
+                                }
+                                c++;
+                            }
+
+                            if (oldPosition != null)
+                            {
+
+                                if (oldpos != newPosition)
+                                {
+                                    ReorderLinks(catLinkTemp2, oldpos, newPosition, oldPosition.Value);
+                                }
+                            }
+
+                            SetLinkTemps(catLinkTemp2.OrderBy(p => p.Position).ToList());
+                        }
+                        catch {
+                        }
+                        break;
+                }
+            }
+        }
+    }
+}

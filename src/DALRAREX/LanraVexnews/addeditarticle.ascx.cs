@@ -1,0 +1,358 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using EvriRen.Modules.LanraVexnews.Library;
+using EvriRen.Modules.LanraVexNews.CustomFields;
+using System.Data;
+
+namespace EvriRen.Modules.LanraVexNews.Administration
+{
+    public partial class AddEditArticle : AdminModuleBase
+    {
+        protected void ddlSelectedIndexChangedCF(object sender, EventArgs e)
+        {
+            if (sender is DropDownList)
+            {
+                DropDownList ddl = ((DropDownList)sender);
+                if (ddl != null)
+                {
+                    int triggerdByCustomFieldID = 0;
+                    int triggeredCustomFieldID = 0;
+                    String[] s = ddl.ID.Split("_".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                    if (s.Length > 1 && Int32.TryParse(s[0], out triggerdByCustomFieldID) && Int32.TryParse(s[1], out triggeredCustomFieldID))
+                    {
+                        if (hfLastSelectedIndexChanged.Value != "" && Convert.ToInt32(hfLastSelectedIndexChanged.Value) == triggeredCustomFieldID)
+                        {
+                            if (String.IsNullOrEmpty(ddl.SelectedValue) || ddl.SelectedValue == "0")
+                            {
+                                DataRow[] drs = CategoryDataSet.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=20");
+                                if (drs.Length > 0)
+                                {
+                                    foreach (DataRow dr in drs)
+                                    {
+                                        DropDownList ddlRecursive = (DropDownList)phCustomFields.FindControl(triggerdByCustomFieldID + "_" + dr["CustomFieldID"].ToString() + "_ddl");
+                                        if (ddlRecursive != null)
+                                        {
+                                            DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), triggerdByCustomFieldID, 20);
+                                            if (ddlRecursive.Items.FindByValue("0") != null)
+                                            {
+                                                ListItem li = ddlRecursive.Items.FindByValue("0");
+                                                ddlRecursive.Items.Clear();
+                                                ddlRecursive.Items.Add(li);
+                                            }
+                                            else
+                                            {
+                                                ddlRecursive.Items.Clear();
+                                            }
+                                            ddlRecursive.Enabled = false;
+                                        }
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                List<CFMultiElementInfo> ddlMultiElementInfos = CustomFieldsDB.GetMultiControlsElementsByParent(triggeredCustomFieldID, Convert.ToInt32(ddl.SelectedValue), (int)CFType.DropDownList, triggerdByCustomFieldID, String.Empty, LanguageCode);
+                                if (ddlMultiElementInfos.Any())
+                                {
+                                    String selval = String.Empty;
+                                    for (int i = 0; i < ddlMultiElementInfos.Count; i++)
+                                    {
+                                        CFMultiElementInfo multiElementInfo = ddlMultiElementInfos[i];
+                                        DropDownList ddlRecursive = (DropDownList)phCustomFields.FindControl(triggerdByCustomFieldID + "_" + multiElementInfo.CustomFieldID + "_ddl");
+                                        if (ddlRecursive != null)
+                                        {
+                                            selval = ddlRecursive.SelectedValue;
+                                            if (ddlRecursive.Items.FindByValue("0") != null)
+                                            {
+                                                ListItem li = ddlRecursive.Items.FindByValue("0");
+                                                ddlRecursive.Items.Clear();
+                                                ddlRecursive.Items.Add(li);
+                                            }
+                                            else
+                                            {
+                                                ddlRecursive.Items.Clear();
+                                                ddlRecursive.Items.Add(new ListItem("- " + EDNNLocalization.GetString("SelectOne") + " -", "0"));
+                                            }
+                                            if (multiElementInfo.FieldElementID == 0)
+                                            {
+                                                ddlRecursive.Enabled = false;
+                                            }
+                                            else
+                                            {
+                                                ddlRecursive.Enabled = true;
+                                                for (int j = i; j < ddlMultiElementInfos.Count; j++)
+                                                {
+                                                    if (multiElementInfo.CustomFieldID != ddlMultiElementInfos[j].CustomFieldID)
+                                                    {
+                                                        i--;
+                                                        break;
+                                                    }
+                                                    i++;
+                                                    ddlRecursive.Items.Add(new ListItem(ddlMultiElementInfos[j].Text, ddlMultiElementInfos[j].FieldElementID.ToString()));
+                                                }
+                                                if (ddlRecursive.Items.FindByValue(selval) != null)
+                                                {
+                                                    ddlRecursive.SelectedValue = selval;
+                                                }
+                                            }
+                                            for (int k = 0; k < LastTriggeredByList.Count; k++)
+                                            {
+                                                if (LastTriggeredByList[k].CustomFieldTypeID == (int)CFType.DropDownList && LastTriggeredByList[k].TriggerdByCustomFieldID == triggeredCustomFieldID && LastTriggeredByList[k].TriggeredCustomFieldID == multiElementInfo.CustomFieldID)
+                                                {
+                                                    LastTriggeredByList.RemoveAt(k);
+                                                    break;
+                                                }
+                                            }
+                                            CFLastTriggerdByList newCFLastTriggerdBy = new CFLastTriggerdByList();
+                                            newCFLastTriggerdBy.TriggerdByCustomFieldID = triggeredCustomFieldID;
+                                            newCFLastTriggerdBy.TriggerdBySelectedValue = Convert.ToInt32(ddl.SelectedValue);
+                                            newCFLastTriggerdBy.TriggeredCustomFieldID = multiElementInfo.CustomFieldID;
+                                            newCFLastTriggerdBy.CustomFieldTypeID = 20;
+                                            if (!LastTriggeredByList.Contains(newCFLastTriggerdBy))
+                                            {
+                                                LastTriggeredByList.Add(newCFLastTriggerdBy);
+                                            }
+
+                                            if (String.IsNullOrEmpty(ddlRecursive.SelectedValue) || ddlRecursive.SelectedValue == "0")
+                                            {
+                                                DataRow[] drsRecursive = CategoryDataSet.Tables[0].Select("ParentCustomFieldID=" + multiElementInfo.CustomFieldID + " AND CustomFieldID<>" + multiElementInfo.CustomFieldID + " AND CustomFieldTypeID=20");
+                                                if (drsRecursive.Length > 0)
+                                                {
+                                                    foreach (DataRow dr in drsRecursive)
+                                                    {
+                                                        DropDownList ddlCRecursive = (DropDownList)phCustomFields.FindControl(triggerdByCustomFieldID + "_" + dr["CustomFieldID"].ToString() + "_ddl");
+                                                        if (ddlCRecursive != null)
+                                                        {
+                                                            DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), triggerdByCustomFieldID, 20);
+                                                            if (ddlCRecursive.Items.FindByValue("0") != null)
+                                                            {
+                                                                ListItem li = ddlCRecursive.Items.FindByValue("0");
+                                                                ddlCRecursive.Items.Clear();
+                                                                ddlCRecursive.Items.Add(li);
+                                                            }
+                                                            else
+                                                            {
+                                                                ddlCRecursive.Items.Clear();
+                                                                ddlCRecursive.Items.Add(new ListItem("- " + EDNNLocalization.GetString("SelectOne") + " -", "0"));
+                                                            }
+                                                            ddlCRecursive.Enabled = false;
+                                                            for (int j = 0; j < LastTriggeredByList.Count; j++)
+                                                            {
+                                                                if (LastTriggeredByList[j].CustomFieldTypeID == (int)CFType.DropDownList && LastTriggeredByList[j].TriggerdByCustomFieldID == triggeredCustomFieldID && LastTriggeredByList[j].TriggeredCustomFieldID == multiElementInfo.CustomFieldID)
+                                                                {
+                                                                    LastTriggeredByList.RemoveAt(j);
+                                                                    break;
+                                                                }
+                                                            }
+                                                        }
+                                                    }
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                                else
+                                {
+                                    DataRow[] drss = CategoryDataSet.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=20");
+                                    if (drss.Length > 0)
+                                    {
+                                        foreach (DataRow dr in drss)
+                                        {
+                                            DropDownList ddlRecursive = (DropDownList)phCustomFields.FindControl(triggerdByCustomFieldID + "_" + dr["CustomFieldID"].ToString() + "_ddl");
+                                            if (ddlRecursive != null)
+                                            {
+                                                DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), triggerdByCustomFieldID, 20);
+                                                if (ddlRecursive.Items.FindByValue("0") != null)
+                                                {
+                                                    ListItem li = ddlRecursive.Items.FindByValue("0");
+                                                    ddlRecursive.Items.Clear();
+                                                    ddlRecursive.Items.Add(li);
+                                                }
+                                                else
+                                                {
+                                                    ddlRecursive.Items.Clear();
+                                                }
+                                                ddlRecursive.Enabled = false;
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        protected void cblSelectedIndexChangedCF(object sender, EventArgs e)
+        {
+            if (sender is CheckBoxList)
+            {
+                CheckBoxList cbl = ((CheckBoxList)sender);
+                if (cbl != null)
+                {
+                    int triggerdByCustomFieldID = 0;
+                    int triggeredCustomFieldID = 0;
+                    String[] s = cbl.ID.Split("_".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                    if (s.Length > 1 && Int32.TryParse(s[0], out triggerdByCustomFieldID) && Int32.TryParse(s[1], out triggeredCustomFieldID))
+                    {
+                        List<int> selectedValuesList = new List<int>();
+                        for (int i = 0; i < cbl.Items.Count; i++)
+                        {
+                            int selValues = 0;
+                            if (cbl.Items[i].Selected && Int32.TryParse(cbl.Items[i].Value, out selValues) && !selectedValuesList.Contains(selValues))
+                            {
+                                selectedValuesList.Add(selValues);
+                            }
+                        }
+                        if (selectedValuesList.Count > 0)
+                        {
+                            String selectedCBLItems = StringHelpers.ToString(selectedValuesList, ',');
+                            List<CFMultiElementInfo> cblMultiElementInfos = CustomFieldsDB.GetMultiControlsElementsByParent(triggeredCustomFieldID, 0, (int)CFType.CheckBoxList, triggerdByCustomFieldID, selectedCBLItems, LanguageCode);
+                            if (cblMultiElementInfos.Any())
+                            {
+                                List<int> deleteChildCheckBoxes = new List<int>();
+                                DataRow[] drChilds = CategoryDataSet.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=23");
+                                for (int i = 0; i < drChilds.Length; i++)
+                                {
+                                    DataRow dr = drChilds[i];
+                                    deleteChildCheckBoxes.Add((int)dr["CustomFieldID"]);
+                                }
+                                for (int i = 0; i < cblMultiElementInfos.Count; i++)
+                                {
+                                    CFMultiElementInfo multiElementInfo = cblMultiElementInfos[i];
+                                    CheckBoxList cblNested = (CheckBoxList)phCustomFields.FindControl(triggerdByCustomFieldID + "_" + multiElementInfo.CustomFieldID + "_cbl");
+                                    if (cblNested != null)
+                                    {
+                                        deleteChildCheckBoxes.Remove(multiElementInfo.CustomFieldID);
+                                        List<int> selectedNestedCBLItems = new List<int>();
+                                        for (int j = 0; j < cblNested.Items.Count; j++)
+                                        {
+                                            int selValues = 0;
+                                            if (cblNested.Items[j].Selected && Int32.TryParse(cblNested.Items[j].Value, out selValues) && !selectedNestedCBLItems.Contains(selValues))
+                                            {
+                                                selectedNestedCBLItems.Add(selValues);
+                                            }
+                                        }
+                                        cblNested.Items.Clear();
+                                        if (multiElementInfo.FieldElementID == 0)
+                                        {
+                                            cblNested.Items.Clear();
+                                            cblNested.Enabled = false;
+                                            HtmlGenericControl rfNested = (HtmlGenericControl)phCustomFields.FindControl(triggerdByCustomFieldID + "_" + multiElementInfo.CustomFieldID + "_cblrfv1_" + ModuleId);
+                                            if (rfNested != null)
+                                            {
+                                                rfNested.Style["display"] = "none";
+                                            }
+
+                                            DisableTriggeredFields(multiElementInfo.CustomFieldID, triggerdByCustomFieldID, 23);
+                                        }
+                                        else
+                                        {
+                                            cblNested.Enabled = true;
+                                            for (int j = i; j < cblMultiElementInfos.Count; j++)
+                                            {
+                                                if (multiElementInfo.CustomFieldID != cblMultiElementInfos[j].CustomFieldID)
+                                                {
+                                                    i--;
+                                                    break;
+                                                }
+                                                i++;
+                                                ListItem lstNested = new ListItem();
+                                                lstNested.Text = "&nbsp;" + cblMultiElementInfos[j].Text + "<br />";
+                                                lstNested.Value = cblMultiElementInfos[j].FieldElementID.ToString();
+                                                lstNested.Attributes.Add("onclick", "javascript:ResetCountCheckboxes(" + ModuleId + "," + (int)CFType.CheckBoxList + "," + triggerdByCustomFieldID + "," + triggeredCustomFieldID + "," + multiElementInfo.CustomFieldID + ",this.checked,this);");
+                                                cblNested.Items.Add(lstNested);
+                                            }
+                                            if (selectedNestedCBLItems.Count > 0)
+                                            {
+                                                foreach (int val in selectedNestedCBLItems)
+                                                {
+                                                    foreach (ListItem li in cblNested.Items)
+                                                    {
+                                                        if (li.Value == val.ToString())
+                                                        {
+                                                            li.Selected = true;
+                                                            break;
+                                                        }
+                                                    }
+                                                }
+                                            }
+                                            HtmlGenericControl rfNested = (HtmlGenericControl)phCustomFields.FindControl(triggerdByCustomFieldID + "_" + multiElementInfo.CustomFieldID + "_cblrfv1_" + ModuleId);
+                                            if (rfNested != null)
+                                            {
+                                                rfNested.Style["display"] = "inline";
+                                            }
+                                        }
+                                        for (int k = 0; k < LastTriggeredByList.Count; k++)
+                                        {
+                                            if (LastTriggeredByList[k].CustomFieldTypeID == (int)CFType.CheckBoxList && LastTriggeredByList[k].TriggerdByCustomFieldID == triggeredCustomFieldID && LastTriggeredByList[k].TriggeredCustomFieldID == multiElementInfo.CustomFieldID)
+                                            {
+                                                LastTriggeredByList.RemoveAt(k);
+                                                break;
+                                            }
+                                        }
+                                        CFLastTriggerdByList newCFLastTriggerdBy = new CFLastTriggerdByList();
+                                        newCFLastTriggerdBy.TriggerdByCustomFieldID = triggeredCustomFieldID;
+                                        newCFLastTriggerdBy.TriggerdBySelectedValues = selectedCBLItems;
+                                        newCFLastTriggerdBy.TriggeredCustomFieldID = multiElementInfo.CustomFieldID;
+                                        newCFLastTriggerdBy.CustomFieldTypeID = 23;
+                                        if (!LastTriggeredByList.Contains(newCFLastTriggerdBy))
+                                        {
+                                            LastTriggeredByList.Add(newCFLastTriggerdBy);
+                                        }
+                                    }
+                                }
+                                foreach (int customfieldid in deleteChildCheckBoxes)
+                                {
+                                    ResetCheckBoxList(triggerdByCustomFieldID, customfieldid);
+                                }
+                            }
+                            else
+                            {
+                                ResetChildControls(triggerdByCustomFieldID, triggeredCustomFieldID);
+                                return;
+                            }
+                        }
+                        else
+                        {
+                            ResetChildControls(triggerdByCustomFieldID, triggeredCustomFieldID);
+                        }
+                    }
+                }
+            }
+        }
+
+        private void ResetChildControls(int ModuleInstance, int triggeredCustomFieldID)
+        {
+            DataRow[] drs = CategoryDataSet.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=23");
+            if (drs.Length > 0)
+            {
+                foreach (DataRow dr in drs)
+                {
+                    ResetCheckBoxList(ModuleInstance, Convert.ToInt32(dr["CustomFieldID"]));
+                }
+            }
+        }
+
+        private void ResetCheckBoxList(int ModuleInstance, int triggeredCustomFieldID)
+        {
+            CheckBoxList cblNested = (CheckBoxList)phCustomFields.FindControl(ModuleInstance + "_" + triggeredCustomFieldID + "_cbl");
+            if (cblNested != null)
+            {
+                DisableTriggeredFields(triggeredCustomFieldID, ModuleInstance, (int)CFType.CheckBoxList);
+                HtmlGenericControl rfNested = (HtmlGenericControl)phCustomFields.FindControl(ModuleInstance + "_" + triggeredCustomFieldID + "_cblrfv1_" + ModuleId);
+                if (rfNested != null)
+                {
+                    rfNested.Style["display"] = "none";
+                }
+                cblNested.Items.Clear();
+                cblNested.Enabled = false;
+            }
+        }
+    }
+}

@@ -1,0 +1,474 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+using DotNetNuke.Security;
+using DotNetNuke.Services.Localization;
+using DotNetNuke.Entities.Users;
+using DotNetNuke.Security.Permissions;
+
+using EvriRen.Modules.LanraVexNews.Documents;
+using System.Web.Services;
+using System.Collections.Generic;
+using System.IO;
+
+using Newtonsoft.Json;
+using EvriRen.Modules.LanraVexnews;
+using EvriRen.Modules.LanraVexNews.Security;
+using EvriRen.Modules.LanraVexNews.Helpers;
+using EvriRen.Modules.LanraVexNews.Documents.UI.Administration;
+
+namespace EvriRen.Modules.LanraVexNews.Administration
+{
+    public partial class AddEditArticle : EvriRen.Modules.LanraVexnews.Library.AdminModuleBase
+    {
+        // used when sorting documents
+        private void MoveDocumentPosition(List<DocumentTemp> docs, int newPosition, int oldPosition, int index)
+        {
+            if (newPosition < 1) return;
+            if (newPosition == oldPosition) return;
+
+            var dCount = docs.Count();
+            if (dCount < 2) return;
+
+            var pos = new List<int>(dCount);
+            foreach (var d in docs)
+                pos.Add(d.Position);
+
+            pos = pos.OrderBy(x => x).ToList();
+            var firstPos = Convert.ToInt32(pos.First());
+            var lastPos = Convert.ToInt32(pos.Last());
+
+
+            if (newPosition > lastPos)
+                docs[index].Position = lastPos + 1;
+            else if (newPosition < firstPos)
+                docs[index].Position = firstPos - 1;
+            else if (newPosition < oldPosition)
+            {
+                foreach (var d in docs)
+                    if (d.Position >= newPosition && d.Position < oldPosition)
+                        d.Position++;
+
+                docs[index].Position = newPosition;
+            }
+            else if (newPosition > oldPosition)
+            {
+                foreach (var d in docs)
+                    if (d.Position <= newPosition && d.Position > oldPosition)
+                        d.Position--;
+
+                docs[index].Position = newPosition;
+
+            }
+
+            var p = 1;
+            foreach (var d in docs.OrderBy(x => x.Position))
+            {
+                d.Position = p;
+                p++;
+            }
+        }
+
+
+        protected void gvArticleDocuments_RowEditing(object sender, GridViewEditEventArgs e)
+        {
+            gvArticleDocuments.CssClass = "gvArticleDocumentsEditMode";
+            gvArticleDocuments.EditIndex = e.NewEditIndex;
+            if (IsArticleEditMode)
+                BindArticleDocuments(Article_EDITING.ArticleID);
+            else
+            {
+                gvArticleDocuments.DataSource = GetDocumentTemps();
+                gvArticleDocuments.DataBind();
+            }
+
+        }
+
+        protected void gvArticleDocuments_RowCancelingEdit(object sender, GridViewCancelEditEventArgs e)
+        {
+            gvArticleDocuments.CssClass = "";
+            gvArticleDocuments.EditIndex = -1;
+            if (IsArticleEditMode)
+                BindArticleDocuments(Article_EDITING.ArticleID);
+            else
+            {
+                gvArticleDocuments.DataSource = GetDocumentTemps();
+                gvArticleDocuments.DataBind();
+            }
+            gvArticleDocuments.DataBind();
+        }
+
+        protected void gvArticleDocuments_RowUpdating(object sender, GridViewUpdateEventArgs e)
+        {
+            gvArticleDocuments.CssClass = "";
+            gvArticleDocuments.EditIndex = -1;
+
+            if (IsArticleEditMode)
+                BindArticleDocuments(Article_EDITING.ArticleID);
+            else
+            {
+                gvArticleDocuments.DataSource = GetDocumentTemps();
+                gvArticleDocuments.DataBind();
+            }
+        }
+
+        protected void gvArticleDocuments_RowUpdated(object sender, GridViewUpdatedEventArgs e)
+        {
+        }
+
+        protected void gvArticleDocuments_RowDeleting(object sender, GridViewDeleteEventArgs e)
+        {
+        }
+
+        List<ListItem> GetRoleItems(bool PremiumRolesOnly = false)
+        {
+            if (PremiumRolesOnly)
+            {
+                if (TemplateListItems.Any()) return TemplateListItems;
+            }
+            else
+            {
+                if (LanguageListItems.Any()) return LanguageListItems;
+            }
+
+            var roleCntr = new DotNetNuke.Security.Roles.RoleController();
+            if (PremiumRolesOnly)
+            {
+                foreach (DotNetNuke.Security.Roles.RoleInfo r in roleCntr.GetPortalRoles(this.PortalId))
+                    TemplateListItems.Add(new ListItem(r.RoleName, r.RoleID.ToString()));
+
+                TemplateListItems.Add(new ListItem("Any Authenticated User", "Any Authenticated User"));
+                TemplateListItems = TemplateListItems.OrderBy(x => x.Text).ToList();
+            }
+            else
+            {
+                foreach (DotNetNuke.Security.Roles.RoleInfo r in roleCntr.GetPortalRoles(this.PortalId))
+                    LanguageListItems.Add(new ListItem(r.RoleName, r.RoleID.ToString()));
+            }
+
+            return PremiumRolesOnly ? TemplateListItems : LanguageListItems;
+        }
+
+
+        protected void gvArticleDocuments_RowDataBound(object sender, GridViewRowEventArgs e)
+        {
+            if (e.Row.RowType == DataControlRowType.DataRow)
+            {
+                if (e.Row.RowState != DataControlRowState.Edit && e.Row.RowState != (DataControlRowState.Alternate | DataControlRowState.Edit))
+                    return;
+
+                DocumentTemp c = (DocumentTemp)e.Row.DataItem;
+
+                TextBox txtEditTitle = (TextBox)e.Row.FindControl("txtEditTitle");
+                txtEditTitle.Text = HttpUtility.HtmlDecode(txtEditTitle.Text);
+
+                TextBox txtEditDescription = (TextBox)e.Row.FindControl("txtEditDescription");
+                txtEditDescription.Text = HttpUtility.HtmlDecode(txtEditDescription.Text);
+
+
+                if (LocalizationEnabled)
+                {
+                    ListBox ddlEditLanguage = (ListBox)e.Row.FindControl("ddlEditLanguage");
+                    if (ddlEditLanguage != null)
+                    {
+                        ddlEditLanguage.Items.Add(new ListItem(base.LocalizeString("AllLanguages.Text"), "all"));
+
+                        var enabledLanguages = GetLocales2();
+
+                        foreach (Locale l in enabledLanguages.Values)
+                        {
+                            if (base.PortalSettings.DefaultLanguage != l.Code)
+                                ddlEditLanguage.Items.Add(new ListItem(l.Text, l.Code));
+                            else
+                                ddlEditLanguage.Items.Add(new ListItem(base.LocalizeString("DefaultLanguage.Text"), "Default"));
+                        }
+
+                        if (!string.IsNullOrEmpty(c.SelectedLocales))
+                        {
+                            var selectedLocales = c.SelectedLocales.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                            foreach (var locale in selectedLocales)
+                            {
+                                var l = locale.Trim();
+                                if (ddlEditLanguage.Items.FindByValue(l) != null)
+                                    ddlEditLanguage.Items.FindByValue(l).Selected = true;
+                            }
+                        }
+
+
+
+
+                        // aggregate js to build the plugin initialize action within a document.ready
+                        includeDocumentLanguageJS += includeLanguagesJsFunctionCall + ddlEditLanguage.ClientID + includeLanguagesJsFunctionCallCloser;
+                        // separate functions for handling "All Languages" situation when on the same dropdown as other languages
+                        languageDropdownCheckboxGridViewJS += languagesCheckboxGridViewFunctionOpener + ddlEditLanguage.ClientID + languagesCheckboxGridViewFunctionCloser;
+                        
+
+
+                    }
+                }
+
+
+                ListBox ddlEditRolePermissions = (ListBox)e.Row.FindControl("ddlEditRolePermissions");
+                if (ddlEditRolePermissions != null)
+                {
+                    ddlEditRolePermissions.Items.Add(new ListItem(base.LocalizeString("EveryoneSelected.Text"), ""));
+
+                    List<ListItem> portalRoles = GetRoleItems(true);
+
+                    foreach (var r in portalRoles)
+                        ddlEditRolePermissions.Items.Add(r);
+
+                    if (!string.IsNullOrEmpty(c.SelectedRolePermissions))
+                    {
+                        var selectedRoles = c.SelectedRolePermissions.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                        foreach (var role in selectedRoles)
+                            if (ddlEditRolePermissions.Items.FindByValue(role.Trim()) != null)
+                                ddlEditRolePermissions.Items.FindByValue(role.Trim()).Selected = true;
+                    }
+                    else if (ddlEditRolePermissions.Items.FindByValue("") != null)
+                        ddlEditRolePermissions.Items.FindByValue("").Selected = true;
+
+
+                    // aggregate js to build the plugin initialize action within a document.ready
+                    includeDocumentLanguageJS += includeLanguagesJsFunctionCall + ddlEditRolePermissions.ClientID + includeLanguagesJsFunctionCallCloser;
+                    languageDropdownCheckboxGridViewJS += languagesCheckboxGridViewFunctionOpener + ddlEditRolePermissions.ClientID + languagesCheckboxGridViewFunctionCloser;
+
+                }
+
+
+            }
+        }
+
+        protected void gvArticleDocuments_PreRender(object sender, EventArgs e)
+        {
+            if (gvArticleDocuments.Rows.Count > 0)
+            {
+                if (gvArticleDocuments.PageIndex == 0 && gvArticleDocuments.PageCount != 1)
+                {
+                    if (gvArticleDocuments.Rows.Count != 1)
+                    {
+                        LinkButton linkButton = (LinkButton)gvArticleDocuments.Rows[0].FindControl("btnMoveUp");
+
+                        if (linkButton != null)
+                        {
+                            linkButton.Visible = false;
+                            linkButton.Dispose();
+                        }
+                    }
+                }
+                else if (gvArticleDocuments.PageIndex == 0 && gvArticleDocuments.PageCount == 1)
+                {
+                    if (gvArticleDocuments.Rows.Count == 1)
+                    {
+                        LinkButton linkButton = (LinkButton)gvArticleDocuments.Rows[0].FindControl("btnMoveUp");
+
+                        if (linkButton != null)
+                        {
+                            linkButton.Visible = false;
+                            linkButton.Dispose();
+                        }
+
+                        LinkButton linkButton2 = (LinkButton)gvArticleDocuments.Rows[0].FindControl("btnMoveDown");
+
+                        if (linkButton2 != null)
+                        {
+                            linkButton2.Visible = false;
+                            linkButton2.Dispose();
+                        }
+                    }
+                    else
+                    {
+                        LinkButton linkButton = (LinkButton)gvArticleDocuments.Rows[0].FindControl("btnMoveUp");
+
+                        if (linkButton != null)
+                        {
+                            linkButton.Visible = false;
+                            linkButton.Dispose();
+                        }
+
+                        LinkButton linkButton2 = (LinkButton)gvArticleDocuments.Rows[gvArticleDocuments.Rows.Count - 1].FindControl("btnMoveDown");
+
+                        if (linkButton2 != null)
+                        {
+                            linkButton2.Visible = false;
+                            linkButton2.Dispose();
+                        }
+                    }
+                }
+                else if (gvArticleDocuments.PageIndex == gvArticleDocuments.PageCount - 1)
+                {
+                    LinkButton linkButton = (LinkButton)gvArticleDocuments.Rows[gvArticleDocuments.Rows.Count - 1].FindControl("btnMoveDown");
+
+                    if (linkButton != null)
+                    {
+                        linkButton.Visible = false;
+                        linkButton.Dispose();
+                    }
+                }
+            }
+        }
+
+        protected void rblAddDocumentType_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (rblAddDocumentType.SelectedValue == "0") //upload local
+            {
+                pnlAddDocument.Visible = true;
+                pnlAddExistingDocument.Visible = false;
+            }
+            else //existing server file
+            {
+                pnlAddDocument.Visible = false;
+                pnlAddExistingDocument.Visible = true;
+            }
+        }
+
+        protected void gvArticleDocuments_PageIndexChanged(object sender, EventArgs e) { }
+        protected void gvArticleDocuments_PageIndexChanging(object sender, GridViewPageEventArgs e) { }
+
+        protected void btnDocUploadRefresh_Click(object sender, EventArgs e)
+        {
+            if (IsArticleEditMode)
+            {
+                BindArticleDocuments(Article_EDITING.ArticleID);
+                if (GetPermissions2().DocumentLimit != null)
+                    SetupDocumentControlsForCountLimit();
+            }
+            else
+            {
+                var uploadedDocs = JsonHelper.Deserialize<List<ArticleDocument>>(hfUploadedDocs.Value);
+                var temp = GetDocumentTemps();
+
+                foreach (ArticleDocument doc in uploadedDocs)
+                {
+                    try
+                    {
+                        // convert ArticleDocument entity to DocumentTemp entity to a temp positional ArticleDocument entity
+                        var adtemp = new DocumentTemp();
+                        adtemp.DocEntryID = doc.FilePath;
+                        adtemp.TitleAsFilename = true;
+                        adtemp.Title = doc.Title;
+                        adtemp.FilePath = doc.FilePath;
+                        adtemp.FileName = doc.FileName;
+                        adtemp.FileExtension = doc.FileExtension;
+                        adtemp.DateUploaded = DateTime.UtcNow;
+                        adtemp.FileSize = doc.FileSize;
+                        adtemp.SelectedLocales = "all";
+                        adtemp.InUseByOther = false;
+                        adtemp.DisplayName = base.UserInfo.DisplayName;
+                        adtemp.NumberOfDownloads = 0;
+                        adtemp.Target = (byte)doc.Target;
+                        adtemp.Position = (temp.Max(dc => (int?)dc.Position) ?? 0) + 1;
+
+                        temp.Add(adtemp);
+                    }
+                    catch (Exception f)
+                    {
+                        lblDocUploadmessage.Text = f.Message;
+                    }
+
+
+                }
+
+                lblDocUploadmessage.Text = "";
+                gvArticleDocuments.DataSource = temp;
+                gvArticleDocuments.DataBind();
+                SetDocumentTemps(temp);
+                if (GetPermissions2().DocumentLimit != null)
+                    ApplyDocumentLimit(temp);
+
+                hfUploadedDocs.Value = string.Empty;
+            }
+        }
+        // defaults to return true as this is not an article Edit and there is no limit to documents
+        // in article Edit case, does some magic on the page based on the number of documents and the Doc Limit of the permissions
+        private bool SetupDocumentControlsForCountLimit()
+        {
+            if (IsArticleEditMode)
+            {
+                var currentAddedCount = DocumentDataDB.GetArticleDocumentsCount(Article_EDITING.ArticleID);
+                var limit = GetPermissions2().DocumentLimit;
+                if (currentAddedCount >= limit && limit != null)
+                {
+                    rblAddDocumentType.Visible = false;
+                    divAddDocuments.Visible = false;
+                    divYouCanNotAddMoreDocuments.Visible = true;
+                    lblYouCanNotAddMoreDocuments.Text = string.Format(base.LocalizeString("DocumentLimitReached.Text"), GetPermissions2().DocumentLimit);
+                    return false;
+                }
+            }
+            rblAddDocumentType.Visible = true;
+            divAddDocuments.Visible = true;
+            divYouCanNotAddMoreDocuments.Visible = false;
+            return true;
+        }
+
+        protected void lbAddDocumentsFromServer_Click(object sender, EventArgs e)
+        {
+            if (GetPermissions2().DocumentUpload)
+            {
+                if (GetPermissions2().DocumentLimit != null)
+                    if (!SetupDocumentControlsForCountLimit())
+                        return;
+
+                if (string.IsNullOrEmpty(urlAddDocumentsFromServer.Url)) //no doc picked
+                {
+                    lblAddDocumentsFromServerMessage.Visible = true;
+                    lblAddDocumentsFromServerMessage.CssClass = "NormalRed";
+                    lblAddDocumentsFromServerMessage.Text = base.LocalizeString("NoDocPicked.Text");
+                    return;
+                }
+
+
+                var fi = DotNetNuke.Services.FileSystem.FileManager.Instance.GetFile(int.Parse(urlAddDocumentsFromServer.Url.Substring(7)));
+                var filnmeraw = fi.FileName.Replace(" ", "");
+                var extension = Path.GetExtension(filnmeraw).ToLower();
+
+                if (extension == ".png" || extension == ".jpg" || extension == ".jpeg")
+                {
+                    lblAddDocumentsFromServerMessage.Visible = true;
+                    lblAddDocumentsFromServerMessage.CssClass = "NormalRed";
+                    lblAddDocumentsFromServerMessage.Text = base.LocalizeString("CantUploadImagesHere.Text");
+                    return;
+                }
+
+
+                var selectedFilePath = string.Empty;
+                if (IsArticleEditMode)
+                    selectedFilePath = PortalSettings.HomeDirectoryMapPath + "LanraVexNews_Articles_" + Article_EDITING.ArticleID + "\\";
+                else
+                    selectedFilePath = PortalSettings.HomeDirectoryMapPath + "LanraVexNews_Articles_" + "tempNew" + hfGUID.Value + "\\";
+
+                if (!Directory.Exists(selectedFilePath))
+                    Directory.CreateDirectory(selectedFilePath);
+
+
+                string fileName = Path.GetFileNameWithoutExtension(filnmeraw);
+                int fileCount = 0;
+                string fileNewName = fileName + extension;
+                while (File.Exists(selectedFilePath + fileNewName))
+                {
+                    fileNewName = fileName + fileCount.ToString() + extension;
+                    fileCount++;
+                }
+
+                if (File.Exists(fi.PhysicalPath + fileName))
+                {
+                    File.Copy(fi.PhysicalPath + fileName, selectedFilePath + fileNewName);
+                }
+                else
+                {
+                    File.Copy(fi.PhysicalPath, selectedFilePath + fileNewName);
+                }
+
+                //success!
+                SaveUploadedDocument(filnmeraw, fileNewName, lblAddDocumentsFromServerMessage, true);
+            }
+        }
+    }
+}

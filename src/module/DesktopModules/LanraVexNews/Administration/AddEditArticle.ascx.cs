@@ -1,0 +1,674 @@
+#region Imports
+
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using DotNetNuke;
+using DotNetNuke.Framework;
+using DotNetNuke.Security;
+using DotNetNuke.Security.Roles;
+using DotNetNuke.Security.Permissions;
+using DotNetNuke.Common.Utilities;
+using DotNetNuke.Services.Localization;
+using EvriRen.Modules.LanraVexNews.Events;
+using EvriRen.Modules.LanraVexNews.GalleryArticleIntegration;
+using EvriRen.Modules.LanraVexNews.Library;
+using EvriRen.Modules.LanraVexNews.Common;
+using EvriRen.Modules.LanraVexNews.Common.Settings;
+using EvriRen.Modules.LanraVexNews.RelatedArticlesDB;
+using EvriRen.Modules.LanraVexNews.GalleryArticleIntegration;
+using Connections = EvriRen.Modules.LanraVexNews.Connections;
+using EvriRen.Modules.LanraVexNews.Fuctions.IntegrationFunctions;
+using EvriRen.Modules.LanraVexNews.SimpleForumIntegration;
+using EvriRen.Modules.LanraVexNews.Common.SearchEngineOptimization;
+using System.Web.UI.WebControls;
+using EvriRen.Modules.LanraVexNews.Common.Classes;
+using EvriRen.Modules.LanraVexNews.Fuctions.TagFunctions;
+
+using EvriRen.Modules.LanraVexNews.SettingsController;
+using EvriRen.Modules.LanraVexNews.Fuctions;
+using EvriRen.Modules.LanraVexnews.Library;
+using EvriRen.Modules.LanraVexnews.Library.Moderation;
+#endregion
+
+namespace EvriRen.Modules.LanraVexNews.Administration
+{
+    public partial class AddEditArticle : AdminModuleBase
+    {
+        private void CreateSimpleForumTopic(ref Article c)
+        {
+            if (c.SimpleForumTopicId == null)
+            {
+                if (((NewsSettings)GetModuleSettings()).AllowComments)
+                {
+                    if (((NewsSettings)GetModuleSettings()).CommentsSource == EvriRen.Modules.LanraVexNews.Common.Settings.CommentsSources.SimpleForum)
+                    {
+                        List<int> AllCategories = new List<int>();
+                        try
+                        {
+                            // get checked categories ids
+                            foreach (TreeNode n in tvCatAndSubCat.Nodes)
+                            {
+                                CollectCheckedNodeValues(n, ref AllCategories);
+                            }//foreach
+                        }
+                        catch (Exception exc)
+                        {
+                            LogError(exc, "<br />Failed on SimpleForum Topics");
+                        }
+
+
+                        // make the forum for the topic                        
+                        int intForumId = (int)((NewsSettings)GetModuleSettings()).SimpleForumDefaultCategory;
+
+                        if (GetModuleSettings().CommentsPMSource)
+                        {
+                            if (((NewsSettings)GetModuleSettings()).SimpleForumAllCategoriesDefault == false)
+                            {
+                                //get all the PM smf forums used by the articles cats
+                                List<EvriRen.Modules.LanraVexNews.Common.Settings.NewsCategoryLink> smfForums = SimpleForumIntegratinDataDB.GetPortalNewsCategorySimpleForumLinks(PortalId);
+                                // use a forumId that its cat an articlecat is associated to
+                                foreach (int articleCategoryId in AllCategories)
+                                {
+                                    if (smfForums.Any(x => x.NewsCategoryId == articleCategoryId))
+                                    {
+                                        EvriRen.Modules.LanraVexNews.Common.Settings.NewsCategoryLink smfForum = smfForums.FirstOrDefault(CatLink => CatLink.NewsCategoryId == articleCategoryId);
+                                        intForumId = smfForum.NewsModuleId;
+                                        break;
+                                    }
+                                }
+                            }
+
+                        }
+                        else if (((NewsSettings)GetModuleSettings()).SimpleForumAllCategoriesDefault == false)
+                        {
+                            //get all the cat smf forums used by the articles cats
+                            List<EvriRen.Modules.LanraVexNews.Common.Settings.NewsCategoryLink> smfForums = SimpleForumIntegratinDataDB.GetModuleNewsCategorySimpleForumLinks(ModuleId);
+                            // use a forumId that its cat an articlecat is associated to
+                            foreach (int articleCategoryId in AllCategories)
+                            {
+                                if (smfForums.Any(x => x.NewsCategoryId == articleCategoryId))
+                                {
+                                    EvriRen.Modules.LanraVexNews.Common.Settings.NewsCategoryLink smfForum = smfForums.FirstOrDefault(CatLink => CatLink.NewsCategoryId == articleCategoryId);
+                                    intForumId = smfForum.NewsModuleId;
+                                    break;
+                                }
+                            }
+
+                        }
+                        int simpleForumTopicId = SimpleForumController.AddNewForumTopic(PortalSettings, c, intForumId, (int)((NewsSettings)GetModuleSettings()).SimpleForumDefaultCategory);
+                        if (simpleForumTopicId != 0)
+                        {
+
+                            //we need to do this here not in objController because its called from other places.
+                            DataAccess.UpdateArticleTopicId(c.ArticleID, simpleForumTopicId);
+                            c.SimpleForumTopicId = simpleForumTopicId;
+                        }
+
+
+
+                    }
+                    // END SimpleForum If
+
+
+
+
+
+
+                }
+
+            }
+        }
+
+        private void SaveEventPostSettings(int EventId)
+        {
+            if (cbSendInvitations.Checked || cbSendReminders.Checked)
+            {
+                if (!EventsDataDB.PostSettingsExist(EventId, cbRecurringEvent.Checked))
+                {
+                    //get portal settings
+                    if (EventsDataDB.PortalPostSettingsExist(PortalId))
+                    {
+                        byte? PostSetting = default(byte?);
+                        if (cbSendInvitations.Checked && cbSendReminders.Checked)
+                        {
+                            //its null
+                        }
+                        else
+                        {
+                            if (cbSendInvitations.Checked)
+                            {
+                                PostSetting = (byte)PostSettings.InvitationOnly;
+                            }
+                            else
+                            {
+                                PostSetting = (byte)PostSettings.ReminderOnly;
+                            }
+                        }
+                        EventsDataDB.AddPortalPostSettingsToEvent(PortalId, EventId, cbRecurringEvent.Checked, PostSetting);
+                    }
+
+
+
+
+
+                }
+
+            }
+        }
+
+
+
+        private void BindPreviousVersions()
+        {
+            pnlPreviousVersions.Visible = false;
+
+            if (IsArticleEditMode == false)
+            {
+                return;
+            }
+
+            if (GetNewsPortalConfig().numOfArticleHistory > 0)
+            {
+                repPreviousVersions.DataSource = DataAccess.GetArchiveArticles(Article_EDITING.ArticleID, GetNewsPortalConfig().numOfArticleHistory.ToString());
+                repPreviousVersions.DataBind();
+                if (repPreviousVersions.Items.Count > 0)
+                {
+                    pnlPreviousVersions.Visible = true;
+                }
+            }
+
+
+
+        }
+
+
+
+        private void ApplyEventRegistrationSettings(ArticleEvent a)
+        {
+            #region "Ticketing"
+            //event types
+            if (rblEventRegistrationType.SelectedValue == Null.NullString)
+            {
+                a.EventType = System.Convert.ToByte(0);
+
+            }
+            else if (rblEventRegistrationType.SelectedValue == "CreateTickets")
+            {
+                a.EventType = System.Convert.ToByte(1);
+            }
+
+            //number of tickets
+            if (Int32.TryParse(tbxMaxNumberOfTickets.Text, out CurrentWorkflowStateId))
+            {
+                if (CurrentWorkflowStateId > 0)
+                {
+                    a.MaxNumberOfTickets = CurrentWorkflowStateId;
+                }
+                else
+                {
+                    a.MaxNumberOfTickets = 0;
+                }
+
+            }
+            else
+            {
+                a.MaxNumberOfTickets = 0;
+            }
+
+
+
+
+
+            //enable registration days
+
+            if (rblEnableRegistrationType.SelectedValue != Null.NullString)
+            {
+                if (Int32.TryParse(tbxEnableDaysBeforeStartDate.Text, out CurrentWorkflowStateId))
+                {
+                    if (CurrentWorkflowStateId >= 0)
+                    {
+                        int days = 365 * 24 * 60;
+                        try
+                        {
+                            days = CurrentWorkflowStateId * 24 * 60;
+                        }
+                        catch
+                        {
+                            //bypasssing the conversion error , 365 days is enough
+                        }
+                        a.EnableDaysBeforeStartDate = days;
+                    }
+
+                }
+            }
+
+            //disable reg days
+            if (rblDisableRegistrationType.SelectedValue != Null.NullString)
+            {
+                if (Int32.TryParse(tbxDisableDaysBeforeStartDate.Text, out CurrentWorkflowStateId))
+                {
+                    if (CurrentWorkflowStateId >= 0)
+                    {
+                        int days = 365 * 24 * 60;
+                        try
+                        {
+                            days = CurrentWorkflowStateId * 24 * 60;
+                        }
+                        catch
+                        {
+
+
+                            //bypasssing the conversion error , 365 days is enough
+                        }
+                        a.DisableDaysBeforeStartDate = days;
+                    }
+
+                }
+            }
+            //ticket settings
+            if (rblTicketsUserCanRegister.SelectedValue != Null.NullString && Int32.TryParse(tbxEventRegisterMinTickets.Text, out CurrentWorkflowStateId) && CurrentWorkflowStateId > 0)
+            {
+                a.EventRegisterMinTickets = CurrentWorkflowStateId;
+
+                if (Int32.TryParse(tbxEventRegisterMaxTickets.Text, out CurrentWorkflowStateId))
+                {
+                    if (CurrentWorkflowStateId > 0)
+                    {
+                        a.EventRegisterMaxTickets = CurrentWorkflowStateId;
+                    }
+
+
+                }
+            }
+            else
+            {
+                a.EventRegisterMinTickets = null;
+                a.EventRegisterMaxTickets = null;
+            }
+
+
+
+
+
+            //registration type
+            if (Int32.TryParse(rblRegistrationType.SelectedValue, out CurrentWorkflowStateId) && CurrentWorkflowStateId >= 0 && CurrentWorkflowStateId <= 1)
+            {
+                a.RegistrationType = (byte)CurrentWorkflowStateId;
+            }
+            else
+            {
+                a.RegistrationType = System.Convert.ToByte(1);
+            }
+
+
+
+            if (rblEventRegistrationRole.SelectedValue == "Roles" && Int32.TryParse(ddlEventRegistrationRoles.SelectedValue, out CurrentWorkflowStateId) && CurrentWorkflowStateId >= 0)
+            {
+                a.EventRegistrationRole = CurrentWorkflowStateId;
+            }
+            else
+            {
+                a.EventRegistrationRole = null;
+            }
+
+            a.RegistrationApproval = cbRegistrationApproval.Checked;
+            a.DisableFurtherRegistration = cbDisableFurtherRegistration.Checked;
+            a.EnableCancelRegistrations = cbEnableCancelRegistrations.Checked;
+
+
+            a.ShowRegistredUsersTo = null;
+            a.ShowRegistredUsersRole = null;
+            if (rblShowRegistredUsersTo.SelectedValue == "Role")
+            {
+                if (Int32.TryParse(ddlShowRegistredUsersRole.SelectedValue, out CurrentWorkflowStateId))
+                {
+                    if (CurrentWorkflowStateId >= 0)
+                    {
+                        a.ShowRegistredUsersTo = (byte)EventRegistrationPermissionListTypes.Role;
+                        a.ShowRegistredUsersRole = CurrentWorkflowStateId;
+                    }
+                }
+
+            }
+            else if (rblShowRegistredUsersTo.SelectedValue == "Admins")
+            {
+                a.ShowRegistredUsersTo = (byte)EventRegistrationPermissionListTypes.Admins;
+            }
+            else
+            {
+                a.ShowRegistredUsersTo = (byte)EventRegistrationPermissionListTypes.Public;
+            }
+
+            int RegCFtemplateID;
+            if (string.IsNullOrEmpty(ddlRegistrationCFtemplateID.SelectedValue) == false && Int32.TryParse(ddlRegistrationCFtemplateID.SelectedValue, out RegCFtemplateID) && RegCFtemplateID > 0)
+            {
+                a.RegistrationCFtemplateID = RegCFtemplateID;
+            }
+            else
+            {
+                a.RegistrationCFtemplateID = null;
+
+            }
+
+
+            #endregion
+
+        }
+
+
+        private bool CheckArticleLimit()
+        {
+            if (UserInfo.IsSuperUser == false && UserInfo.IsInRole(PortalSettings.AdministratorRoleName) == false)
+            {
+                if (GetPermissions2().ArticleLimit != null)
+                {
+                    int UserArticleCount = PermissionsDB.GetUserArticleCount(PortalId, ModuleId, UserId, (UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName)), System.DateTime.UtcNow);
+                    int? articleLimit = GetPermissions2().ArticleLimit;
+                    if (UserArticleCount >= articleLimit && articleLimit != null)
+                    {
+                        pnlErrorInfo.Visible = true;
+                        Youdonothavepermision = _("YOUR_ARTICLE_LIMIT_IS_REACHED");
+                        lblEditMessage.Visible = true;
+                        pnlEditArticle.Visible = false;
+                        return false;
+                    }
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Apply active permissions for loading
+        /// </summary>
+        private void UpdateSectionVisibility()
+        {
+
+            pnlSubTitle.Visible = GetPermissions2().SubTitle;
+            pnlSEO.Visible = GetPermissions2().SEO;
+            pnlSummary.Visible = GetPermissions2().Summary;
+            upArticleTags.Visible = GetPermissions2().Tags;
+            upArticleImages.Visible = GetPermissions2().ArticleGallery || GetPermissions2().ShowSharedGallery || GetPermissions2().ShowCustomGallery;
+            if (upArticleImages.Visible)
+            {
+                int buttonCount = 0;
+                if (GetPermissions2().ArticleGallery)
+                    buttonCount++;
+                if (GetPermissions2().ShowSharedGallery)
+                    buttonCount++;
+                if (GetPermissions2().ShowCustomGallery)
+                    buttonCount++;
+                if (GetPermissions2().ArticleGallery)
+                {
+                    lbArticleGalleryImages.Visible = true;
+                }
+                else
+                {
+                    lbArticleGalleryImages.Visible = false;
+                    pnlArticleGalleryUpload.Visible = false;
+                }
+
+                if (IsRegistrationOpen && GetPermissions2().ShowSharedGallery)
+                {
+                    lbSharedArticleGalleryImages.Visible = true;
+                    if (buttonCount == 1)
+                        lbSharedArticleGallery_Click(null, null);
+                }
+                else
+                {
+                    lbSharedArticleGalleryImages.Visible = false;
+                    pnlSharedGalleryUpload.Visible = false;
+                }
+
+                if (IsRegistrationOpen && GetPermissions2().ShowCustomGallery)
+                {
+                    lbCustomGallery.Visible = true;
+                    if (buttonCount == 1)
+                        lbCustomGallery_Click(null, null);
+                }
+                else
+                {
+                    lbCustomGallery.Visible = false;
+                    pnlCustomIntegrationAndUpload.Visible = false;
+                }
+
+            }
+
+            //check if google map is active and apply google permission
+            if (google_maps_main.Visible)
+            {
+                google_maps_main.Visible = GetPermissions2().GoogleMap;
+            }
+            pnlEventManager.Visible = GetPermissions2().Events;
+            if (rowAllowComents.Visible) rowAllowComents.Visible = GetPermissions2().AllowComments;
+            rowFeaturedArticle.Visible = GetPermissions2().Featured;
+            if (GetPermissions2().PublishExpire)
+            {
+
+                rowPublishDate.Visible = true;
+                rowExpireDate.Visible = true;
+
+
+                rowTimeZone.Visible = true;
+            }
+            else
+            {
+                rowPublishDate.Visible = false;
+
+                rowExpireDate.Visible = false;
+
+
+                rowTimeZone.Visible = false;
+            }
+            if (pnlPerArticlePermissions.Visible) pnlPerArticlePermissions.Visible = GetPermissions2().AddPerArticle;
+
+        }
+
+        /// <summary>
+        /// UpdateDetailTypeOptions()
+        /// Check roles and see what Article Types are allowed for current user
+        /// show and select proper options       
+        /// </summary>
+        private void UpdateDetailTypeOptions()
+        {
+
+            if (GetPermissions2().Text || GetPermissions2().Page || GetPermissions2().File || GetPermissions2().Link || GetPermissions2().None)
+            {
+                // Visiblity for #1 selection
+                int TypesCount = 0;
+                if (GetPermissions2().Text) { TypesCount++; }
+                if (GetPermissions2().Page) { TypesCount++;; }
+                if (GetPermissions2().File) { TypesCount++; }
+                if (GetPermissions2().Link) { TypesCount++; }
+                if (GetPermissions2().None) { TypesCount++; }
+                pnlDetailTypeSelection.Visible = true;
+                //Article Type = Text
+                if (GetPermissions2().Text)
+                {
+                    if (TypesCount == 1) { rblDetailType.SelectedValue = ArticleType.Text; pnlDetailTypeText.Visible = true; }
+                }
+                else
+                {
+                    pnlDetailTypeText.Visible = false;
+                    if (rblDetailType.Items.FindByValue(ArticleType.Text) != null)
+                        rblDetailType.Items.Remove(new ListItem(rblDetailType.Items.FindByValue(ArticleType.Text).Text, ArticleType.Text));
+                }
+                //Article Type = Page
+                if (GetPermissions2().Page)
+                {
+                    if (TypesCount == 1) { rblDetailType.SelectedValue = ArticleType.PageName; pnlDetailTypePage.Visible = true; }
+                }
+                else
+                {
+                    pnlDetailTypePage.Visible = false;
+                    if (rblDetailType.Items.FindByValue(ArticleType.PageName) != null)
+                        rblDetailType.Items.Remove(new ListItem(rblDetailType.Items.FindByValue(ArticleType.PageName).Text, ArticleType.PageName));
+                }
+                //Article Type = File
+
+                if (GetPermissions2().File)
+                {
+                    if (TypesCount == 1) { rblDetailType.SelectedValue = ArticleType.File; pnlDetailTypePage.Visible = true; }
+                }
+                else
+                {
+                    if (rblDetailType.Items.FindByValue(ArticleType.File) != null)
+                        rblDetailType.Items.Remove(new ListItem(rblDetailType.Items.FindByValue(ArticleType.File).Text, ArticleType.File));
+                }
+                //Article Type = Link
+
+                if (GetPermissions2().Link)
+                {
+                    if (TypesCount == 1) { rblDetailType.SelectedValue = ArticleType.Link; pnlDetailTypePage.Visible = true; }
+                }
+                else
+                {
+                    if (rblDetailType.Items.FindByValue(ArticleType.Link) != null)
+                        rblDetailType.Items.Remove(new ListItem(rblDetailType.Items.FindByValue(ArticleType.Link).Text, ArticleType.Link));
+                }
+                //Article Type = None
+
+                if (GetPermissions2().None)
+                {
+                    if (TypesCount == 1) { rblDetailType.SelectedValue = ArticleType.None; }
+                }
+                else
+                {
+                    if (rblDetailType.Items.FindByValue(ArticleType.None) != null)
+                        rblDetailType.Items.Remove(new ListItem(rblDetailType.Items.FindByValue(ArticleType.None).Text, ArticleType.None));
+                }
+
+
+                if (TypesCount > 1)
+                {
+                    if (rblDetailType.SelectedValue == null || string.IsNullOrEmpty(rblDetailType.SelectedValue))
+                    {
+                        if (rblDetailType.Items.Count > 0)
+                        {
+                            if (rblDetailType.Items.Count > 0)
+                            {
+                                rblDetailType.SelectedIndex = 0;
+                            }
+                        }
+                    }
+                }
+
+
+                rblDetailType_SelectedIndexChanged(null, null);
+            }
+            else
+            {
+                pnlDetailTypeText.Visible = false;
+                if (rblDetailType.Items.FindByValue(ArticleType.Text) != null)
+                    rblDetailType.Items.Remove(new ListItem(rblDetailType.Items.FindByValue(ArticleType.Text).Text, ArticleType.Text));
+
+                pnlDetailTypePage.Visible = false;
+                if (rblDetailType.Items.FindByValue(ArticleType.PageName) != null)
+                    rblDetailType.Items.Remove(new ListItem(rblDetailType.Items.FindByValue(ArticleType.PageName).Text, ArticleType.PageName));
+
+
+                if (rblDetailType.Items.FindByValue(ArticleType.File) != null)
+                    rblDetailType.Items.Remove(new ListItem(rblDetailType.Items.FindByValue(ArticleType.File).Text, ArticleType.File));
+
+
+                ctlURL.ShowUrls = false;
+                if (rblDetailType.Items.FindByValue(ArticleType.Link) != null)
+                    rblDetailType.Items.Remove(new ListItem(rblDetailType.Items.FindByValue(ArticleType.Link).Text, ArticleType.Link));
+
+                if (rblDetailType.Items.FindByValue(ArticleType.None) != null)
+                    rblDetailType.Items.Remove(new ListItem(rblDetailType.Items.FindByValue(ArticleType.None).Text, ArticleType.None));
+                else
+                {
+                    // its hidden first time
+                    rblDetailType.Items.Add(new ListItem(ArticleType.None, ArticleType.None));
+                    if (rblDetailType.Items.FindByValue(ArticleType.None) != null)
+                        rblDetailType.Items.Remove(new ListItem(rblDetailType.Items.FindByValue(ArticleType.None).Text, ArticleType.None));
+                }
+
+                pnlDetailTypeSelection.Visible = false;
+                pnlDetailTypeText.Visible = false;
+                pnlDetailTypePage.Visible = false;
+            }
+        }
+
+
+
+
+        public void LocalizeCheckListBox(CheckBoxList checkBoxList, string resourceFile)
+        {
+            string resKey;
+
+            foreach (ListItem item in checkBoxList.Items)
+            {
+                resKey = item.Attributes["resourcekey"];
+
+                if (!string.IsNullOrEmpty(resKey))
+                    item.Text = Localization.GetString(resKey, resourceFile);
+            }
+        }
+
+
+        protected string GenerateTokens(int pictureId)
+        {
+            return @"<div align=""left"">#{[[" + pictureId.ToString() + "_image=0,Width=" + ((NewsSettings)GetModuleSettings()).TokenWidth.ToString() + ",Height=" + ((NewsSettings)GetModuleSettings()).TokenHeight.ToString() + ",CSSClass=" + ((NewsSettings)GetModuleSettings()).TokenCSSClass + ",ResizeCrop=" + ((NewsSettings)GetModuleSettings()).TokenResizeCrop.ToString() + ",CreateLink_To_Page=,Image_Width_Percent=0,URLwithoutarticleID=False,LightBox=" + ((NewsSettings)GetModuleSettings()).TokenLightBox.ToString() + ",Title=" + ((NewsSettings)GetModuleSettings()).TokenTitle.ToString() + ",Description=" + ((NewsSettings)GetModuleSettings()).TokenDescription.ToString() + ",Setting1=,Setting2=,EmbedImage_Width=0,EmbedImage_Height=0]]}# </div>";
+        }
+
+
+
+
+
+        protected void ibAddImages_Click(object sender, System.EventArgs e)
+        {
+
+            pnlEmptyGallery.Visible = false;
+            pnlArticleGalleryAddMedia.Visible = true;
+
+            //insert a gallery
+            curentActiveGalleryId.Value = hfGalID.Value = GalleryDataAccess.InsertGallery(PortalId, ArticleFolderId, tbArticleTitle.Text, "", UserId).ToString();
+
+            odsArticleImages.SelectParameters[0].DefaultValue = hfGalID.Value;
+            gvArticleMediaList.DataSourceID = odsArticleImages.ID;
+            if (GetPermissions2().ImageLimit != null || GetPermissions2().VideoLimit != null)
+            {
+                UpdateUploadLimitVisibility();
+            }
+
+
+
+        }
+
+        protected string FixImageUrl(string thumURL)
+        {
+            if (thumURL.StartsWith(PortalSettings.HomeDirectory))
+            {
+                return ResolveUrl(thumURL);
+            }
+            else
+            {
+                if (thumURL.Contains(PortalSettings.HomeDirectory))
+                {
+                    thumURL = thumURL.Substring(thumURL.IndexOf(PortalSettings.HomeDirectory));
+                }
+
+                return ResolveUrl("~/" + thumURL);
+            }
+        }
+
+
+
+        protected void cbUseDefaultTemplate_CheckedChanged(object sender, EventArgs e)
+        {
+            pnlSelectThemes.Visible = !cbUseDefaultTemplate.Checked;
+        }
+
+
+
+
+
+    }
+}

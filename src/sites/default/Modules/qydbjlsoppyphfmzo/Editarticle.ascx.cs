@@ -1,0 +1,285 @@
+using System;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+using Newtonsoft.Json;
+using TweetSharp;
+using DotNetNuke.Services.FileSystem;
+using DotNetNuke.Common;
+using DotNetNuke.Services.Exceptions;
+using DotNetNuke.Security.Permissions;
+using EvriRen.Modules.LanraVexnews.Library;
+using Facebook;
+
+
+using DotNetNuke.Entities.Tabs;
+using DotNetNuke.Entities.Modules;
+using DotNetNuke.Web.Client.ClientResourceManagement;
+using DotNetNuke.Framework;
+using DotNetNuke.Web.Client.ClientResourceManagement;
+using DotNetNuke.Entities.Modules;
+using DotNetNuke.Common.Utilities;
+
+
+
+namespace EvriRen.Modules.LanraVexNews.Administration
+{
+    public partial class AddEditArticle : LanraVexnews.Library.AdminModuleBase
+    {
+
+        #region Control Declarations
+
+        protected System.Web.UI.WebControls.RadioButtonList rblFixedResponsiveLayoutTypeSelect;
+        protected System.Web.UI.WebControls.RadioButtonList rblGalleryLightbox;
+        protected System.Web.UI.WebControls.TextBox tbxGalleryWidth;
+        protected System.Web.UI.WebControls.TextBox tbxGalleryHeight;
+
+        protected System.Web.UI.WebControls.DropDownList ddlChameleonGalleryHeightType;
+        protected System.Web.UI.WebControls.TextBox tbxChameleonResponsiveMainImageWidth;
+        protected System.Web.UI.WebControls.TextBox tbxChameleonResponsiveMainImageHeight;
+        protected System.Web.UI.WebControls.TextBox tbChameleonJpegQuality;
+
+        protected System.Web.UI.WebControls.RadioButtonList rblChameleonResizeMethod;
+        protected System.Web.UI.WebControls.DropDownList ddlChameleonLayout;
+        protected System.Web.UI.WebControls.DropDownList ddlChameleonGalleryThemeSelect;
+        protected System.Web.UI.WebControls.DropDownList ddlChameleonGalleryThemeSelectStyling;
+
+        protected System.Web.UI.WebControls.DropDownList ddlGalleryTheme;
+        protected System.Web.UI.WebControls.TextBox tbGIThumbnailWidth;
+        protected System.Web.UI.WebControls.TextBox tbGIThumbnailHeight;
+        protected System.Web.UI.WebControls.TextBox tbGIJpegQuality;
+        protected System.Web.UI.WebControls.TextBox tbGIItemsPerPage;
+        protected System.Web.UI.WebControls.TextBox tbNumberOfColumns;
+        protected System.Web.UI.WebControls.RadioButtonList rblLightboxGalleryResizeMethod;
+        protected System.Web.UI.WebControls.CheckBox cbGIDisplayItemTitle;
+        protected System.Web.UI.WebControls.CheckBox cbGIDisplayItemDescription;
+        protected System.Web.UI.WebControls.CheckBox cbGIDisplayItemTitleLightBox;
+        protected System.Web.UI.WebControls.CheckBox cbGIDisplayItemDescriptionLightBox;
+
+        protected System.Web.UI.WebControls.TextBox tbGravityGalleryThumbnailWidth;
+        protected System.Web.UI.WebControls.TextBox tbGravityGalleryThumbnailHeight;
+        protected System.Web.UI.WebControls.TextBox tbGravityGalleryItemsPerPage;
+        protected System.Web.UI.WebControls.TextBox tbGravityGalleryJpegQuality;
+        protected System.Web.UI.WebControls.CheckBox cbGravityGalleryEnablePagination;
+        protected System.Web.UI.WebControls.RadioButtonList rblGravityGalleryResizeMethod;
+        protected System.Web.UI.WebControls.CheckBox cbGravityGalleryDisplayTitle;
+        protected System.Web.UI.WebControls.CheckBox cbGravityGalleryDisplayDescription;
+        protected System.Web.UI.WebControls.CheckBox cbGravityGalleryDisplayTitleInLightbox;
+        protected System.Web.UI.WebControls.CheckBox cbGravityGalleryDisplayDescriptionInLightbox;
+
+        protected System.Web.UI.WebControls.DropDownList ddlGravityGallerySelectTemplate;
+
+        #endregion
+
+        private void LoadGallerySettings()
+        {
+
+            //load lanravex gallery integration            
+            switch (GetModuleSettings().GalleryDisplayData)
+            {
+                case "GravityGallery":
+                    GravityGallerySettings g = null;
+                    if (GetModuleSettings().LanraVexGalleryIntegrationPMSource)
+                    {
+                        g = GravityGalleryController.LoadSettings(PortalId, null, null);
+                    }
+                    else
+                    {
+                        g = GravityGalleryController.LoadSettings(PortalId, ModuleId, null);
+                    }
+
+                    if (g != null)
+                    {
+                        tbGravityGalleryThumbnailWidth.Text = g.ThumbnailWidth.ToString();
+                        tbGravityGalleryThumbnailHeight.Text = g.ThumbnailHeight.ToString();
+                        tbGravityGalleryItemsPerPage.Text = g.ItemsPerPage.ToString();
+                        tbGravityGalleryJpegQuality.Text = g.JpegQuality.ToString();
+                        if (ddlGravityGallerySelectTemplate.Items.FindByValue(g.Template) != null)
+                        {
+                            ddlGravityGallerySelectTemplate.SelectedValue = g.Template;
+                        }
+
+                        rblGalleryLightbox.SelectedValue = ((int)g.GalleryLightbox).ToString();
+                        cbGravityGalleryEnablePagination.Checked = g.EnablePagination;
+                        rblGravityGalleryResizeMethod.SelectedValue = ((int)g.ThumbnailResizeMethod).ToString();
+                        cbGravityGalleryDisplayTitle.Checked = g.DisplayTitle;
+                        cbGravityGalleryDisplayDescription.Checked = g.DisplayDescription;
+                        cbGravityGalleryDisplayTitleInLightbox.Checked = g.DisplayTitleInLightbox;
+                        cbGravityGalleryDisplayDescriptionInLightbox.Checked = g.DisplayDescriptionInLightbox;
+
+                    }
+                    break;
+                case "Lightbox":
+                    try
+                    {
+                        LightboxController lcontroller = new LightboxController();
+                        LightboxController.LightboxSettings lsettings = new LightboxController.LightboxSettings();
+                        
+
+                        if (GetModuleSettings().LanraVexGalleryIntegrationPMSource)
+                        {
+                            lsettings = lcontroller.GetSettings(PortalId, null, null);
+                        }
+                        else
+                        {
+                            lsettings = lcontroller.GetSettings(PortalId, ModuleId, null);
+                        }
+
+
+                        if (lsettings != null)
+                        {
+                            cbGIDisplayItemTitleLightBox.Checked = lsettings.ShowLightBoxTitle;
+                            cbGIDisplayItemDescriptionLightBox.Checked = lsettings.ShowLightBoxDescription;
+                            cbGIDisplayItemTitle.Checked = lsettings.ShowTitle;
+                            cbGIDisplayItemDescription.Checked = lsettings.ShowDescription;
+                            tbGIThumbnailWidth.Text = lsettings.ThumbWidth.ToString();
+                            tbGIThumbnailHeight.Text = lsettings.ThumbHeight.ToString();
+                            tbGIJpegQuality.Text = lsettings.JpegQuality.ToString();
+                            tbGIItemsPerPage.Text = lsettings.ItemsPerPage.ToString();
+                            tbNumberOfColumns.Text = lsettings.NumOfColumns.ToString();
+                            rblLightboxGalleryResizeMethod.SelectedValue = lsettings.ThumbnailResizeMethod.ToString();
+                            rblGalleryLightbox.SelectedValue = ((int)lsettings.GalleryLightbox).ToString();
+                            rblFixedResponsiveLayoutTypeSelect.SelectedValue = lsettings.Responsive ? "Responsive" : "FixedWidth";
+                            rblFixedResponsiveLayoutTypeSelect_SelectedIndexChanged(null, null);
+                            if (ddlGalleryTheme.Items.FindByValue(lsettings.GalleryTheme) != null)
+                            {
+                                ddlGalleryTheme.SelectedValue = lsettings.GalleryTheme;
+                            }
+
+                        }                        
+                    }
+                    catch (Exception ex)
+                    {
+
+                    }
+                    break;
+                case "Chamelon":
+                    try
+                    {
+                        ChameleonController cController = new ChameleonController();
+                        ChameleonController.ChameleonSettings cSettings = new ChameleonController.ChameleonSettings();
+                        if (GetModuleSettings().LanraVexGalleryIntegrationPMSource)
+                        {                            
+                            cSettings = cController.GetSettings(PortalId, null, null, false);
+                        }
+                        else
+                        {
+                            cSettings = cController.GetSettings(PortalId, ModuleId, null, false);
+                        }
+
+                        if (cSettings != null)
+                        {
+                            rblFixedResponsiveLayoutTypeSelect.SelectedValue = cSettings.Responsive ? "Responsive" : "FixedWidth";
+                            tbxGalleryWidth.Text = cSettings.MainImageWidth.ToString();
+                            tbxGalleryHeight.Text = cSettings.MainImageHeight.ToString();
+                            ddlChameleonLayout.SelectedValue = cSettings.Template;
+                            rblChameleonResizeMethod.SelectedValue = cSettings.MainImageResizeMode.ToString();
+                            tbxChameleonResponsiveMainImageWidth.Text = cSettings.ResponsiveMainImageWidth.ToString();
+                            tbxChameleonResponsiveMainImageHeight.Text = cSettings.ResponsiveMainImageHeight.ToString();
+                            tbChameleonJpegQuality.Text = cSettings.JpegQuality.ToString();
+                            rblFixedResponsiveLayoutTypeSelect_SelectedIndexChanged(null, null);
+
+                            if (ddlChameleonGalleryHeightType.Items.FindByValue(((int)cSettings.HeightReference).ToString()) != null)
+                            {
+                                ddlChameleonGalleryHeightType.SelectedValue = ((int)cSettings.HeightReference).ToString();
+                            }
+                            ddlChameleonGalleryHeightType_SelectedIndexChanged(null, null);
+
+                            if (ddlChameleonGalleryThemeSelect.Items.FindByValue(cSettings.Theme) != null)
+                            {
+                                ddlChameleonGalleryThemeSelect.SelectedValue = cSettings.Theme;
+                            }
+                            ddlChameleonGalleryThemeSelect_SelectedIndexChanged(null, null);
+                            rblGalleryLightbox.SelectedValue = ((int)cSettings.GalleryLightbox).ToString();
+                            if (ddlChameleonGalleryThemeSelectStyling.Items.FindByValue(cSettings.ThemeStyle) != null)
+                            {
+                                ddlChameleonGalleryThemeSelectStyling.SelectedValue = cSettings.ThemeStyle;
+                            }
+
+                        }
+                        else
+                        {
+                            ddlChameleonGalleryThemeSelect_SelectedIndexChanged(null, null);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+
+                    }
+                    break;
+                case "AudioGallery":
+
+                    try
+                    {
+                        AudioGalleryController audioC = new AudioGalleryController();
+                        AudioGalleryController.AudioGallerySettings audioS = new AudioGalleryController.AudioGallerySettings();
+                        if (GetModuleSettings().LanraVexGalleryIntegrationPMSource)
+                        {
+                            audioS = audioC.GetSettings(PortalId, null, null);
+                        }
+                        else
+                        {
+                            audioS = audioC.GetSettings(PortalId, ModuleId, null);
+                        }
+                        if (audioS != null)
+                        {
+                            cbGIDisplayItemTitle.Checked = audioS.ShowTitle;
+                            cbGIDisplayItemDescription.Checked = audioS.ShowDescription;
+                            tbGIThumbnailWidth.Text = audioS.ThumbWidth.ToString();
+                            tbGIThumbnailHeight.Text = audioS.ThumbHeight.ToString();
+                            tbGIItemsPerPage.Text = audioS.ItemsPerPage.ToString();
+                            tbNumberOfColumns.Text = audioS.NumOfColumns.ToString();
+                            if (ddlGalleryTheme.Items.FindByValue(audioS.GalleryTheme) != null)
+                            {
+                                ddlGalleryTheme.SelectedValue = audioS.GalleryTheme;
+                            }
+                        }
+
+                    }
+                    catch (Exception ex)
+                    { 
+                        
+                    }
+
+                    break;
+                case "VideoGallery":
+                    try
+                    {
+                        VideoGalleryController videoC = new VideoGalleryController();
+                        VideoGalleryController.VideoGallerySettings videoS = new VideoGalleryController.VideoGallerySettings();
+                        if (GetModuleSettings().LanraVexGalleryIntegrationPMSource)
+                        {
+                            videoS = videoC.GetSettings(PortalId, null, null);
+                        }
+                        else
+                        {
+                            videoS = videoC.GetSettings(PortalId, ModuleId, null);
+                        }
+                        if (videoS != null)
+                        {
+                            cbGIDisplayItemTitle.Checked = videoS.ShowTitle;
+                            cbGIDisplayItemDescription.Checked = videoS.ShowDescription;
+                            tbGIThumbnailWidth.Text = videoS.ThumbWidth.ToString();
+                            tbGIThumbnailHeight.Text = videoS.ThumbHeight.ToString();
+                            tbGIItemsPerPage.Text = videoS.ItemsPerPage.ToString();
+                            tbNumberOfColumns.Text = videoS.NumOfColumns.ToString();
+                            if (ddlGalleryTheme.Items.FindByValue(videoS.GalleryTheme) != null)
+                            {
+                                ddlGalleryTheme.SelectedValue = videoS.GalleryTheme;
+                            }
+                        }
+
+                    }
+                    catch (Exception ex)
+                    {
+
+                    }
+                    break;
+                   
+                default:
+                    break;
+
+            }
+        }
+    }
+}

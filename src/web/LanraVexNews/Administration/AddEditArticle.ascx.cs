@@ -1,0 +1,390 @@
+using System;
+using System.Data;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+using DotNetNuke;
+using DotNetNuke.Common.Utilities;
+using DotNetNuke.Entities.Modules;
+using DotNetNuke.Entities.Modules.Actions;
+using DotNetNuke.Services.Exceptions;
+using DotNetNuke.Services.Localization;
+using System.Web.UI.WebControls.WebParts;
+using EvriRen.Modules.LanraVexnews.Library;
+using EvriRen.Modules.LanraVexNews;
+using System.Linq;
+using DotNetNuke.Security.Roles;
+using System.Collections.Generic;
+using EvriRen.Modules.LanraVexNews.SettingsController;
+using EvriRen.Modules.LanraVexNews.PermissionsController;
+using EvriRen.Modules.LanraVexNews.CustomFields;
+using EvriRen.Modules.LanraVexNews.Documents;
+using DotNetNuke.Entities.Users;
+using DotNetNuke.Entities.Portals;
+using DotNetNuke.Entities.Modules.Definitions;
+using DotNetNuke.Services.Cache;
+using System.Web;
+using System.Web.UI.HtmlControls;
+using System.Web.Profile;
+using System.Web.Hosting;
+using EvriRen.Modules.LanraVexNews.Workflows;
+using DotNetNuke.Services.Mail;
+
+namespace EvriRen.Modules.LanraVexNews.Administration
+{
+    public partial class AddEditArticle : EvriRen.Modules.LanraVexnews.Library.AdminModuleBase
+    {
+        #region "Properties"
+
+        new protected DefaultProfile Profile
+        {
+            get { return (DefaultProfile)Context.Profile; }
+        }
+
+        new protected ASP.global_asax ApplicationInstance
+        {
+            get { return (ASP.global_asax)Context.ApplicationInstance; }
+        }
+
+        public AddEditArticle()
+        {
+            MaxTags = 200;
+            alertConfirm = string.Empty;
+            WorkflowInfo = new WorkflowViewMeta();
+            jsReplaceCharacters = @"var replace______________ = [{ 
+    	chars:/[____ ]/g, 
+    	replacement: '_'
+  },
+  { 
+    	chars:/[-]{2,}/g, 
+    	replacement: ' '
+            }];
+//console.log(replace______________);
+";
+            allowexExtenzions = "gif,jpg,jpeg,png,pdf,doc,docx,xls,xlsx,mp3,wav,m3u,mp4,f4v,flv,ppt,pptx";
+            languageDropdownCheckbox = string.Empty;
+            includeDocumentLocalizationJS = string.Empty;
+            includeDocumentLanguageJS = string.Empty;
+            languageDropdownCheckboxGridViewJS = string.Empty;
+            IsGalleryEditing = true;
+            IsCategoryChanged = true;
+            ArticleIdValue = string.Empty;
+            askForLocation = "Please take a look at the data, and select the appropriate languages. If you are adding another language, feel free to add the copy of one existing localization, but then be sure to change the information to be correct for the new language.";
+            LanguageCode = string.Empty;
+            ThisDetailsImage = string.Empty;
+            CategoryDataSet = new System.Data.DataSet();
+            CustomFieldsData = new System.Data.DataSet();
+            time24h = "{pattern: 'h:mm a'}";
+            IsTagsLoaded = true;
+            SelectedGalleryId = null;
+            MaxLinks = 50;
+            dateFormat = string.Empty;
+            CustomTokenText = string.Empty;
+            hasGapiKey = string.Empty;
+            IntegratedGalleries = new List<ArticleIntegratedGallery>();
+            SelectedCategoryIds = new List<int>();
+            LastTriggeredByList = new List<CFLastTriggerdByList>();
+            CustomFieldParentFields = new List<CustomFieldsParentHiddenField>();
+            ArticleGalleryItems = new List<ArticleGalleryItem>();
+            SharedGalleryItems = new List<ArticleGalleryItem>();
+            TagNames = new List<string>();
+            QKgREF6iy4 = new List<ArticleLinkItem>();
+            zgARginWaN = new List<System.Web.UI.Control>();
+            initTextEditorCountMaxChar = string.Empty;
+            initDocumentUploadRblSelection = string.Empty;
+            includeLanguageListboxFunctions = string.Empty;
+            LanguageListItems = new List<System.Web.UI.WebControls.ListItem>();
+            TemplateListItems = new List<System.Web.UI.WebControls.ListItem>();
+            SetCheckedCategories(new List<string>());
+            SetSelectedCategories(new List<string>());
+            SetPendingCategories(new List<string>());
+            SetUploadFolder(string.Empty);
+            SetThumbnailFolder(string.Empty);
+        }
+
+        private string GetUploadFolder()
+        {
+            return SelectedLocaleCode;
+        }
+
+        private void SetUploadFolder(string value)
+        {
+            SelectedLocaleCode = value;
+        }
+
+        private string GetThumbnailFolder()
+        {
+            return DefaultLocaleCode;
+        }
+
+        private void SetThumbnailFolder(string value)
+        {
+            DefaultLocaleCode = value;
+        }
+
+        protected bool IsArticleEditMode { get { return Article_EDITING != null; } }
+
+        void LogError(Exception exception, string message)
+        {
+            LanraVexNews.DataAccess.LogException(exception, message, UserId, base.PortalSettings);
+        }
+
+        private Dictionary<string, Locale> GetLocales2()
+        {
+            return LocalesByCode;
+        }
+
+        private void SetLocales(Dictionary<string, Locale> value)
+        {
+            LocalesByCode = value;
+        }
+
+        private List<string> GetCheckedCategories()
+        {
+            return PendingUploadFiles;
+        }
+
+        private void SetCheckedCategories(List<string> value)
+        {
+            PendingUploadFiles = value;
+        }
+
+        private List<string> GetSelectedCategories()
+        {
+            return RemovedDocumentNames;
+        }
+
+        private void SetSelectedCategories(List<string> value)
+        {
+            RemovedDocumentNames = value;
+        }
+
+        private List<string> GetPendingCategories()
+        {
+            return RemovedLinkNames;
+        }
+
+        private void SetPendingCategories(List<string> value)
+        {
+            RemovedLinkNames = value;
+        }
+        #endregion
+
+        #region "Methods"
+        private int GetArticleCount()
+        {
+            if (ViewState["ArticleMod"] == null)
+            {
+                ViewState["ArticleMod"] = 0;
+            }
+
+            return (int)ViewState["ArticleMod"];
+        }
+
+        private void SetArticleCount(int value)
+        {
+            ViewState["ArticleMod"] = value;
+        }
+
+        protected bool EnableDetailsImage
+        {
+            get
+            {
+                if (ViewState["EnableDetailsImage"] == null)
+                { ViewState["EnableDetailsImage"] = false; }
+
+                return (bool)ViewState["EnableDetailsImage"];
+            }
+            set
+            {
+                ViewState["EnableDetailsImage"] = value;
+            }
+        }
+
+        private List<DocumentTemp> GetDocumentTemps()
+        {
+            if (ViewState["LinkDocumentsDraggable_qMY"] == null)
+                ViewState["LinkDocumentsDraggable_qMY"] = new List<DocumentTemp>();
+
+            return (List<DocumentTemp>)ViewState["LinkDocumentsDraggable_qMY"];
+        }
+
+        private void SetDocumentTemps(List<DocumentTemp> value)
+        {
+            ViewState["LinkDocumentsDraggable_qMY"] = value;
+        }
+
+        private List<LinkTemp> GetLinkTemps()
+        {
+            if (ViewState["FqUqmTT8uNXexETxRO_qMY"] == null)
+                ViewState["FqUqmTT8uNXexETxRO_qMY"] = new List<LinkTemp>();
+
+            return (List<LinkTemp>)ViewState["FqUqmTT8uNXexETxRO_qMY"];
+        }
+
+        private void SetLinkTemps(List<LinkTemp> value)
+        {
+            ViewState["FqUqmTT8uNXexETxRO_qMY"] = value;
+        }
+
+        protected Article Article_EDITING
+        {
+            get { return this.uBLRO7s1mD; }
+            set { this.uBLRO7s1mD = value; }
+        }
+
+        private NewsModuleSettings GetModuleSettings()
+        {
+            return this.ModuleSettings;
+        }
+
+        private void SetModuleSettings(NewsModuleSettings value)
+        {
+            this.ModuleSettings = value;
+        }
+
+        private NewsPortalSettings GetNewsPortalConfig()
+        {
+            return this.PortalSettings;
+        }
+
+        private void SetNewsPortalConfig(NewsPortalSettings value)
+        {
+            this.PortalSettings = value;
+        }
+
+        private Permissions GetPermissions2()
+        {
+            return this.blbRrdaZih;
+        }
+
+        private void SetPermissions(Permissions value)
+        {
+            this.blbRrdaZih = value;
+        }
+
+        protected string GetMediaTypeClass(string mediaType)
+        {
+            switch (mediaType)
+            {
+                case "image":
+                    return "media-video";
+                case "video":
+                    return "media-image";
+                default:
+                    return "media-sound";
+            }
+        }
+
+        protected string GetCategoryName(int galleryId)
+        {
+            if ((galleryId.ToString() != hfGalID.Value))
+                return ", <a href=\"" + LanraVexNews.DataAccess.SelectCategoryNameByGalleryID(galleryId) + "\" target=\"_blank\">Category</a>";
+            else
+                return String.Empty;
+        }
+
+        protected string GetShowMediaClass(bool showMedia)
+        {
+            if (!showMedia)
+                return "btn disabled";
+            else
+                return "eye-open";
+        }
+
+        void BindArticleImages()
+        {
+            if (IsArticleEditMode == true)
+            {
+                if (Article_EDITING.ArticleGalleryID != null)
+                    odsArticleImages.SelectParameters[0].DefaultValue = Article_EDITING.ArticleGalleryID.ToString();
+                else
+                    odsArticleImages.SelectParameters[0].DefaultValue = "-1";
+
+                gvArticleMediaList.DataBind();
+                ViewState["gvArticleMediaList.Rows.Count"] = gvArticleMediaList.Rows.Count.ToString();
+            }
+            else
+            {
+                odsArticleImages.SelectParameters[0].DefaultValue = hfGalID.Value;
+                gvArticleMediaList.DataBind();
+            }
+        }
+
+        protected string GetDotClass(int galleryId)
+        {
+            if ((galleryId.ToString() == hfGalID.Value))
+                return " class='active' ";
+            else
+                return string.Empty;
+        }
+
+        private void AddCheckedCategoriesAndClearPending(System.Web.UI.WebControls.TreeNode node, int articleId)
+        {
+            if ((node.Checked == true))
+            {
+                if (GetPendingCategories().Contains(node.Value))
+                {
+                    GetPendingCategories().Remove(node.Value);
+                }
+                LanraVexNews.DataAccess.AddArticleToCategory(articleId, Convert.ToInt32(node.Value));
+            }
+            else
+            {
+                if (GetPendingCategories().Contains(node.Value))
+                {
+                    GetPendingCategories().Remove(node.Value);
+                }
+            }
+
+            foreach (System.Web.UI.WebControls.TreeNode child in node.ChildNodes)
+            {
+                AddCheckedCategoriesAndClearPending(child, articleId);
+            }
+        }
+
+        private void CollectCheckedNodes(System.Web.UI.WebControls.TreeNode node, ref List<string> checkedValues)
+        {
+            if ((node.Checked == true))
+            {
+                checkedValues.Add(node.Value);
+            }
+
+            foreach (System.Web.UI.WebControls.TreeNode child in node.ChildNodes)
+            {
+                CollectCheckedNodes(child, ref checkedValues);
+            }
+        }
+
+        private void AddArticleToCheckedCategories(System.Web.UI.WebControls.TreeNode node, int articleId)
+        {
+            if ((node.Checked == true))
+            {
+                LanraVexNews.DataAccess.AddArticleToCategory(articleId, Convert.ToInt32(node.Value));
+            }
+
+            foreach (System.Web.UI.WebControls.TreeNode child in node.ChildNodes)
+            {
+                AddArticleToCheckedCategories(child, articleId);
+            }
+        }
+        #endregion
+
+        #region "Main Tree View Methods"
+
+        private void CheckNodesFromList(System.Web.UI.WebControls.TreeNode node)
+        {
+            if (GetCheckedCategories().Contains(node.Value))
+            {
+                node.Checked = true;
+            }
+
+            foreach (System.Web.UI.WebControls.TreeNode child in node.ChildNodes)
+            {
+                CheckNodesFromList(child);
+            }
+        }
+        #endregion
+    }
+}
