@@ -658,7 +658,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             dateBox.Style.Add(resource(4008), resource(4030));
                             dateBox.Style.Add(resource(4042), resource(4056));
                             valueCell.Controls.Add(dateBox);
-                            zgARginWaN.Add(dateBox);
+                            DynamicControls.Add(dateBox);
                             if (Convert.ToBoolean(row.field[requiredColumn]))
                             {
                                 RequiredFieldValidator requiredValidator = new RequiredFieldValidator();
@@ -1785,7 +1785,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             ArticleLinkItem linkItem = new ArticleLinkItem();
                             linkItem.JmvMBGNb7E = fieldId;
                             linkItem.dHsMrYHB2H = idPrefix;
-                            QKgREF6iy4.Add(linkItem);
+                            ArticleLinkItems.Add(linkItem);
                             valueCell.Controls.Add(filePanel);
                             break;
                         }

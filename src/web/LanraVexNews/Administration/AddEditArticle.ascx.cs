@@ -5,31 +5,24 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using DotNetNuke;
-using DotNetNuke.Common.Utilities;
 using DotNetNuke.Entities.Modules;
-using DotNetNuke.Entities.Modules.Actions;
-using DotNetNuke.Services.Exceptions;
 using DotNetNuke.Services.Localization;
 using System.Web.UI.WebControls.WebParts;
 using EvriRen.Modules.LanraVexnews.Library;
 using EvriRen.Modules.LanraVexNews;
 using System.Linq;
-using DotNetNuke.Security.Roles;
 using System.Collections.Generic;
-using EvriRen.Modules.LanraVexNews.SettingsController;
-using EvriRen.Modules.LanraVexNews.PermissionsController;
+using static EvriRen.Modules.LanraVexNews.SettingsController;
+using static EvriRen.Modules.LanraVexNews.PermissionsController;
 using EvriRen.Modules.LanraVexNews.CustomFields;
 using EvriRen.Modules.LanraVexNews.Documents;
 using DotNetNuke.Entities.Users;
 using DotNetNuke.Entities.Portals;
-using DotNetNuke.Entities.Modules.Definitions;
-using DotNetNuke.Services.Cache;
 using System.Web;
 using System.Web.UI.HtmlControls;
 using System.Web.Profile;
 using System.Web.Hosting;
 using EvriRen.Modules.LanraVexNews.Workflows;
-using DotNetNuke.Services.Mail;
 
 namespace EvriRen.Modules.LanraVexNews.Administration
 {
@@ -89,8 +82,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             ArticleGalleryItems = new List<ArticleGalleryItem>();
             SharedGalleryItems = new List<ArticleGalleryItem>();
             TagNames = new List<string>();
-            QKgREF6iy4 = new List<ArticleLinkItem>();
-            zgARginWaN = new List<System.Web.UI.Control>();
+            ArticleLinkItems = new List<ArticleLinkItem>();
+            DynamicControls = new List<System.Web.UI.Control>();
             initTextEditorCountMaxChar = string.Empty;
             initDocumentUploadRblSelection = string.Empty;
             includeLanguageListboxFunctions = string.Empty;
@@ -230,8 +223,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected Article Article_EDITING
         {
-            get { return this.uBLRO7s1mD; }
-            set { this.uBLRO7s1mD = value; }
+            get { return this.EditedArticle; }
+            set { this.EditedArticle = value; }
         }
 
         private NewsModuleSettings GetModuleSettings()
@@ -256,12 +249,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         private Permissions GetPermissions2()
         {
-            return this.blbRrdaZih;
+            return this.ArticlePermissions;
         }
 
         private void SetPermissions(Permissions value)
         {
-            this.blbRrdaZih = value;
+            this.ArticlePermissions = value;
         }
 
         protected string GetMediaTypeClass(string mediaType)

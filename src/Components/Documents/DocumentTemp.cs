@@ -1,0 +1,9 @@
+using System;
+
+namespace EvriRen.Modules.LanraVexNews.Documents
+{
+    [Serializable]
+    public class DocumentTemp
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace EvriRen.Modules.LanraVexNews.Events
+{
+    [Serializable]
+    public class ArticleEvent
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace EvriRen.Modules.LanraVexNews
+{
+    public class PermissionsController
+    {
+        [Serializable]
+        public class Permissions
+        {
+        }
+    }
+}

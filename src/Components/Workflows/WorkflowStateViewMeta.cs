@@ -1,0 +1,9 @@
+using System;
+
+namespace EvriRen.Modules.LanraVexNews.Workflows
+{
+    [Serializable]
+    public class WorkflowStateViewMeta
+    {
+    }
+}

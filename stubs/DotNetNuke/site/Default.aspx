@@ -1,0 +1,11 @@
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="DotNetNuke.Framework.DefaultPage" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><title>LanraVexNews</title></head>
+<body>
+<form id="Form" runat="server">
+<asp:ScriptManager ID="ScriptManager" runat="server" />
+<asp:PlaceHolder ID="ContentPane" runat="server" />
+</form>
+</body>
+</html>
