@@ -17,7 +17,6 @@ using DotNetNuke.Entities.Content.Workflow;
 using DotNetNuke.Entities.Content.Workflow.Entities;
 using DotNetNuke.Services.Journal;
 
-using EvriRen.Framework;
 using EvriRen.Modules.LanraVexNews;
 using EvriRen.Modules.LanraVexnews;
 using EvriRen.Modules.LanraVexnews.Library;
@@ -38,6 +37,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     case CFControlType.TextBox:
                     case CFControlType.Multiline:
                     case CFControlType.NumericTextbox:
+                    case CFControlType.Decimal:
+                    case CFControlType.Currency:
+                    case CFControlType.Date:
                     case CFControlType.ColorPicker:
                     case CFControlType.Email:
                     case CFControlType.Phone:
@@ -197,7 +199,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         var elements = XElement.Parse(hfCostPerAttendee.Value).Elements();
                         foreach (var element in elements)
                         {
-                            if (!String.IsNullOrEmpty(element.Element("n").Value.Trim()) && decimal.TryParse(element.Element("c").Value.Trim(), NumberStyles.Any, CultureInfo.CurrentCulture, out costToCheck) && costToCheck >= (decimal)0.0)
+                            if (!String.IsNullOrEmpty(element.Element("option").Value.Trim()) && decimal.TryParse(element.Element("cost").Value.Trim(), NumberStyles.Any, CultureInfo.CurrentCulture, out costToCheck) && costToCheck >= (decimal)0.0)
                             {
                                 hasAtLeastOneCost = true;
                                 break;
@@ -331,7 +333,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             if (vr.IsValid())
             {
-                if (cbIsArticleEvent.Checked && Events.EventsDataDB.PostSettingsExist(vr.ArticleData().ArticleID, cbRecurringEvent.Checked) == true)
+                if (cbIsArticleEvent.Checked && EvriRen.Modules.LanraVexNews.Events.EventsDataDB.PostSettingsExist(vr.ArticleData().ArticleID, cbRecurringEvent.Checked) == true)
                 {
                     pnlPostSettings.Enabled = false;
                 }
@@ -366,7 +368,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 if (cbRecurringEvent.Checked && vr.ArticleData().EventArticle && Request.QueryString["eventRecurId"] != null && int.TryParse(Request.QueryString["eventRecurId"], out CurrentWorkflowStateId))
                 {
-                    if (Events.EventsDataDB.IsRecurringArticleAndRecurranceIdExists(vr.ArticleData().ArticleID, CurrentWorkflowStateId))
+                    if (EvriRen.Modules.LanraVexNews.Events.EventsDataDB.IsRecurringArticleAndRecurranceIdExists(vr.ArticleData().ArticleID, CurrentWorkflowStateId))
                     {
                         RecurranceID = CurrentWorkflowStateId;
                     }

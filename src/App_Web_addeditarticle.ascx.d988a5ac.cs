@@ -30,7 +30,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 List<ArticleLocalization> revisions = LanraVexnews.JsonHelper.Deserialize<List<ArticleLocalization>>(revisionsJson);
                 if (revisions != null && revisions.Any(HasSelectedLocale))
                 {
-                    localization = revisions.FirstOrDefault(IsSelectedLocale);
+                    localization = revisions.FirstOrDefault(HasSelectedLocale);
                     if (localization.IsDeleted)
                     {
                         localization = null;

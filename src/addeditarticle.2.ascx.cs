@@ -15,15 +15,10 @@ using DotNetNuke.UI.UserControls;
 
 using EvriRen.Modules.LanraVexnews.Library;
 
-using EvriRen.Modules.LanraVexNews.Administration.JqGrid;
 
-using EvriRen.Modules.LanraVexNews.HelperClasses;
-using EvriRen.Modules.LanraVexNews.SettingsController;
-using LanraVexNews.HelperClasses;
+using static EvriRen.Modules.LanraVexNews.SettingsController;
 using Newtonsoft.Json;
 using System.IO;
-using EvriRen.Modules.LanraVexNews.Util.Storage;
-using EvriRen.Modules.LanraVexnews.Library.ModuleEntriesController;
 
 
 namespace EvriRen.Modules.LanraVexNews.Administration

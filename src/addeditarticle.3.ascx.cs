@@ -19,9 +19,6 @@ using System.IO;
 
 using Newtonsoft.Json;
 using EvriRen.Modules.LanraVexnews;
-using EvriRen.Modules.LanraVexNews.Security;
-using EvriRen.Modules.LanraVexNews.Helpers;
-using EvriRen.Modules.LanraVexNews.Documents.UI.Administration;
 
 namespace EvriRen.Modules.LanraVexNews.Administration
 {
@@ -143,7 +140,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 foreach (DotNetNuke.Security.Roles.RoleInfo r in roleCntr.GetPortalRoles(this.PortalId))
                     TemplateListItems.Add(new ListItem(r.RoleName, r.RoleID.ToString()));
 
-                TemplateListItems.Add(new ListItem("Any Authenticated User", "Any Authenticated User"));
+                TemplateListItems.Add(new ListItem("Any Authenticated User", "regusersOnly"));
                 TemplateListItems = TemplateListItems.OrderBy(x => x.Text).ToList();
             }
             else
@@ -165,19 +162,19 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 DocumentTemp c = (DocumentTemp)e.Row.DataItem;
 
-                TextBox txtEditTitle = (TextBox)e.Row.FindControl("txtEditTitle");
+                TextBox txtEditTitle = (TextBox)e.Row.FindControl("txtDocumentTitle");
                 txtEditTitle.Text = HttpUtility.HtmlDecode(txtEditTitle.Text);
 
-                TextBox txtEditDescription = (TextBox)e.Row.FindControl("txtEditDescription");
+                TextBox txtEditDescription = (TextBox)e.Row.FindControl("txtDocumentDescription");
                 txtEditDescription.Text = HttpUtility.HtmlDecode(txtEditDescription.Text);
 
 
                 if (LocalizationEnabled)
                 {
-                    ListBox ddlEditLanguage = (ListBox)e.Row.FindControl("ddlEditLanguage");
+                    ListBox ddlEditLanguage = (ListBox)e.Row.FindControl("dllLocales");
                     if (ddlEditLanguage != null)
                     {
-                        ddlEditLanguage.Items.Add(new ListItem(base.LocalizeString("AllLanguages.Text"), "all"));
+                        ddlEditLanguage.Items.Add(new ListItem(base.LocalizeString("AllLanguages.Text"), ""));
 
                         var enabledLanguages = GetLocales2();
 
@@ -186,7 +183,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             if (base.PortalSettings.DefaultLanguage != l.Code)
                                 ddlEditLanguage.Items.Add(new ListItem(l.Text, l.Code));
                             else
-                                ddlEditLanguage.Items.Add(new ListItem(base.LocalizeString("DefaultLanguage.Text"), "Default"));
+                                ddlEditLanguage.Items.Add(new ListItem(base.LocalizeString("DefaultLanguage.Text"), l.Code));
                         }
 
                         if (!string.IsNullOrEmpty(c.SelectedLocales))
@@ -204,9 +201,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 
                         // aggregate js to build the plugin initialize action within a document.ready
-                        includeDocumentLanguageJS += includeLanguagesJsFunctionCall + ddlEditLanguage.ClientID + includeLanguagesJsFunctionCallCloser;
+                        includeDocumentLanguageJS += STRING_INCLUDE_DOCUMENT_LANGUAGE_LISTBOX + ddlEditLanguage.ClientID + STRING_INCLUDE_DOCUMENT_LANGUAGE_SELECT;
                         // separate functions for handling "All Languages" situation when on the same dropdown as other languages
-                        languageDropdownCheckboxGridViewJS += languagesCheckboxGridViewFunctionOpener + ddlEditLanguage.ClientID + languagesCheckboxGridViewFunctionCloser;
+                        languageDropdownCheckboxGridViewJS += STRING_LANGUAGE_DROPDOWN_CHECKBOX_GRIDVIEW_ID + ddlEditLanguage.ClientID + STRING_LANGUAGE_DROPDOWN_CHECKBOX_GRIDVIEW_SELECT;
                         
 
 
@@ -214,7 +211,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
 
 
-                ListBox ddlEditRolePermissions = (ListBox)e.Row.FindControl("ddlEditRolePermissions");
+                ListBox ddlEditRolePermissions = (ListBox)e.Row.FindControl("dllRoles");
                 if (ddlEditRolePermissions != null)
                 {
                     ddlEditRolePermissions.Items.Add(new ListItem(base.LocalizeString("EveryoneSelected.Text"), ""));
@@ -236,8 +233,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 
                     // aggregate js to build the plugin initialize action within a document.ready
-                    includeDocumentLanguageJS += includeLanguagesJsFunctionCall + ddlEditRolePermissions.ClientID + includeLanguagesJsFunctionCallCloser;
-                    languageDropdownCheckboxGridViewJS += languagesCheckboxGridViewFunctionOpener + ddlEditRolePermissions.ClientID + languagesCheckboxGridViewFunctionCloser;
+                    includeDocumentLanguageJS += STRING_INCLUDE_DOCUMENT_LANGUAGE_LISTBOX + ddlEditRolePermissions.ClientID + STRING_INCLUDE_DOCUMENT_LANGUAGE_SELECT;
+                    languageDropdownCheckboxGridViewJS += STRING_LANGUAGE_DROPDOWN_CHECKBOX_GRIDVIEW_ID + ddlEditRolePermissions.ClientID + STRING_LANGUAGE_DROPDOWN_CHECKBOX_GRIDVIEW_SELECT;
 
                 }
 
@@ -358,7 +355,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         adtemp.FileExtension = doc.FileExtension;
                         adtemp.DateUploaded = DateTime.UtcNow;
                         adtemp.FileSize = doc.FileSize;
-                        adtemp.SelectedLocales = "all";
+                        adtemp.SelectedLocales = "";
                         adtemp.InUseByOther = false;
                         adtemp.DisplayName = base.UserInfo.DisplayName;
                         adtemp.NumberOfDownloads = 0;
@@ -440,9 +437,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 var selectedFilePath = string.Empty;
                 if (IsArticleEditMode)
-                    selectedFilePath = PortalSettings.HomeDirectoryMapPath + "LanraVexNews_Articles_" + Article_EDITING.ArticleID + "\\";
+                    selectedFilePath = PortalSettings.HomeDirectoryMapPath + "NewsArticleDocuments/" + Article_EDITING.ArticleID + "/";
                 else
-                    selectedFilePath = PortalSettings.HomeDirectoryMapPath + "LanraVexNews_Articles_" + "tempNew" + hfGUID.Value + "\\";
+                    selectedFilePath = PortalSettings.HomeDirectoryMapPath + "NewsArticleDocuments/" + hfGUID.Value + "/";
 
                 if (!Directory.Exists(selectedFilePath))
                     Directory.CreateDirectory(selectedFilePath);

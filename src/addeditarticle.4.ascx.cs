@@ -21,8 +21,7 @@ using EvriRen.Modules.LanraVexNews;
 using EvriRen.Modules.LanraVexNews.Documents;
 using EvriRen.Modules.LanraVexNews.ArticleRevisions;
 
-using EvriRen.Modules.LanraVexNews.DataAccess;
-using EvriRen.Utilities;
+using static EvriRen.Modules.LanraVexNews.DataAccess;
 
 namespace EvriRen.Modules.LanraVexNews.Administration
 {
@@ -38,13 +37,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             // whether editing an article or a revision
             if (IsArticleEditMode == true)
             {
-                FileInfo fileExists = new FileInfo(Server.MapPath(base.PortalSettings.HomeDirectory + "Docs/" + Article_EDITING.ArticleID + "/" + sDocumentPath));
+                FileInfo fileExists = new FileInfo(Server.MapPath(base.PortalSettings.HomeDirectory + "NewsArticleDocuments/" + Article_EDITING.ArticleID + "/" + sDocumentPath));
                 if (fileExists.Exists)
                 {
                     ArticleDocument newDoc = new ArticleDocument();
                     newDoc.PortalID = base.PortalId;
                     newDoc.UserID = base.UserId;
-                    newDoc.FilePath = base.PortalSettings.HomeDirectory + "Docs/" + Article_EDITING.ArticleID + "/" + sDocumentPath;
+                    newDoc.FilePath = base.PortalSettings.HomeDirectory + "NewsArticleDocuments/" + Article_EDITING.ArticleID + "/" + sDocumentPath;
                     newDoc.FileName = System.IO.Path.GetFileNameWithoutExtension(sFilename);
                     newDoc.FileExtension = System.IO.Path.GetExtension(sFilename).ToLower();
                     newDoc.Title = HttpUtility.HtmlEncode(sFilename);
@@ -139,7 +138,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     // this information must be regathered in different situations
                     // when the number of documents may have changed
-                    RefreshArticleDocumentsControl();
+                    SetupDocumentControlsForCountLimit();
                 }
             }
             else
@@ -147,11 +146,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 // This performs the process for adding a new document to the article documents
                 // when editing a revision.
 
-                FileInfo newDocPath = new FileInfo(Server.MapPath(base.PortalSettings.HomeDirectory + "Revisions/" + hfGUID.Value + "/" + sDocumentPath));
+                FileInfo newDocPath = new FileInfo(Server.MapPath(base.PortalSettings.HomeDirectory + "NewsArticleDocuments/" + hfGUID.Value + "/" + sDocumentPath));
                 if (newDocPath.Exists)
                 {
                     var newDOCTEMPPath =
-                        base.PortalSettings.HomeDirectory + "Revisions/" + hfGUID.Value + "/" + sDocumentPath;
+                        base.PortalSettings.HomeDirectory + "NewsArticleDocuments/" + hfGUID.Value + "/" + sDocumentPath;
 
                     // Append the new document to the document collection
                     List<DocumentTemp> currentDocs = GetDocumentTemps();
@@ -167,7 +166,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         newTempDoc.FileExtension = System.IO.Path.GetExtension(sFilename).ToLower();
                         newTempDoc.DateUploaded = DateTime.UtcNow;
                         newTempDoc.FileSize = newDocPath.Length;
-                        newTempDoc.SelectedLocales = "SelectLanguage.Text";
+                        newTempDoc.SelectedLocales = "";
                         newTempDoc.InUseByOther = false;
                         newTempDoc.DisplayName = base.UserInfo.DisplayName;
                         newTempDoc.NumberOfDownloads = 0;

@@ -1,9 +1,10 @@
 using System.Collections.Generic;
-using System.Net;
+using System.Linq;
 using Xunit;
 
 namespace LanraVexNews.Tests
 {
+    // Jobs 1-8: open the editor, add, update, cancel and delete an article, its categories and tags.
     [Collection("site")]
     public class EditorPageTests
     {
@@ -14,18 +15,122 @@ namespace LanraVexNews.Tests
             this.site = site;
         }
 
-        [Fact]
-        public void HostPageServesTheEditorAndItsPostBack()
+        int AddArticle(string title, string button = "ctr1$btnAddNewArticle", IDictionary<string, string> more = null)
         {
-            var response = site.Get("/");
-            string page = Site.Body(response);
-            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-            Assert.Contains("id=\"ctr1_tbArticleTitle\"", page);
+            var fields = new Dictionary<string, string>
+            {
+                { "ctr1$tbArticleTitle", title },
+                { "ctr1$txtSummary$Text", "The summary" },
+                { "ctr1$tbTags", "alpha, beta" },
+                { "ctr1_tvCatAndSubCat_cs_0", "on" }
+            };
+            foreach (var field in more ?? new Dictionary<string, string>())
+                fields[field.Key] = field.Value;
+            site.Post(site.Get("/"), "__EVENTTARGET=" + button, fields);
+            return System.Convert.ToInt32(site.Scalar("SELECT MAX(ArticleID) FROM LanraVexNews_Articles WHERE Title = '" + title + "'"));
+        }
 
-            response = site.PostBack("/Default.aspx", page, new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Posted back" } });
-            page = Site.Body(response);
-            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-            Assert.Contains("value=\"Posted back\"", page);
+        [Fact]
+        public void NewArticleFormShowsItsLabelsCategoryTreeAndAddButtons()
+        {
+            var page = site.Get("/");
+            Assert.Contains("id=\"ctr1_tbArticleTitle\"", page.Html);
+            Assert.Contains("News", page.Text("ctr1_tvCatAndSubCat"));
+            Assert.Contains("ctr1$btnAddNewArticle", page.Html);
+            Assert.DoesNotContain("ctr1$btnUpdateArticle", page.Html);
+            Assert.DoesNotContain("You do not have permission", page.Html);
+        }
+
+        [Fact]
+        public void AddingStoresTheArticleWithItsCategoriesAndTagsAndOpensItForEditing()
+        {
+            site.Query("INSERT INTO LanraVexNews_Categories (PortalID, CategoryName, Position) SELECT 0, 'Sport', 2 WHERE NOT EXISTS (SELECT 1 FROM LanraVexNews_Categories WHERE CategoryName = 'Sport')");
+            var fields = new Dictionary<string, string>
+            {
+                { "ctr1$tbArticleTitle", "Two categories" },
+                { "ctr1$txtSummary$Text", "The summary" },
+                { "ctr1$tbTags", "alpha, beta" },
+                { "ctr1_tvCatAndSubCat_cs_0", "on" },
+                { "ctr1_tvCatAndSubCat_cs_1", "on" }
+            };
+            var added = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$btnAddNewArticle", fields);
+            long id = (long)site.Scalar("SELECT ArticleID FROM LanraVexNews_Articles WHERE Title = 'Two categories'");
+
+            Assert.EndsWith("articleid=" + id, added.Location);
+            Assert.Equal("The summary", site.Scalar("SELECT Summary FROM LanraVexNews_Articles WHERE ArticleID = " + id));
+            Assert.Equal(2L, site.Scalar("SELECT COUNT(*) FROM LanraVexNews_ArticleCategories WHERE ArticleID = " + id));
+            Assert.Equal("alpha,beta", site.Scalar("SELECT group_concat(t.Name) FROM LanraVexNews_TagsItems i JOIN LanraVexNews_Tags t ON t.TagID = i.TagID WHERE i.ArticleID = " + id + " ORDER BY t.Name"));
+        }
+
+        [Fact]
+        public void AddingWithoutCategoryOrWithABadPublishDateStoresNothing()
+        {
+            var page = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "No category" } });
+            Assert.Equal("Category not selected!", page.Text("ctr1_lblCategorySelectError"));
+
+            page = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Bad date" }, { "ctr1_tvCatAndSubCat_cs_0", "on" }, { "ctr1$tbPublishDate", "31.31.2020x" } });
+            Assert.Contains("The publish date is not a valid date.", page.Html);
+
+            Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM LanraVexNews_Articles WHERE Title IN ('No category', 'Bad date')"));
+        }
+
+        [Fact]
+        public void AddAndCloseLeavesToThePageAndAddAndViewOpensTheArticle()
+        {
+            var closed = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$btnAddAndClose", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Closed" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
+            Assert.Equal("/Default.aspx?tabid=1", closed.Location);
+
+            var viewed = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$btnAddAndView", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Viewed" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
+            long id = (long)site.Scalar("SELECT ArticleID FROM LanraVexNews_Articles WHERE Title = 'Viewed'");
+            Assert.Contains("ArticleID=" + id, viewed.Location);
+        }
+
+        [Fact]
+        public void AnOpenedArticleShowsItsValuesAndUpdateStoresTheNewTitle()
+        {
+            int id = AddArticle("Before update");
+            var page = site.Get("/Default.aspx?tabid=1&articleid=" + id);
+            Assert.Equal("Before update", page.Value("ctr1$tbArticleTitle"));
+            Assert.Equal("alpha, beta", page.Value("ctr1$tbTags"));
+            Assert.Contains("ctr1$btnUpdateArticle", page.Html);
+
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "After update" } });
+            Assert.Equal("After update", site.Scalar("SELECT Title FROM LanraVexNews_Articles WHERE ArticleID = " + id));
+        }
+
+        [Fact]
+        public void DeleteRemovesTheArticleAndCancelLeaves()
+        {
+            int id = AddArticle("To delete");
+            var page = site.Get("/Default.aspx?tabid=1&articleid=" + id);
+            var deleted = site.Post(page, "__EVENTTARGET=ctr1$lbDeleteArticle");
+            Assert.Equal(302, (int)deleted.Status);
+            Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM LanraVexNews_Articles WHERE ArticleID = " + id));
+
+            var cancelled = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$btnCancel");
+            Assert.Equal("/Default.aspx?tabid=1", cancelled.Location);
+        }
+
+        [Fact]
+        public void TheExistingTagsListShowsTheStoredTags()
+        {
+            AddArticle("Tagged");
+            var page = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$lbAllAddedTags");
+            Assert.Matches(new System.Text.RegularExpressions.Regex("ctr1_dlListOfExistingTags.*>alpha \\(\\d+\\)<.*>beta \\(\\d+\\)<", System.Text.RegularExpressions.RegexOptions.Singleline), page.Html);
+        }
+    }
+
+    public class PermissionTests
+    {
+        [Fact]
+        public void AUserWithoutPermissionGetsTheErrorPanel()
+        {
+            using (var site = new Site("user"))
+            {
+                var page = site.Get("/");
+                Assert.Contains("You do not have permission to add or edit this article.", page.Html);
+                Assert.DoesNotContain("ctr1$btnAddNewArticle", page.Html);
+            }
         }
     }
 }

@@ -25,8 +25,10 @@ namespace EvriRen.Modules.LanraVexNews
                 bool create = !File.Exists(file);
                 if (create)
                     Directory.CreateDirectory(Path.GetDirectoryName(file));
-                var connection = new SqliteConnection("Data Source=" + file + ";Version=3;Foreign Keys=True");
+                var connection = new SqliteConnection("Data Source=" + file + ";Version=3");
                 connection.Open();
+                using (var pragma = new SqliteCommand("PRAGMA foreign_keys = ON", connection))
+                    pragma.ExecuteNonQuery();
                 if (create)
                     using (var schema = new StreamReader(typeof(DataAccess).Assembly.GetManifestResourceStream("LanraVexNews.Schema.sql")))
                     using (var command = new SqliteCommand(schema.ReadToEnd(), connection))

@@ -378,7 +378,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 List<LinkTempRevision> listRevisions = JsonHelper.Deserialize<List<LinkTempRevision>>(RevisionLinks);
                 if (listRevisions == null)
                 {
-                    TransferOldRevisionLinks();
+                    UpdateArticleLinkDataRevision();
                     RevisionLinks = ArticleRevisionsController.SelectLinksRevisions(RevisionHistoryEntryID);
                     listRevisions = JsonHelper.Deserialize<List<LinkTempRevision>>(RevisionLinks);
                 }

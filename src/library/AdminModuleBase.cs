@@ -30,6 +30,12 @@ namespace EvriRen.Modules.LanraVexnews.Library
             return Localization.GetString(key, LocalResourceFile) ?? key;
         }
 
+        // the localized text of the module's numbered string
+        protected string _(int id)
+        {
+            return _(EvriRen.Modules.LanraVexNews.StringResources.StringTable.GetString(id));
+        }
+
         protected string GetFullName(UserInfo user)
         {
             return string.IsNullOrEmpty(user.DisplayName) ? (user.FirstName + " " + user.LastName).Trim() : user.DisplayName;

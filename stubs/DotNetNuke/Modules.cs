@@ -34,6 +34,7 @@ namespace DotNetNuke.Entities.Modules
         public int PortalId { get { return ModuleConfiguration.PortalID; } }
         public int TabId { get { return ModuleConfiguration.TabID; } }
         public int ModuleId { get { return ModuleConfiguration.ModuleID; } }
+        public bool IsEditable { get { return ModulePermissionController.CanEditModuleContent(ModuleConfiguration); } }
         public UserInfo UserInfo { get { return UserController.Instance.GetCurrentUserInfo(); } }
         public int UserId { get { return UserInfo.UserID; } }
         public PortalSettings PortalSettings { get { return PortalSettings.Current; } }

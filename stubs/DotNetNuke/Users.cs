@@ -1,8 +1,10 @@
 // Stand-in for DNN Platform's users and roles: a superuser, an administrator, an editor and a
-// registered user; the current user is named by web.config's appSetting dnn:CurrentUser.
+// registered user; the roles Administrators, Registered Users, Subscribers and Editors; the current
+// user is named by web.config's appSetting dnn:CurrentUser.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DotNetNuke.Entities.Users;
 
 namespace DotNetNuke.Entities.Users
 {
@@ -41,9 +43,45 @@ namespace DotNetNuke.Entities.Users
             return GetUserByName(0, Host.HostSettings.CurrentUser) ?? new UserInfo { UserID = -1, Username = "", DisplayName = "", Roles = new string[0] };
         }
 
+        public UserInfo GetUser(int portalId, int userId)
+        {
+            return Users.FirstOrDefault(u => u.UserID == userId);
+        }
+
         public static UserInfo GetUserByName(int portalId, string username)
         {
             return Users.FirstOrDefault(u => u.Username.Equals(username, StringComparison.OrdinalIgnoreCase));
+        }
+    }
+}
+
+namespace DotNetNuke.Security.Roles
+{
+    public class RoleInfo
+    {
+        public int RoleID { get; set; }
+        public string RoleName { get; set; }
+    }
+
+    public class RoleController
+    {
+        static readonly List<RoleInfo> Roles = new List<RoleInfo>
+        {
+            new RoleInfo { RoleID = 0, RoleName = "Administrators" },
+            new RoleInfo { RoleID = 1, RoleName = "Registered Users" },
+            new RoleInfo { RoleID = 2, RoleName = "Subscribers" },
+            new RoleInfo { RoleID = 3, RoleName = "Editors" },
+        };
+
+        public IList<RoleInfo> GetPortalRoles(int portalId)
+        {
+            return Roles.ToList();
+        }
+
+        // the users whose roles include it
+        public IList<UserInfo> GetUsersByRoleName(int portalId, string roleName)
+        {
+            return UserController.Users.Where(u => u.Roles.Contains(roleName, StringComparer.OrdinalIgnoreCase)).ToList();
         }
     }
 }

@@ -292,15 +292,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
         }
         
         private void DisableTriggeredFields(int parentID, int AID, int customFieldTypeID) {
-            DataRow[] childCustomfields = CategoryDataSet.Tables[0].Select(("CustomFieldsParentId = " 
-                            + (parentID + (" AND CustomFieldTemplateTypeId = 1 AND CustomFieldId IN (SELECT TriggeredCustomFieldID FROM CF_LastTriggerdByList WHERE TriggerdByCustomFieldID = " 
-                            + (parentID + ") "))))) ;
+            DataRow[] childCustomfields = CategoryDataSet.Tables[0].Select(("ParentIDs LIKE '%," 
+                            + (parentID + (",%' AND CustomFieldID <> " 
+                            + parentID)))) ;
             if (childCustomfields.Length > 0) {
                 foreach (DataRow cf in childCustomfields) {
                     switch (customFieldTypeID) {
                         case 20:
-                            DropDownList ddl = ((DropDownList)(phCustomFields.FindControl((AID + ("ddlCF" 
-                                            + (cf["CustomFieldId"].ToString() + "CFTypeDDL"))))));
+                            DropDownList ddl = ((DropDownList)(phCustomFields.FindControl((AID + ("_" 
+                                            + (cf["CustomFieldId"].ToString() + "_ddl"))))));
                             if ((ddl != null)) {
                                 DisableTriggeredFields(System.Convert.ToInt32(cf["CustomFieldId"]), AID, 20);
                                 if ((ddl.Items.FindByValue("-1") != null)) {
@@ -324,12 +324,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                             }
                             break;
                         case 23:
-                            CheckBoxList cbl = ((CheckBoxList)(phCustomFields.FindControl((AID + ("ddlCF" 
-                                            + (cf["CustomFieldId"].ToString() + "CL"))))));
+                            CheckBoxList cbl = ((CheckBoxList)(phCustomFields.FindControl((AID + ("_" 
+                                            + (cf["CustomFieldId"].ToString() + "_cbl"))))));
                             if ((cbl != null)) {
                                 DisableTriggeredFields(System.Convert.ToInt32(cf["CustomFieldId"]), AID, 23);
-                                HtmlGenericControl div_ch_ctrl = ((HtmlGenericControl)(phCustomFields.FindControl((AID + ("divCF" 
-                                                + (cf["CustomFieldId"].ToString() + ("p" 
+                                HtmlGenericControl div_ch_ctrl = ((HtmlGenericControl)(phCustomFields.FindControl((AID + ("_" 
+                                                + (cf["CustomFieldId"].ToString() + ("_cblrfv1_" 
                                                 + base.ModuleId))))))) ;
                                 if ((div_ch_ctrl != null)) {
                                     div_ch_ctrl.Style["display"] = "none";

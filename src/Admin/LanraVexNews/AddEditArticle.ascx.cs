@@ -18,9 +18,8 @@ using DotNetNuke.Services.Localization;
 using EvriRen.Modules.LanraVexnews.Library;
 
 using EvriRen.Modules.LanraVexNews;
-using EvriRen.Modules.LanraVexNews.SettingsController;
+using static EvriRen.Modules.LanraVexNews.SettingsController;
 using EvriRen.Modules.LanraVexNews.LinkManager;
-using EvriRen.Modules.LanraVexNews.Processing;
 
 namespace EvriRen.Modules.LanraVexNews.Administration
 {

@@ -690,7 +690,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         {
                                                             TEMP_LINK.ArticleID = aid;
 
-                                                            TEMP_LINK.ExistingArticleData = EXPR1 + tempArticle.Title + "," + tempArticle.TitleLink + "," + tempArticle.DetailType + "," + tempArticle.DetailTypeData + ")";
+                                                            TEMP_LINK.ExistingArticleData = "<Article Title=\"" + tempArticle.Title + "\" Link=\"" + tempArticle.TitleLink + "\" DetailType=\"" + tempArticle.DetailType + "\" DetailLink=\"" + tempArticle.DetailTypeData + "\"></Article>";
                                                         }
                                                         else
                                                         {

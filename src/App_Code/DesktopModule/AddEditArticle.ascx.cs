@@ -6,7 +6,7 @@ using DotNetNuke.Framework;
 using System.Web.UI.HtmlControls;
 using System.Security;
 using System.IO;
-using EvriRen.Modules.LanraVexNews.SettingsController;
+using static EvriRen.Modules.LanraVexNews.SettingsController;
 using DotNetNuke.Common;
 using DotNetNuke.Entities.Modules;
 using DotNetNuke.Framework.Providers;
@@ -148,7 +148,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected void ddlChameleonGalleryHeightType_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (ddlChameleonGalleryHeightType.SelectedValue == "Fixed Height")
+            if (ddlChameleonGalleryHeightType.SelectedValue == ((int)ChameleonController.HeightReference.FixedHeight).ToString())
             {
                 trChameleonResponsiveMainImageHeight.Visible = true;
                 rvtbxGalleryHeight.Enabled = true;

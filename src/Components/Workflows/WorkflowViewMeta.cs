@@ -3,7 +3,8 @@ using System;
 namespace EvriRen.Modules.LanraVexNews.Workflows
 {
     [Serializable]
-    public class WorkflowViewMeta
+    public class WorkflowViewMeta : Workflow
     {
+        public int NumberOfStates { get; set; }
     }
 }

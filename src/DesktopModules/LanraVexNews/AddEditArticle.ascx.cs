@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using DotNetNuke.Common;
 using DotNetNuke.Common.Utilities;
 using DotNetNuke.Entities.Content.Taxonomy;
-using EvriRen.Modules.LanraVexNews.Modules;
 using System.Collections.Generic;
 using DotNetNuke.UI.UserControls;
 using System.Text;

@@ -20,7 +20,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 	public partial class AddEditArticle : AdminModuleBase
 	{
 		#region Event Handlers
-		private ArticleSaveResult SaveEditArticle() {
+		private ArticleSaveResult Validate() {
 			ArticleSaveResult editArticleTransferClass = new ArticleSaveResult();
 
 			lblPubDateError.Visible = false;
@@ -306,12 +306,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 				return editArticleTransferClass;
 			}
 
-			if (!validateInputForRTEVersion())
+			if (!validateInputForRTEVersion() || !CheckIfCostsCorrect())
 			{
 				return editArticleTransferClass;
 			}
 
-			if (newsSettings.TextEditorType == TextEditorType.Basic)
+			if (newsSettings.TextEditorType == TextEditorType.PlainText)
 			{
 				if (newsSettings.TextEditorMaxChar > 0)
 				{
@@ -373,7 +373,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 				if (GetPermissions2().ArticleGallery || GetPermissions2().ShowSharedGallery || GetPermissions2().ShowCustomGallery)
 				{
-					IntegratedGalleries = ViewState["GalleryList"] as List<ArticleIntegratedGallery>;
+					IntegratedGalleries = ViewState["IncGalleryList"] as List<ArticleIntegratedGallery>;
 					if (IntegratedGalleries == null) {
 						IntegratedGalleries = new List<ArticleIntegratedGallery>();
 					}
@@ -1315,7 +1315,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 										atLeastOneRoleIsValid = false;
 										Documents.DocumentController.InsertDocumentRolePermission(Document.DocumentID, RID);
 									}
-									else if (item == "Unauthenticated Users")
+									else if (item == "regusersOnly")
 									{
 										atLeastOneRoleIsValid = false;
 										Documents.DocumentController.InsertDocumentRolePermission(Document.DocumentID, null);
@@ -1576,7 +1576,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 								SetPendingCategories(GetCheckedCategories());
 								foreach (TreeNode node in tvCatAndSubCat.Nodes)
 								{
-									CreateCategoriesRecursive(node, art.ArticleID);
+									AddCheckedCategoriesAndClearPending(node, art.ArticleID);
 								}
 
 								if (GetPendingCategories().Count > 0)
@@ -1679,7 +1679,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 									{
 										#region Gravity Galleria
 
-										case "1":
+										case "Gravity Gallery":
 											GravityGallerySettings gSettings = new GravityGallerySettings();
 											gSettings.PortalID = PortalId;
 											gSettings.ModuleID = null;
@@ -1742,7 +1742,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 										#region Chameleon Galleria
 
-										case "2":
+										case "Chameleon Slider":
 											try
 											{
 												ChameleonController cController = new ChameleonController();
@@ -1852,7 +1852,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 										#region LightBox Galleria
 
-										case "3":
+										case "Lightbox Gallery":
 											try
 											{
 												LightboxController lController = new LightboxController();
@@ -1889,7 +1889,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 												lSettings.ShowLightBoxTitle = cbGIDisplayItemTitleLightBox.Checked;
 												lSettings.ShowLightBoxDescription = cbGIDisplayItemDescriptionLightBox.Checked;
 
-												lSettings.Responsive = rblFixedResponsiveLayoutTypeSelect.SelectedValue == "0" ? false : true;
+												lSettings.Responsive = rblFixedResponsiveLayoutTypeSelect.SelectedValue == "FixedWidth" ? false : true;
 
 												lSettings.ThumbnailResizeMethod = (LightboxResizeMethods)Enum.Parse(typeof(LightboxResizeMethods), rblLightboxGalleryResizeMethod.SelectedValue);
 												lSettings.GalleryLightbox = (GalleryLightboxType)Enum.Parse(typeof(GalleryLightboxType), rblGalleryLightbox.SelectedValue);
@@ -1933,7 +1933,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 										#region Audio Galleria
 
-										case "4":
+										case "LanraVex AudioGallery":
 											try
 											{
 												AudioGalleryController aController = new AudioGalleryController();
@@ -1982,7 +1982,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 										#region Video Galleria
 
-										case "5":
+										case "LanraVex VideoGallery":
 											try
 											{
 												VideoGalleryController vController = new VideoGalleryController();
@@ -2101,7 +2101,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 							{
 								if (cbIsArticleEvent.Checked)
 								{
-									Events.EventEditInformation eventEditInformation = Events.EventsDataDB.GetEventEditInformation(art.ArticleID);
+									Events.EventEditInformation eventEditInformation = EvriRen.Modules.LanraVexNews.Events.EventsDataDB.GetEventEditInformation(art.ArticleID);
 									if (eventEditInformation == null || cbRecurringEvent.Checked == false || cbReccuringInEditMode.Checked == false || ((eventEditInformation.ReccuringInEditMode == false && cbRecurringEvent.Checked == true && cbReccuringInEditMode.Checked == true) || eventEditInformation.IsRecurring == false || eventEditInformation.HasRegistratedUsers == false))
 									{
 										CurrentArticleEvent = new Events.ArticleEvent();
@@ -2346,23 +2346,23 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 											}
 										}
 
-										Events.EventsDataDB.InsertUpdateEventToArticle(CurrentArticleEvent, PortalSettings, SelectedGalleryId);
+										EvriRen.Modules.LanraVexNews.Events.EventsDataDB.InsertUpdateEventToArticle(CurrentArticleEvent, PortalSettings, SelectedGalleryId);
 									}
 
 									if (GetPermissions2().EnabledEventRegistration)
 									{
 										if (!cbRegistrationOnEvent.Checked)
 										{
-											Events.EventsDataDB.DeleteArticleEventRegistrationUserItems(result);
+											EvriRen.Modules.LanraVexNews.Events.EventsDataDB.DeleteArticleEventRegistrationUserItems(result);
 
-											Events.EventsDataDB.DeleteArticleEventRegistrationData(result);
+											EvriRen.Modules.LanraVexNews.Events.EventsDataDB.DeleteArticleEventRegistrationData(result);
 										}
 										else
 										{
 											CurrentArticleEvent = new Events.ArticleEvent();
 											CurrentArticleEvent.ArticleID = art.ArticleID;
 											ApplyEventRegistrationSettings(CurrentArticleEvent);
-											Events.EventsDataDB.UpdateEventRegistrationData(CurrentArticleEvent);
+											EvriRen.Modules.LanraVexNews.Events.EventsDataDB.UpdateEventRegistrationData(CurrentArticleEvent);
 											CurrentArticleEvent.PaymentEnabled = false;
 											CurrentArticleEvent.AttendeesDiscount = null;
 
@@ -2387,7 +2387,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 															try
 															{
 																decimal checkDecimalValue;
-																List<Events.EventPaymentCost> savedOptions = Events.EventsDataDB.GetEventPaymentCosts(art.ArticleID);
+																List<Events.EventPaymentCost> savedOptions = EvriRen.Modules.LanraVexNews.Events.EventsDataDB.GetEventPaymentCosts(art.ArticleID);
 																List<int> currentOptionsIds = new List<int>();
 																System.Xml.Linq.XElement attendeePaymentOptions = System.Xml.Linq.XElement.Parse(hfCostPerAttendee.Value);
 																var rowElements = attendeePaymentOptions.Elements("row").Where(r => !String.IsNullOrEmpty(r.Element("cost").Value.Trim()) && !String.IsNullOrEmpty(r.Element("option").Value.Trim()));
@@ -2413,7 +2413,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 																			value.Value = Math.Round(checkDecimalValue, 2, MidpointRounding.AwayFromZero);
 																			value.Name = row.Element("option").Value.Trim();
 																			value.Position = position;
-																			tempValue = Events.EventsDataDB.InsertUpdateEventPaymentCost(art.ArticleID, value);
+																			tempValue = EvriRen.Modules.LanraVexNews.Events.EventsDataDB.InsertUpdateEventPaymentCost(art.ArticleID, value);
 																			position++;
 																		}
 																	}
@@ -2421,7 +2421,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 																	{
 																		if (!currentOptionsIds.Contains(item.Id))
 																		{
-																			Events.EventsDataDB.DeleteEventPaymentCosts(item.Id, art.ArticleID);
+																			EvriRen.Modules.LanraVexNews.Events.EventsDataDB.DeleteEventPaymentCosts(item.Id, art.ArticleID);
 																		}
 																	}
 																}
@@ -2478,7 +2478,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 														}
 													}
 												}
-												Events.EventsDataDB.UpdateEventPaymentData(CurrentArticleEvent);
+												EvriRen.Modules.LanraVexNews.Events.EventsDataDB.UpdateEventPaymentData(CurrentArticleEvent);
 											}
 										}
 									}
@@ -2486,7 +2486,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 								}
 								else
 								{
-									Events.EventsDataDB.DeleteArticleEvent(art.ArticleID);
+									EvriRen.Modules.LanraVexNews.Events.EventsDataDB.DeleteArticleEvent(art.ArticleID);
 								}
 							}
 						}

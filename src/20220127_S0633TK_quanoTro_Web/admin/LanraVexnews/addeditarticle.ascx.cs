@@ -5,12 +5,11 @@ using System.Data.SqlTypes;
 #endregion
 #region DotNetNuke
 using DotNetNuke.Entities.Modules;
-using EvriRen.Modules.LanraVexNews.SettingsController;
+using static EvriRen.Modules.LanraVexNews.SettingsController;
 using EvriRen.Modules.LanraVexnews.Library;
 using EvriRen.Modules.LanraVexNews.CommonHelper;
 using System.Web.UI;
 using DotNetNuke.Entities.Users;
-using EvriRen.Modules.LanraVexNews.Entities;
 using EvriRen.Modules.LanraVexnews.FrameworkHelpers;
 using EvriRen.Modules.LanraVexNews.Events;
 using System.Web.UI.WebControls;
@@ -19,15 +18,12 @@ using DotNetNuke.Services.FileSystem;
 using DotNetNuke.Common.Utilities;
 using DotNetNuke.Services.Localization;
 using System.Web;
-using EvriRen.Modules.LanraVexnews.FrameworkHelpers.MVCWrappers;
-using EvriRen.Modules.LanraVexNews.CacheManager;
 using DotNetNuke.Entities.Host;
 using DotNetNuke.Services.Exceptions;
 using Facebook;
 using Newtonsoft.Json;
 using DotNetNuke.Common;
 using TweetSharp;
-using EvriRen.Modules.LanraVexnews.Entities.PocoEntities;
 using System.Linq;
 #endregion
 #endregion
@@ -137,14 +133,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         InsertRecurringEvent();
                         break;
 
-                    case "SAVE":
+                    case "UpdateRecuringEvent":
                         UpdateRecurringEventDates();
                         break;
 
                     case "SAVEANDCLOSE":
-                    case "SAVERECURRINGANDCLOSE":
+                    case "UpdatePaymentRecuringEvent":
                         {
-                            if (UpdateRecurringPayment(hfRecurringDateCostMatrix, lblSaveRecuringEventInfo))
+                            if (DateMatrixCostRestrictionIsCorrect(hfRecurringDateCostMatrix, lblSaveRecuringEventInfo))
                             {
                                 if (string.IsNullOrEmpty(hfRecurringDateCostMatrix.Value))
                                 {
@@ -512,7 +508,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected void rblMonthlyRecurringEventType_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (rblMonthlyRecurringEventType.SelectedValue == PortalInitialCore.cDefaultValues.pListItemDefaultValue)
+            if (rblMonthlyRecurringEventType.SelectedValue == "0")
             {
                 pnlRepeatedOn.Visible = true;
                 pnlRepeatedOnDay.Visible = false;
@@ -526,7 +522,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected void rblYearlyRecurringEventType_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (rblYearlyRecurringEventType.SelectedValue == PortalInitialCore.cDefaultValues.pListItemDefaultValue)
+            if (rblYearlyRecurringEventType.SelectedValue == "0")
             {
                 pnlYearlyRecurringEventSimple.Visible = true;
                 pnlYearlyRecurringEventComplex.Visible = false;
@@ -543,11 +539,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             pnlRecurringEndsAfterOcurrences.Visible = false;
             pnlRecurringEndByDate.Visible = false;
 
-            if (rblRecurringEndType.SelectedValue == "ByOccurrences")
+            if (rblRecurringEndType.SelectedValue == "1")
             {
                 pnlRecurringEndsAfterOcurrences.Visible = true;
             }
-            else if (rblRecurringEndType.SelectedValue == "ByDate")
+            else if (rblRecurringEndType.SelectedValue == "2")
             {
                 pnlRecurringEndByDate.Visible = true;
             }

@@ -10,34 +10,21 @@ using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
 using System.Collections.Generic;
 using EvriRen.Modules.LanraVexnews.Library;
-using EvriRen.WebControls;
-using EvriRen.Modules.LanraVexNews.Content;
 using System.Globalization;
 using DotNetNuke.Services.Exceptions;
 using EvriRen.Modules.LanraVexnews;
 using DotNetNuke.Entities.Modules;
 using System.Web.Script.Serialization;
-using EvriRen.Modules.LanraVexnews.Content.RecurrenceView;
 using EvriRen.Modules.LanraVexNews.CommonHelper;
-using EvriRen.Modules.LanraVexNews.Content.POCO;
 using System.Web.Security.AntiXss;
 using System.Linq.Expressions;
-using EvriRen.Modules.LanraVexNews.DataLayer;
 
-using EvriRen.Modules.LanraVexNews.ArticlesContent;
-using EvriRen.Modules.LanraVexNews.HFCaching;
-using EvriRen.Modules.LanraVexNews.Settings;
 using EvriRen.Modules.LanraVexNews.ArticleRevisions;
-using EvriRen.Modules.LanraVexNews.Notification;
 using DotNetNuke.Entities.Controllers;
 using DotNetNuke.Entities.Tabs;
-using EvriRen.Modules.LanraVexNews.UsersGroupProfile;
 
 using DotNetNuke.Entities.Users;
-using EvriRen.Modules.LanraVexNews.DataLayer.LanraVexNewsDB;
-using EvriRen.Modules.LanraVexNews.SubscriptionEmails;
 using DotNetNuke.Services.Social.Notifications;
-using EvriRen.Modules.LanraVexNews.TimeLine;
 using EvriRen.Modules.LanraVexNews.CustomFields;
 
 namespace EvriRen.Modules.LanraVexNews.Administration
@@ -84,7 +71,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             bool useRevisionValues = IS_ARTICLE_REVISION && revisionData != null && revisionData.CustomFieldRevisionValueList != null && revisionData.CustomFieldRevisionValueList.Count > 0;
             List<CustomFieldRevisionValue> revisionValues = useRevisionValues ? revisionData.CustomFieldRevisionValueList : null;
 
-            Func<int, string> resource = StringResources.StringTable.xXDMn7CSDv;
+            Func<int, string> resource = StringResources.StringTable.GetString;
             string idSeparator = resource(1342);
             string fieldIdColumn = resource(1348);
             string controlTypeColumn = resource(1604);
@@ -139,10 +126,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 Literal label = new Literal();
                 label.ID = idPrefix + resource(2546);
                 ArticleGalleryItem item = new ArticleGalleryItem();
-                item.OkuMikTBbV(label.ID);
-                item.RBYMuAtkxy(HttpUtility.HtmlEncode(row.field[resource(2568)].ToString()));
+                item.LID = label.ID;
+                item.CFD_Name = HttpUtility.HtmlEncode(row.field[resource(2568)].ToString());
                 item.Text = HttpUtility.HtmlEncode(row.field[titleColumn].ToString());
-                item.QagMeEWA5X((CFControlType)Convert.ToInt32(row.field[controlTypeColumn]));
+                item.CFControlType = (CFControlType)Convert.ToInt32(row.field[controlTypeColumn]);
                 labelCell.Controls.Add(label);
                 tableRow.Cells.Add(labelCell);
 
@@ -165,7 +152,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             }
                             textBox.MaxLength = 4000;
                             textBox.ID = idPrefix + textBoxSuffix;
-                            item.UsLMEmksMt(idPrefix + textBoxSuffix);
+                            item.BID = idPrefix + textBoxSuffix;
                             if (!IsPostBack)
                             {
                                 if (loadSavedValues)
@@ -215,7 +202,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         {
                             DotNetNuke.UI.WebControls.DNNRichTextEditControl richText = new DotNetNuke.UI.WebControls.DNNRichTextEditControl();
                             richText.ID = idPrefix + resource(1656);
-                            item.UsLMEmksMt(idPrefix + resource(1656));
+                            item.BID = idPrefix + resource(1656);
                             richText.CssClass = resource(2858);
                             string defaultRichTextColumn = resource(2882);
                             if (!IsPostBack)
@@ -255,7 +242,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         {
                             TextBox numberBox = new TextBox();
                             numberBox.ID = idPrefix + textBoxSuffix;
-                            item.UsLMEmksMt(idPrefix + textBoxSuffix);
+                            item.BID = idPrefix + textBoxSuffix;
                             string defaultIntegerColumn = resource(2908);
                             if (!IsPostBack)
                             {
@@ -317,7 +304,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         {
                             TextBox decimalBox = new TextBox();
                             decimalBox.ID = idPrefix + textBoxSuffix;
-                            item.UsLMEmksMt(idPrefix + textBoxSuffix);
+                            item.BID = idPrefix + textBoxSuffix;
                             if (!IsPostBack)
                             {
                                 decimal value = 0m;
@@ -382,7 +369,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         {
                             TextBox currencyBox = new TextBox();
                             currencyBox.ID = idPrefix + textBoxSuffix;
-                            item.UsLMEmksMt(idPrefix + textBoxSuffix);
+                            item.BID = idPrefix + textBoxSuffix;
                             string currencyFormat = resource(3138);
                             if (!IsPostBack)
                             {
@@ -450,7 +437,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         {
                             TextBox emailBox = new TextBox();
                             emailBox.ID = idPrefix + textBoxSuffix;
-                            item.UsLMEmksMt(idPrefix + textBoxSuffix);
+                            item.BID = idPrefix + textBoxSuffix;
                             if (!IsPostBack)
                             {
                                 if (loadSavedValues)
@@ -510,7 +497,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         {
                             TextBox urlBox = new TextBox();
                             urlBox.ID = idPrefix + textBoxSuffix;
-                            item.UsLMEmksMt(idPrefix + textBoxSuffix);
+                            item.BID = idPrefix + textBoxSuffix;
                             if (!IsPostBack)
                             {
                                 if (loadSavedValues)
@@ -609,7 +596,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         {
                             TextBox dateBox = new TextBox();
                             dateBox.ID = idPrefix + resource(2076);
-                            item.UsLMEmksMt(idPrefix + resource(2076));
+                            item.BID = idPrefix + resource(2076);
                             DateTime? localDate = null;
                             if (!IsPostBack)
                             {
@@ -713,7 +700,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         {
                             CheckBox checkBox = new CheckBox();
                             checkBox.ID = idPrefix + resource(2184);
-                            item.UsLMEmksMt(idPrefix + resource(2184));
+                            item.BID = idPrefix + resource(2184);
                             string defaultCheckedColumn = resource(4278);
                             if (!IsPostBack)
                             {
@@ -755,7 +742,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             childContext.ci = templateContext;
                             DropDownList dropDown = new DropDownList();
                             dropDown.ID = idPrefix + resource(1378);
-                            item.UsLMEmksMt(idPrefix + resource(1378));
+                            item.BID = idPrefix + resource(1378);
                             dropDown.Items.Add(new ListItem(Convert.ToBoolean(row.field[titleAsEmptyItemColumn]) ? row.field[titleColumn].ToString() : emptyItemText, emptyItemValue));
                             if (Convert.ToBoolean(row.field[isParentColumn]))
                             {
@@ -1162,7 +1149,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         {
                             RadioButtonList radioList = new RadioButtonList();
                             radioList.ID = idPrefix + resource(2204);
-                            item.UsLMEmksMt(idPrefix + resource(2204));
+                            item.BID = idPrefix + resource(2204);
                             radioList.RepeatDirection = RepeatDirection.Horizontal;
                             radioList.RepeatLayout = RepeatLayout.Table;
                             radioList.RepeatColumns = 2;
@@ -1225,7 +1212,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             {
                                 ListBox listBox = new ListBox();
                                 listBox.ID = idPrefix + resource(4588);
-                                item.UsLMEmksMt(idPrefix + resource(4588));
+                                item.BID = idPrefix + resource(4588);
                                 listBox.SelectionMode = ListSelectionMode.Single;
                                 foreach (CFMultiElementInfo element in elements)
                                 {
@@ -1251,7 +1238,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             bool hasItems = false;
                             CheckBoxList checkBoxList = new CheckBoxList();
                             checkBoxList.ID = idPrefix + resource(1408);
-                            item.UsLMEmksMt(idPrefix + resource(1408));
+                            item.BID = idPrefix + resource(1408);
                             checkBoxList.RepeatDirection = RepeatDirection.Horizontal;
                             checkBoxList.RepeatLayout = RepeatLayout.Table;
                             checkBoxList.RepeatColumns = 2;
@@ -1433,7 +1420,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             elements.RemoveAll(parentIdContext.ec);
                                                         }
                                                     }
-                                                    if (elements.Any(Ox492L81vJ))
+                                                    if (elements.Any(HasParentElement))
                                                     {
                                                         int index = 0;
                                                         foreach (CFMultiElementInfo element in elements)
@@ -1703,7 +1690,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             string uploadPanelId = idPrefix + resource(4760);
                             FileUpload fileUpload = new FileUpload();
                             fileUpload.ID = idPrefix + resource(2282);
-                            item.UsLMEmksMt(idPrefix + resource(2282));
+                            item.BID = idPrefix + resource(2282);
                             string filePanelId = idPrefix + resource(4776);
                             Panel uploadPanel = new Panel();
                             uploadPanel.ID = uploadPanelId;
@@ -1783,8 +1770,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             changeButton.Value = resource(4864);
                             filePanel.Controls.Add(changeButton);
                             ArticleLinkItem linkItem = new ArticleLinkItem();
-                            linkItem.JmvMBGNb7E = fieldId;
-                            linkItem.dHsMrYHB2H = idPrefix;
+                            linkItem.CustomFieldId = fieldId;
+                            linkItem.IdWithoutIndex = idPrefix;
                             ArticleLinkItems.Add(linkItem);
                             valueCell.Controls.Add(filePanel);
                             break;

@@ -25,7 +25,7 @@ using TweetSharp;
 
 using EvriRen.Modules.LanraVexnews.Library;
 using EvriRen.Modules.LanraVexNews.CommonHelper;
-using EvriRen.Modules.LanraVexNews.SettingsController;
+using static EvriRen.Modules.LanraVexNews.SettingsController;
 using EvriRen.Modules.LanraVexNews.CustomFields;
 
 namespace EvriRen.Modules.LanraVexNews.Administration
@@ -220,7 +220,7 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                             {
                               if (CFParentHidden.CustomFieldTypeID == 20)
                               {
-                                DropDownList ddlSelect = (DropDownList)phCustomFields.FindControl(CurrentPageIndex + "_customField_" + CFParentHidden.CustomFieldID + "_dropdownList");
+                                DropDownList ddlSelect = (DropDownList)phCustomFields.FindControl(CurrentPageIndex + "_" + CFParentHidden.CustomFieldID + "_ddl");
                                 if (ddlSelect != null)
                                 {
                                     hfParenSelectedValue.Value += ddlSelect.ClientID + "|" + CFParentHidden.SelectedValue + ";";
@@ -228,7 +228,7 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                               }
                               else if (CFParentHidden.CustomFieldTypeID == 23)
                               {
-                                CheckBoxList cblSelect = (CheckBoxList)phCustomFields.FindControl(CurrentPageIndex + "_customField_" + CFParentHidden.CustomFieldID + "_checkboxList");
+                                CheckBoxList cblSelect = (CheckBoxList)phCustomFields.FindControl(CurrentPageIndex + "_" + CFParentHidden.CustomFieldID + "_cbl");
                                 if (cblSelect != null)
                                 {
                                   string[] SelectedValues = CFParentHidden.SelectedValues.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
@@ -248,15 +248,15 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                     {
                       if(LastTriggerdByList.CustomFieldTypeID == 20)
                       {
-                        string thisActiveTrigger = CurrentPageIndex + "_customField_" + LastTriggerdByList.TriggeredCustomFieldID + "_"
+                        string thisActiveTrigger = CurrentPageIndex + "_" + LastTriggerdByList.TriggeredCustomFieldID + "_"
                             + "_" + LastTriggerdByList.TriggerdByCustomFieldID + "|" + LastTriggerdByList.TriggerdBySelectedValue + ";";
 
                         if (!hfCFLastTriggerdByList.Value.Contains(thisActiveTrigger))
                         {
-                          if (hfCFLastTriggerdByList.Value.Contains(CurrentPageIndex + "_customField_" + LastTriggerdByList.TriggeredCustomFieldID + "__"))
+                          if (hfCFLastTriggerdByList.Value.Contains(CurrentPageIndex + "_" + LastTriggerdByList.TriggeredCustomFieldID + "__"))
                           {
                             //remove old value from the hidden field and continue with upserting the hidden field for the new active selection
-                            int index = hfCFLastTriggerdByList.Value.IndexOf(CurrentPageIndex + "_customField_" + LastTriggerdByList.TriggeredCustomFieldID + "__");
+                            int index = hfCFLastTriggerdByList.Value.IndexOf(CurrentPageIndex + "_" + LastTriggerdByList.TriggeredCustomFieldID + "__");
                             string first = hfCFLastTriggerdByList.Value.Substring(0, index);
                             string last = hfCFLastTriggerdByList.Value.Substring(hfCFLastTriggerdByList.Value.IndexOf(";", index) + 1);
                             hfCFLastTriggerdByList.Value = first + last;
@@ -267,7 +267,7 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                       }
                       else if(LastTriggerdByList.CustomFieldTypeID == 23)
                       {
-                        string thisActiveTrigger = CurrentPageIndex + "_customField_" + LastTriggerdByList.TriggeredCustomFieldID + "_"
+                        string thisActiveTrigger = CurrentPageIndex + "_" + LastTriggerdByList.TriggeredCustomFieldID + "_"
                                 + "_" + LastTriggerdByList.TriggerdByCustomFieldID + "|" + LastTriggerdByList.TriggerdBySelectedValues + ";";
 
                         if (!hfCFLastTriggerdByList.Value.Contains(thisActiveTrigger))
@@ -279,9 +279,9 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                     }
                   }
 
-                    if (scriptRequieringDependentCFs.Count > 0)
+                    if (DynamicControls.Count > 0)
                     {
-                        foreach (Control C in scriptRequieringDependentCFs)
+                        foreach (Control C in DynamicControls)
                         {
                           ScriptManager.RegisterStartupScript(C, C.GetType(), C.ClientID, "ddlParentDependentCFrequest_Fired();build_ddlParentDependentCFrequest('"
                             + C.ClientID + "');", true);
@@ -290,9 +290,9 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                 }
                 else
                 {
-                    if (scriptRequieringDependentCFs.Count > 0)
+                    if (DynamicControls.Count > 0)
                     {
-                        foreach (Control C in scriptRequieringDependentCFs)
+                        foreach (Control C in DynamicControls)
                         {
                           ScriptManager.RegisterStartupScript(C, C.GetType(), C.ClientID, "ddlParentDependentCFrequest_Fired();build_ddlParentDependentCFrequest('" + C.ClientID + "');", true);
 
@@ -424,13 +424,13 @@ $(function () {
 
                 if (ArticleGalleryItems.Count > 0)
                 {
-                    CreateControlsWithin(phCustomFields, ArticleGalleryItems);
+                    BuildCustomFieldControls(phCustomFields, ArticleGalleryItems);
                 }
 
 
                 if (SharedGalleryItems.Count > 0)
                 {
-                    CreateControlsWithin(phCustomFieldsLocalization, SharedGalleryItems);
+                    BuildCustomFieldControls(phCustomFieldsLocalization, SharedGalleryItems);
                 }
 
 
@@ -439,7 +439,7 @@ $(function () {
                     foreach (string UploadTriggerid in TagNames)
                     {
                         HtmlInputButton HIB = (HtmlInputButton)phCustomFields.FindControl(UploadTriggerid + "_BTN");
-                        FileUpload FU = (FileUpload)phCustomFields.FindControl(UploadTriggerid + "_FU");
+                        FileUpload FU = (FileUpload)phCustomFields.FindControl(UploadTriggerid + "ctlUpload");
                         if (HIB != null && FU != null)
                         {
                             HIB.Attributes.Add("onclick", "javascript: var $fu = $('#" + FU.ClientID + "'); $fu.click(); return false;");
@@ -448,9 +448,9 @@ $(function () {
                 }
 
 
-                if (CFImageUploadIds.Count > 0)
+                if (ArticleLinkItems.Count > 0)
                 {
-                    foreach (ArticleLinkItem CFimage in CFImageUploadIds)
+                    foreach (ArticleLinkItem CFimage in ArticleLinkItems)
                     {
                         HtmlInputButton HIBUPLOAD = (HtmlInputButton)phCustomFields.FindControl(CFimage.IdWithoutIndex + "_BTNUPLOAD");
                         HtmlInputButton HIBBROWSELIBRARY = (HtmlInputButton)phCustomFields.FindControl(CFimage.IdWithoutIndex + "_BTNLIBRARY");

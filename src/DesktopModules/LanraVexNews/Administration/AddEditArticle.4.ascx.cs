@@ -186,7 +186,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     case EvriRen.Modules.LanraVexNews.LinkType.Normal:
                     case EvriRen.Modules.LanraVexNews.LinkType.Link:
-                        TextBox txtLinkedUrl = (TextBox)e.Row.FindControl("txtLinkedUrl");
+                        TextBox txtLinkedUrl = (TextBox)e.Row.FindControl("txtType1");
                         if (txtLinkedUrl != null)
                         {
                             txtLinkedUrl.Visible = true;
@@ -194,7 +194,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         break;
 
                     case EvriRen.Modules.LanraVexNews.LinkType.WebsiteTab:
-                        UrlControl urlWebsiteTabControl = (UrlControl)e.Row.FindControl("urlWebsiteTabControl");
+                        UrlControl urlWebsiteTabControl = (UrlControl)e.Row.FindControl("ufLinksURLType2");
                         if (urlWebsiteTabControl != null)
                         {
                             urlWebsiteTabControl.Visible = true;
@@ -207,7 +207,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         break;
 
                     case EvriRen.Modules.LanraVexNews.LinkType.DocLink:
-                        TextBox txtLinkedDocUrl = (TextBox)e.Row.FindControl("txtLinkedUrl");
+                        TextBox txtLinkedDocUrl = (TextBox)e.Row.FindControl("txtType1");
                         if (txtLinkedDocUrl != null)
                         {
                             txtLinkedDocUrl.Visible = true;
@@ -216,10 +216,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
                 if (LocalizationEnabled)
                 {
-                    ListBox ddlLanguages = (ListBox)e.Row.FindControl("ddlLanguages");
+                    ListBox ddlLanguages = (ListBox)e.Row.FindControl("ListLinkLocales");
                     if (ddlLanguages != null)
                     {
-                        ddlLanguages.Items.Add(new ListItem(_("All Languages"), "~All~"));
+                        ddlLanguages.Items.Add(new ListItem(_("All Languages"), GLOBAL));
                         foreach (Locale lang in Localization.GetLocales(this.PortalId).Values)
                         {
                             if (PortalSettings.DefaultLanguage != lang.Code)
@@ -252,7 +252,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
 
                 }
-                DropDownList ddlWindowTarget = (DropDownList)e.Row.FindControl("ddlWindowTarget");
+                DropDownList ddlWindowTarget = (DropDownList)e.Row.FindControl("ddlLinkTarget");
                 if (ddlWindowTarget != null)
                 {
                     if (ddlWindowTarget.Items.FindByValue(t.Target.ToString()) != null)
@@ -260,12 +260,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         ddlWindowTarget.SelectedValue = t.Target.ToString();
                     }
                 }
-                TextBox txtLinkTitle = (TextBox)e.Row.FindControl("txtLinkTitle");
+                TextBox txtLinkTitle = (TextBox)e.Row.FindControl("txtTitle");
                 if (txtLinkTitle != null)
                 {
                     txtLinkTitle.Text = HttpUtility.HtmlDecode(t.Title);
                 }
-                TextBox txtLinkDescription = (TextBox)e.Row.FindControl("txtLinkDescription");
+                TextBox txtLinkDescription = (TextBox)e.Row.FindControl("txtDescription");
                 if (txtLinkDescription != null)
                 {
                     txtLinkDescription.Text = HttpUtility.HtmlDecode(t.Description);
@@ -402,7 +402,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             pnlEventCostByBooking.Visible = false;
             pnlEventCostByAttendee.Visible = false;
             pnlEventCostByDateRestriction.Visible = false;
-            if (rblEventPaymentType.SelectedValue == "0")
+            if (rblEventPaymentType.SelectedValue == "1")
             {
                 pnlEventCostByAttendee.Visible = true;
             }

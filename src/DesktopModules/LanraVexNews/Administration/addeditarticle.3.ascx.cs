@@ -21,7 +21,7 @@ using System.Data.SqlTypes;
 using DotNetNuke.Services.Localization;
 using DotNetNuke.Entities.Users;
 using EvriRen.Modules.LanraVexnews.Library;
-using EvriRen.Modules.LanraVexNews.SettingsController;
+using static EvriRen.Modules.LanraVexNews.SettingsController;
 using EvriRen.Modules.LanraVexNews.Common.Settings;
 using EvriRen.Modules.LanraVexNews.CommonHelper;
 using EvriRen.Modules.LanraVexNews.Authors;
@@ -155,7 +155,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     lblEventDateError.Visible = true;
                                     lblEventDateError.Text = _("You have to choose at least one day for weekly event repetition.");
                                 }
-                                if (rblRecurringEndType.SelectedValue == "1651_Series_Ends_By") //  - recurring event until true
+                                if (rblRecurringEndType.SelectedValue == "2") //  - recurring event until true
                                 {
                                     DateTime recurringEndByDate = new DateTime();
                                     if (!DateTime.TryParse(tbxRecurringEndByDate.Text, out recurringEndByDate) || !(recurringEndByDate <= SqlDateTime.MaxValue && recurringEndByDate >= SqlDateTime.MinValue) || (recurringEndByDate <= startDateTemp))
@@ -666,7 +666,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     if (this.hfDetailsArticlePictureID.Value != "-1")
                                                         int.TryParse(this.hfDetailsArticlePictureID.Value, out MainImageID);
                                                     GalleryMedia gm = GalleryDataAccess.LoadSingleMediaWithInfo(MainImageID, ""); //  media type, embed id
-                                                    if (gm.MediaType == "Image")
+                                                    if (gm.MediaType == "image")
                                                     {
                                                         detailsFile = "Image";
                                                         detailsFolder = gm.FileName;
@@ -703,7 +703,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         detailsFolder = detailsFolder.Substring(0, detailsFolder.IndexOf("&amp;")); // cut it out
                                                     if (rblSelectMainImageEmbedType.SelectedValue == "Video")
                                                     {
-                                                        if (gm.MediaType == "Image")
+                                                        if (gm.MediaType == "image")
                                                             detailsFile = "main_article_image_in_video_detail";
                                                         else if (gm.MediaType == "Facebook")
                                                             detailsFile = "main_article_image_in_video_detail_iframe";
@@ -1128,7 +1128,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                             {
                                                                                 try
                                                                                 {
-                                                                                    if (row["MediaType"].ToString() == "Youtube")
+                                                                                    if (row["MediaType"].ToString() == "video")
                                                                                     {
                                                                                         NewsData.SmartResizeAndCropArticleWithSizeName(this.PortalSettings.HomeDirectoryMapPath, this.PortalSettings.HomeDirectory, Server.MapPath(row["FileName"].ToString()), chameleonSettings.ImapgePanelWidth, chameleonSettings.ImapgePanelHeight, article.ArticleID, this.ModuleId, chameleonSettings.JpegQuality, "", this.GetModuleSettings().CropResizeMode, false, 95);
                                                                                         NewsData.SmartResizeAndCropArticleWithSizeName(this.PortalSettings.HomeDirectoryMapPath, this.PortalSettings.HomeDirectory, Server.MapPath(row["FileName"].ToString()), chameleonSettings.SSThumbImageWidth, chameleonSettings.SSThumbImageHeight, article.ArticleID, this.ModuleId, chameleonSettings.JpegQuality, "", this.GetModuleSettings().CropResizeMode, false, 95);
@@ -1190,7 +1190,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                     lightboxSettings.ShowLightBoxTitle = this.cbGIDisplayItemTitleLightBox.Checked;
                                                                     lightboxSettings.ShowLightBoxDescription = this.cbGIDisplayItemDescriptionLightBox.Checked;
                                                                     lightboxSettings.ThumbnailResizeMethod = (LightboxResizeMethods)Enum.Parse(typeof(LightboxResizeMethods), this.rblLightboxGalleryResizeMethod.SelectedValue);
-                                                                    lightboxSettings.Responsive = (rblFixedResponsiveLayoutTypeSelect.SelectedValue == "Fixed" ? false : true);
+                                                                    lightboxSettings.Responsive = (rblFixedResponsiveLayoutTypeSelect.SelectedValue == "FixedWidth" ? false : true);
                                                                     lightboxSettings.GalleryLightbox = (GalleryLightboxType)Enum.Parse(typeof(GalleryLightboxType), this.rblGalleryLightbox.SelectedValue);
 
                                                                     lightboxController.InsertUpdateSettings(lightboxSettings);
@@ -1207,7 +1207,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                             {
                                                                                 try
                                                                                 {
-                                                                                    if (row["MediaType"].ToString() == "Youtube")
+                                                                                    if (row["MediaType"].ToString() == "video")
                                                                                     {
                                                                                         NewsData.SmartResizeAndCropArticleWithSizeName(this.PortalSettings.HomeDirectoryMapPath, this.PortalSettings.HomeDirectory, Server.MapPath(row["FileName"].ToString()), lightboxSettings.ThumbWidth, lightboxSettings.ThumbHeight, article.ArticleID, this.ModuleId, lightboxSettings.JpegQuality, "", this.GetModuleSettings().CropResizeMode, false, 95);
                                                                                         NewsData.SmartResizeAndCropArticleWithSizeName(this.PortalSettings.HomeDirectoryMapPath, this.PortalSettings.HomeDirectory, Server.MapPath(row["FileName"].ToString()), 100, 100, article.ArticleID, this.ModuleId, lightboxSettings.JpegQuality, "", this.GetModuleSettings().CropResizeMode, false, 95);
@@ -1379,7 +1379,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                 break;
                                                             case EventRecurringType.monthly:
                                                                 articleEvent.RecurringType = EventRecurringType.monthly;
-                                                                if (this.rblMonthlyRecurringEventType.SelectedValue == "1663_Recurring_Type_1")
+                                                                if (this.rblMonthlyRecurringEventType.SelectedValue == "0")
                                                                 {
                                                                     articleEvent.RecurringMonthType = (byte)MonthRecurringType.MonthlyType1;
                                                                     if (int.TryParse(this.ddlRepeatedOnEvery.SelectedValue, out parsedValue) && parsedValue > 0 && parsedValue < 6)
@@ -1410,7 +1410,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                 break;
                                                             case EventRecurringType.yearly:
                                                                 articleEvent.RecurringType = EventRecurringType.yearly;
-                                                                if (this.rblYearlyRecurringEventType.SelectedValue == "1663_Recurring_Type_1")
+                                                                if (this.rblYearlyRecurringEventType.SelectedValue == "0")
                                                                 {
                                                                     articleEvent.RecurringYearType = (byte)YearRecurringType.YearlyType1;
                                                                     if (int.TryParse(this.ddlSimpleMonthOfYear.SelectedValue, out parsedValue) && parsedValue > 0 && parsedValue < 13)
@@ -1452,7 +1452,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         else
                                                             articleEvent.UpcomingOccurrences = 1;
 
-                                                        if (this.rblRecurringEndType.SelectedValue == "1652_Occurrences")
+                                                        if (this.rblRecurringEndType.SelectedValue == "1")
                                                         {
                                                             articleEvent.RecurringEndType = (byte)EventRecurringEndType.OccurreneceCount;
                                                             if (int.TryParse(this.tbxEndsAfterOcurrences.Text, out parsedValue) && parsedValue > 0)
@@ -1460,7 +1460,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             else
                                                                 articleEvent.EndsAfterOccurrences = 2;
                                                         }
-                                                        else if (this.rblRecurringEndType.SelectedValue == "1651_Series_Ends_By")
+                                                        else if (this.rblRecurringEndType.SelectedValue == "2")
                                                         {
                                                             articleEvent.RecurringEndType = (byte)EventRecurringEndType.TillDate;
                                                             DateTime parsedDate = new DateTime();
@@ -1580,7 +1580,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 {
                                                     if (article.CFGroupeID != null && this.GetArticleCount() != 0) // ok, we have fields
                                                     {
-                                                        SaveCustomFields(this.CategoryDataSet, article.ArticleID, (int)article.CFGroupeID);
+                                                        SaveCustomFieldValues(this.CategoryDataSet, article.ArticleID, (int)article.CFGroupeID, 0, false);
                                                     }
                                                 }
                                             }
@@ -1633,8 +1633,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         if (tempDocuments.Count > 0)
                                                         {
                                                             //  create folder
-                                                            if (!Directory.Exists(this.PortalSettings.HomeDirectoryMapPath + @"NewsArticleDocuments\" + article.ArticleID))
-                                                                Directory.CreateDirectory(this.PortalSettings.HomeDirectoryMapPath + @"NewsArticleDocuments\" + article.ArticleID);
+                                                            if (!Directory.Exists(this.PortalSettings.HomeDirectoryMapPath + "NewsArticleDocuments/" + article.ArticleID))
+                                                                Directory.CreateDirectory(this.PortalSettings.HomeDirectoryMapPath + "NewsArticleDocuments/" + article.ArticleID);
 
                                                             //  move files
                                                             foreach (var documentTemp in tempDocuments)
@@ -1715,7 +1715,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                                             int parsedPermissionId;
                                                                                             if (int.TryParse(permission, out parsedPermissionId))
                                                                                                 EvriRen.Modules.LanraVexNews.Documents.DocumentController.InsertDocumentRolePermission(documentId, parsedPermissionId);
-                                                                                            else if (permission == "All Users")
+                                                                                            else if (permission == "regusersOnly")
                                                                                                 EvriRen.Modules.LanraVexNews.Documents.DocumentController.InsertDocumentRolePermission(documentId, null);
                                                                                         }
                                                                                     }
@@ -1738,8 +1738,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         }
 
                                                         //  delete temp folder
-                                                        var tempDocumentsFolder = Server.MapPath(PortalSettings.HomeDirectory + @"NewsArticleDocuments\" + this.hfGUID.Value);
-                                                        if (IsInsideFolder(Server.MapPath(PortalSettings.HomeDirectory + @"NewsArticleDocuments\"), tempDocumentsFolder) && Directory.Exists(tempDocumentsFolder))
+                                                        var tempDocumentsFolder = Server.MapPath(PortalSettings.HomeDirectory + "NewsArticleDocuments/" + this.hfGUID.Value);
+                                                        if (IsInsideFolder(Server.MapPath(PortalSettings.HomeDirectory + "NewsArticleDocuments/"), tempDocumentsFolder) && Directory.Exists(tempDocumentsFolder))
                                                         {
                                                             Directory.Delete(tempDocumentsFolder, true);
                                                         }
@@ -1979,7 +1979,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                 DataAccess.InsertSocialNetworkPostTemp(this.ModuleId, article.ArticleID, 1, targetProfileId, fwdAuthorId);
                                                             if (this.cbPostToJournal.Checked)
                                                             {
-                                                                if (this.IsSocialNetworkOutsourcingAvailable())
+                                                                if (this.CheckUserIsInJournalViewRole())
                                                                 {
                                                                     int groupIndex = 0;
                                                                     foreach (ListItem groupItem in this.lbSocialSecurityGroups.Items)
@@ -2021,7 +2021,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             {
                                                                 FacebookApi.PostOnFacebook(
                                                                     this.GetModuleSettings(), article,
-                                                                    LanraVexNewsLinkManager.CreateSocialArticleLink(PortalSettings, article, targetProfileId, SocialNetworkType.FaceBook, fwdString, ModuleId, TabId, PortalId, this.GetModuleSettings().ModuleToOpenFacebookDetails, this.GetModuleSettings().ModuleToOpenTwitterDetails, this.GetModuleSettings().ModuleToOpenLinkedInDetails, this.GetModuleSettings().ModuleToOpenGroupActivity, this.GetModuleSettings().ModuleToOpenUserActivity, this.GetModuleSettings().OpenInTab),
+                                                                    LanraVexNewsLinkManager.CreateSocialArticleLink(PortalSettings, article, targetProfileId, SocialNetworkType.Facebook, fwdString, ModuleId, TabId, PortalId, this.GetModuleSettings().ModuleToOpenFacebookDetails, this.GetModuleSettings().ModuleToOpenTwitterDetails, this.GetModuleSettings().ModuleToOpenLinkedInDetails, this.GetModuleSettings().ModuleToOpenGroupActivity, this.GetModuleSettings().ModuleToOpenUserActivity, this.GetModuleSettings().OpenInTab),
                                                                 imageUrl);
                                                             }
                                                             if (this.cbPostToLinkedIn.Checked)
@@ -2032,7 +2032,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             if (this.cbPostToJournal.Checked)
                                                             {
                                                                 //  post individually for every selected group
-                                                                if (this.IsSocialNetworkOutsourcingAvailable())
+                                                                if (this.CheckUserIsInJournalViewRole())
                                                                 {
                                                                     int groupIndex = 0;
                                                                     foreach (ListItem groupItem in this.lbSocialSecurityGroups.Items)

@@ -11,32 +11,23 @@ using System.Xml.Linq;
 using DotNetNuke.Instrumentation;
 using EvriRen.Modules.LanraVexNews;
 using EvriRen.Modules.LanraVexnews.Library;
-using EvriRen.Modules.LanraVexNews.BLL;
-using EvriRen.Modules.LanraVexNews.ArticleList;
 using DotNetNuke.Entities.Portals;
 using DotNetNuke.Common.Utilities;
 using DotNetNuke.Common;
 using DotNetNuke.UI.UserControls;
 using DotNetNuke.Services.FileSystem;
 using DotNetNuke.Entities.Tabs;
-using EvriRen.Modules.LanraVexNews.SettingsController;
+using static EvriRen.Modules.LanraVexNews.SettingsController;
 using EvriRen.Modules.LanraVexNews.CustomFields;
 using DotNetNuke.UI.WebControls;
-using EvriRen.Modules.LanraVexNews.Databases;
-using EvriRen.Modules.LanraVexNews.ArticlesInCategory;
-using EvriRen.Modules.LanraVexNews.ManageArticleLocalization;
 
-using EvriRen.Modules.LanraVexnews.Models.Moderation;
 
 using EvriRen.Modules.LanraVexNews.Events;
 using DotNetNuke.Security.Roles;
-using EvriRen.Modules.LanraVexNews.Helpers;
 using DotNetNuke.Framework;
 using EvriRen.Modules.LanraVexNews.ArticleRevisions;
 using EvriRen.Modules.LanraVexnews;
 using TweetSharp;
-using EvriRen.Modules.LanraVexNews.ExternalIntegrations.Social.Facebook;
-using EvriRen.Modules.LanraVexNews.Environment;
 
 using Facebook;
 

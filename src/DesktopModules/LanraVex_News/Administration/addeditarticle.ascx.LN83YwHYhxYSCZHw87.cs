@@ -186,9 +186,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 if (fileUrl.Contains(".img"))
                     fileUrl = fileUrl.Remove(fileUrl.IndexOf('?'));
 
-                Modules.LanraVexNews.FileHelper.DeleteFile(Server.MapPath(fileUrl));
+                LanraVexNews.FileHelper.DeleteFile(Server.MapPath(fileUrl));
             }
-            Modules.LanraVexNews.FileHelper.DeleteFile(Server.MapPath(media.ThumbUrl));
+            LanraVexNews.FileHelper.DeleteFile(Server.MapPath(media.ThumbUrl));
 
             //Remove from thumb folder
             if (this.IsArticleEditMode)
@@ -205,7 +205,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         {
                             foreach (FileInfo actualFileToDel in actualFilesToDel)
                             {
-                                Modules.LanraVexNews.FileHelper.DeleteFile(actualFileToDel.FullName);
+                                LanraVexNews.FileHelper.DeleteFile(actualFileToDel.FullName);
                             }
                         }
                     }
@@ -354,7 +354,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
             else if (string.IsNullOrEmpty(selectedRolePermissionsText))
             {
-                string[] arrRolePermissions = selectedRolePermissions.Split((";").ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                string[] arrRolePermissions = selectedRolePermissions.Split((",").ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 
                 foreach (ListItem li in GetRoleItems(true))
                 {
@@ -363,7 +363,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
                 if (selectedRolePermissionsText.Length > 0)
                 {
-                    selectedRolePermissionsText = selectedRolePermissionsText.Remove(selectedRolePermissionsText.Length - 2, 2);
+                    selectedRolePermissionsText = selectedRolePermissionsText.Remove(selectedRolePermissionsText.Length - 1, 1);
                 }
             }
 
@@ -376,7 +376,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             {
                 if (GetPermissions2().DocumentLimit != null)
                 {
-                    if (!IsNotOverArticleDocumentLimit())
+                    if (!SetupDocumentControlsForCountLimit())
                         return;
                 }
                 lblDocUploadmessage.Text = "";
@@ -393,9 +393,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         //build filepath
                         string articleDocumentsDirPath = null;
                         if (IsArticleEditMode)
-                            articleDocumentsDirPath = PortalSettings.HomeDirectoryMapPath + "LanraVexGallery/Documents/" + Article_EDITING.ArticleID + "/";
+                            articleDocumentsDirPath = PortalSettings.HomeDirectoryMapPath + "NewsArticleDocuments/" + Article_EDITING.ArticleID + "/";
                         else
-                            articleDocumentsDirPath = PortalSettings.HomeDirectoryMapPath + "LanraVexGallery/Documents/" + 0 + "/" + hfGUID.Value + "/";
+                            articleDocumentsDirPath = PortalSettings.HomeDirectoryMapPath + "NewsArticleDocuments/" + hfGUID.Value + "/";
 
                         if (!Directory.Exists(articleDocumentsDirPath))
                             Directory.CreateDirectory(articleDocumentsDirPath);
@@ -474,7 +474,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         tbxExistingDocumentID.Text = "";
                         BindArticleDocuments(Article_EDITING.ArticleID);
                         if (GetPermissions2().DocumentLimit != null)
-                            IsNotOverArticleDocumentLimit();
+                            SetupDocumentControlsForCountLimit();
                     }
                     else
                     {
@@ -496,7 +496,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             newDoc.DisplayName = this.UserInfo.DisplayName;
                             newDoc.NumberOfDownloads = existingDoc.NumberOfDownloads;
                             newDoc.Target = (byte)existingDoc.Target;
-                            newDoc.Position = listDocs.Max(o => o.Position) + 1;
+                            newDoc.Position = (listDocs.Max(o => (int?)o.Position) ?? 0) + 1;
                             lblDocUploadmessage.Text = _("AddedTemp");
                             listDocs.Add(newDoc);
 
@@ -530,7 +530,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 if (listDocsRev == null)
                 {
                     //Serialize galleries again beacuse of the unkonw error
-                    LoadXMLRevisionGalleries();
+                    UpdateArticleMediaandFilesDataRevision();
                     documentsXML = ArticleRevisionsController.SelectDocumetsRevisions(RevisionHistoryEntryID);
                     listDocsRev = LanraVexnews.JsonHelper.Deserialize<List<Documents.DocumentTempRevision>>(documentsXML);
                 }

@@ -9,12 +9,8 @@ using System.Web.UI.WebControls;
 using System.Xml.Linq;
 using EvriRen.Modules.LanraVexNews.CommonHelper;
 using EvriRen.Modules.LanraVexNews.CustomFields;
-using EvriRen.Modules.LanraVexNews.FacebookHelpers;
 using EvriRen.Modules.LanraVexNews.ArticleRevisions;
-using EvriRen.Modules.LanraVexNews.RSSFeed;
-using EvriRen.Modules.LanraVexNews.TwitterHelpers;
 using EvriRen.Modules.LanraVexnews;
-using EvriRen.Modules.LanraVexnews.DAL2;
 using EvriRen.Modules.LanraVexnews.Library;
 using System.IO;
 using System.Web.UI.HtmlControls;
@@ -455,7 +451,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         var ddlControl =
                             (DropDownList)
                                 phCustomFields.FindControl(_TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
-                                                           "ctlDDL");
+                                                           "_ddl");
                         int key1;
                         if (ddlControl != null && !String.IsNullOrEmpty(ddlControl.SelectedValue) &&
                             int.TryParse(ddlControl.SelectedValue, out key1))
@@ -466,7 +462,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 {
                                     CustomFieldId = Convert.ToInt32(cf[CFDATA_CustomFieldID]),
                                     Id = _TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
-                                         "ctlDDL",
+                                         "_ddl",
                                     Value = key1.ToString()
                                 };
                                 _cfrevval.CFMultiElementInfoList = CustomFieldsDB.GetMultiControlsElementsLoc(_cfrevval.CustomFieldId, "");
@@ -514,7 +510,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         var cblControl =
                             (CheckBoxList)
                                 phCustomFields.FindControl(_TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
-                                                           "ctlCBlist");
+                                                           "_cbl");
 
                         if (targetArticleIdForRevision == 0)
                             CustomFieldsDB.CleanCustomFieldMultivaluesByArticle(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId);
@@ -525,7 +521,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             {
                                 CustomFieldId = Convert.ToInt32(cf[CFDATA_CustomFieldID]),
                                 Id = _TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
-                                     "ctlCBlist"
+                                     "_cbl"
                             };
                             _cfrevval.CFMultiElementInfoList = CustomFieldsDB.GetMultiControlsElementsLoc(_cfrevval.CustomFieldId, "");
 

@@ -239,12 +239,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         private NewsPortalSettings GetNewsPortalConfig()
         {
-            return this.PortalSettings;
+            return this.NewsPortalConfig;
         }
 
         private void SetNewsPortalConfig(NewsPortalSettings value)
         {
-            this.PortalSettings = value;
+            this.NewsPortalConfig = value;
         }
 
         private Permissions GetPermissions2()
@@ -262,9 +262,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             switch (mediaType)
             {
                 case "image":
-                    return "media-video";
-                case "video":
                     return "media-image";
+                case "video":
+                    return "media-video";
                 default:
                     return "media-sound";
             }

@@ -1009,14 +1009,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         #endregion
 
         private Dictionary<string, DotNetNuke.Services.Localization.Locale> LocalesByCode;
-        private List<string> PendingUploadFiles;
-        private List<string> RemovedDocumentNames;
-        private List<string> RemovedLinkNames;
+        private List<string> PendingUploadFiles = new List<string>();
+        private List<string> RemovedDocumentNames = new List<string>();
+        private List<string> RemovedLinkNames = new List<string>();
 
         private Article EditedArticle;
 
         private SettingsController.NewsModuleSettings ModuleSettings;
-        private new SettingsController.NewsPortalSettings PortalSettings;
+        private SettingsController.NewsPortalSettings NewsPortalConfig;
         private PermissionsController.Permissions ArticlePermissions;
         private bool IsArticleLocked;
     }

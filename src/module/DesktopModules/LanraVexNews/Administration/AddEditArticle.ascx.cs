@@ -15,24 +15,13 @@ using DotNetNuke.Security.Permissions;
 using DotNetNuke.Common.Utilities;
 using DotNetNuke.Services.Localization;
 using EvriRen.Modules.LanraVexNews.Events;
-using EvriRen.Modules.LanraVexNews.GalleryArticleIntegration;
-using EvriRen.Modules.LanraVexNews.Library;
 using EvriRen.Modules.LanraVexNews.Common;
 using EvriRen.Modules.LanraVexNews.Common.Settings;
-using EvriRen.Modules.LanraVexNews.RelatedArticlesDB;
-using EvriRen.Modules.LanraVexNews.GalleryArticleIntegration;
-using Connections = EvriRen.Modules.LanraVexNews.Connections;
-using EvriRen.Modules.LanraVexNews.Fuctions.IntegrationFunctions;
 using EvriRen.Modules.LanraVexNews.SimpleForumIntegration;
-using EvriRen.Modules.LanraVexNews.Common.SearchEngineOptimization;
 using System.Web.UI.WebControls;
-using EvriRen.Modules.LanraVexNews.Common.Classes;
-using EvriRen.Modules.LanraVexNews.Fuctions.TagFunctions;
 
-using EvriRen.Modules.LanraVexNews.SettingsController;
-using EvriRen.Modules.LanraVexNews.Fuctions;
+using static EvriRen.Modules.LanraVexNews.SettingsController;
 using EvriRen.Modules.LanraVexnews.Library;
-using EvriRen.Modules.LanraVexnews.Library.Moderation;
 #endregion
 
 namespace EvriRen.Modules.LanraVexNews.Administration
@@ -323,7 +312,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             a.ShowRegistredUsersTo = null;
             a.ShowRegistredUsersRole = null;
-            if (rblShowRegistredUsersTo.SelectedValue == "Role")
+            if (rblShowRegistredUsersTo.SelectedValue == "2")
             {
                 if (Int32.TryParse(ddlShowRegistredUsersRole.SelectedValue, out CurrentWorkflowStateId))
                 {
@@ -335,7 +324,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
 
             }
-            else if (rblShowRegistredUsersTo.SelectedValue == "Admins")
+            else if (rblShowRegistredUsersTo.SelectedValue == "1")
             {
                 a.ShowRegistredUsersTo = (byte)EventRegistrationPermissionListTypes.Admins;
             }

@@ -27,49 +27,6 @@ namespace EvriRen.Modules.LanraVexNews.Administration
     public partial class AddEditArticle : LanraVexnews.Library.AdminModuleBase
     {
 
-        #region Control Declarations
-
-        protected System.Web.UI.WebControls.RadioButtonList rblFixedResponsiveLayoutTypeSelect;
-        protected System.Web.UI.WebControls.RadioButtonList rblGalleryLightbox;
-        protected System.Web.UI.WebControls.TextBox tbxGalleryWidth;
-        protected System.Web.UI.WebControls.TextBox tbxGalleryHeight;
-
-        protected System.Web.UI.WebControls.DropDownList ddlChameleonGalleryHeightType;
-        protected System.Web.UI.WebControls.TextBox tbxChameleonResponsiveMainImageWidth;
-        protected System.Web.UI.WebControls.TextBox tbxChameleonResponsiveMainImageHeight;
-        protected System.Web.UI.WebControls.TextBox tbChameleonJpegQuality;
-
-        protected System.Web.UI.WebControls.RadioButtonList rblChameleonResizeMethod;
-        protected System.Web.UI.WebControls.DropDownList ddlChameleonLayout;
-        protected System.Web.UI.WebControls.DropDownList ddlChameleonGalleryThemeSelect;
-        protected System.Web.UI.WebControls.DropDownList ddlChameleonGalleryThemeSelectStyling;
-
-        protected System.Web.UI.WebControls.DropDownList ddlGalleryTheme;
-        protected System.Web.UI.WebControls.TextBox tbGIThumbnailWidth;
-        protected System.Web.UI.WebControls.TextBox tbGIThumbnailHeight;
-        protected System.Web.UI.WebControls.TextBox tbGIJpegQuality;
-        protected System.Web.UI.WebControls.TextBox tbGIItemsPerPage;
-        protected System.Web.UI.WebControls.TextBox tbNumberOfColumns;
-        protected System.Web.UI.WebControls.RadioButtonList rblLightboxGalleryResizeMethod;
-        protected System.Web.UI.WebControls.CheckBox cbGIDisplayItemTitle;
-        protected System.Web.UI.WebControls.CheckBox cbGIDisplayItemDescription;
-        protected System.Web.UI.WebControls.CheckBox cbGIDisplayItemTitleLightBox;
-        protected System.Web.UI.WebControls.CheckBox cbGIDisplayItemDescriptionLightBox;
-
-        protected System.Web.UI.WebControls.TextBox tbGravityGalleryThumbnailWidth;
-        protected System.Web.UI.WebControls.TextBox tbGravityGalleryThumbnailHeight;
-        protected System.Web.UI.WebControls.TextBox tbGravityGalleryItemsPerPage;
-        protected System.Web.UI.WebControls.TextBox tbGravityGalleryJpegQuality;
-        protected System.Web.UI.WebControls.CheckBox cbGravityGalleryEnablePagination;
-        protected System.Web.UI.WebControls.RadioButtonList rblGravityGalleryResizeMethod;
-        protected System.Web.UI.WebControls.CheckBox cbGravityGalleryDisplayTitle;
-        protected System.Web.UI.WebControls.CheckBox cbGravityGalleryDisplayDescription;
-        protected System.Web.UI.WebControls.CheckBox cbGravityGalleryDisplayTitleInLightbox;
-        protected System.Web.UI.WebControls.CheckBox cbGravityGalleryDisplayDescriptionInLightbox;
-
-        protected System.Web.UI.WebControls.DropDownList ddlGravityGallerySelectTemplate;
-
-        #endregion
 
         private void LoadGallerySettings()
         {

@@ -10,17 +10,12 @@ using DotNetNuke.Entities.Portals;
 using DotNetNuke.Services.Localization;
 using EvriRen.Modules.LanraVexnews.Library;
 using EvriRen.Modules.LanraVexNews.Categories;
-using EvriRen.Modules.LanraVexnews.Core;
 using EvriRen.Modules.LanraVexNews.Documents;
 using System.Security.Cryptography;
 using System.Xml.Linq;
 using EvriRen.Modules.LanraVexnews;
-using EvriRen.Modules.LanraVexNews.Articles;
 using System.IO;
-using Image = EvriRen.Modules.LanraVexNews.Images.Image;
-using EvriRen.Modules.LanraVexNews.AuthorPictures;
 using System.Web.Script.Serialization;
-using EvriRen.Modules.LanraVexNews.Tags;
 using EvriRen.Modules.LanraVexNews.ArticleRevisions;
 using Newtonsoft.Json;
 
@@ -58,7 +53,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         }
                         BindArticleDocuments(Article_EDITING.ArticleID);
                         if (GetPermissions2().DocumentLimit != null)
-                            gvArticleDocuments_ToggleAddDocumentLink();
+                            SetupDocumentControlsForCountLimit();
                         break;
 
 

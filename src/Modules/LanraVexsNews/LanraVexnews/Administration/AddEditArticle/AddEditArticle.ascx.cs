@@ -43,7 +43,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             SetNewsPortalConfig(settingsController.GetPortalSettings(this.PortalId));
             SetModuleSettings(settingsController.GetModuleSettings(GetNewsPortalConfig(), this.ModuleId));
-            SetPermissions2(new PermissionsController().GetPermissions(this.PortalSettings, this.UserInfo, GetModuleSettings()));
+            SetPermissions(new PermissionsController().GetPermissions(this.PortalSettings, this.UserInfo, GetModuleSettings()));
 
             //if we have no permissions or module or edit article, we cannot continue
             if (GetNewsPortalConfig() == null || GetModuleSettings() == null || GetPermissions2() == null)

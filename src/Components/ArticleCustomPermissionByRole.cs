@@ -1,0 +1,13 @@
+namespace EvriRen.Modules.LanraVexNews
+{
+    // a row of the per-article role permissions grids
+    public class ArticleCustomPermissionByRole
+    {
+        public int RoleId { get; set; }
+        public string Name { get; set; }
+        public bool Show { get; set; }
+        public bool Edit { get; set; }
+        public bool EventRegistration { get; set; }
+        public bool DocumentDownload { get; set; }
+    }
+}

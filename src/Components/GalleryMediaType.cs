@@ -1,0 +1,8 @@
+namespace EvriRen.Modules.LanraVexNews
+{
+    public enum GalleryMediaType
+    {
+        Image = 0,
+        Video = 1
+    }
+}

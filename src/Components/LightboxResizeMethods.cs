@@ -1,0 +1,8 @@
+namespace EvriRen.Modules.LanraVexNews
+{
+    public enum LightboxResizeMethods
+    {
+        Proportional = 0,
+        Crop = 1
+    }
+}

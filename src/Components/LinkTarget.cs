@@ -1,0 +1,9 @@
+namespace EvriRen.Modules.LanraVexNews
+{
+    public enum LinkTarget : byte
+    {
+        Self = 0,
+        NewWindow = 1,
+        Popup = 2
+    }
+}

@@ -1,0 +1,8 @@
+namespace EvriRen.Modules.LanraVexNews
+{
+    public enum ResizeMethod
+    {
+        Proportional = 0,
+        Crop = 1
+    }
+}

@@ -1,0 +1,32 @@
+namespace EvriRen.Modules.LanraVexNews
+{
+    public static partial class Resources
+    {
+        // the article images chosen from the gallery, under the portal's home folder:
+        // NewsArticleImages/{articleId}/[revisions/{revisionId}/]{file}, resized into images/ (details) and thumbs/ (main)
+        public const string PictureLibarayFolder = "NewsArticleImages/";
+        public const string PictureLibarayMapFolder = "NewsArticleImages/";
+        public const string PictureLibarayThumbnailFolder = "/";
+        public const string PictureLibarayMapThumbnailFolder = "/";
+        public const string RevisionsFolder = "revisions/";
+        public const string ArticleRevisions = "/revisions/";
+        public const string ArticleRevisionsMap = "/revisions/";
+        public const string ImageLibraryFolder = "images/";
+        public const string ThumbnailLibraryFolder = "thumbs/";
+        public const string DetailsImageFolder = "images/";
+        public const string ThumbFolder = "thumbs/";
+        public const string NewImagesFolder = "NewsArticleImages/images/";
+        public const string NewThumbnailFolder = "NewsArticleImages/thumbs/";
+
+        // the Chameleon gallery's themes (each with its skin.xml) and layouts, under the module's folder
+        public const string Documents = "ChameleonGallery/Themes/";
+        public const string SettingsSelNode = "/skin/styles/style";
+        public const string TemplateSkinPath = "ChameleonGallery/Layouts/";
+        public const string TemplateSkinWildCard = "*.html";
+        public const string WidthDefaultFixed = "600";
+        public const string WidthDefaultResponsive = "100";
+
+        // kept on the gallery settings panel after a postback that one of its own controls made
+        public const string DisplayNone = "display: block;";
+    }
+}

@@ -1,0 +1,186 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.UI.WebControls;
+using DotNetNuke.Security.Roles;
+using EvriRen.Modules.LanraVexnews.Library;
+
+namespace EvriRen.Modules.LanraVexNews.Administration
+{
+    public partial class AddEditArticle : AdminModuleBase
+    {
+        // after Page_Init has read the article and the settings: the labels, the editors, and on the first request the form
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            LocalizeLabels();
+
+            if (!IsEventArticle)
+            {
+                return;
+            }
+
+            SettingsController.NewsSettings newsSettings = (SettingsController.NewsSettings)GetModuleSettings();
+            ApplyEditorVisibility(newsSettings.TextEditorType, newsSettings.TextEditorMaxChar, newsSettings.TextEditorArticleMaxChar);
+
+            if (IsPostBack)
+            {
+                return;
+            }
+
+            ddlRoles.Items.Clear();
+            ddlRoles.Items.Add(new ListItem(_("SelectOne"), "-1"));
+            foreach (RoleInfo role in new RoleController().GetPortalRoles(PortalId))
+            {
+                ddlRoles.Items.Add(new ListItem(role.RoleName, role.RoleID.ToString()));
+            }
+            ddlRoles_SelectedIndexChanged(null, null);
+
+            if (IsArticleEditMode)
+            {
+                FillArticleForm(Article_EDITING, newsSettings);
+
+                foreach (TreeNode node in tvCatAndSubCat.Nodes)
+                {
+                    CheckNodesFromList(node);
+                }
+            }
+            else
+            {
+                DateTime publishDate = CommonHelper.DateTimeHelper.ConvertDateTimeFromUTC(DateTime.UtcNow, PortalSettings, SelectedGalleryId);
+                tbPublishDate.Text = publishDate.ToString(dateFormat);
+                tbPublishTime.Text = CommonHelper.DateTimeHelper.ToLocalTimeString(publishDate);
+                tbExpireDate.Text = publishDate.AddYears(1000).ToString(dateFormat);
+                tbExpireTime.Text = CommonHelper.DateTimeHelper.ToLocalTimeString(publishDate);
+                cbAllowComments.Checked = newsSettings.AllowComments;
+                cbUseDefaultTemplate.Checked = true;
+                cbUseDefaultTemplate_CheckedChanged(null, null);
+                UpdateDetailTypeOptions();
+            }
+
+            UpdateCharacterCounters(newsSettings.TextEditorType, newsSettings.TextEditorMaxChar, newsSettings.TextEditorArticleMaxChar, Article_EDITING);
+        }
+
+        // the stored article's values into the form, as the update (Validate) reads them back
+        private void FillArticleForm(Article article, SettingsController.NewsSettings newsSettings)
+        {
+            tbArticleTitle.Text = HttpUtility.HtmlDecode(article.Title);
+            txtSubtitle.Text = HttpUtility.HtmlDecode(article.SubTitle);
+            tbArticleURL.Text = HttpUtility.HtmlDecode(article.TitleLink);
+            tbTitleTag.Text = article.TitleTag;
+            tbMetaDescription.Text = article.MetaDecription;
+            tbMetaKeywords.Text = article.MetaKeywords;
+            tbOpenGraphMetaTags.Text = article.OpenGraphMetaTags;
+            tbTwitterCardMetaTags.Text = article.TwitterCardMetaTags;
+            tbStructuredDataJSON.Text = article.StructuredDataJSON;
+
+            if (newsSettings.TextEditorType == TextEditorType.Advanced)
+            {
+                txtSummary.Text = article.Summary;
+                txtContent.Text = article.ArticleText;
+            }
+            else
+            {
+                tbxSummary.Text = HttpUtility.HtmlDecode(StringHelpers.ReplaceParagraphWithNewLine(article.Summary));
+                tbxContent.Text = HttpUtility.HtmlDecode(StringHelpers.ReplaceParagraphWithNewLine(article.ArticleText));
+            }
+
+            if (rblDetailType.Items.FindByValue(article.DetailType) != null)
+            {
+                rblDetailType.SelectedValue = article.DetailType;
+            }
+            UpdateDetailTypeOptions();
+            if (article.DetailType == "page" && ddlDetailTypePage.Items.FindByValue(article.DetailTypeData) != null)
+            {
+                ddlDetailTypePage.SelectedValue = article.DetailTypeData;
+            }
+            else if (article.DetailType == "link" || article.DetailType == "file")
+            {
+                ctlURL.Url = article.DetailTypeData;
+            }
+            if (ddlDetailTarget.Items.FindByValue(article.DetailTarget) != null)
+            {
+                ddlDetailTarget.SelectedValue = article.DetailTarget;
+            }
+
+            tbPublishDate.Text = article.PublishDate.ToString(dateFormat);
+            tbPublishTime.Text = CommonHelper.DateTimeHelper.ToLocalTimeString(article.PublishDate);
+            tbExpireDate.Text = article.ExpireDate.ToString(dateFormat);
+            tbExpireTime.Text = CommonHelper.DateTimeHelper.ToLocalTimeString(article.ExpireDate);
+
+            tbTags.Text = string.Join(DataAccess.TagDelimiter + " ", article.TagList.Select(t => t.Name));
+
+            cbFeaturedArticle.Checked = article.Featured;
+            cbAllowComments.Checked = article.AllowComments;
+            cbIsArticleEvent.Checked = article.EventArticle;
+            cbAddPerArticlePermissions.Checked = article.HasPermissions;
+            tbAuthorAliasName.Text = article.AuthorAliasName;
+            tbxContactEmail.Text = article.ContactEmail;
+
+            ViewState["DefaultArticleImageUrl"] = article.ArticleImage;
+            ViewState["DefaultGalleryImageUrl"] = article.DetailsArticleImage;
+            tbMainImageTitle.Text = article.MainImageTitle;
+            tbMainImageDescription.Text = article.MainImageDescription;
+            cbShowMainArticleImage.Checked = article.ShowMainImage;
+            cbShowMainArticleImageList.Checked = article.ShowMainImageFront;
+            if (ddlGalleryPosition.Items.FindByValue(article.GalleryPosition) != null)
+            {
+                ddlGalleryPosition.SelectedValue = article.GalleryPosition;
+            }
+            if (ddlGalleryDisplayType.Items.FindByValue(article.GalleryDisplayType) != null)
+            {
+                ddlGalleryDisplayType.SelectedValue = article.GalleryDisplayType;
+            }
+
+            // "0" (or a template no longer offered) is the module's default template
+            cbUseDefaultTemplate.Checked = article.DetailsTemplate == "0" || ddlArticleDetailsTheme.Items.FindByValue(article.DetailsTemplate) == null;
+            if (!cbUseDefaultTemplate.Checked)
+            {
+                ddlArticleDetailsTheme.SelectedValue = article.DetailsTemplate;
+            }
+            cbUseDefaultTemplate_CheckedChanged(null, null);
+        }
+
+        // the rich text editor's counterpart of the plain editor's length checks: the text without its markup must keep to the module's limits
+        private bool validateInputForRTEVersion()
+        {
+            SettingsController.NewsSettings newsSettings = (SettingsController.NewsSettings)GetModuleSettings();
+            if (newsSettings.TextEditorType != TextEditorType.Advanced)
+            {
+                return true;
+            }
+
+            if (newsSettings.TextEditorMaxChar > 0 && PlainTextLength(txtSummary.Text) > newsSettings.TextEditorMaxChar)
+            {
+                lblMainEditMessage.Text = "Content text entered is too large, please make it smaller.";
+                lblMainEditMessage.CssClass = "NormalRed";
+                return false;
+            }
+
+            if (newsSettings.TextEditorArticleMaxChar > 0 && PlainTextLength(txtContent.Text) > newsSettings.TextEditorArticleMaxChar)
+            {
+                lblMainEditMessage.Text = "Main text entered is too large, please make it smaller.";
+                lblMainEditMessage.CssClass = "NormalRed";
+                return false;
+            }
+
+            return true;
+        }
+
+        private static int PlainTextLength(string html)
+        {
+            return HttpUtility.HtmlDecode(Regex.Replace(html ?? string.Empty, "<[^>]*>", string.Empty)).Trim().Length;
+        }
+
+        protected void lbRemoveDetailsImage_Click(object sender, EventArgs e)
+        {
+            ViewState["DefaultGalleryImageUrl"] = "";
+            imgDetailsArticleImage.ImageUrl = "";
+            imgDetailsArticleImage.Visible = false;
+            hfDetailsArticlePictureID.Value = "-1";
+            cbAddDetailsImage.Checked = false;
+            divRemoveDetailsImage.Visible = false;
+            divAddDetailsImageMessage.Visible = true;
+        }
+    }
+}

@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text;
+using System.Web;
+using DotNetNuke.Services.Localization;
+using EvriRen.Modules.LanraVexnews;
+using EvriRen.Modules.LanraVexNews.ArticleRevisions;
+using EvriRen.Modules.LanraVexNews.Documents;
+using EvriRen.Modules.LanraVexNews.Workflows;
+
+namespace EvriRen.Modules.LanraVexNews.Administration
+{
+    // the workflow box and the revision of a published article edited under a workflow with review
+    public partial class AddEditArticle
+    {
+        #region Workflow
+
+        // the workflow's states in the workflow box, the current one marked
+        private void SetUpWorkflowBoxInfo(List<WorkflowStateViewMeta> states, WorkflowStateViewMeta currentState)
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append("<ol class=\"workflowStates\">");
+            foreach (WorkflowStateViewMeta state in states.Where(s => s.SortOrder > -1))
+            {
+                string cssClass = state.StateId == currentState.StateId ? "current" : (state.StateStatus == ArticleWorkflowStateStatus.Approved ? "done" : "");
+                sb.Append("<li class=\"" + cssClass + "\">" + HttpUtility.HtmlEncode(GetWorkflowStateTitle(state)) + "</li>");
+            }
+            sb.Append("</ol>");
+            ltWorkflowStatesList.Text = sb.ToString();
+        }
+
+        private string GetWorkflowStateTitle(WorkflowStateViewMeta state)
+        {
+            string title = Localization.GetString(SharedConstants.WorkflowState + state.Title.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile);
+            return string.IsNullOrEmpty(title) ? state.Title : title;
+        }
+
+        // the labels and help of the approve and reject boxes say what they do in the state (the defaults stay where the state has none)
+        private void SetWorkflowNoteField(WorkflowStateViewMeta state)
+        {
+            if (!string.IsNullOrEmpty(state.ApproveText))
+                ApproveText = state.ApproveText;
+            if (!string.IsNullOrEmpty(state.ApproveHelpText))
+                ApproveHelpText = state.ApproveHelpText;
+            if (!string.IsNullOrEmpty(state.RejectText))
+                RejectText = state.RejectText;
+            if (!string.IsNullOrEmpty(state.RejectHelpText))
+                RejectHelpText = state.RejectHelpText;
+        }
+
+        // only the users who may finish the article's current state approve or reject it
+        private void btnArticleWorkflow(Article article)
+        {
+            if (!article.WorkflowId.HasValue || CurrentWorkflowState == null || WorkflowInfo.WorkflowType == Workflowtype.DirectPublish)
+                return;
+            bool canFinishState = UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || CurrentWorkflowState.AllUserEdit || CurrentWorkflowState.CanuserApprove;
+            cbApproveArticle.Enabled = canFinishState;
+            cbRejectArticle.Enabled = canFinishState;
+            tbRejectMessage.Enabled = canFinishState;
+        }
+
+        private bool IsApprovedState(WorkflowStateViewMeta state)
+        {
+            return state.StateStatus == ArticleWorkflowStateStatus.Approved;
+        }
+
+        // the state a rejected article goes back to
+        private bool IsRejectedState(WorkflowStateViewMeta state)
+        {
+            return state.WorkflowStateType == WorkflowStateType.RejectedArticle || state.WorkflowStateType == WorkflowStateType.Draft;
+        }
+
+        #endregion
+
+        #region Revision
+
+        // the revision starts from the article's gallery pictures
+        private void InsertUpdateEditorAllGalleriesPictures_Revision()
+        {
+            List<GalleryMediaRevision> media = new List<GalleryMediaRevision>();
+            if (Article_EDITING.ArticleGalleryID.HasValue && Article_EDITING.ArticleGalleryID.Value > 0)
+            {
+                foreach (DataRow row in DataAccess.GetImagesFromGallery(Article_EDITING.ArticleGalleryID.Value).Tables[0].Rows)
+                {
+                    media.Add(new GalleryMediaRevision
+                    {
+                        PictureID = System.Convert.ToInt32(row["PictureID"]),
+                        Title = row["Title"].ToString(),
+                        Description = row["Description"].ToString(),
+                        Position = System.Convert.ToInt32(row["Position"]),
+                        ShowMedia = System.Convert.ToBoolean(row["ShowMedia"])
+                    });
+                }
+            }
+            ArticleRevisionsDB.UpdateArticleRevisionGalleryImages(RevisionHistoryEntryID, JsonHelper.Serialize(media));
+        }
+
+        // the revision starts from the article's documents
+        private void UpdateArticleMediaandFilesDataRevision()
+        {
+            List<DocumentTempRevision> documents = DocumentController.GetArticleDocumentsForEdit(Article_EDITING.ArticleID)
+                .Select(d => new DocumentTempRevision { DocumentTemp = d }).ToList();
+            ArticleRevisionsDB.UpdateArticleRevisionDocumetsRevisions(RevisionHistoryEntryID, JsonHelper.Serialize(documents));
+        }
+
+        // the revision starts from the article's links
+        private void UpdateArticleLinkDataRevision()
+        {
+            List<LinkTempRevision> links = NewsLinksDB.GetArticleLinksForEdit(Article_EDITING.ArticleID)
+                .Select(l => new LinkTempRevision { LinkTemp = l, Position = l.Position }).ToList();
+            ArticleRevisionsDB.UpdateArticleRevisionLinksRevisions(RevisionHistoryEntryID, JsonHelper.Serialize(links));
+        }
+
+        // the revision starts from the article's localizations
+        private void SaveRevisionPreviousVersion()
+        {
+            ArticleRevisionsDB.UpdateArticleRevisionLocalizations(RevisionHistoryEntryID, JsonHelper.Serialize(DataAccess.GetArticleLocalization(Article_EDITING.ArticleID)));
+        }
+
+        #endregion
+    }
+}
