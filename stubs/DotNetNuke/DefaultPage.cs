@@ -22,6 +22,12 @@ namespace DotNetNuke.Framework
             ContentPane.Controls.Add(module);
             base.OnInit(e);
         }
+
+        // no indentation: Mono's writer would put it into a textarea's value, which the browser posts back
+        protected override HtmlTextWriter CreateHtmlTextWriter(System.IO.TextWriter writer)
+        {
+            return new HtmlTextWriter(writer, string.Empty);
+        }
     }
 }
 
