@@ -7,5 +7,21 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
             return localization.LocaleCode == ddlCLLanguageSelect.SelectedValue;
         }
+
+        // the content localization panel's languages: the portal's own, but its default (as the media localization panel lists them)
+        private void FillContentLocalizationLanguages()
+        {
+            foreach (DotNetNuke.Services.Localization.Locale lang in GetLocales2().Values)
+            {
+                if (PortalSettings.DefaultLanguage != lang.Code)
+                {
+                    ddlCLLanguageSelect.Items.Add(new System.Web.UI.WebControls.ListItem(lang.Text, lang.Code));
+                }
+                else
+                {
+                    lblDefaultPortalLangugage.Text = lang.Text;
+                }
+            }
+        }
     }
 }

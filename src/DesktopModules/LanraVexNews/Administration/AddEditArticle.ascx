@@ -19,7 +19,7 @@
     </asp:Panel>
     <asp:Panel ID="pnlContentLocalizationDetails" runat="server" Visible="false">
       <h3>Content localization</h3>
-      <div><asp:Label ID="lblDefaultPortalLangugage" runat="server" Text="Default portal language" /></div>
+      <div>Default portal language: <asp:Label ID="lblDefaultPortalLangugage" runat="server" /></div>
       <div><asp:CheckBox ID="cbHideDefaultLocale" runat="server" Text="Hide the default language version" /></div>
       <div><asp:Label ID="lblLocLangArticle" runat="server" Text="Article localized to:" /> <asp:Label ID="lblLocalizedLanguages" runat="server" /></div>
       <div><asp:Label ID="lblCLSelectLanguage" runat="server" Text="Language:" /> <asp:DropDownList ID="ddlCLLanguageSelect" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlCLLanguageSelect_SelectedIndexChanged" /> <asp:LinkButton ID="lbCLCopyDefaults" runat="server" OnClick="lbCLCopyDefaults_Click" CausesValidation="false" Text="Copy defaults" /> <asp:LinkButton ID="btnDeleteLocalization" runat="server" OnClick="btnDeleteLocalization_Click" CausesValidation="false" Text="Delete localization" /></div>

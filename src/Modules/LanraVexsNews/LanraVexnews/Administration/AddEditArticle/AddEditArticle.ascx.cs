@@ -537,6 +537,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             SetLocales(new LocaleController().GetLocales(this.PortalId));
 
             LocalizationEnabled = GetLocales2().Count > 1;
+            if (LocalizationEnabled && !IsPostBack) FillContentLocalizationLanguages();
 
             if (LocalizationEnabled && PortalSettings.DefaultLanguage != System.Threading.Thread.CurrentThread.CurrentCulture.Name)
             {
