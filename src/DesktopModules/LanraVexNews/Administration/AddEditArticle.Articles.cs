@@ -39,6 +39,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             if (IsArticleEditMode)
             {
                 FillArticleForm(Article_EDITING, newsSettings);
+                BuildSocialSharingHistory();
 
                 foreach (TreeNode node in tvCatAndSubCat.Nodes)
                 {
@@ -73,6 +74,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             tbOpenGraphMetaTags.Text = article.OpenGraphMetaTags;
             tbTwitterCardMetaTags.Text = article.TwitterCardMetaTags;
             tbStructuredDataJSON.Text = article.StructuredDataJSON;
+            hfGooglemapTokenGenerated.Value = DataAccess.SelectArticleGoogleMapFullToken(article.ArticleID);
 
             if (newsSettings.TextEditorType == TextEditorType.Advanced)
             {

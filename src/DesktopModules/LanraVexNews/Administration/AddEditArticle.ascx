@@ -1167,7 +1167,7 @@
       <div id="divDeleteArticle" runat="server">
         <div><asp:LinkButton ID="lbDeleteArticle" runat="server" OnClick="lbDeleteArticle_Click" CausesValidation="false" OnClientClick="return typeof alertConfirm != 'function' || alertConfirm();" Text="Delete article" /></div>
       </div>
-      <div><asp:Label ID="lblMainEditMessage" runat="server" Visible="false" /></div>
+      <div><asp:Label ID="lblMainEditMessage" runat="server" /></div>
     </asp:Panel>
     <div><asp:Literal ID="containerSocialSharingHistory" runat="server" /></div>
     <asp:Panel ID="pnlPreviousVersions" runat="server" Visible="false">

@@ -2091,7 +2091,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             }
 
                                             //  comments through simple forum, only with the simple workflow
-                                            if (article.AllowComments && this.GetModuleSettings().AllowComments && this.GetModuleSettings().CommentsSource == "SimpleForums" && workflow.WorkflowType == Workflowtype.Simple)
+                                            if (article.AllowComments && this.GetModuleSettings().AllowComments && this.GetModuleSettings().CommentsSource == "SimpleForum" && workflow.WorkflowType == Workflowtype.Simple)
                                             {
                                                 //  first step - get categories
                                                 var simpleForumId = this.GetModuleSettings().SimpleForumDefaultCategory.Value; //  default way
