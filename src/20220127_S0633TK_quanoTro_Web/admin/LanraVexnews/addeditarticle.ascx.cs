@@ -111,6 +111,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             btnShowAddRecuringEvent.Visible = false;
             divEventRecurringOptionsPanel.Visible = false;
             gvRecurringEvents.Visible = false;
+            btnSaveRecuringEvent.Visible = true;
+            btnUpdateRecuringEvent.Visible = false;
         }
 
         protected void btnCloseRecuringEvent_Click(object sender, EventArgs e)
@@ -129,7 +131,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 switch (thisButton.CommandName)
                 {
-                    case "CLOSETHIS":
+                    case "SaveRecuringEvent":
                         InsertRecurringEvent();
                         break;
 

@@ -113,6 +113,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             cbFeaturedArticle.Checked = article.Featured;
             cbAllowComments.Checked = article.AllowComments;
             cbIsArticleEvent.Checked = article.EventArticle;
+            BindArticleEvent();
             cbAddPerArticlePermissions.Checked = article.HasPermissions;
             tbAuthorAliasName.Text = article.AuthorAliasName;
             tbxContactEmail.Text = article.ContactEmail;

@@ -85,6 +85,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
                 rblRecurringEndType_SelectedIndexChanged(null, null);
                 cbReccuringInEditMode.Checked = articleEvent.ReccuringInEditMode;
+                cbReccuringInEditMode_CheckedChanged(null, null);
             }
             cbRecurringEvent_CheckedChanged(null, null);
 

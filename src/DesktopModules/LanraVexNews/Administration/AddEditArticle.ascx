@@ -742,7 +742,7 @@
                       </td>
                     </tr>
                   </table>
-                  <div><asp:Button ID="btnSaveRecuringEvent" runat="server" CommandName="CLOSETHIS" OnClick="EditRecuringEventButtonsClick" ValidationGroup="RecurringEvent" Text="Save" /> <asp:Button ID="btnUpdateRecuringEvent" runat="server" OnClick="EditRecuringEventButtonsClick" ValidationGroup="RecurringEvent" Text="Update" Visible="false" /> <asp:Button ID="btnCloseRecuringEvent" runat="server" OnClick="btnCloseRecuringEvent_Click" CausesValidation="false" Text="Close" /></div>
+                  <div><asp:Button ID="btnSaveRecuringEvent" runat="server" CommandName="SaveRecuringEvent" OnClick="EditRecuringEventButtonsClick" ValidationGroup="RecurringEvent" Text="Save" /> <asp:Button ID="btnUpdateRecuringEvent" runat="server" OnClick="EditRecuringEventButtonsClick" ValidationGroup="RecurringEvent" Text="Update" Visible="false" /> <asp:Button ID="btnCloseRecuringEvent" runat="server" OnClick="btnCloseRecuringEvent_Click" CausesValidation="false" Text="Close" /></div>
                   <div><asp:Label ID="lblSaveRecuringEventInfo" runat="server" /></div>
                 </asp:Panel>
               </asp:Panel>
@@ -1167,7 +1167,7 @@
       <div id="divDeleteArticle" runat="server">
         <div><asp:LinkButton ID="lbDeleteArticle" runat="server" OnClick="lbDeleteArticle_Click" CausesValidation="false" OnClientClick="return typeof alertConfirm != 'function' || alertConfirm();" Text="Delete article" /></div>
       </div>
-      <div><asp:Label ID="lblMainEditMessage" runat="server" Visible="false" /></div>
+      <div><asp:Label ID="lblMainEditMessage" runat="server" /></div>
     </asp:Panel>
     <div><asp:Literal ID="containerSocialSharingHistory" runat="server" /></div>
     <asp:Panel ID="pnlPreviousVersions" runat="server" Visible="false">
