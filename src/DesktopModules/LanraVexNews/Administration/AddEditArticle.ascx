@@ -742,7 +742,7 @@
                       </td>
                     </tr>
                   </table>
-                  <div><asp:Button ID="btnSaveRecuringEvent" runat="server" CommandName="CLOSETHIS" OnClick="EditRecuringEventButtonsClick" ValidationGroup="RecurringEvent" Text="Save" /> <asp:Button ID="btnUpdateRecuringEvent" runat="server" OnClick="EditRecuringEventButtonsClick" ValidationGroup="RecurringEvent" Text="Update" Visible="false" /> <asp:Button ID="btnCloseRecuringEvent" runat="server" OnClick="btnCloseRecuringEvent_Click" CausesValidation="false" Text="Close" /></div>
+                  <div><asp:Button ID="btnSaveRecuringEvent" runat="server" CommandName="SaveRecuringEvent" OnClick="EditRecuringEventButtonsClick" ValidationGroup="RecurringEvent" Text="Save" /> <asp:Button ID="btnUpdateRecuringEvent" runat="server" OnClick="EditRecuringEventButtonsClick" ValidationGroup="RecurringEvent" Text="Update" Visible="false" /> <asp:Button ID="btnCloseRecuringEvent" runat="server" OnClick="btnCloseRecuringEvent_Click" CausesValidation="false" Text="Close" /></div>
                   <div><asp:Label ID="lblSaveRecuringEventInfo" runat="server" /></div>
                 </asp:Panel>
               </asp:Panel>
