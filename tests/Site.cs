@@ -119,7 +119,7 @@ namespace LanraVexNews.Tests
         public Dictionary<string, string> Form()
         {
             var form = new Dictionary<string, string>();
-            foreach (Match m in Regex.Matches(Html, "<input\\b[^>]*>"))
+            foreach (Match m in Regex.Matches(Html, "<input\\b(?:[^>\"]|\"[^\"]*\")*>"))
             {
                 string tag = m.Value, name = Attr(tag, "name"), type = (Attr(tag, "type") ?? "text").ToLower();
                 if (name == null || type == "submit" || type == "image" || type == "button" || type == "file")
