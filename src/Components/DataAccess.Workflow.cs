@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
 using DotNetNuke.Entities.Users;
 using DotNetNuke.Security.Roles;
 
@@ -29,6 +32,42 @@ namespace EvriRen.Modules.LanraVexNews
         public static void RemoveAllRoleFromArticle(int articleId)
         {
             ExecuteNonQuery("DELETE FROM LanraVexNews_ArticlePermissionsRoles WHERE ArticleID = @p0", articleId);
+        }
+
+        // the article's user permissions, the unauthenticated users' row with UserId -1
+        public static List<ArticleCustomPermissionByUser> GetArticleUserPermissions(int articleId)
+        {
+            int portalId = Convert.ToInt32(ExecuteScalar("SELECT PortalID FROM LanraVexNews_Articles WHERE ArticleID = @p0", articleId) ?? 0);
+            UserController users = new UserController();
+            List<ArticleCustomPermissionByUser> permissions = new List<ArticleCustomPermissionByUser>();
+            foreach (DataRow row in ExecuteDataSet("SELECT UserID, Show, Edit, EventRegistration, DocumentDownload FROM LanraVexNews_ArticlePermissionsUsers WHERE ArticleID = @p0 ORDER BY rowid", articleId).Tables[0].Rows)
+            {
+                int userId = row["UserID"] == DBNull.Value ? -1 : Convert.ToInt32(row["UserID"]);
+                UserInfo user = userId == -1 ? null : users.GetUser(portalId, userId);
+                permissions.Add(new ArticleCustomPermissionByUser
+                {
+                    UserId = userId,
+                    Name = user == null ? userId.ToString() : user.DisplayName,
+                    Show = Convert.ToBoolean(row["Show"]),
+                    Edit = Convert.ToBoolean(row["Edit"]),
+                    EventRegistration = Convert.ToBoolean(row["EventRegistration"]),
+                    DocumentDownload = Convert.ToBoolean(row["DocumentDownload"])
+                });
+            }
+            return permissions;
+        }
+
+        public static List<ArticleCustomPermissionByRole> GetArticleRolePermissions(int articleId)
+        {
+            return ExecuteDataSet("SELECT RoleID, Show, Edit, EventRegistration, DocumentDownload FROM LanraVexNews_ArticlePermissionsRoles WHERE ArticleID = @p0", articleId).Tables[0].Rows.Cast<DataRow>()
+                .Select(row => new ArticleCustomPermissionByRole
+                {
+                    RoleId = Convert.ToInt32(row["RoleID"]),
+                    Show = Convert.ToBoolean(row["Show"]),
+                    Edit = Convert.ToBoolean(row["Edit"]),
+                    EventRegistration = Convert.ToBoolean(row["EventRegistration"]),
+                    DocumentDownload = Convert.ToBoolean(row["DocumentDownload"])
+                }).ToList();
         }
 
         // the article's own permissions let the user edit it, given to the user or to one of the user's roles

@@ -91,7 +91,14 @@ namespace EvriRen.Modules.LanraVexNews.Workflows
                 state.Id = Convert.ToInt32(row["ArticleWorkflowStateID"]);
                 ArticleWorkflowStateStatus status = (ArticleWorkflowStateStatus)Convert.ToInt32(row["Status"]);
                 state.IsUnpublishedArticleState = status == ArticleWorkflowStateStatus.Rejected;
-                state.StateStatus = status == ArticleWorkflowStateStatus.Rejected ? ArticleWorkflowStateStatus.Pending : status;
+                state.StateStatus = status;
+                if (status == ArticleWorkflowStateStatus.Rejected)
+                {
+                    // a state whose last user rejected the article waits for it again; the author's state of a new article (left as rejected, its user approving) is done
+                    DataRow last = edits.Tables[0].Rows.Cast<DataRow>().LastOrDefault(e => Convert.ToInt32(e["ArticleWorkflowStateID"]) == state.Id);
+                    bool sentBack = last == null || (ArticleWorkflowStateEditedStatus)Convert.ToInt32(last["EditStatus"]) == ArticleWorkflowStateEditedStatus.Rejected;
+                    state.StateStatus = sentBack ? ArticleWorkflowStateStatus.Pending : ArticleWorkflowStateStatus.Approved;
+                }
 
                 foreach (DataRow edit in edits.Tables[0].Rows.Cast<DataRow>().Where(e => Convert.ToInt32(e["ArticleWorkflowStateID"]) == state.Id))
                 {

@@ -2544,9 +2544,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 											{
 												try
 												{
-													if (((CheckBox)item.FindControl("cbAcces")).Checked || ((CheckBox)item.FindControl("cbCUD")).Checked)
+													if (((CheckBox)item.FindControl("cbShowUser")).Checked || ((CheckBox)item.FindControl("cbAddPermission")).Checked)
 													{
-														DataAccess.AddUserToArticle(art.ArticleID, tempValue, ((CheckBox)item.FindControl("cbCUD")).Checked || ((CheckBox)item.FindControl("cbAcces")).Checked, ((CheckBox)item.FindControl("cbCUD")).Checked, ((CheckBox)item.FindControl("cbCanParticipateInEvents")).Checked, ((CheckBox)item.FindControl("cbCanDownloadDocuments")).Checked);
+														DataAccess.AddUserToArticle(art.ArticleID, tempValue, ((CheckBox)item.FindControl("cbAddPermission")).Checked || ((CheckBox)item.FindControl("cbShowUser")).Checked, ((CheckBox)item.FindControl("cbAddPermission")).Checked, ((CheckBox)item.FindControl("cbEventRegistration")).Checked, ((CheckBox)item.FindControl("cbDocumentDownloadPermission")).Checked);
 													}
 												}
 												catch
@@ -2562,9 +2562,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 											{
 												try
 												{
-													if (((CheckBox)item.FindControl("cbAcces")).Checked || ((CheckBox)item.FindControl("cbCUD")).Checked)
+													if (((CheckBox)item.FindControl("cbShowUser")).Checked || ((CheckBox)item.FindControl("cbAddPermission")).Checked)
 													{
-														DataAccess.AddRoleToArticle(result, tempValue, ((CheckBox)item.FindControl("cbCUD")).Checked || ((CheckBox)item.FindControl("cbAcces")).Checked, ((CheckBox)item.FindControl("cbCUD")).Checked, ((CheckBox)item.FindControl("cbCanParticipateInEvents")).Checked, ((CheckBox)item.FindControl("cbCanDownloadDocuments")).Checked);
+														DataAccess.AddRoleToArticle(result, tempValue, ((CheckBox)item.FindControl("cbAddPermission")).Checked || ((CheckBox)item.FindControl("cbShowUser")).Checked, ((CheckBox)item.FindControl("cbAddPermission")).Checked, ((CheckBox)item.FindControl("cbEventRegistration")).Checked, ((CheckBox)item.FindControl("cbDocumentDownloadPermission")).Checked);
 													}
 												}
 												catch

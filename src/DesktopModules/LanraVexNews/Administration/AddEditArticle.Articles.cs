@@ -40,6 +40,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             {
                 FillArticleForm(Article_EDITING, newsSettings);
 
+                // the history of the article's texts (a revision under review keeps it hidden, as Page_Init set)
+                if (!IS_ARTICLE_REVISION)
+                {
+                    BindPreviousVersions();
+                }
+
                 foreach (TreeNode node in tvCatAndSubCat.Nodes)
                 {
                     CheckNodesFromList(node);
@@ -114,6 +120,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             cbAllowComments.Checked = article.AllowComments;
             cbIsArticleEvent.Checked = article.EventArticle;
             cbAddPerArticlePermissions.Checked = article.HasPermissions;
+            if (article.HasPermissions)
+            {
+                BindArticlePermissions(article);
+            }
             tbAuthorAliasName.Text = article.AuthorAliasName;
             tbxContactEmail.Text = article.ContactEmail;
 

@@ -3,6 +3,7 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Web;
+using System.Web.UI.WebControls;
 using DotNetNuke.Services.Localization;
 using EvriRen.Modules.LanraVexnews;
 using EvriRen.Modules.LanraVexNews.ArticleRevisions;
@@ -69,6 +70,41 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         private bool IsRejectedState(WorkflowStateViewMeta state)
         {
             return state.WorkflowStateType == WorkflowStateType.RejectedArticle || state.WorkflowStateType == WorkflowStateType.Draft;
+        }
+
+        #endregion
+
+        #region Permissions
+
+        // an article with its own permissions opens with them in the grids, as the update stores them again
+        private void BindArticlePermissions(Article article)
+        {
+            cbAddPerArticlePermissions_CheckedChanged(null, null);
+            if (!pnlAddPerArticlePermissions.Visible)
+                return;
+
+            List<ArticleCustomPermissionByUser> users = DataAccess.GetArticleUserPermissions(article.ArticleID);
+            ArticleCustomPermissionByUser unauthenticated = users.FirstOrDefault(u => u.UserId == -1);
+            if (unauthenticated != null)
+            {
+                cbShowToUnauthorizedUser.Checked = unauthenticated.Show;
+                cbEventRegistrationToUnauthorizedUser.Checked = unauthenticated.EventRegistration;
+                cbDocumentDownloadToUnauthorizedUser.Checked = unauthenticated.DocumentDownload;
+            }
+            gvUserPermissions.DataSource = users.Where(u => u.UserId != -1 && u.UserId != article.UserID).ToList();
+            gvUserPermissions.DataBind();
+
+            List<ArticleCustomPermissionByRole> roles = DataAccess.GetArticleRolePermissions(article.ArticleID);
+            foreach (GridViewRow row in gvRolePremissions.Rows)
+            {
+                ArticleCustomPermissionByRole role = roles.FirstOrDefault(r => r.RoleId.ToString() == ((HiddenField)row.FindControl("hfRoleID")).Value);
+                if (role == null)
+                    continue;
+                ((CheckBox)row.FindControl("cbShowUser")).Checked = role.Show;
+                ((CheckBox)row.FindControl("cbAddPermission")).Checked = role.Edit;
+                ((CheckBox)row.FindControl("cbEventRegistration")).Checked = role.EventRegistration;
+                ((CheckBox)row.FindControl("cbDocumentDownloadPermission")).Checked = role.DocumentDownload;
+            }
         }
 
         #endregion
