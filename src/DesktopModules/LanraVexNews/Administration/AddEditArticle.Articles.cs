@@ -14,6 +14,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         protected void Page_Load(object sender, EventArgs e)
         {
             LocalizeLabels();
+            // the notifications' texts (GetThumbnailFolder) come from the control's resource file, as Page_Init set it
+            SetThumbnailFolder(LocalResourceFile);
 
             if (!IsEventArticle)
             {
