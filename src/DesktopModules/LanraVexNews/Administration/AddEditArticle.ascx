@@ -1132,8 +1132,8 @@
         <div><span id="spnCurrentWorkFlow" runat="server"></span></div>
         <div><asp:Literal ID="ltWorkflowStatesList" runat="server" /></div>
       </div>
-      <div><span id="lblApprove" runat="server">Approve article</span> <span id="lblApproveDirectPublish" runat="server">Approve and publish</span> <asp:CheckBox ID="cbApproveArticle" runat="server" /></div>
-      <div><asp:CheckBox ID="cbRejectArticle" runat="server" Text="Reject article" /></div>
+      <div><span id="lblApprove" runat="server"><%= ApproveText %> <small><%= ApproveHelpText %></small></span> <span id="lblApproveDirectPublish" runat="server">Approve and publish</span> <asp:CheckBox ID="cbApproveArticle" runat="server" /></div>
+      <div><asp:CheckBox ID="cbRejectArticle" runat="server" /> <%= RejectText %> <small><%= RejectHelpText %></small></div>
       <div id="divRejectArticle" runat="server" Visible="false">
         <div>Reject message: <asp:TextBox ID="tbRejectMessage" runat="server" TextMode="MultiLine" Rows="4" /></div>
       </div>
