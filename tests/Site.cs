@@ -29,7 +29,7 @@ namespace LanraVexNews.Tests
         {
             if (user != null)
             {
-                Dir = Path.Combine(Path.GetTempPath(), "lanravexnews-site-" + user);
+                Dir = Path.Combine(Path.GetTempPath(), "lanravexnews-site-" + user + "-" + Guid.NewGuid().ToString("N"));
                 if (Directory.Exists(Dir))
                     Directory.Delete(Dir, true);
                 foreach (string folder in Directory.GetDirectories(Built, "*", SearchOption.AllDirectories))
@@ -91,6 +91,8 @@ namespace LanraVexNews.Tests
         public void Dispose()
         {
             server.Dispose();
+            if (Dir != Built)
+                Directory.Delete(Dir, true);
         }
     }
 

@@ -1,0 +1,125 @@
+using System.Collections.Generic;
+using Xunit;
+
+namespace LanraVexNews.Tests
+{
+    // Jobs 15-17: per-article permissions, the history of an article's texts, and the workflow.
+    [Collection("site")]
+    public class WorkflowTests
+    {
+        readonly Site site;
+
+        public WorkflowTests(Site site)
+        {
+            this.site = site;
+        }
+
+        internal static long AddArticle(Site site, string title, bool approve)
+        {
+            var fields = new Dictionary<string, string> { { "ctr1$tbArticleTitle", title }, { "ctr1$txtSummary$Text", "The summary" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } };
+            if (approve)
+                fields["ctr1$cbApproveArticle"] = "on";
+            site.Post(site.Get("/"), "__EVENTTARGET=ctr1$btnAddNewArticle", fields);
+            return (long)site.Scalar("SELECT MAX(ArticleID) FROM LanraVexNews_Articles WHERE Title = '" + title + "'");
+        }
+
+        [Fact]
+        public void PerArticlePermissionsAreStoredShownAndRemoved()
+        {
+            long id = AddArticle(site, "With permissions", false);
+            string url = "/Default.aspx?tabid=1&articleid=" + id;
+            var page = site.Post(site.Get(url), "__EVENTTARGET=ctr1$cbAddPerArticlePermissions", new Dictionary<string, string> { { "ctr1$cbAddPerArticlePermissions", "on" } });
+            page = site.Post(page, "__EVENTTARGET=ctr1$lbUsernameAdd", new Dictionary<string, string> { { "ctr1$tbUserNameToAdd", "editor" } });
+            Assert.Contains("News Editor", page.Text("ctr1_gvUserPermissions"));
+            // the user may edit, the Editors role (the grid's third row) may see the article
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$gvUserPermissions$ctl02$cbAddPermission", "on" }, { "ctr1$gvRolePremissions$ctl04$cbShowUser", "on" } });
+            Assert.Equal("1,1", site.Scalar("SELECT Show || ',' || Edit FROM LanraVexNews_ArticlePermissionsUsers WHERE ArticleID = " + id + " AND UserID = 3"));
+            Assert.Equal("1,0", site.Scalar("SELECT Show || ',' || Edit FROM LanraVexNews_ArticlePermissionsRoles WHERE ArticleID = " + id + " AND RoleID = 3"));
+
+            page = site.Get(url);
+            Assert.Contains("News Editor", page.Text("ctr1_gvUserPermissions"));
+            page = site.Post(page, "__EVENTTARGET=ctr1$gvUserPermissions$ctl02$lbRemoveUser");
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
+            Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM LanraVexNews_ArticlePermissionsUsers WHERE ArticleID = " + id + " AND UserID = 3"));
+            Assert.Equal(1L, site.Scalar("SELECT COUNT(*) FROM LanraVexNews_ArticlePermissionsRoles WHERE ArticleID = " + id + " AND RoleID = 3"));
+        }
+
+        [Fact]
+        public void TheHistoryListsThePreviousVersionAndRestoresIt()
+        {
+            long id = AddArticle(site, "First version", true);
+            string url = "/Default.aspx?tabid=1&articleid=" + id;
+            site.Post(site.Get(url), "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Second version" } });
+
+            var page = site.Get(url);
+            Assert.Contains("First version", page.Text("ctr1_pnlPreviousVersions"));
+            page = site.Post(page, "__EVENTTARGET=ctr1$repPreviousVersions$ctl00$lbRestoreVersion");
+            Assert.Equal("First version", page.Value("ctr1$tbArticleTitle"));
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
+            Assert.Equal("First version", site.Scalar("SELECT Title FROM LanraVexNews_Articles WHERE ArticleID = " + id));
+        }
+    }
+
+    public class WorkflowUserTests
+    {
+        static string State(Site site, long id)
+        {
+            return site.Get("/Default.aspx?tabid=1&articleid=" + id).Text("ctr1_spnCurrentWorkFlow");
+        }
+
+        // workflow 2: Draft -> Review -> Published, the Editors role in every state
+        [Fact]
+        public void AnEditorSendsToReviewTheReviewerRejectsWithANoteThenApprovesAndAnEditedPublishedArticleWaitsForReview()
+        {
+            using (var site = new Site("editor"))
+            {
+                site.Get("/");
+                site.Query("UPDATE LanraVexNews_ModuleSettings SET WorkflowId = 2 WHERE ModuleID = 1");
+                long id = WorkflowTests.AddArticle(site, "Reviewed", true);
+                string url = "/Default.aspx?tabid=1&articleid=" + id;
+                Assert.EndsWith("State: Review", State(site, id));
+                Assert.Contains("roles=Administrators,Editors\tusers=\tarticleid:" + id + "\tThe article \"Reviewed\" is in the state Review", site.AppData("notifications.log"));
+
+                site.Post(site.Get(url), "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$cbRejectArticle", "on" }, { "ctr1$tbRejectMessage", "Needs a source" } });
+                Assert.Equal(0L, site.Scalar("SELECT Active FROM LanraVexNews_Articles WHERE ArticleID = " + id));
+                Assert.Contains("users=editor\tarticleid:" + id + "\tArticle rejected: Reviewed\tArticle rejected: Reviewed<br/>Message from the reviewer:<br/>Needs a source", site.AppData("notifications.log"));
+                Assert.EndsWith("State: Draft", State(site, id));
+
+                site.Post(site.Get(url), "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$cbApproveArticle", "on" } });
+                Assert.EndsWith("State: Review", State(site, id));
+                site.Post(site.Get(url), "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$cbApproveArticle", "on" } });
+                Assert.Equal("1,1", site.Scalar("SELECT Approved || ',' || Published FROM LanraVexNews_Articles WHERE ArticleID = " + id));
+
+                // the published article's edit is a revision: the article keeps its title until the review approves it
+                site.Post(site.Get(url), "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Reviewed again" }, { "ctr1$cbApproveArticle", "on" } });
+                Assert.Equal("Reviewed", site.Scalar("SELECT Title FROM LanraVexNews_Articles WHERE ArticleID = " + id));
+                var page = site.Get(url);
+                Assert.Equal("Reviewed again", page.Value("ctr1$tbArticleTitle"));
+                site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$cbApproveArticle", "on" } });
+                Assert.Equal("Reviewed again", site.Scalar("SELECT Title FROM LanraVexNews_Articles WHERE ArticleID = " + id));
+            }
+        }
+
+        [Fact]
+        public void AUserWithoutRightsGetsTheMessageUntilTheArticleLetsHimEdit()
+        {
+            using (var site = new Site("user"))
+            {
+                site.Get("/");
+                site.Query("INSERT INTO LanraVexNews_Articles (PortalID, UserID, Title, DateAdded, LastModified, PublishDate, ExpireDate, WorkflowId) VALUES (0, 2, 'Not his', '2020-01-01', '2020-01-01', '2020-01-01', '3020-01-01', 1)");
+                long id = (long)site.Scalar("SELECT ArticleID FROM LanraVexNews_Articles WHERE Title = 'Not his'");
+
+                var page = site.Get("/Default.aspx?tabid=1&articleid=" + id);
+                Assert.Contains("You do not have permission to add or edit this article.", page.Text("ctr1_pnlErrorInfo"));
+                Assert.DoesNotContain("ctr1$btnUpdateArticle", page.Html);
+
+                // the article's own permission, as the permissions grid stores it for user 4
+                site.Query("INSERT INTO LanraVexNews_ArticlePermissionsUsers (ArticleID, UserID, Show, Edit) VALUES (" + id + ", 4, 1, 1)");
+                page = site.Get("/Default.aspx?tabid=1&articleid=" + id);
+                Assert.Equal("Not his", page.Value("ctr1$tbArticleTitle"));
+                site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Edited by him" } });
+                Assert.Equal("Edited by him", site.Scalar("SELECT Title FROM LanraVexNews_Articles WHERE ArticleID = " + id));
+            }
+        }
+    }
+}
