@@ -14,6 +14,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         protected void Page_Load(object sender, EventArgs e)
         {
             LocalizeLabels();
+            // the notifications' texts (GetThumbnailFolder) come from the control's resource file, as Page_Init set it
+            SetThumbnailFolder(LocalResourceFile);
 
             if (!IsEventArticle)
             {
@@ -40,6 +42,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             {
                 FillArticleForm(Article_EDITING, newsSettings);
                 BuildSocialSharingHistory();
+
+                // the history of the article's texts (a revision under review keeps it hidden, as Page_Init set)
+                if (!IS_ARTICLE_REVISION)
+                {
+                    BindPreviousVersions();
+                }
 
                 foreach (TreeNode node in tvCatAndSubCat.Nodes)
                 {
@@ -117,6 +125,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             cbIsArticleEvent.Checked = article.EventArticle;
             BindArticleEvent();
             cbAddPerArticlePermissions.Checked = article.HasPermissions;
+            if (article.HasPermissions)
+            {
+                BindArticlePermissions(article);
+            }
             tbAuthorAliasName.Text = article.AuthorAliasName;
             tbxContactEmail.Text = article.ContactEmail;
 
