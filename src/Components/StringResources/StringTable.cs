@@ -109,7 +109,7 @@ namespace EvriRen.Modules.LanraVexNews.StringResources
             { 2406, "~B;" },
             { 2488, "dnnFormItem" },
             { 2528, "dnnLabel dnnCustomFieldsLabel" },
-            { 2546, "_cfLIT" },
+            { 2546, "_cfLabel" },
             { 2568, "FrontLabel" },
             { 2590, "Title" },
             { 2614, "dnnFormRequired" },

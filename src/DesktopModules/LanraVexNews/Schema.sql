@@ -297,7 +297,7 @@ CREATE TABLE LanraVexNews_SEOReplaceCharacters (
 
 -- the install's defaults: the settings of portal 0 and of the host page's module 1, the roles' permissions
 INSERT INTO LanraVexNews_PortalSettings (PortalID) VALUES (0);
-INSERT INTO LanraVexNews_ModuleSettings (ModuleID) VALUES (1);
+INSERT INTO LanraVexNews_ModuleSettings (ModuleID, CFEnableGroupSelection, CFSelectedGroup) VALUES (1, 0, 1);
 
 INSERT INTO LanraVexNews_RolePermissions (PortalID, ModuleID, RoleName, AddEditArticle, AddArticleToAll, AddEditCategories, ApproveArticles, ApproveComments, AddPerArticle,
     Text, Page, File, Link, None, SubTitle, Summary, SEO, Tags, Featured, PublishExpire, AllowComments, ChangeTemplate, ContactEmail, AuthorAlias,
