@@ -20,6 +20,29 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             return element.FEParentID.HasValue;
         }
 
+        // the keys (group_child__parent) under which the page script tells each dependent field of the shown group its parent's choice
+        protected string CustomFieldTriggerKeys
+        {
+            get
+            {
+                System.Collections.Generic.List<string> keys = new System.Collections.Generic.List<string>();
+                if (phCustomFields.Visible && CategoryDataSet.Tables.Count > 0)
+                {
+                    foreach (DataRow row in CategoryDataSet.Tables[0].Rows)
+                    {
+                        if (System.Convert.ToBoolean(row["IsChild"]))
+                        {
+                            foreach (string parentId in row["ParentIDs"].ToString().Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries))
+                            {
+                                keys.Add("'" + CurrentPageIndex + "_" + row["CFID"] + "__" + parentId + "'");
+                            }
+                        }
+                    }
+                }
+                return "[" + string.Join(",", keys) + "]";
+            }
+        }
+
         // stores the translations typed into the localized custom fields (text and HTML) for the language
         private void SaveCustomFieldsLocalization(DataSet customFields, int articleId, int templateGroupId, string localeCode)
         {

@@ -1167,7 +1167,7 @@
       <div id="divDeleteArticle" runat="server">
         <div><asp:LinkButton ID="lbDeleteArticle" runat="server" OnClick="lbDeleteArticle_Click" CausesValidation="false" OnClientClick="return typeof alertConfirm != 'function' || alertConfirm();" Text="Delete article" /></div>
       </div>
-      <div><asp:Label ID="lblMainEditMessage" runat="server" Visible="false" /></div>
+      <div><asp:Label ID="lblMainEditMessage" runat="server" /></div>
     </asp:Panel>
     <div><asp:Literal ID="containerSocialSharingHistory" runat="server" /></div>
     <asp:Panel ID="pnlPreviousVersions" runat="server" Visible="false">
@@ -1326,13 +1326,20 @@ function cfParentChanged(el, fieldId) {
         last.value = fieldId;
     }
     if (triggers) {
-        var suffix = '__' + fieldId, value = cfSelectedValue(el), records = triggers.value.split(';'), result = [];
+        var suffix = '__' + fieldId, value = cfSelectedValue(el), records = triggers.value.split(';'), result = [], keys = <%= CustomFieldTriggerKeys %>;
         for (var i = 0; i < records.length; i++) {
             if (!records[i]) {
                 continue;
             }
             var key = records[i].split('|')[0];
             result.push(key.length > suffix.length && key.substring(key.length - suffix.length) === suffix ? key + '|' + value : records[i]);
+            keys = keys.filter(function (k) { return k !== key; });
+        }
+        // a dependent field its parent has not told yet gets its record
+        for (var k = 0; k < keys.length; k++) {
+            if (keys[k].substring(keys[k].length - suffix.length) === suffix) {
+                result.push(keys[k] + '|' + value);
+            }
         }
         triggers.value = result.length ? result.join(';') + ';' : '';
     }
