@@ -171,7 +171,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     {
                                         case (int)EvriRen.Modules.LanraVexNews.CustomFields.CustomFieldsDB.FieldTypes.TEXT_BOX:
 
-                                            TextBox txtCustomFieldTextBox = (TextBox)this.phCustomFieldsLocalization.FindControl(this.GetArticleCount() + "_" + dr["fieldLabel"].ToString() + "_txt");
+                                            TextBox txtCustomFieldTextBox = (TextBox)this.phCustomFieldsLocalization.FindControl(this.GetArticleCount() + "_" + dr["fieldLabel"].ToString() + "_cfTbx");
                                             if (txtCustomFieldTextBox != null)
                                             {
                                                 txtCustomFieldTextBox.Text = ((dr["customFieldValue"] != System.DBNull.Value) ? dr["customFieldValue"].ToString() : "");
@@ -179,7 +179,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             break;
                                         case (int)EvriRen.Modules.LanraVexNews.CustomFields.CustomFieldsDB.FieldTypes.TEXT_HTML:
 
-                                            DotNetNuke.UI.WebControls.DNNRichTextEditControl txtCustomFieldTextHtml = (DotNetNuke.UI.WebControls.DNNRichTextEditControl)this.phCustomFieldsLocalization.FindControl(this.GetArticleCount() + "_" + dr["fieldLabel"].ToString() + "_html");
+                                            DotNetNuke.UI.WebControls.DNNRichTextEditControl txtCustomFieldTextHtml = (DotNetNuke.UI.WebControls.DNNRichTextEditControl)this.phCustomFieldsLocalization.FindControl(this.GetArticleCount() + "_" + dr["fieldLabel"].ToString() + "_cfTEC");
                                             if (txtCustomFieldTextHtml != null)
                                             {
                                                 txtCustomFieldTextHtml.Value = ((dr["customFieldValue"] != System.DBNull.Value) ? dr["customFieldValue"].ToString() : "");

@@ -238,7 +238,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 switch (Convert.ToInt32(dr["FieldTypeID"]))
                                 {
                                     case 1:
-                                        var txtControl = (TextBox)phCustomFieldsLocalization.FindControl(GetArticleCount() + "txt" + dr["CustomFieldsID"].ToString() + "$" + "~0");
+                                        var txtControl = (TextBox)phCustomFieldsLocalization.FindControl(GetArticleCount() + "_" + dr["CustomFieldsID"].ToString() + "_cfTbx");
 
                                         if (txtControl != null)
                                         {
@@ -248,7 +248,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         break;
                                     case 2:
 
-                                        var richValue = (DNNRichTextEditControl)phCustomFieldsLocalization.FindControl(GetArticleCount() + "txt" + dr["CustomFieldsID"].ToString() + "$" + "rtxt0");
+                                        var richValue = (DNNRichTextEditControl)phCustomFieldsLocalization.FindControl(GetArticleCount() + "_" + dr["CustomFieldsID"].ToString() + "_cfTEC");
 
                                         if (richValue != null)
                                         {
