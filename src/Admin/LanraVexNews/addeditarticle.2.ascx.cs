@@ -478,6 +478,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                             }
 
+                            gvArticleLinks_RowUpdating(sender, null);
                             return;
                     } //switch (e.CommandName)
 
@@ -953,6 +954,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         }
                         catch {
                         }
+                        gvArticleLinks_RowUpdating(sender, null);
                         break;
                 }
             }

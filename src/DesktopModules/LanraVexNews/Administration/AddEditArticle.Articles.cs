@@ -40,6 +40,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             {
                 FillArticleForm(Article_EDITING, newsSettings);
 
+                BindArticleDocuments(Article_EDITING.ArticleID);
+                if (GetPermissions2().DocumentLimit != null)
+                    SetupDocumentControlsForCountLimit();
+                BindArticleLinks(Article_EDITING.ArticleID);
+                if (GetPermissions2().LinkLimit != null)
+                    ApplyStoredLinkLimit();
+
                 foreach (TreeNode node in tvCatAndSubCat.Nodes)
                 {
                     CheckNodesFromList(node);

@@ -385,6 +385,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             {
                             }
                         }
+                        gvArticleDocuments_RowUpdating(sender, null);
                         break;
                 }
                 #endregion
@@ -543,6 +544,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         {
                             LogError(ex, "GridView_OnRowUpdating");
                         }
+                        gvArticleDocuments_RowUpdating(sender, null);
                         break;
                 }
                 #endregion
