@@ -49,6 +49,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     BindPreviousVersions();
                 }
 
+                BindArticleDocuments(Article_EDITING.ArticleID);
+                if (GetPermissions2().DocumentLimit != null)
+                    SetupDocumentControlsForCountLimit();
+                BindArticleLinks(Article_EDITING.ArticleID);
+                if (GetPermissions2().LinkLimit != null)
+                    ApplyStoredLinkLimit();
+
                 foreach (TreeNode node in tvCatAndSubCat.Nodes)
                 {
                     CheckNodesFromList(node);
