@@ -16,9 +16,10 @@ namespace EvriRen.Modules.LanraVexNews
         public const string FixedString = "FixedWidth";
         public const string ResponsiveString = "responsive";
 
-        // ViewState keys of the main and details article image chosen from the media
-        public const string Img = "Img";
-        public const string DetailsImg = "DetailsImg";
+        // ViewState keys of the main and details article image chosen from the media: the keys under which
+        // SaveEditArticle reads the article's images (SaveArticle reads them as CST_IMAGE and CST_DETAILSIMAGE)
+        public const string Img = "DefaultArticleImageUrl";
+        public const string DetailsImg = "DefaultGalleryImageUrl";
         public const string sendtwitter = "sendtwitter";
 
         public const string SrcFormat = "src";

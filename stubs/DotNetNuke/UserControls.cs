@@ -1,8 +1,10 @@
 // Stand-in for DNN Platform's TextEditor and UrlControl (DotNetNuke.UI.UserControls) and
-// DNNRichTextEditControl (DotNetNuke.UI.WebControls): plain controls over a TextBox.
+// DNNRichTextEditControl (DotNetNuke.UI.WebControls): plain controls over a TextBox (UrlControl also uploads a file into the portal).
+using System.IO;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using DotNetNuke.Services.FileSystem;
 
 namespace DotNetNuke.UI.UserControls
 {
@@ -54,6 +56,28 @@ namespace DotNetNuke.UI.UserControls
         public bool ShowTabs { get; set; }
         public bool ShowUrls { get; set; }
         public bool ShowUpLoad { get; set; }
+
+        // DNN's upload of a new file (ShowUpLoad): the file is saved in the portal's home folder and becomes the Url ("FileID=N")
+        readonly FileUpload upload = new FileUpload { ID = "File" };
+        readonly Button save = new Button { ID = "Upload", Text = "Upload selected file", CausesValidation = false };
+
+        protected override void CreateChildControls()
+        {
+            base.CreateChildControls();
+            save.Click += (sender, e) =>
+            {
+                if (upload.HasFile)
+                    Url = "FileID=" + FileManager.Instance.AddFile(FolderManager.Instance.GetFolder(0, ""), Path.GetFileName(upload.FileName), upload.FileContent).FileId;
+            };
+            Controls.Add(upload);
+            Controls.Add(save);
+        }
+
+        protected override void OnPreRender(System.EventArgs e)
+        {
+            base.OnPreRender(e);
+            upload.Visible = save.Visible = ShowUpLoad;
+        }
     }
 }
 

@@ -15,6 +15,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
             LocalizeLabels();
 
+            // a gallery made with "Add images" while editing is the article's gallery (BindArticleImages reads it) before the article is stored
+            int newGalleryId;
+            if (IsPostBack && IsArticleEditMode && !Article_EDITING.ArticleGalleryID.HasValue && int.TryParse(hfGalID.Value, out newGalleryId))
+            {
+                Article_EDITING.ArticleGalleryID = newGalleryId;
+            }
+
             if (!IsEventArticle)
             {
                 return;
@@ -139,6 +146,22 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 ddlArticleDetailsTheme.SelectedValue = article.DetailsTemplate;
             }
             cbUseDefaultTemplate_CheckedChanged(null, null);
+
+            // the article's own gallery, its media and the galleries it includes (as ibAddImages_Click and ToggleDisplayGallery leave them)
+            if (article.ArticleGalleryID.HasValue && article.ArticleGalleryID.Value > 0)
+            {
+                hfGalID.Value = curentActiveGalleryId.Value = article.ArticleGalleryID.Value.ToString();
+                pnlEmptyGallery.Visible = false;
+                pnlArticleGalleryAddMedia.Visible = true;
+            }
+            IntegratedGalleries = NewsGalleryContentController.GetArticleGaleriesForEditArticle(article.ArticleID);
+            ViewState[CST_ARTICLEGALLERIES] = IntegratedGalleries;
+            repIncludedGalleries.DataSource = IntegratedGalleries;
+            repIncludedGalleries.DataBind();
+            pnlIncludedGalleries.Visible = IntegratedGalleries.Count > 0;
+            pnlRemoveArticleGallery.Visible = IntegratedGalleries.Any(g => g.GalleryID == article.ArticleGalleryID);
+            pnlDisplayArticleGallery.Visible = !pnlRemoveArticleGallery.Visible;
+            BindArticleImages();
         }
 
         // the rich text editor's counterpart of the plain editor's length checks: the text without its markup must keep to the module's limits

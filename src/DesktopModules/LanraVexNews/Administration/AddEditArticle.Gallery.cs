@@ -10,6 +10,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         private const string CST_IMAGE = Literals.Img;
         private const string CST_DETAILSIMAGE = Literals.DetailsImg;
 
+        // LoadGallerySettings shows the settings stored with the article being edited (SaveArticle and SaveEditArticle store them by ArticleID)
+        private int? GallerySettingsArticleId
+        {
+            get { return IsArticleEditMode ? (int?)Article_EDITING.ArticleID : null; }
+        }
+
         // the embed video validators (cvMainGalleryAddEmbedVideo, cvSharedAddEmbedVideo, cvCustomAddEmbedVideo):
         // only a YouTube, Vimeo or Wistia address makes a video item
         protected void cvAddEmbedVideo_ServerValidate(object source, ServerValidateEventArgs args)

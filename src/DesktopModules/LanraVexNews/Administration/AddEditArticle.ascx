@@ -246,7 +246,7 @@
                   </table>
                 </asp:Panel>
                 <asp:Panel ID="pnlLightboxGallery" runat="server">
-                  <div>Gallery theme: <asp:DropDownList ID="ddlGalleryTheme" runat="server" /></div>
+                  <div>Gallery theme: <asp:DropDownList ID="ddlGalleryTheme" runat="server"><asp:ListItem Value="Light" Text="Light" /><asp:ListItem Value="Dark" Text="Dark" /><asp:ListItem Value="minimal" Text="Minimal" /></asp:DropDownList></div>
                   <div>Thumbnail width: <asp:TextBox ID="tbGIThumbnailWidth" runat="server" /> <asp:RequiredFieldValidator ID="rfvGIThumbanilWidth" runat="server" ValidationGroup="Article" ControlToValidate="tbGIThumbnailWidth" ErrorMessage="The thumbnail width is required." /> <asp:CompareValidator ID="cvGIThumbnailWidth" runat="server" ValidationGroup="Article" ControlToValidate="tbGIThumbnailWidth" ErrorMessage="The thumbnail width must be a whole number." Operator="DataTypeCheck" Type="Integer" /></div>
                   <div>Thumbnail height: <asp:TextBox ID="tbGIThumbnailHeight" runat="server" /> <asp:RequiredFieldValidator ID="rfvGIThumbanilHeight" runat="server" ValidationGroup="Article" ControlToValidate="tbGIThumbnailHeight" ErrorMessage="The thumbnail height is required." /> <asp:CompareValidator ID="cvGIThumbnailHeight" runat="server" ValidationGroup="Article" ControlToValidate="tbGIThumbnailHeight" ErrorMessage="The thumbnail height must be a whole number." Operator="DataTypeCheck" Type="Integer" /></div>
                   <table>
@@ -313,7 +313,7 @@
                 </div>
               </asp:Panel>
               <asp:Panel ID="pnlCustomGalleryAddImagesFromServer" runat="server" Visible="false">
-                <div>File on the server: <dnn:UrlControl ID="urlAddCustomGalleryImagesFromServer" runat="server" /></div>
+                <div>File on the server: <dnn:UrlControl ID="urlAddCustomGalleryImagesFromServer" runat="server" ShowUpLoad="true" /></div>
                 <div><asp:Label ID="lblAddCustomGalleryImagesFromServerMessage" runat="server" Visible="false" /></div>
                 <div><asp:LinkButton ID="lbAddCustomGalleryImageFromServer" runat="server" OnClick="lbAddCustomGalleryImageFromServer_Click" CausesValidation="false" Text="Add from server" /></div>
               </asp:Panel>
@@ -345,7 +345,7 @@
                   </div>
                 </asp:Panel>
                 <asp:Panel ID="pnlArticleGalleryAddImagesFromServer" runat="server" Visible="false">
-                  <div>File on the server: <dnn:UrlControl ID="urlAddGalleryImagesFromServer" runat="server" /></div>
+                  <div>File on the server: <dnn:UrlControl ID="urlAddGalleryImagesFromServer" runat="server" ShowUpLoad="true" /></div>
                   <div><asp:Label ID="lblAddGalleryImagesFromServerMessage" runat="server" Visible="false" /></div>
                   <div><asp:LinkButton ID="lbAddGalleryImageFromServer" runat="server" OnClick="lbAddGalleryImageFromServer_Click" CausesValidation="false" Text="Add from server" /></div>
                 </asp:Panel>
@@ -380,7 +380,7 @@
               </div>
             </asp:Panel>
             <asp:Panel ID="pnlSharedGalleryAddImagesFromServer" runat="server" Visible="false">
-              <div>File on the server: <dnn:UrlControl ID="urlAddSharedGalleryImagesFromServer" runat="server" /></div>
+              <div>File on the server: <dnn:UrlControl ID="urlAddSharedGalleryImagesFromServer" runat="server" ShowUpLoad="true" /></div>
               <div><asp:Label ID="lblAddSharedGalleryImagesFromServerMessage" runat="server" Visible="false" /></div>
               <div><asp:LinkButton ID="lbSharedAddGalleryImageFromServer" runat="server" OnClick="lbSharedAddGalleryImageFromServer_Click" CausesValidation="false" Text="Add from server" /></div>
             </asp:Panel>

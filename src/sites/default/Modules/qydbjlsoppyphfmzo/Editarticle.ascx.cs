@@ -38,11 +38,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     GravityGallerySettings g = null;
                     if (GetModuleSettings().LanraVexGalleryIntegrationPMSource)
                     {
-                        g = GravityGalleryController.LoadSettings(PortalId, null, null);
+                        g = GravityGalleryController.LoadSettings(PortalId, null, GallerySettingsArticleId);
                     }
                     else
                     {
-                        g = GravityGalleryController.LoadSettings(PortalId, ModuleId, null);
+                        g = GravityGalleryController.LoadSettings(PortalId, ModuleId, GallerySettingsArticleId);
                     }
 
                     if (g != null)
@@ -75,11 +75,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                         if (GetModuleSettings().LanraVexGalleryIntegrationPMSource)
                         {
-                            lsettings = lcontroller.GetSettings(PortalId, null, null);
+                            lsettings = lcontroller.GetSettings(PortalId, null, GallerySettingsArticleId);
                         }
                         else
                         {
-                            lsettings = lcontroller.GetSettings(PortalId, ModuleId, null);
+                            lsettings = lcontroller.GetSettings(PortalId, ModuleId, GallerySettingsArticleId);
                         }
 
 
@@ -117,11 +117,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         ChameleonController.ChameleonSettings cSettings = new ChameleonController.ChameleonSettings();
                         if (GetModuleSettings().LanraVexGalleryIntegrationPMSource)
                         {                            
-                            cSettings = cController.GetSettings(PortalId, null, null, false);
+                            cSettings = cController.GetSettings(PortalId, null, GallerySettingsArticleId, false);
                         }
                         else
                         {
-                            cSettings = cController.GetSettings(PortalId, ModuleId, null, false);
+                            cSettings = cController.GetSettings(PortalId, ModuleId, GallerySettingsArticleId, false);
                         }
 
                         if (cSettings != null)
@@ -172,11 +172,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         AudioGalleryController.AudioGallerySettings audioS = new AudioGalleryController.AudioGallerySettings();
                         if (GetModuleSettings().LanraVexGalleryIntegrationPMSource)
                         {
-                            audioS = audioC.GetSettings(PortalId, null, null);
+                            audioS = audioC.GetSettings(PortalId, null, GallerySettingsArticleId);
                         }
                         else
                         {
-                            audioS = audioC.GetSettings(PortalId, ModuleId, null);
+                            audioS = audioC.GetSettings(PortalId, ModuleId, GallerySettingsArticleId);
                         }
                         if (audioS != null)
                         {
@@ -206,11 +206,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         VideoGalleryController.VideoGallerySettings videoS = new VideoGalleryController.VideoGallerySettings();
                         if (GetModuleSettings().LanraVexGalleryIntegrationPMSource)
                         {
-                            videoS = videoC.GetSettings(PortalId, null, null);
+                            videoS = videoC.GetSettings(PortalId, null, GallerySettingsArticleId);
                         }
                         else
                         {
-                            videoS = videoC.GetSettings(PortalId, ModuleId, null);
+                            videoS = videoC.GetSettings(PortalId, ModuleId, GallerySettingsArticleId);
                         }
                         if (videoS != null)
                         {

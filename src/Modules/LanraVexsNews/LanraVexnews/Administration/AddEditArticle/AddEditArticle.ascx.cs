@@ -771,6 +771,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     lblArticleFineUploaderSelectFiles.Text = SelectFiles;
 
+                    if (!IsPostBack)
+                        LoadGallerySettings();
+
 
 
                     if (!string.IsNullOrEmpty(GetNewsPortalConfig().GoogleAPIKey))
