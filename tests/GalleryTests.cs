@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace LanraVexNews.Tests
+{
+    // Job 9: the article gallery (upload, add from the portal's folder, embed video, order, delete, article image),
+    // the galleries included in the article and the gallery settings.
+    [Collection("site")]
+    public class GalleryTests
+    {
+        readonly Site site;
+
+        public GalleryTests(Site site)
+        {
+            this.site = site;
+        }
+
+        // a stored article opened for editing, with its gallery made ("Add images") and "Add images from the server" chosen
+        Page OpenWithGallery(string title)
+        {
+            site.Post(site.Get("/"), "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", title }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
+            var page = site.Get("/Default.aspx?tabid=1&articleid=" + site.Scalar("SELECT MAX(ArticleID) FROM LanraVexNews_Articles WHERE Title = '" + title + "'"));
+            page = site.Post(page, "__EVENTTARGET=ctr1$ibAddImages");
+            return site.Post(page, "__EVENTTARGET=ctr1$rblArticleGalleryUploadType$1", new Dictionary<string, string> { { "ctr1$rblArticleGalleryUploadType", "1" } });
+        }
+
+        static byte[] Png(Color color)
+        {
+            using (var bitmap = new Bitmap(400, 300))
+            using (var stream = new MemoryStream())
+            {
+                using (var graphics = Graphics.FromImage(bitmap))
+                    graphics.Clear(color);
+                bitmap.Save(stream, ImageFormat.Png);
+                return stream.ToArray();
+            }
+        }
+
+        // the page posted with a file, as a browser posts a form with a file input (multipart)
+        Page PostFile(Page page, string button, string input, string fileName, byte[] content)
+        {
+            var form = new MultipartFormDataContent();
+            foreach (var field in page.Form())
+                form.Add(new StringContent(field.Value), field.Key);
+            form.Add(new StringContent(page.SubmitValue(button)), button);
+            form.Add(new ByteArrayContent(content), input, fileName);
+            return new Page(page.Url, site.Client.PostAsync(page.Url, form).Result);
+        }
+
+        // uploads the image through the "File on the server" control (DNN's UrlControl), then adds it to the gallery
+        Page Upload(Page page, string fileName, Color color)
+        {
+            page = PostFile(page, "ctr1$urlAddGalleryImagesFromServer$Upload", "ctr1$urlAddGalleryImagesFromServer$File", fileName, Png(color));
+            return site.Post(page, "__EVENTTARGET=ctr1$lbAddGalleryImageFromServer");
+        }
+
+        static List<string> Thumbs(Page page)
+        {
+            return Regex.Matches(page.Html, "imgMediaThumb_\\d+\" src=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+        }
+
+        // the file's name as uploaded (a gallery folder left by an earlier run of the tests makes it name_1.png)
+        static string Name(string url)
+        {
+            return Regex.Replace(Path.GetFileName(url), "_\\d+\\.png$", ".png");
+        }
+
+        string Disk(string url)
+        {
+            return Path.Combine(site.Dir, url.TrimStart('/'));
+        }
+
+        [Fact]
+        public void UploadedImagesAndOneFromThePortalFolderAppearWithThumbnailsOnDisk()
+        {
+            File.WriteAllBytes(Path.Combine(site.Dir, "Portals/0/gallery-from-folder.png"), Png(Color.Blue));
+            var page = Upload(OpenWithGallery("Gallery upload"), "gallery-upload-red.png", Color.Red);
+            page = Upload(page, "gallery-upload-green.png", Color.Green);
+            string fileId = site.AppData("files.txt").Split('\n').First(l => l.EndsWith("\tgallery-from-folder.png")).Split('\t')[0];
+            page = site.Post(page, "__EVENTTARGET=ctr1$lbAddGalleryImageFromServer", new Dictionary<string, string> { { "ctr1$urlAddGalleryImagesFromServer$Text", "FileID=" + fileId } });
+
+            var thumbs = Thumbs(page);
+            Assert.Equal(new[] { "gallery-upload-red.png", "gallery-upload-green.png", "gallery-from-folder.png" }, thumbs.Select(Name));
+            Assert.All(thumbs, t => Assert.Contains("/thumbs/", t));
+            Assert.All(thumbs, t => Assert.True(File.Exists(Disk(t)), t));
+            using (var thumb = Image.FromFile(Disk(thumbs[0])))
+                Assert.Equal(150, thumb.Width);
+        }
+
+        [Fact]
+        public void MediaSwapTheirOrderAndADeletedOneLosesItsFileAndRow()
+        {
+            var page = Upload(Upload(OpenWithGallery("Gallery order"), "gallery-order-1.png", Color.Red), "gallery-order-2.png", Color.Green);
+
+            page = site.Post(page, "__EVENTTARGET=", new Dictionary<string, string> { { "ctr1$gvArticleMediaList$ctl02$btnPrevious.x", "1" }, { "ctr1$gvArticleMediaList$ctl02$btnPrevious.y", "1" } });
+            Assert.Equal(new[] { "gallery-order-2.png", "gallery-order-1.png" }, Thumbs(page).Select(Name));
+
+            string file = Thumbs(page)[1].Replace("/thumbs/", "/");
+            page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleMediaList$ctl03$lbDeleteMedia");
+            Assert.Equal(new[] { "gallery-order-2.png" }, Thumbs(page).Select(Name));
+            Assert.False(File.Exists(Disk(file)));
+            Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM LanraVexNews_GalleryMedia WHERE FileName = '" + file + "'"));
+        }
+
+        [Fact]
+        public void AYouTubeUrlBecomesAVideoItemAndABadUrlGetsTheValidatorMessage()
+        {
+            var page = site.Post(OpenWithGallery("Gallery video"), "__EVENTTARGET=ctr1$lbAddEmedVideoToGallery", new Dictionary<string, string> { { "ctr1$tbEmbedVideoURL", "https://youtu.be/dQw4w9WgXcQ" } });
+            Assert.Contains("<div class='media-video'><img", page.Html);
+            Assert.Equal("https://www.youtube.com/embed/dQw4w9WgXcQ", site.Scalar("SELECT ShortEmbedUrl FROM LanraVexNews_GalleryMedia WHERE Info = 'YouTube' AND ThumbUrl = '" + Thumbs(page)[0] + "'"));
+
+            page = site.Post(page, "__EVENTTARGET=ctr1$lbAddEmedVideoToGallery", new Dictionary<string, string> { { "ctr1$tbEmbedVideoURL", "https://example.com/clip" } });
+            Assert.Equal("The video URL is not supported.", page.Text("ctr1_cvMainGalleryAddEmbedVideo"));
+            Assert.Single(Thumbs(page));
+        }
+
+        [Fact]
+        public void AnImageOfTheGallerySetAsArticleImageIsStoredWithTheArticle()
+        {
+            var page = Upload(OpenWithGallery("Gallery main image"), "gallery-main.png", Color.Red);
+            page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleMediaList$ctl02$lbSetArticleImage");
+            Assert.Equal("gallery-main.png", Name(Regex.Match(page.Html, "id=\"ctr1_imgArticleImage\" src=\"([^\"]*)\"").Groups[1].Value));
+
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
+            Assert.Equal("gallery-main.png", Name((string)site.Scalar("SELECT ArticleImage FROM LanraVexNews_Articles WHERE Title = 'Gallery main image'")));
+        }
+
+        [Fact]
+        public void AnIncludedGalleryAndItsSettingsAreStoredAndShownAgainUntilItIsRemoved()
+        {
+            var page = OpenWithGallery("Gallery included");
+            string url = page.Url;
+            site.Query("INSERT INTO LanraVexNews_GalleryCategories (PortalID, CategoryName) VALUES (0, 'Gallery tests')");
+            object category = site.Scalar("SELECT MAX(CategoryID) FROM LanraVexNews_GalleryCategories");
+            site.Query("INSERT INTO LanraVexNews_Gallery (PortalID, CategoryID, GalleryName, UserID) VALUES (0, " + category + ", 'Beach', 1)");
+            string gallery = site.Scalar("SELECT MAX(GalleryID) FROM LanraVexNews_Gallery").ToString();
+            page = site.Post(site.Post(page, "__EVENTTARGET=ctr1$lbCustomGallery"), "__EVENTTARGET=ctr1$btnRefrehsData");
+            page = site.Post(page, "__EVENTTARGET=ctr1$ddlCategories", new Dictionary<string, string> { { "ctr1$ddlCategories", category.ToString() } });
+            page = site.Post(page, "__EVENTTARGET=ctr1$ddlGaleries", new Dictionary<string, string> { { "ctr1$ddlGaleries", gallery } });
+            page = site.Post(page, "__EVENTTARGET=ctr1$btnIntegGallery");
+            Assert.Contains("Beach", page.Text("ctr1_pnlIncludedGalleries"));
+
+            var settings = new Dictionary<string, string>
+            {
+                { "ctr1$ddlGalleryTheme", "Dark" }, { "ctr1$tbGIThumbnailWidth", "120" }, { "ctr1$tbGIThumbnailHeight", "90" }, { "ctr1$tbGIJpegQuality", "80" },
+                { "ctr1$tbGIItemsPerPage", "12" }, { "ctr1$tbNumberOfColumns", "3" }, { "ctr1$rblLightboxGalleryResizeMethod", "Crop" }, { "ctr1$cbGIDisplayItemTitle", "on" }, { "ctr1$ddlGalleryPosition", "top" }
+            };
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle", settings);
+            page = site.Get(url);
+            Assert.Contains("Beach", page.Text("ctr1_pnlIncludedGalleries"));
+            Assert.All(settings, s => Assert.Equal(s.Value, page.Value(s.Key)));
+
+            page = site.Post(page, "__EVENTTARGET=ctr1$repIncludedGalleries$ctl00$lbRemoveInclude");
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
+            Assert.Null(site.Get(url).Text("ctr1_pnlIncludedGalleries"));
+            Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM LanraVexNews_ArticleGalleries WHERE GalleryID = " + gallery));
+        }
+    }
+}
