@@ -130,6 +130,8 @@ namespace LanraVexNews.Tests
 
             site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
             Assert.Equal("gallery-main.png", Name((string)site.Scalar("SELECT ArticleImage FROM LanraVexNews_Articles WHERE Title = 'Gallery main image'")));
+            page = site.Get(page.Url);
+            Assert.Equal("gallery-main.png", Name(Regex.Match(page.Html, "id=\"ctr1_imgArticleImage\" src=\"([^\"]*)\"").Groups[1].Value));
         }
 
         [Fact]

@@ -148,6 +148,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             ViewState["DefaultArticleImageUrl"] = article.ArticleImage;
             ViewState["DefaultGalleryImageUrl"] = article.DetailsArticleImage;
+            if (!string.IsNullOrEmpty(article.ArticleImage))
+            {
+                imgArticleImage.ImageUrl = PortalSettings.HomeDirectory + Resources.PictureLibarayFolder + article.ArticleID + Resources.PictureLibarayThumbnailFolder + Resources.ThumbFolder + article.ArticleImage;
+                imgArticleImage.Visible = pnlArticleImage.Visible = true;
+            }
             tbMainImageTitle.Text = article.MainImageTitle;
             tbMainImageDescription.Text = article.MainImageDescription;
             cbShowMainArticleImage.Checked = article.ShowMainImage;
