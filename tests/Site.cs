@@ -10,6 +10,9 @@ using LanraVexNews.WebServer;
 using Mono.Data.Sqlite;
 using Xunit;
 
+// one site at a time: each serves a whole ASP.NET application, compiled on its first request
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace LanraVexNews.Tests
 {
     // The assembled site (out/site) served in-process on a fresh database, as the README's start does.
