@@ -156,13 +156,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             {
                 case "siteURL":
                     return ArticleDetailType.URL;
-                case "text":
+                case "Text":
                     return ArticleDetailType.DetailText;
-                case "detailpage":
+                case "Page":
                     return ArticleDetailType.PageDetail;
-                case "fileDetail":
+                case "File":
                     return ArticleDetailType.FileDetail;
-                case "urlDetail":
+                case "Link":
                     return ArticleDetailType.URLDetail;
                 default:
                     return ArticleDetailType.PageDetail;

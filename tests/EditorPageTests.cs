@@ -99,6 +99,19 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
+        public void APageDetailTypeIsStoredShownAgainAndKeptByAnUpdate()
+        {
+            var page = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$rblDetailType$1", new Dictionary<string, string> { { "ctr1$rblDetailType", "Page" } });
+            var added = site.Post(page, "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Page detail" }, { "ctr1_tvCatAndSubCat_cs_0", "on" }, { "ctr1$ddlDetailTypePage", "2" } });
+
+            page = site.Get(added.Location);
+            Assert.Equal("Page", page.Value("ctr1$rblDetailType"));
+            Assert.Equal("2", page.Value("ctr1$ddlDetailTypePage"));
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
+            Assert.Equal("Page|2", site.Scalar("SELECT DetailType || '|' || DetailTypeData FROM LanraVexNews_Articles WHERE Title = 'Page detail'"));
+        }
+
+        [Fact]
         public void DeleteRemovesTheArticleAndCancelLeaves()
         {
             int id = AddArticle("To delete");

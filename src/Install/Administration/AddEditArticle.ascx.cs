@@ -457,23 +457,23 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					art.DetailType = rblDetailType.SelectedValue;
 				}
 
-				if (GetPermissions2().Page && rblDetailType.SelectedValue == "page")
+				if (GetPermissions2().Page && rblDetailType.SelectedValue == "Page")
 				{
 					art.DetailTypeData = ddlDetailTypePage.SelectedValue;
 				}
-				else if (GetPermissions2().File && rblDetailType.SelectedValue == "file")
+				else if (GetPermissions2().File && rblDetailType.SelectedValue == "File")
 				{
 					IFileInfo f = FileManager.Instance.GetFile(Int32.Parse(ctlURL.Url.Substring(7)));
 					art.DetailTypeData = PortalSettings.HomeDirectory + f.Folder + f.FileName;
 				}
-				else if (GetPermissions2().Link && rblDetailType.SelectedValue == "link")
+				else if (GetPermissions2().Link && rblDetailType.SelectedValue == "Link")
 				{
 					art.DetailTypeData = ctlURL.Url;
 				}
 
 				if (IsArticleEditMode && Article_EDITING.ArticleFromRSS)
 				{
-					if (rblDetailType.SelectedValue == "link")
+					if (rblDetailType.SelectedValue == "Link")
 					{
 						if (newsSettings.TextEditorType == TextEditorType.Advanced)
 						{
@@ -745,7 +745,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					}
 				}
 
-				if (art.DetailType == "nothing")
+				if (art.DetailType == "None")
 				{
 					art.DetailTarget = "_self";
 					if (!art.ArticleFromRSS)

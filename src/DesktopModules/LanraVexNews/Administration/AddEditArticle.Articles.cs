@@ -114,11 +114,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 rblDetailType.SelectedValue = article.DetailType;
             }
             UpdateDetailTypeOptions();
-            if (article.DetailType == "page" && ddlDetailTypePage.Items.FindByValue(article.DetailTypeData) != null)
+            rblDetailType_SelectedIndexChanged(null, null);
+            if (article.DetailType == ArticleType.PageName && ddlDetailTypePage.Items.FindByValue(article.DetailTypeData) != null)
             {
                 ddlDetailTypePage.SelectedValue = article.DetailTypeData;
             }
-            else if (article.DetailType == "link" || article.DetailType == "file")
+            else if (article.DetailType == ArticleType.Link || article.DetailType == ArticleType.File)
             {
                 ctlURL.Url = article.DetailTypeData;
             }
