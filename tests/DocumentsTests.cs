@@ -79,6 +79,21 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
+        public void ADocumentsLanguageAndRoleAreStoredAndShownAgainOnReopening()
+        {
+            long id = AddArticle(site, "Docs locales");
+            var page = Upload(site, site.Get(Url(id)), "german.txt");
+            page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnEditDocument");
+            site.Post(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnSaveDocument", new Dictionary<string, string> { { "ctr1$gvArticleDocuments$ctl02$dllLocales", "de-DE" }, { "ctr1$gvArticleDocuments$ctl02$dllRoles", "3" } });
+
+            var reopened = site.Get(Url(id));
+            Assert.Matches("Editors\\s*</td><td>de-DE", reopened.Html);
+            var edited = site.Post(reopened, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnEditDocument").Html;
+            Assert.Contains("<option selected=\"selected\" value=\"de-DE\">", edited);
+            Assert.Contains("<option selected=\"selected\" value=\"3\">Editors", edited);
+        }
+
+        [Fact]
         public void PastTheDocumentLimitTheControlSaysSoAndAddsNothing()
         {
             using (var editor = new Site("editor"))
