@@ -126,6 +126,22 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
+        public void AMonthlyRuleOnTheSecondTuesdayEndingAfterThreeOccurrencesListsTheirDates()
+        {
+            var page = NewEvent(new[] { "ctr1$cbRecurringEvent", "ctr1$cbRecurringEvent", "on" },
+                new[] { "ctr1$rblRecurringEventType$2", "ctr1$rblRecurringEventType", "2" },
+                new[] { "ctr1$rblRecurringEndType$1", "ctr1$rblRecurringEndType", "1" });
+            var fields = Dates("2030-05-01", "10:00", "2030-05-01", "11:00");
+            fields["ctr1$ddlRepeatedOnEvery"] = "2";
+            fields["ctr1$ddlRepeatedOnDay"] = "3";
+            fields["ctr1$tbxOfEveryMonth"] = "1";
+            fields["ctr1$tbxEndsAfterOcurrences"] = "3";
+            fields["ctr1$cbReccuringInEditMode"] = "on";
+            string grid = site.Get(Add(page, "Event monthly", fields).Location).Text("ctr1_gvRecurringEvents");
+            Assert.Equal(new[] { "05/14/2030", "06/11/2030", "07/09/2030" }, Regex.Matches(grid, @"\d\d/\d\d/\d{4}(?= 10:00:00)").Cast<Match>().Select(m => m.Value));
+        }
+
+        [Fact]
         public void AfterEditingAnOccurrencesDatesAddOccurrenceAddsANewOne()
         {
             var page = WeeklyEvent("Event occurrence added");
