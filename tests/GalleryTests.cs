@@ -43,21 +43,10 @@ namespace LanraVexNews.Tests
             }
         }
 
-        // the page posted with a file, as a browser posts a form with a file input (multipart)
-        Page PostFile(Page page, string button, string input, string fileName, byte[] content)
-        {
-            var form = new MultipartFormDataContent();
-            foreach (var field in page.Form())
-                form.Add(new StringContent(field.Value), field.Key);
-            form.Add(new StringContent(page.SubmitValue(button)), button);
-            form.Add(new ByteArrayContent(content), input, fileName);
-            return new Page(page.Url, site.Client.PostAsync(page.Url, form).Result);
-        }
-
         // uploads the image through the "File on the server" control (DNN's UrlControl), then adds it to the gallery
         Page Upload(Page page, string fileName, Color color)
         {
-            page = PostFile(page, "ctr1$urlAddGalleryImagesFromServer$Upload", "ctr1$urlAddGalleryImagesFromServer$File", fileName, Png(color));
+            page = site.PostFiles(page, "ctr1$urlAddGalleryImagesFromServer$Upload", null, "ctr1$urlAddGalleryImagesFromServer$File", fileName, Png(color));
             return site.Post(page, "__EVENTTARGET=ctr1$lbAddGalleryImageFromServer");
         }
 

@@ -57,18 +57,20 @@ namespace LanraVexNews.Tests
         // changed, and the named button (or __EVENTTARGET for a control that posts back by itself)
         public Page Post(Page page, string button, IDictionary<string, string> fields = null)
         {
-            var form = page.Form();
-            foreach (var field in fields ?? new Dictionary<string, string>())
-                if (field.Value == null) form.Remove(field.Key); else form[field.Key] = field.Value;
-            if (button.StartsWith("__EVENTTARGET="))
-                form["__EVENTTARGET"] = button.Substring(14);
-            else
-                form[button] = page.SubmitValue(button);
-            return new Page(page.Url, Client.PostAsync(page.Url, new FormUrlEncodedContent(form)).Result);
+            return new Page(page.Url, Client.PostAsync(page.Url, new FormUrlEncodedContent(Submitted(page, button, fields))).Result);
         }
 
         // Post with a chosen file in the form's file input, sent as a browser sends it (multipart/form-data)
         public Page PostFiles(Page page, string button, IDictionary<string, string> fields, string fileField, string fileName, byte[] content)
+        {
+            var body = new MultipartFormDataContent();
+            foreach (var field in Submitted(page, button, fields))
+                body.Add(new StringContent(field.Value), field.Key);
+            body.Add(new ByteArrayContent(content), fileField, fileName);
+            return new Page(page.Url, Client.PostAsync(page.Url, body).Result);
+        }
+
+        static Dictionary<string, string> Submitted(Page page, string button, IDictionary<string, string> fields)
         {
             var form = page.Form();
             foreach (var field in fields ?? new Dictionary<string, string>())
@@ -77,11 +79,7 @@ namespace LanraVexNews.Tests
                 form["__EVENTTARGET"] = button.Substring(14);
             else
                 form[button] = page.SubmitValue(button);
-            var body = new MultipartFormDataContent();
-            foreach (var field in form)
-                body.Add(new StringContent(field.Value), field.Key);
-            body.Add(new ByteArrayContent(content), fileField, fileName);
-            return new Page(page.Url, Client.PostAsync(page.Url, body).Result);
+            return form;
         }
 
         // the site's database, as the module made it (a statement may also set up data that another screen of the module makes)
