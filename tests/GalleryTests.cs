@@ -124,6 +124,20 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
+        public void AnImageAddedToTheSharedGalleryIsShownInAnotherArticlesSharedGallery()
+        {
+            var page = site.Post(OpenWithGallery("Gallery shared 1"), "__EVENTTARGET=ctr1$lbSharedArticleGalleryImages");
+            page = site.Post(page, "__EVENTTARGET=ctr1$rblSharedGalleryUploadType$1", new Dictionary<string, string> { { "ctr1$rblSharedGalleryUploadType", "1" } });
+            page = site.PostFiles(page, "ctr1$urlAddSharedGalleryImagesFromServer$Upload", null, "ctr1$urlAddSharedGalleryImagesFromServer$File", "gallery-shared.png", Png(Color.Yellow));
+            page = site.Post(page, "__EVENTTARGET=ctr1$lbSharedAddGalleryImageFromServer");
+            Assert.Equal("File is now in your gallery.", page.Text("ctr1_lblAddSharedGalleryImagesFromServerMessage"));
+            string thumb = Thumbs(page).Last(t => Name(t) == "gallery-shared.png");
+
+            page = site.Post(OpenWithGallery("Gallery shared 2"), "__EVENTTARGET=ctr1$lbSharedArticleGalleryImages");
+            Assert.Contains(thumb, Thumbs(page));
+        }
+
+        [Fact]
         public void AnIncludedGalleryAndItsSettingsAreStoredAndShownAgainUntilItIsRemoved()
         {
             var page = OpenWithGallery("Gallery included");

@@ -14,6 +14,12 @@ namespace EvriRen.Modules.LanraVexNews
                 + (orderByDescription ? "Description, Position" : "Position"), galleryID).Tables[0].Rows.Cast<DataRow>().Select(GalleryDataAccess.ToMedia).ToList();
         }
 
+        // the shared gallery's media list (odsSharedImages): the media of the module's shared gallery, galleryID
+        public static List<GalleryMedia> GetSharedGalleryMedia(int portalID, int moduleID, int galleryID, int userID, bool orderByDescription)
+        {
+            return GetGalleryMedia(galleryID, orderByDescription);
+        }
+
         public static DataSet GetImagesFromGallery(int galleryId)
         {
             return ExecuteDataSet("SELECT " + GalleryDataAccess.MediaColumns + ", ThumbUrl AS ThumbPath FROM LanraVexNews_GalleryMedia WHERE GalleryID = @p0 ORDER BY Position", galleryId);

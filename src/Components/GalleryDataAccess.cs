@@ -27,6 +27,13 @@ namespace EvriRen.Modules.LanraVexNews
             DataAccess.ExecuteNonQuery("UPDATE LanraVexNews_Gallery SET GalleryName = @p1, GalleryDescription = @p2 WHERE GalleryID = @p0", galleryId, galleryName, description);
         }
 
+        // the module's shared gallery: the portal's gallery named "Shared gallery" whose description is "ModuleID=<module id>", made on first need
+        public static int GetSharedGalleryId(int portalId, int moduleId)
+        {
+            object id = DataAccess.ExecuteScalar("SELECT GalleryID FROM LanraVexNews_Gallery WHERE PortalID = @p0 AND GalleryName = 'Shared gallery' AND GalleryDescription = @p1", portalId, "ModuleID=" + moduleId);
+            return id != null ? Convert.ToInt32(id) : InsertGallery(portalId, -1, "Shared gallery", "ModuleID=" + moduleId, -1);
+        }
+
         // custom galleries can be used when the portal has gallery categories
         public static bool CheckForGallery(int portalId)
         {

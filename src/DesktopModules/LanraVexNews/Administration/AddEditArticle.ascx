@@ -1193,7 +1193,7 @@
         <asp:Parameter Name="pictureID" Type="Int32" />
       </DeleteParameters>
     </asp:ObjectDataSource>
-    <asp:ObjectDataSource ID="odsSharedImages" runat="server">
+    <asp:ObjectDataSource ID="odsSharedImages" runat="server" TypeName="EvriRen.Modules.LanraVexNews.DataAccess" SelectMethod="GetSharedGalleryMedia">
       <SelectParameters>
         <asp:Parameter Name="portalID" Type="Int32" />
         <asp:Parameter Name="moduleID" Type="Int32" />

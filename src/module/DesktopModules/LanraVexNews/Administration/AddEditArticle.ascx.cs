@@ -404,6 +404,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 if (IsRegistrationOpen && GetPermissions2().ShowSharedGallery)
                 {
+                    odsSharedImages.SelectParameters[2].DefaultValue = hfSharedGalID.Value = GalleryDataAccess.GetSharedGalleryId(PortalId, ModuleId).ToString();
                     lbSharedArticleGalleryImages.Visible = true;
                     if (buttonCount == 1)
                         lbSharedArticleGallery_Click(null, null);
