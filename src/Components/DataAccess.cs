@@ -75,6 +75,11 @@ namespace EvriRen.Modules.LanraVexNews
             }
         }
 
+        internal static int? NullableInt(object value)
+        {
+            return value == DBNull.Value ? (int?)null : Convert.ToInt32(value);
+        }
+
         public static void LogException(Exception exception, string message, int userId, PortalSettings portalSettings)
         {
             ExecuteNonQuery("INSERT INTO LanraVexNews_ErrorLog (PortalID, UserID, Message, Exception, DateAdded) VALUES (@p0, @p1, @p2, @p3, @p4)",

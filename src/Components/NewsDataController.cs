@@ -50,7 +50,7 @@ namespace EvriRen.Modules.LanraVexNews
             {
                 ArticleID = Convert.ToInt32(row["ArticleID"]),
                 PortalID = Convert.ToInt32(row["PortalID"]),
-                UserID = NullableInt(row["UserID"]),
+                UserID = DataAccess.NullableInt(row["UserID"]),
                 Title = Text(row["Title"]),
                 SubTitle = Text(row["SubTitle"]),
                 Summary = Text(row["Summary"]),
@@ -76,7 +76,7 @@ namespace EvriRen.Modules.LanraVexNews
                 MainImageDescription = Text(row["MainImageDescription"]),
                 ShowMainImage = Convert.ToBoolean(row["ShowMainImage"]),
                 ShowMainImageFront = Convert.ToBoolean(row["ShowMainImageFront"]),
-                ArticleGalleryID = NullableInt(row["ArticleGalleryID"]),
+                ArticleGalleryID = DataAccess.NullableInt(row["ArticleGalleryID"]),
                 ShowGallery = Convert.ToBoolean(row["ShowGallery"]),
                 GalleryPosition = Text(row["GalleryPosition"]),
                 GalleryDisplayType = Text(row["GalleryDisplayType"]),
@@ -104,10 +104,10 @@ namespace EvriRen.Modules.LanraVexNews
                 NumberOfComments = Convert.ToInt32(row["NumberOfComments"]),
                 RatingValue = Convert.ToDecimal(row["RatingValue"]),
                 RatingCount = Convert.ToInt32(row["RatingCount"]),
-                CFGroupeID = NullableInt(row["CFGroupeID"]),
-                WorkflowId = NullableInt(row["WorkflowId"]),
+                CFGroupeID = DataAccess.NullableInt(row["CFGroupeID"]),
+                WorkflowId = DataAccess.NullableInt(row["WorkflowId"]),
                 RevisionHistoryEntryID = Convert.ToInt32(row["RevisionHistoryEntryID"]),
-                SimpleForumTopicId = NullableInt(row["SimpleForumTopicId"]),
+                SimpleForumTopicId = DataAccess.NullableInt(row["SimpleForumTopicId"]),
                 AuthorAliasName = Text(row["AuthorAliasName"]),
                 ContactEmail = Text(row["ContactEmail"])
             };
@@ -159,11 +159,6 @@ namespace EvriRen.Modules.LanraVexNews
         static string Text(object value)
         {
             return value == DBNull.Value ? string.Empty : value.ToString();
-        }
-
-        static int? NullableInt(object value)
-        {
-            return value == DBNull.Value ? (int?)null : Convert.ToInt32(value);
         }
     }
 }

@@ -26,8 +26,8 @@ namespace EvriRen.Modules.LanraVexNews
                 Target = (LinkTarget)Convert.ToByte(row["Target"]),
                 URL = row["URL"] as string,
                 Protocol = row["Protocol"] as string,
-                TabID = row["TabID"] == DBNull.Value ? (int?)null : Convert.ToInt32(row["TabID"]),
-                ArticleID = row["ArticleID"] == DBNull.Value ? (int?)null : Convert.ToInt32(row["ArticleID"]),
+                TabID = DataAccess.NullableInt(row["TabID"]),
+                ArticleID = DataAccess.NullableInt(row["ArticleID"]),
                 AllLanguages = DataAccess.ToBool(row["AllLanguages"]),
                 Visible = DataAccess.ToBool(row["Visible"]),
                 Position = DataAccess.ToInt(row["Position"])

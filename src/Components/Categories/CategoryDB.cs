@@ -20,7 +20,7 @@ namespace EvriRen.Modules.LanraVexNews.Categories
                 {
                     CategoryID = Convert.ToInt32(row["CategoryID"]),
                     CategoryName = row["CategoryName"].ToString(),
-                    ParentCategory = row["ParentCategory"] == DBNull.Value ? (int?)null : Convert.ToInt32(row["ParentCategory"]),
+                    ParentCategory = DataAccess.NullableInt(row["ParentCategory"]),
                     Position = Convert.ToInt32(row["Position"])
                 });
             }

@@ -76,7 +76,7 @@ namespace EvriRen.Modules.LanraVexNews.CustomFields
                     field.CustomFieldId = Convert.ToInt32(row["CustomFieldID"]);
                     field.Text = row["ValueText"] == DBNull.Value ? null : row["ValueText"].ToString();
                     field.RText = row["ValueRText"] == DBNull.Value ? null : row["ValueRText"].ToString();
-                    field.Int = row["ValueInt"] == DBNull.Value ? (int?)null : Convert.ToInt32(row["ValueInt"]);
+                    field.Int = DataAccess.NullableInt(row["ValueInt"]);
                     field.Decimal = row["ValueDecimal"] == DBNull.Value ? (decimal?)null : Convert.ToDecimal(row["ValueDecimal"]);
                     field.DateTime = row["ValueDateTime"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(row["ValueDateTime"]);
                     field.Bit = row["ValueBit"] == DBNull.Value ? (bool?)null : Convert.ToBoolean(row["ValueBit"]);
@@ -116,7 +116,7 @@ namespace EvriRen.Modules.LanraVexNews.CustomFields
                 CFMultiElementInfo element = new CFMultiElementInfo();
                 element.FieldElementID = Convert.ToInt32(row["FieldElementID"]);
                 element.CustomFieldID = Convert.ToInt32(row["CustomFieldID"]);
-                element.FEParentID = row["FEParentID"] == DBNull.Value ? (int?)null : Convert.ToInt32(row["FEParentID"]);
+                element.FEParentID = DataAccess.NullableInt(row["FEParentID"]);
                 element.Text = row["Text"].ToString();
                 element.DefSelected = Convert.ToBoolean(row["DefSelected"]);
                 elements.Add(element);

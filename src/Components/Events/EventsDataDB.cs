@@ -131,18 +131,18 @@ namespace EvriRen.Modules.LanraVexNews.Events
             {
                 articleEvent.EventType = row["EventType"] == DBNull.Value ? (byte?)null : Convert.ToByte(row["EventType"]);
                 articleEvent.MaxNumberOfTickets = Convert.ToInt32(row["MaxNumberOfTickets"]);
-                articleEvent.EnableDaysBeforeStartDate = NullableInt(row["EnableDaysBeforeStartDate"]);
-                articleEvent.DisableDaysBeforeStartDate = NullableInt(row["DisableDaysBeforeStartDate"]);
-                articleEvent.EventRegisterMinTickets = NullableInt(row["EventRegisterMinTickets"]);
-                articleEvent.EventRegisterMaxTickets = NullableInt(row["EventRegisterMaxTickets"]);
+                articleEvent.EnableDaysBeforeStartDate = DataAccess.NullableInt(row["EnableDaysBeforeStartDate"]);
+                articleEvent.DisableDaysBeforeStartDate = DataAccess.NullableInt(row["DisableDaysBeforeStartDate"]);
+                articleEvent.EventRegisterMinTickets = DataAccess.NullableInt(row["EventRegisterMinTickets"]);
+                articleEvent.EventRegisterMaxTickets = DataAccess.NullableInt(row["EventRegisterMaxTickets"]);
                 articleEvent.RegistrationType = Convert.ToByte(row["RegistrationType"]);
-                articleEvent.EventRegistrationRole = NullableInt(row["EventRegistrationRole"]);
+                articleEvent.EventRegistrationRole = DataAccess.NullableInt(row["EventRegistrationRole"]);
                 articleEvent.RegistrationApproval = Convert.ToBoolean(row["RegistrationApproval"]);
                 articleEvent.DisableFurtherRegistration = Convert.ToBoolean(row["DisableFurtherRegistration"]);
                 articleEvent.EnableCancelRegistrations = Convert.ToBoolean(row["EnableCancelRegistrations"]);
                 articleEvent.ShowRegistredUsersTo = row["ShowRegistredUsersTo"] == DBNull.Value ? (byte?)null : Convert.ToByte(row["ShowRegistredUsersTo"]);
-                articleEvent.ShowRegistredUsersRole = NullableInt(row["ShowRegistredUsersRole"]);
-                articleEvent.RegistrationCFtemplateID = NullableInt(row["RegistrationCFtemplateID"]);
+                articleEvent.ShowRegistredUsersRole = DataAccess.NullableInt(row["ShowRegistredUsersRole"]);
+                articleEvent.RegistrationCFtemplateID = DataAccess.NullableInt(row["RegistrationCFtemplateID"]);
                 articleEvent.PaymentEnabled = Convert.ToBoolean(row["PaymentEnabled"]);
                 articleEvent.PaymentByType = (PaymentByType)Convert.ToByte(row["PaymentByType"]);
                 articleEvent.FixedPrice = Convert.ToDecimal(row["FixedPrice"], CultureInfo.InvariantCulture);
@@ -380,11 +380,6 @@ namespace EvriRen.Modules.LanraVexNews.Events
         }
 
         #endregion
-
-        static int? NullableInt(object value)
-        {
-            return value == DBNull.Value ? (int?)null : Convert.ToInt32(value);
-        }
 
         static bool? NullableBool(object value)
         {
