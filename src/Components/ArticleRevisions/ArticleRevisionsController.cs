@@ -187,23 +187,9 @@ namespace EvriRen.Modules.LanraVexNews.ArticleRevisions
                 ArticleDocument existing = DocumentDataDB.GetDocument(documentId);
                 if (existing == null)
                     return;
-                document = new DocumentTemp
-                {
-                    DocumentId = existing.DocumentID,
-                    DocEntryID = existing.DocumentID.ToString(),
-                    Title = existing.Title,
-                    Description = existing.Description,
-                    FilePath = existing.FilePath,
-                    FileName = existing.FileName,
-                    FileExtension = existing.FileExtension,
-                    DateUploaded = existing.DateUploaded,
-                    FileSize = existing.FileSize,
-                    NumberOfDownloads = existing.NumberOfDownloads,
-                    Target = (byte)existing.Target,
-                    Visible = existing.Visible,
-                    SelectedLocales = "",
-                    InUseByOther = fromExistingArticle
-                };
+                document = DocumentController.ToDocumentTemp(existing);
+                document.SelectedLocales = "";
+                document.InUseByOther = fromExistingArticle;
             }
             document.Position = documents.Where(d => !d.Deleted).Select(d => d.DocumentTemp.Position).DefaultIfEmpty(0).Max() + 1;
             documents.RemoveAll(d => d.DocumentTemp.DocumentId == documentId);

@@ -25,29 +25,36 @@ namespace EvriRen.Modules.LanraVexNews.Documents
             {
                 ArticleDocument document = DocumentDataDB.ToArticleDocument(row);
                 UserInfo uploader = users.GetUser(document.PortalID, document.UserID);
-                documents.Add(new DocumentTemp
-                {
-                    DocumentId = document.DocumentID,
-                    DocEntryID = document.DocumentID.ToString(),
-                    FilePath = document.FilePath,
-                    FileName = document.FileName,
-                    FileExtension = document.FileExtension,
-                    Title = document.Title,
-                    Description = document.Description,
-                    DateUploaded = document.DateUploaded,
-                    FileSize = document.FileSize,
-                    DisplayName = uploader == null ? "" : uploader.DisplayName,
-                    NumberOfDownloads = document.NumberOfDownloads,
-                    Target = (byte)document.Target,
-                    Position = document.Position,
-                    Visible = document.Visible,
-                    InUseByOther = DataAccess.ToInt(row["OtherArticles"]) > 0,
-                    SelectedLocales = document.AllLanguages ? "" : row["Locales"].ToString(),
-                    HasRolePermissions = document.HasRolePermissions,
-                    SelectedRolePermissions = document.HasRolePermissions ? row["Roles"].ToString() : ""
-                });
+                DocumentTemp temp = ToDocumentTemp(document);
+                temp.DisplayName = uploader == null ? "" : uploader.DisplayName;
+                temp.InUseByOther = DataAccess.ToInt(row["OtherArticles"]) > 0;
+                temp.SelectedLocales = document.AllLanguages ? "" : row["Locales"].ToString();
+                temp.HasRolePermissions = document.HasRolePermissions;
+                temp.SelectedRolePermissions = document.HasRolePermissions ? row["Roles"].ToString() : "";
+                documents.Add(temp);
             }
             return documents;
+        }
+
+        // the stored document as the editor's document list holds it
+        internal static DocumentTemp ToDocumentTemp(ArticleDocument document)
+        {
+            return new DocumentTemp
+            {
+                DocumentId = document.DocumentID,
+                DocEntryID = document.DocumentID.ToString(),
+                FilePath = document.FilePath,
+                FileName = document.FileName,
+                FileExtension = document.FileExtension,
+                Title = document.Title,
+                Description = document.Description,
+                DateUploaded = document.DateUploaded,
+                FileSize = document.FileSize,
+                NumberOfDownloads = document.NumberOfDownloads,
+                Target = (byte)document.Target,
+                Position = document.Position,
+                Visible = document.Visible
+            };
         }
 
         public static ArticleDocumentShortData GetDocumentShortDataByDocumentID(int documentId, int userId)
