@@ -97,7 +97,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
             else
             {
-                tbArticleAuthorName.Text = GetFullName(this.UserInfo);
+                ddlAuthors_SelectedIndexChanged(sender, e);
 
                 ddlAuthors.Items.Clear();
                 ddlAuthors.Items.Add(new ListItem(_(17003), "-1"));

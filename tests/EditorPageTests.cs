@@ -60,6 +60,7 @@ namespace LanraVexNews.Tests
             Assert.Equal("The summary", site.Scalar("SELECT Summary FROM LanraVexNews_Articles WHERE ArticleID = " + id));
             Assert.Equal(2L, site.Scalar("SELECT COUNT(*) FROM LanraVexNews_ArticleCategories WHERE ArticleID = " + id));
             Assert.Equal("alpha,beta", site.Scalar("SELECT group_concat(t.Name) FROM LanraVexNews_TagsItems i JOIN LanraVexNews_Tags t ON t.TagID = i.TagID WHERE i.ArticleID = " + id + " ORDER BY t.Name"));
+            Assert.Equal(0L, site.Scalar("SELECT ArticleImageSet FROM LanraVexNews_Articles WHERE ArticleID = " + id));
         }
 
         [Fact]
@@ -109,6 +110,50 @@ namespace LanraVexNews.Tests
             Assert.Equal("2", page.Value("ctr1$ddlDetailTypePage"));
             site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
             Assert.Equal("Page|2", site.Scalar("SELECT DetailType || '|' || DetailTypeData FROM LanraVexNews_Articles WHERE Title = 'Page detail'"));
+        }
+
+        [Fact]
+        public void AnOpenedArticleShowsItsStoredAuthorAndANewOneTheSignedInUser()
+        {
+            Assert.Equal("Site Administrator", site.Get("/").Text("ctr1_tbArticleAuthorName"));
+            int id = AddArticle("By the editor");
+            site.Query("UPDATE LanraVexNews_Articles SET UserID = 3 WHERE ArticleID = " + id);
+            Assert.Equal("News Editor", site.Get("/Default.aspx?tabid=1&articleid=" + id).Text("ctr1_tbArticleAuthorName"));
+        }
+
+        [Fact]
+        public void AFileDetailIsShownAgainKeptByAnUpdateAndReplacedByANewFile()
+        {
+            var page = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$rblDetailType$2", new Dictionary<string, string> { { "ctr1$rblDetailType", "File" } });
+            page = site.PostFiles(page, "ctr1$ctlURL$Upload", null, "ctr1$ctlURL$File", "detail-one.txt", new byte[] { 49 });
+            var added = site.Post(page, "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "File detail" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
+            string stored = "SELECT DetailType || '|' || DetailTypeData FROM LanraVexNews_Articles WHERE Title = 'File detail'";
+            Assert.Equal("File|/Portals/0/detail-one.txt", site.Scalar(stored));
+
+            page = site.Get(added.Location);
+            Assert.StartsWith("FileID=", page.Value("ctr1$ctlURL$Text"));
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
+            Assert.Equal("File|/Portals/0/detail-one.txt", site.Scalar(stored));
+
+            page = site.PostFiles(site.Get(added.Location), "ctr1$ctlURL$Upload", null, "ctr1$ctlURL$File", "detail-two.txt", new byte[] { 50 });
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
+            Assert.Equal("File|/Portals/0/detail-two.txt", site.Scalar(stored));
+        }
+
+        [Fact]
+        public void AChosenTemplateIsStoredByAddAndUpdateAndSelectedAgain()
+        {
+            var page = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$cbUseDefaultTemplate", new Dictionary<string, string> { { "ctr1$cbUseDefaultTemplate", null } });
+            var added = site.Post(page, "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Own template" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
+            string stored = "SELECT DetailsTemplate || '|' || DetailsTheme || '|' || CommentsTheme FROM LanraVexNews_Articles WHERE Title = 'Own template'";
+            Assert.Equal("Default|ArticleDetail.html|Comments.html", site.Scalar(stored));
+
+            page = site.Get(added.Location);
+            Assert.Null(page.Value("ctr1$cbUseDefaultTemplate"));
+            Assert.Equal(new[] { "Default", "ArticleDetail.html", "Comments.html" }, new[] { "ctr1$ddlArticleDetailsTheme", "ctr1$ddlArticleDetailsTemplate", "ctr1$ddlCommentsTemplate" }.Select(page.Value));
+            site.Query("UPDATE LanraVexNews_Articles SET DetailsTemplate = '0', DetailsTheme = '0', CommentsTheme = '0' WHERE Title = 'Own template'");
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
+            Assert.Equal("Default|ArticleDetail.html|Comments.html", site.Scalar(stored));
         }
 
         [Fact]

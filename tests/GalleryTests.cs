@@ -124,6 +124,21 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
+        public void AnImageChosenForANewArticleIsStoredWithItAndARemovedOneIsGoneAfterUpdate()
+        {
+            var page = site.Post(site.Post(site.Get("/"), "__EVENTTARGET=ctr1$ibAddImages"), "__EVENTTARGET=ctr1$rblArticleGalleryUploadType$1", new Dictionary<string, string> { { "ctr1$rblArticleGalleryUploadType", "1" } });
+            page = site.Post(Upload(page, "gallery-new.png", Color.Red), "__EVENTTARGET=ctr1$gvArticleMediaList$ctl02$lbSetArticleImage");
+            var added = site.Post(page, "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Gallery new image" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
+            string stored = "SELECT ArticleImageSet || '|' || ArticleImage FROM LanraVexNews_Articles WHERE Title = 'Gallery new image'";
+            Assert.StartsWith("1|gallery-new", (string)site.Scalar(stored));
+
+            page = site.Post(site.Get(added.Location), "__EVENTTARGET=ctr1$btnRemoveArticleImage");
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
+            Assert.Equal("0|", site.Scalar(stored));
+            Assert.DoesNotContain("ctr1_imgArticleImage", site.Get(added.Location).Html);
+        }
+
+        [Fact]
         public void AnImageAddedToTheSharedGalleryIsShownInAnotherArticlesSharedGallery()
         {
             var page = site.Post(OpenWithGallery("Gallery shared 1"), "__EVENTTARGET=ctr1$lbSharedArticleGalleryImages");
@@ -137,19 +152,30 @@ namespace LanraVexNews.Tests
             Assert.Contains(thumb, Thumbs(page));
         }
 
+        // a gallery of the portal's gallery categories, made as the gallery module would make it (before the editor is opened)
+        string MakeGallery(string name)
+        {
+            site.Get("/"); // the site makes its database on its first request
+            site.Query("INSERT INTO LanraVexNews_GalleryCategories (PortalID, CategoryName) VALUES (0, 'Gallery tests')");
+            site.Query("INSERT INTO LanraVexNews_Gallery (PortalID, CategoryID, GalleryName, UserID) VALUES (0, " + site.Scalar("SELECT MAX(CategoryID) FROM LanraVexNews_GalleryCategories") + ", '" + name + "', 1)");
+            return site.Scalar("SELECT MAX(GalleryID) FROM LanraVexNews_Gallery").ToString();
+        }
+
+        // the Custom gallery tab opens with the portal's gallery categories; the gallery is chosen there and included
+        Page IncludeGallery(Page page, string gallery)
+        {
+            page = site.Post(page, "__EVENTTARGET=ctr1$lbCustomGallery");
+            page = site.Post(page, "__EVENTTARGET=ctr1$ddlCategories", new Dictionary<string, string> { { "ctr1$ddlCategories", site.Scalar("SELECT CategoryID FROM LanraVexNews_Gallery WHERE GalleryID = " + gallery).ToString() } });
+            page = site.Post(page, "__EVENTTARGET=ctr1$ddlGaleries", new Dictionary<string, string> { { "ctr1$ddlGaleries", gallery } });
+            return site.Post(page, "__EVENTTARGET=ctr1$btnIntegGallery");
+        }
+
         [Fact]
         public void AnIncludedGalleryAndItsSettingsAreStoredAndShownAgainUntilItIsRemoved()
         {
-            var page = OpenWithGallery("Gallery included");
+            string gallery = MakeGallery("Beach");
+            var page = IncludeGallery(OpenWithGallery("Gallery included"), gallery);
             string url = page.Url;
-            site.Query("INSERT INTO LanraVexNews_GalleryCategories (PortalID, CategoryName) VALUES (0, 'Gallery tests')");
-            object category = site.Scalar("SELECT MAX(CategoryID) FROM LanraVexNews_GalleryCategories");
-            site.Query("INSERT INTO LanraVexNews_Gallery (PortalID, CategoryID, GalleryName, UserID) VALUES (0, " + category + ", 'Beach', 1)");
-            string gallery = site.Scalar("SELECT MAX(GalleryID) FROM LanraVexNews_Gallery").ToString();
-            page = site.Post(site.Post(page, "__EVENTTARGET=ctr1$lbCustomGallery"), "__EVENTTARGET=ctr1$btnRefrehsData");
-            page = site.Post(page, "__EVENTTARGET=ctr1$ddlCategories", new Dictionary<string, string> { { "ctr1$ddlCategories", category.ToString() } });
-            page = site.Post(page, "__EVENTTARGET=ctr1$ddlGaleries", new Dictionary<string, string> { { "ctr1$ddlGaleries", gallery } });
-            page = site.Post(page, "__EVENTTARGET=ctr1$btnIntegGallery");
             Assert.Contains("Beach", page.Text("ctr1_pnlIncludedGalleries"));
 
             var settings = new Dictionary<string, string>
@@ -162,10 +188,41 @@ namespace LanraVexNews.Tests
             Assert.Contains("Beach", page.Text("ctr1_pnlIncludedGalleries"));
             Assert.All(settings, s => Assert.Equal(s.Value, page.Value(s.Key)));
 
+            // clicking the included gallery of the reopened article shows its media
+            site.Query("INSERT INTO LanraVexNews_GalleryMedia (GalleryID, PortalID, FileName, ThumbUrl, MediaType) VALUES (" + gallery + ", 0, '/Portals/0/beach.png', '/Portals/0/beach-thumb.png', 'image')");
+            Assert.Contains("beach-thumb.png", site.Post(page, "__EVENTTARGET=ctr1$repIncludedGalleries$ctl00$lbShowGallery").Html);
+
             page = site.Post(page, "__EVENTTARGET=ctr1$repIncludedGalleries$ctl00$lbRemoveInclude");
             site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
             Assert.Null(site.Get(url).Text("ctr1_pnlIncludedGalleries"));
             Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM LanraVexNews_ArticleGalleries WHERE GalleryID = " + gallery));
+        }
+
+        [Fact]
+        public void EachGalleryDisplayTypeShowsItsStoredSettingsInItsPanelAgainAndAPlainUpdateKeepsThem()
+        {
+            var types = new[]
+            {
+                Tuple.Create("Gravity Gallery", "GravityGallerySettings", new Dictionary<string, string> { { "ctr1$tbGravityGalleryThumbnailWidth", "210" }, { "ctr1$tbGravityGalleryThumbnailHeight", "160" }, { "ctr1$tbGravityGalleryItemsPerPage", "7" }, { "ctr1$tbGravityGalleryJpegQuality", "77" }, { "ctr1$rblGalleryLightbox", "4" } }),
+                Tuple.Create("Chameleon Slider", "ChameleonSettings", new Dictionary<string, string> { { "ctr1$tbxGalleryWidth", "640" }, { "ctr1$tbxGalleryHeight", "360" }, { "ctr1$tbChameleonJpegQuality", "70" }, { "ctr1$rblChameleonResizeMethod", "Crop" }, { "ctr1$rblGalleryLightbox", "2" } }),
+                Tuple.Create("LanraVex AudioGallery", "AudioGallerySettings", new Dictionary<string, string> { { "ctr1$tbGIThumbnailWidth", "130" }, { "ctr1$tbGIItemsPerPage", "9" }, { "ctr1$tbNumberOfColumns", "2" }, { "ctr1$ddlGalleryTheme", "Dark" } }),
+                Tuple.Create("LanraVex VideoGallery", "VideoGallerySettings", new Dictionary<string, string> { { "ctr1$tbGIThumbnailHeight", "140" }, { "ctr1$tbGIItemsPerPage", "11" }, { "ctr1$tbNumberOfColumns", "5" }, { "ctr1$ddlGalleryTheme", "minimal" } })
+            };
+            string gallery = MakeGallery("Display types");
+            foreach (var type in types)
+            {
+                var page = IncludeGallery(OpenWithGallery("Gallery " + type.Item1), gallery);
+                string url = page.Url, row = "SELECT * FROM LanraVexNews_" + type.Item2 + " WHERE ArticleID = " + url.Substring(url.IndexOf("articleid=") + 10);
+                page = site.Post(page, "__EVENTTARGET=ctr1$ddlGalleryDisplayType", new Dictionary<string, string> { { "ctr1$ddlGalleryDisplayType", type.Item1 }, { "ctr1$rblFixedResponsiveLayoutTypeSelect", "FixedWidth" } });
+                site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle", type.Item3);
+                string stored = string.Join("|", site.Query(row).Rows[0].ItemArray);
+
+                page = site.Get(url);
+                Assert.Equal(type.Item1, page.Value("ctr1$ddlGalleryDisplayType"));
+                Assert.All(type.Item3, s => Assert.Equal(s.Value, page.Value(s.Key)));
+                site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
+                Assert.Equal(stored, string.Join("|", site.Query(row).Rows[0].ItemArray));
+            }
         }
     }
 }

@@ -68,7 +68,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
             cbShowMainArticleImageList.Checked = false;
             pnlArticleImage.Visible = false;
             imgArticleImage.ImageUrl = "";
-            ViewState["ArticleImageUrl"] = "";
+            ViewState[CST_IMAGE] = "";
             ViewState["ArticleImageUrlRelative"] = "";
             imgDetailsArticleImage.ImageUrl = "";
             hfImageChanged.Value = "true"; // removed

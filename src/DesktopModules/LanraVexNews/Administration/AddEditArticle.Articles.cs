@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -44,6 +45,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 ddlRoles.Items.Add(new ListItem(role.RoleName, role.RoleID.ToString()));
             }
             ddlRoles_SelectedIndexChanged(null, null);
+
+            // the detail template packs that ship with the module, and the templates of the first
+            foreach (DirectoryInfo pack in new DirectoryInfo(Server.MapPath(_ControlPath + "ArticleDetailTemplatesPacks/")).GetDirectories())
+            {
+                ddlArticleDetailsTheme.Items.Add(pack.Name);
+            }
+            ddlArticleDetailsFolder_SelectedIndexChanged(null, null);
 
             if (IsArticleEditMode)
             {
@@ -119,9 +127,18 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             {
                 ddlDetailTypePage.SelectedValue = article.DetailTypeData;
             }
-            else if (article.DetailType == ArticleType.Link || article.DetailType == ArticleType.File)
+            else if (article.DetailType == ArticleType.Link)
             {
                 ctlURL.Url = article.DetailTypeData;
+            }
+            else if (article.DetailType == ArticleType.File)
+            {
+                // the stored path as DNN's UrlControl gives a file ("FileID=N"), as the update reads it
+                DotNetNuke.Services.FileSystem.IFileInfo file = DotNetNuke.Services.FileSystem.FileManager.Instance.GetFile(PortalId, article.DetailTypeData.Substring(PortalSettings.HomeDirectory.Length));
+                if (file != null)
+                {
+                    ctlURL.Url = StringResources.StringTable.GetString(17062) + file.FileId;
+                }
             }
             if (ddlDetailTarget.Items.FindByValue(article.DetailTarget) != null)
             {
@@ -166,12 +183,24 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             {
                 ddlGalleryDisplayType.SelectedValue = article.GalleryDisplayType;
             }
+            // the display type's own panel, then the settings stored with the article into it
+            ddlGalleryDisplayType_SelectedIndexChanged(null, null);
+            LoadGallerySettings();
 
             // "0" (or a template no longer offered) is the module's default template
             cbUseDefaultTemplate.Checked = article.DetailsTemplate == "0" || ddlArticleDetailsTheme.Items.FindByValue(article.DetailsTemplate) == null;
             if (!cbUseDefaultTemplate.Checked)
             {
                 ddlArticleDetailsTheme.SelectedValue = article.DetailsTemplate;
+                ddlArticleDetailsFolder_SelectedIndexChanged(null, null);
+                if (ddlArticleDetailsTemplate.Items.FindByValue(article.DetailsTheme) != null)
+                {
+                    ddlArticleDetailsTemplate.SelectedValue = article.DetailsTheme;
+                }
+                if (ddlCommentsTemplate.Items.FindByValue(article.CommentsTheme) != null)
+                {
+                    ddlCommentsTemplate.SelectedValue = article.CommentsTheme;
+                }
             }
             cbUseDefaultTemplate_CheckedChanged(null, null);
 

@@ -430,7 +430,7 @@
           <div id="mediaPageManagment" runat="server">
             <div><asp:Label ID="lblGalSetThenumberOfItems" runat="server" Text="Items per page:" /> <asp:DropDownList ID="ddlArticleViewNumberOfItems" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlArticleViewNumberOfItems_SelectedIndexChanged"><asp:ListItem Value="10" Text="10" /><asp:ListItem Value="20" Text="20" /><asp:ListItem Value="50" Text="50" /><asp:ListItem Value="100" Text="100" /></asp:DropDownList></div>
           </div>
-          <asp:HiddenField ID="hfGalID" runat="server" /> <asp:HiddenField ID="hfResizeHeight" runat="server" /> <asp:HiddenField ID="hfResizeWidth" runat="server" /> <asp:HiddenField ID="hfResize" runat="server" /> <asp:HiddenField ID="hfSharedGalID" runat="server" /> <asp:HiddenField ID="hfImageChanged" runat="server" /> <asp:HiddenField ID="hfMainArticlePictureID" runat="server" /> <asp:HiddenField ID="hfDetailsArticlePictureID" runat="server" /> <asp:HiddenField ID="curentActiveGalleryId" runat="server" />
+          <asp:HiddenField ID="hfGalID" runat="server" /> <asp:HiddenField ID="hfResizeHeight" runat="server" /> <asp:HiddenField ID="hfResizeWidth" runat="server" /> <asp:HiddenField ID="hfResize" runat="server" /> <asp:HiddenField ID="hfSharedGalID" runat="server" /> <asp:HiddenField ID="hfImageChanged" runat="server" /> <asp:HiddenField ID="hfMainArticlePictureID" runat="server" Value="-1" /> <asp:HiddenField ID="hfDetailsArticlePictureID" runat="server" Value="-1" /> <asp:HiddenField ID="curentActiveGalleryId" runat="server" />
           <asp:Panel ID="pnlCustomGalleryManager" runat="server" Visible="false">
             <div><asp:HyperLink ID="hlOpenGallery" runat="server" Text="Open gallery" /></div>
           </asp:Panel>

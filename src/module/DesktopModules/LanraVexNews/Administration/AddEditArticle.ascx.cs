@@ -418,6 +418,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 if (IsRegistrationOpen && GetPermissions2().ShowCustomGallery)
                 {
                     lbCustomGallery.Visible = true;
+                    if (!IsPostBack)
+                        btnRefrehsData_Click(null, null);
                     if (buttonCount == 1)
                         lbCustomGallery_Click(null, null);
                 }

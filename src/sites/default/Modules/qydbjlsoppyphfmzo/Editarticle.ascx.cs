@@ -32,9 +32,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
 
             //load lanravex gallery integration            
-            switch (GetModuleSettings().GalleryDisplayData)
+            // an article's own display type (as the list and the saves write it), else the module's
+            switch (IsArticleEditMode ? Article_EDITING.GalleryDisplayType : GetModuleSettings().GalleryDisplayData)
             {
                 case "GravityGallery":
+                case "Gravity Gallery":
                     GravityGallerySettings g = null;
                     if (GetModuleSettings().LanraVexGalleryIntegrationPMSource)
                     {
@@ -67,6 +69,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
                     break;
                 case "Lightbox":
+                case "Lightbox Gallery":
                     try
                     {
                         LightboxController lcontroller = new LightboxController();
@@ -111,6 +114,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
                     break;
                 case "Chamelon":
+                case "Chameleon Slider":
                     try
                     {
                         ChameleonController cController = new ChameleonController();
@@ -127,6 +131,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         if (cSettings != null)
                         {
                             rblFixedResponsiveLayoutTypeSelect.SelectedValue = cSettings.Responsive ? "Responsive" : "FixedWidth";
+                            rblFixedResponsiveLayoutTypeSelect_SelectedIndexChanged(null, null);
                             tbxGalleryWidth.Text = cSettings.MainImageWidth.ToString();
                             tbxGalleryHeight.Text = cSettings.MainImageHeight.ToString();
                             ddlChameleonLayout.SelectedValue = cSettings.Template;
@@ -134,7 +139,6 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             tbxChameleonResponsiveMainImageWidth.Text = cSettings.ResponsiveMainImageWidth.ToString();
                             tbxChameleonResponsiveMainImageHeight.Text = cSettings.ResponsiveMainImageHeight.ToString();
                             tbChameleonJpegQuality.Text = cSettings.JpegQuality.ToString();
-                            rblFixedResponsiveLayoutTypeSelect_SelectedIndexChanged(null, null);
 
                             if (ddlChameleonGalleryHeightType.Items.FindByValue(((int)cSettings.HeightReference).ToString()) != null)
                             {
@@ -165,6 +169,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
                     break;
                 case "AudioGallery":
+                case "LanraVex AudioGallery":
 
                     try
                     {
@@ -200,6 +205,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     break;
                 case "VideoGallery":
+                case "LanraVex VideoGallery":
                     try
                     {
                         VideoGalleryController videoC = new VideoGalleryController();
