@@ -58,6 +58,7 @@ namespace LanraVexNews.Tests
                 Assert.Contains("Tools/GetDocument.aspx?PortalID=0&ModuleId=1&ArticleID=" + id + "&DocEntryID=" + row[0] + "&", reopened.Html);
             Assert.Contains("Handbook.pdf", reopened.Text("ctr1_gvArticleDocuments"));
             Assert.Contains("budget.pdf", reopened.Text("ctr1_gvArticleDocuments"));
+            Assert.Contains("<div>Downloads: 0</div>", reopened.Html);
         }
 
         [Fact]

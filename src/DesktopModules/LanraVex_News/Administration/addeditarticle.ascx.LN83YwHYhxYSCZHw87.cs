@@ -322,7 +322,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected string NumberOfDownloadsText(string numberOfDownloads)
         {
-            return string.Format(_("NumOfDownloads") + "NumOfDownloads", numberOfDownloads.ToString());
+            return string.Format(_("NumOfDownloads"), numberOfDownloads.ToString());
         }
 
         protected string PrintAlreadyInUseClass(bool alreadyInUse)
