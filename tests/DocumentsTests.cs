@@ -70,13 +70,17 @@ namespace LanraVexNews.Tests
             page = Upload(site, page, "three.txt");
 
             page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnEditDocument");
-            page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnSaveDocument", new Dictionary<string, string> { { "ctr1$gvArticleDocuments$ctl02$txtDocumentTitle", "First one" } });
+            // renamed, and its file replaced in the edit row
+            page = site.PostFiles(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnSaveDocument", new Dictionary<string, string> { { "ctr1$gvArticleDocuments$ctl02$txtDocumentTitle", "First one" } }, "ctr1$gvArticleDocuments$ctl02$FileUploadArticleDocument", "new.txt", Encoding.UTF8.GetBytes("new content"));
             Assert.DoesNotContain("txtDocumentTitle", page.Html);
             page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl04$btnMoveUp");
             site.Post(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl04$btnDeleteDocument");
 
             Assert.Equal("First one|three.txt", Titles(id));
-            Assert.Matches("(?s)First one.*three\\.txt", site.Get(Url(id)).Text("ctr1_gvArticleDocuments"));
+            Assert.Matches("(?s)new\\.\u200Btxt.*First one.*three\\.txt", site.Get(Url(id)).Text("ctr1_gvArticleDocuments"));
+            string path = (string)site.Scalar("SELECT d.FilePath FROM LanraVexNews_ArticleDocuments a JOIN LanraVexNews_Documents d ON d.DocumentID = a.DocumentID WHERE a.ArticleID = " + id + " AND d.Title = 'First one'");
+            Assert.Equal("/Portals/0/Articles/" + id + "/new.txt", path);
+            Assert.Equal("new content", site.Get(path).Html);
         }
 
         [Fact]

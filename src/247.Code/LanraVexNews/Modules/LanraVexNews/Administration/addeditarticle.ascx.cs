@@ -256,7 +256,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         string sExtension = System.IO.Path.GetExtension(sFileName).ToLower();
                                         if (sExtension != ".swf" && sExtension != ".doc" && sExtension != ".pdf")
                                         {
-                                            string strBaseFolder = PortalSettings.HomeDirectoryMapPath + @"Articles" + @"\" + Article_EDITING.ArticleID + @"\";
+                                            string strBaseFolder = PortalSettings.HomeDirectoryMapPath + @"Articles" + @"/" + Article_EDITING.ArticleID + @"/";
                                             if (!Directory.Exists(strBaseFolder))
                                             {
                                                 Directory.CreateDirectory(strBaseFolder);
@@ -280,7 +280,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             System.IO.FileInfo fi = new System.IO.FileInfo(strBaseFolder + FinalFileNameUpload);
                                             if (fi.Exists)
                                             {
-                                                ad.FilePath = PortalSettings.HomeDirectory + @"Articles" + @"\" + Article_EDITING.ArticleID + @"\" + FinalFileNameUpload;
+                                                ad.FilePath = PortalSettings.HomeDirectory + @"Articles" + @"/" + Article_EDITING.ArticleID + @"/" + FinalFileNameUpload;
                                                 ad.FileName = filenamenoextension;
                                                 ad.FileExtension = sExtension;
                                                 ad.DateUploaded = DateTime.UtcNow;
