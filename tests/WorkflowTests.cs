@@ -42,6 +42,10 @@ namespace LanraVexNews.Tests
             site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
             Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM LanraVexNews_ArticlePermissionsUsers WHERE ArticleID = " + id + " AND UserID = 3"));
             Assert.Equal(1L, site.Scalar("SELECT COUNT(*) FROM LanraVexNews_ArticlePermissionsRoles WHERE ArticleID = " + id + " AND RoleID = 3"));
+
+            // unticked: the article's own user and role permissions are gone
+            site.Post(site.Get(url), "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$cbAddPerArticlePermissions", null } });
+            Assert.Equal("0,0,0", site.Scalar("SELECT HasPermissions || ',' || (SELECT COUNT(*) FROM LanraVexNews_ArticlePermissionsUsers WHERE ArticleID = a.ArticleID) || ',' || (SELECT COUNT(*) FROM LanraVexNews_ArticlePermissionsRoles WHERE ArticleID = a.ArticleID) FROM LanraVexNews_Articles a WHERE ArticleID = " + id));
         }
 
         [Fact]

@@ -2578,7 +2578,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 										LogError(ex, "Adding the article permissions went wrong, but the rest of the article is going ok.");
 									}
 								}
-								else if (art.HasPermissions && !cbAddPerArticlePermissions.Checked)
+								else if (Article_EDITING.HasPermissions && !cbAddPerArticlePermissions.Checked)
 								{
 									DataAccess.RemoveAllRoleFromArticle(art.ArticleID);
 									DataAccess.RemoveAllUserFromArticle(art.ArticleID);
