@@ -55,8 +55,9 @@ namespace LanraVexNews.Tests
             {
                 long id = Add("Forum topic news");
                 site.Post(site.Get("/Default.aspx?tabid=1&articleid=" + earlier), "__EVENTTARGET=ctr1$btnUpdateArticle");
-                foreach (long article in new[] { id, earlier })
-                    Assert.Equal(site.Scalar("SELECT Title FROM LanraVexNews_Articles WHERE ArticleID = " + article), site.Scalar("SELECT t.Subject FROM LanraVexNews_Articles a JOIN SimpleForum_Topics t ON t.TopicID = a.SimpleForumTopicId WHERE a.ArticleID = " + article));
+                site.Post(site.Get("/Default.aspx?tabid=1&articleid=" + id), "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Forum topic renamed" } });
+                foreach (var article in new Dictionary<long, string> { { id, "Forum topic renamed" }, { earlier, "Forum topic on update" } })
+                    Assert.Equal(article.Value, site.Scalar("SELECT t.Subject FROM LanraVexNews_Articles a JOIN SimpleForum_Topics t ON t.TopicID = a.SimpleForumTopicId WHERE a.ArticleID = " + article.Key));
             }
             finally
             {

@@ -2996,7 +2996,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 							CreateSimpleForumTopic(ref art);
 						}
 
-						if (art.SimpleForumTopicId != null && art.AllowComments && newsSettings.AllowComments && newsSettings.CommentsSource == "lanravexforum_threads")
+						if (art.SimpleForumTopicId != null && art.AllowComments && newsSettings.AllowComments && newsSettings.CommentsSource == "SimpleForum")
 						{
 							SimpleForumIntegration.SimpleForumController.UpdateForumTopic(PortalSettings, art, art.SimpleForumTopicId.Value);
 						}
