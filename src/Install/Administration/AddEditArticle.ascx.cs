@@ -2578,7 +2578,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 										LogError(ex, "Adding the article permissions went wrong, but the rest of the article is going ok.");
 									}
 								}
-								else if (art.HasPermissions && !cbAddPerArticlePermissions.Checked)
+								else if (Article_EDITING.HasPermissions && !cbAddPerArticlePermissions.Checked)
 								{
 									DataAccess.RemoveAllRoleFromArticle(art.ArticleID);
 									DataAccess.RemoveAllUserFromArticle(art.ArticleID);
@@ -2996,7 +2996,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 							CreateSimpleForumTopic(ref art);
 						}
 
-						if (art.SimpleForumTopicId != null && art.AllowComments && newsSettings.AllowComments && newsSettings.CommentsSource == "lanravexforum_threads")
+						if (art.SimpleForumTopicId != null && art.AllowComments && newsSettings.AllowComments && newsSettings.CommentsSource == "SimpleForum")
 						{
 							SimpleForumIntegration.SimpleForumController.UpdateForumTopic(PortalSettings, art, art.SimpleForumTopicId.Value);
 						}
