@@ -2349,138 +2349,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 										EvriRen.Modules.LanraVexNews.Events.EventsDataDB.InsertUpdateEventToArticle(CurrentArticleEvent, PortalSettings, SelectedGalleryId);
 									}
 
-									if (GetPermissions2().EnabledEventRegistration)
+									if (!SaveEventRegistration(art.ArticleID))
 									{
-										if (!cbRegistrationOnEvent.Checked)
-										{
-											EvriRen.Modules.LanraVexNews.Events.EventsDataDB.DeleteArticleEventRegistrationUserItems(result);
-
-											EvriRen.Modules.LanraVexNews.Events.EventsDataDB.DeleteArticleEventRegistrationData(result);
-										}
-										else
-										{
-											CurrentArticleEvent = new Events.ArticleEvent();
-											CurrentArticleEvent.ArticleID = art.ArticleID;
-											ApplyEventRegistrationSettings(CurrentArticleEvent);
-											EvriRen.Modules.LanraVexNews.Events.EventsDataDB.UpdateEventRegistrationData(CurrentArticleEvent);
-											CurrentArticleEvent.PaymentEnabled = false;
-											CurrentArticleEvent.AttendeesDiscount = null;
-
-											if (GetNewsPortalConfig().PaymentEnabled)
-											{
-												if (rblEventPayment.SelectedValue == "1")
-												{
-													CurrentArticleEvent.PaymentEnabled = true;
-
-													if (rblEventPaymentType.SelectedValue == "0")
-													{
-														CurrentArticleEvent.PaymentByType = PaymentByType.FixedPrice;
-														Decimal dmlTemp;
-														Decimal.TryParse(tbxEventCost.Text.Trim(), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture, out dmlTemp);
-														CurrentArticleEvent.FixedPrice = Math.Round(dmlTemp, 2, MidpointRounding.AwayFromZero);
-													}
-													else if (rblEventPaymentType.SelectedValue == "1")
-													{
-														CurrentArticleEvent.PaymentByType = PaymentByType.ByAttendeesOption;
-														if (!String.IsNullOrEmpty(hfCostPerAttendee.Value))
-														{
-															try
-															{
-																decimal checkDecimalValue;
-																List<Events.EventPaymentCost> savedOptions = EvriRen.Modules.LanraVexNews.Events.EventsDataDB.GetEventPaymentCosts(art.ArticleID);
-																List<int> currentOptionsIds = new List<int>();
-																System.Xml.Linq.XElement attendeePaymentOptions = System.Xml.Linq.XElement.Parse(hfCostPerAttendee.Value);
-																var rowElements = attendeePaymentOptions.Elements("row").Where(r => !String.IsNullOrEmpty(r.Element("cost").Value.Trim()) && !String.IsNullOrEmpty(r.Element("option").Value.Trim()));
-																if (rowElements.Count() > 0)
-																{
-																	Events.EventPaymentCost value = new Events.EventPaymentCost();
-																	byte position = 1;
-																	foreach (var row in rowElements)
-																	{
-																		Decimal.TryParse(row.Element("cost").Value.Trim(), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture, out checkDecimalValue);
-																		if (checkDecimalValue >= 0)
-																		{
-																			int tempValue = 0;
-																			if (int.TryParse(row.Attribute("OptionId").Value, out tempValue))
-																			{
-																				value.Id = tempValue;
-																				currentOptionsIds.Add(tempValue);
-																			}
-																			else
-																			{
-																				value.Id = -1;
-																			}
-																			value.Value = Math.Round(checkDecimalValue, 2, MidpointRounding.AwayFromZero);
-																			value.Name = row.Element("option").Value.Trim();
-																			value.Position = position;
-																			tempValue = EvriRen.Modules.LanraVexNews.Events.EventsDataDB.InsertUpdateEventPaymentCost(art.ArticleID, value);
-																			position++;
-																		}
-																	}
-																	foreach (Events.EventPaymentCost item in savedOptions)
-																	{
-																		if (!currentOptionsIds.Contains(item.Id))
-																		{
-																			EvriRen.Modules.LanraVexNews.Events.EventsDataDB.DeleteEventPaymentCosts(item.Id, art.ArticleID);
-																		}
-																	}
-																}
-															}
-															catch
-															{
-																lblMainEditMessage.Text = _("Error occurred while saving payment options, please check the values provided again.");
-																lblMainEditMessage.CssClass = "NormalRed";
-																return editArticleTransferClass;
-															}
-														}
-														if (!String.IsNullOrEmpty(hfAttendeesDiscount.Value))
-														{
-															try
-															{
-																decimal checkDecimalValue;
-																System.Xml.Linq.XElement attendeeDiscounts = System.Xml.Linq.XElement.Parse(hfAttendeesDiscount.Value);
-																var rowElements = attendeeDiscounts.Elements("row").Where(r => !String.IsNullOrEmpty(r.Attribute("cost").Value.Trim()));
-																if (rowElements.Count() > 0)
-																{
-																	System.Xml.Linq.XElement value = new System.Xml.Linq.XElement("attendees");
-																	foreach (var row in rowElements)
-																	{
-																		Decimal.TryParse(row.Attribute("cost").Value.Trim(), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture, out checkDecimalValue);
-																		if (checkDecimalValue > 0)
-																		{
-																			checkDecimalValue = Math.Round(checkDecimalValue, 2, MidpointRounding.AwayFromZero);
-																			value.Add(new System.Xml.Linq.XElement("row", new System.Xml.Linq.XAttribute("value", row.Attribute("value").Value.Trim()), new System.Xml.Linq.XAttribute("cost", checkDecimalValue.ToString(System.Globalization.CultureInfo.InvariantCulture)), new System.Xml.Linq.XAttribute("type", (row.Attribute("type").Value == "1" ? "cost" : "percent"))));
-																		}
-																	}
-																	CurrentArticleEvent.AttendeesDiscount = value;
-																}
-															}
-															catch
-															{
-																lblMainEditMessage.Text = _("Error occurred while saving attendees discounts, please check the values provided again.");
-																lblMainEditMessage.CssClass = "NormalRed";
-																return editArticleTransferClass;
-															}
-														}
-													}
-													else if (rblEventPaymentType.SelectedValue == "2")
-													{
-														CurrentArticleEvent.PaymentByType = PaymentByType.ByHumanDateRestriction;
-														if (String.IsNullOrEmpty(hfDateCostMatrix.Value))
-														{
-															CurrentArticleEvent.DateRestrictionPayment = String.Empty;
-														}
-														else
-														{
-															Events.DateRestrictionPayment dateRestrictionPayment = new Events.DateRestrictionPayment(PortalSettings, UserInfo, GetNewsPortalConfig(), hfDateCostMatrix.Value, GetUploadFolder());
-															dateRestrictionPayment.ConvertToInvariant();
-															CurrentArticleEvent.DateRestrictionPayment = EvriRen.Modules.LanraVexnews.FrameworkHelpers.DataContractHelper.Serialize<Events.MatrixMembers>(dateRestrictionPayment.MatrixMembers);
-														}
-													}
-												}
-												EvriRen.Modules.LanraVexNews.Events.EventsDataDB.UpdateEventPaymentData(CurrentArticleEvent);
-											}
-										}
+										return editArticleTransferClass;
 									}
 									SaveEventPostSettings(art.ArticleID);
 								}
@@ -3027,5 +2898,143 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 			return editArticleTransferClass;
 		}
 		#endregion
+
+		private bool SaveEventRegistration(int articleId)
+		{
+			if (GetPermissions2().EnabledEventRegistration)
+			{
+				if (!cbRegistrationOnEvent.Checked)
+				{
+					EvriRen.Modules.LanraVexNews.Events.EventsDataDB.DeleteArticleEventRegistrationUserItems(articleId);
+
+					EvriRen.Modules.LanraVexNews.Events.EventsDataDB.DeleteArticleEventRegistrationData(articleId);
+				}
+				else
+				{
+					CurrentArticleEvent = new Events.ArticleEvent();
+					CurrentArticleEvent.ArticleID = articleId;
+					ApplyEventRegistrationSettings(CurrentArticleEvent);
+					EvriRen.Modules.LanraVexNews.Events.EventsDataDB.UpdateEventRegistrationData(CurrentArticleEvent);
+					CurrentArticleEvent.PaymentEnabled = false;
+					CurrentArticleEvent.AttendeesDiscount = null;
+
+					if (GetNewsPortalConfig().PaymentEnabled)
+					{
+						if (rblEventPayment.SelectedValue == "1")
+						{
+							CurrentArticleEvent.PaymentEnabled = true;
+
+							if (rblEventPaymentType.SelectedValue == "0")
+							{
+								CurrentArticleEvent.PaymentByType = PaymentByType.FixedPrice;
+								Decimal dmlTemp;
+								Decimal.TryParse(tbxEventCost.Text.Trim(), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture, out dmlTemp);
+								CurrentArticleEvent.FixedPrice = Math.Round(dmlTemp, 2, MidpointRounding.AwayFromZero);
+							}
+							else if (rblEventPaymentType.SelectedValue == "1")
+							{
+								CurrentArticleEvent.PaymentByType = PaymentByType.ByAttendeesOption;
+								if (!String.IsNullOrEmpty(hfCostPerAttendee.Value))
+								{
+									try
+									{
+										decimal checkDecimalValue;
+										List<Events.EventPaymentCost> savedOptions = EvriRen.Modules.LanraVexNews.Events.EventsDataDB.GetEventPaymentCosts(articleId);
+										List<int> currentOptionsIds = new List<int>();
+										System.Xml.Linq.XElement attendeePaymentOptions = System.Xml.Linq.XElement.Parse(hfCostPerAttendee.Value);
+										var rowElements = attendeePaymentOptions.Elements("row").Where(r => !String.IsNullOrEmpty(r.Element("cost").Value.Trim()) && !String.IsNullOrEmpty(r.Element("option").Value.Trim()));
+										if (rowElements.Count() > 0)
+										{
+											Events.EventPaymentCost value = new Events.EventPaymentCost();
+											byte position = 1;
+											foreach (var row in rowElements)
+											{
+												Decimal.TryParse(row.Element("cost").Value.Trim(), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture, out checkDecimalValue);
+												if (checkDecimalValue >= 0)
+												{
+													int tempValue = 0;
+													if (int.TryParse(row.Attribute("OptionId").Value, out tempValue))
+													{
+														value.Id = tempValue;
+														currentOptionsIds.Add(tempValue);
+													}
+													else
+													{
+														value.Id = -1;
+													}
+													value.Value = Math.Round(checkDecimalValue, 2, MidpointRounding.AwayFromZero);
+													value.Name = row.Element("option").Value.Trim();
+													value.Position = position;
+													tempValue = EvriRen.Modules.LanraVexNews.Events.EventsDataDB.InsertUpdateEventPaymentCost(articleId, value);
+													position++;
+												}
+											}
+											foreach (Events.EventPaymentCost item in savedOptions)
+											{
+												if (!currentOptionsIds.Contains(item.Id))
+												{
+													EvriRen.Modules.LanraVexNews.Events.EventsDataDB.DeleteEventPaymentCosts(item.Id, articleId);
+												}
+											}
+										}
+									}
+									catch
+									{
+										lblMainEditMessage.Text = _("Error occurred while saving payment options, please check the values provided again.");
+										lblMainEditMessage.CssClass = "NormalRed";
+										return false;
+									}
+								}
+								if (!String.IsNullOrEmpty(hfAttendeesDiscount.Value))
+								{
+									try
+									{
+										decimal checkDecimalValue;
+										System.Xml.Linq.XElement attendeeDiscounts = System.Xml.Linq.XElement.Parse(hfAttendeesDiscount.Value);
+										var rowElements = attendeeDiscounts.Elements("row").Where(r => !String.IsNullOrEmpty(r.Attribute("cost").Value.Trim()));
+										if (rowElements.Count() > 0)
+										{
+											System.Xml.Linq.XElement value = new System.Xml.Linq.XElement("attendees");
+											foreach (var row in rowElements)
+											{
+												Decimal.TryParse(row.Attribute("cost").Value.Trim(), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture, out checkDecimalValue);
+												if (checkDecimalValue > 0)
+												{
+													checkDecimalValue = Math.Round(checkDecimalValue, 2, MidpointRounding.AwayFromZero);
+													value.Add(new System.Xml.Linq.XElement("row", new System.Xml.Linq.XAttribute("value", row.Attribute("value").Value.Trim()), new System.Xml.Linq.XAttribute("cost", checkDecimalValue.ToString(System.Globalization.CultureInfo.InvariantCulture)), new System.Xml.Linq.XAttribute("type", (row.Attribute("type").Value == "1" ? "cost" : "percent"))));
+												}
+											}
+											CurrentArticleEvent.AttendeesDiscount = value;
+										}
+									}
+									catch
+									{
+										lblMainEditMessage.Text = _("Error occurred while saving attendees discounts, please check the values provided again.");
+										lblMainEditMessage.CssClass = "NormalRed";
+										return false;
+									}
+								}
+							}
+							else if (rblEventPaymentType.SelectedValue == "2")
+							{
+								CurrentArticleEvent.PaymentByType = PaymentByType.ByHumanDateRestriction;
+								if (String.IsNullOrEmpty(hfDateCostMatrix.Value))
+								{
+									CurrentArticleEvent.DateRestrictionPayment = String.Empty;
+								}
+								else
+								{
+									Events.DateRestrictionPayment dateRestrictionPayment = new Events.DateRestrictionPayment(PortalSettings, UserInfo, GetNewsPortalConfig(), hfDateCostMatrix.Value, GetUploadFolder());
+									dateRestrictionPayment.ConvertToInvariant();
+									CurrentArticleEvent.DateRestrictionPayment = EvriRen.Modules.LanraVexnews.FrameworkHelpers.DataContractHelper.Serialize<Events.MatrixMembers>(dateRestrictionPayment.MatrixMembers);
+								}
+							}
+						}
+						EvriRen.Modules.LanraVexNews.Events.EventsDataDB.UpdateEventPaymentData(CurrentArticleEvent);
+					}
+				}
+			}
+			return true;
+		}
 	}
 }

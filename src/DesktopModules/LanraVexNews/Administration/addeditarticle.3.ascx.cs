@@ -1501,6 +1501,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     }
 
                                                     EvriRen.Modules.LanraVexNews.Events.EventsDataDB.InsertUpdateEventToArticle(articleEvent, this.PortalSettings, SelectedGalleryId);
+                                                    this.SaveEventRegistration(article.ArticleID);
                                                     this.SaveEventPostSettings(article.ArticleID);
                                                 }
                                             }
