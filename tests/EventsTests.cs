@@ -163,28 +163,40 @@ namespace LanraVexNews.Tests
             Assert.Equal(10, starts.Count);
         }
 
+        // registration entered while adding the event (both saves store it through the same lines); each role list keeps its own choice
         [Fact]
-        public void RegistrationWithTicketsARoleAndAFixedCostIsStoredAndShownOnReopening()
+        public void RegistrationEnteredOnANewEventIsStoredShownOnReopeningAndItsRolesKeptByAnUpdate()
         {
             site.Query("UPDATE LanraVexNews_PortalSettings SET PaymentEnabled = 1 WHERE PortalID = 0");
-            var page = site.Get(Add(NewEvent(), "Event registration", Dates("2030-05-10", "10:00", "2030-05-10", "11:00")).Location);
-            page = site.Post(page, "__EVENTTARGET=ctr1$cbRegistrationOnEvent", new Dictionary<string, string> { { "ctr1$cbRegistrationOnEvent", "on" } });
-            page = site.Post(page, "__EVENTTARGET=ctr1$rblEventRegistrationType$1", new Dictionary<string, string> { { "ctr1$rblEventRegistrationType", "CreateTickets" } });
-            page = site.Post(page, "__EVENTTARGET=ctr1$rblEventRegistrationRole$1", new Dictionary<string, string> { { "ctr1$rblEventRegistrationRole", "Roles" } });
-            page = site.Post(page, "__EVENTTARGET=ctr1$rblEventPayment$1", new Dictionary<string, string> { { "ctr1$rblEventPayment", "1" } });
-            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$tbxMaxNumberOfTickets", "50" }, { "ctr1$ddlEventRegistrationRoles", "3" }, { "ctr1$tbxEventCost", "12.50" } });
+            var page = NewEvent(new[] { "ctr1$cbRegistrationOnEvent", "ctr1$cbRegistrationOnEvent", "on" },
+                new[] { "ctr1$rblEventRegistrationType$1", "ctr1$rblEventRegistrationType", "CreateTickets" },
+                new[] { "ctr1$rblEnableRegistrationType$1", "ctr1$rblEnableRegistrationType", "1" },
+                new[] { "ctr1$rblEventRegistrationRole$1", "ctr1$rblEventRegistrationRole", "Roles" },
+                new[] { "ctr1$rblShowRegistredUsersTo$2", "ctr1$rblShowRegistredUsersTo", "2" },
+                new[] { "ctr1$rblEventPayment$1", "ctr1$rblEventPayment", "1" },
+                new[] { "ctr1$rblEventPaymentType$1", "ctr1$rblEventPaymentType", "1" });
+            var fields = Dates("2030-05-10", "10:00", "2030-05-10", "11:00");
+            fields["ctr1$tbxMaxNumberOfTickets"] = "50";
+            fields["ctr1$tbxEnableDaysBeforeStartDate"] = "7";
+            fields["ctr1$ddlEventRegistrationRoles"] = "3";
+            fields["ctr1$ddlShowRegistredUsersRole"] = "2";
+            fields["ctr1$hfCostPerAttendee"] = "<rows><row OptionId=\"\"><option>Adult</option><cost>12.50</cost></row></rows>";
+            page = site.Get(Add(page, "Event registration", fields).Location);
 
-            Assert.Equal("1|50|3|1|0|12.5", string.Join("|", site.Query("SELECT r.EventType, r.MaxNumberOfTickets, r.EventRegistrationRole, r.PaymentEnabled, r.PaymentByType, r.FixedPrice FROM LanraVexNews_EventRegistration r JOIN LanraVexNews_Articles a ON a.ArticleID = r.ArticleID WHERE a.Title = 'Event registration'").Rows[0].ItemArray));
-
-            page = site.Get(page.Url);
+            string registration = "SELECT r.EventType, r.MaxNumberOfTickets, r.EnableDaysBeforeStartDate, r.EventRegistrationRole, r.ShowRegistredUsersRole, r.PaymentEnabled, r.PaymentByType, c.Name, c.Value FROM LanraVexNews_EventRegistration r JOIN LanraVexNews_Articles a ON a.ArticleID = r.ArticleID JOIN LanraVexNews_EventPaymentCosts c ON c.ArticleID = r.ArticleID WHERE a.Title = 'Event registration'";
+            Assert.Equal("1|50|10080|3|2|1|1|Adult|12.5", string.Join("|", site.Query(registration).Rows[0].ItemArray));
             Assert.Equal("on", page.Value("ctr1$cbRegistrationOnEvent"));
             Assert.Equal("CreateTickets", page.Value("ctr1$rblEventRegistrationType"));
             Assert.Equal("50", page.Value("ctr1$tbxMaxNumberOfTickets"));
+            Assert.Equal("7", page.Value("ctr1$tbxEnableDaysBeforeStartDate"));
             Assert.Equal("Roles", page.Value("ctr1$rblEventRegistrationRole"));
             Assert.Equal("3", page.Value("ctr1$ddlEventRegistrationRoles"));
-            Assert.Equal("1", page.Value("ctr1$rblEventPayment"));
-            Assert.Equal("0", page.Value("ctr1$rblEventPaymentType"));
-            Assert.Equal("12.5", page.Value("ctr1$tbxEventCost"));
+            Assert.Equal("2", page.Value("ctr1$ddlShowRegistredUsersRole"));
+            Assert.Equal("1", page.Value("ctr1$rblEventPaymentType"));
+            Assert.Contains("<option>Adult</option>", page.Value("ctr1$hfCostPerAttendee"));
+
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
+            Assert.Equal("1|50|10080|3|2|1|1|Adult|12.5", string.Join("|", site.Query(registration).Rows.Cast<System.Data.DataRow>().Single().ItemArray));
         }
 
         [Fact]

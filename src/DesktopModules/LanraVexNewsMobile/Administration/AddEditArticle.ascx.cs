@@ -95,7 +95,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     foreach (ListItem li in GetRoleItems(false))
                     {
-                        ddlShowRegistredUsersRole.Items.Add(li);
+                        ddlShowRegistredUsersRole.Items.Add(new ListItem(li.Text, li.Value));
                     }
                     break;
                 default:
