@@ -20,12 +20,12 @@ namespace LanraVexNews.Tests
             return site.Post(site.Get("/"), "__EVENTTARGET=ctr1$cbShowCustomFields", new Dictionary<string, string> { { "ctr1$cbShowCustomFields", "on" } });
         }
 
-        // the parent dropdown changed, as the page script (cfParentChanged) posts it
-        Page Kind(Page page, string value)
+        // the parent dropdown changed, as the page script (cfParentChanged) posts it, with the topic the browser has ticked
+        Page Kind(Page page, string value, string topic = null)
         {
             return site.Post(page, "__EVENTTARGET=ctr1$1_2_ddl", new Dictionary<string, string>
             {
-                { "ctr1$1_2_ddl", value }, { "ctr1$hfLastSelectedIndexChanged", "2" }, { "ctr1$hfCFLastTriggerdByList", "1_3__2|" + value + ";" }
+                { "ctr1$1_2_ddl", value }, { "ctr1$hfLastSelectedIndexChanged", "2" }, { "ctr1$hfCFLastTriggerdByList", "1_3__2|" + value + ";" }, { "ctr1$1_3_cbl$1", topic }
             });
         }
 
@@ -50,13 +50,17 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
-        public void ChoosingEventShowsTheTopicsAndNewsHidesThem()
+        public void ChoosingEventShowsTheTopicsAndNewsHidesThemThoughATopicIsTicked()
         {
             var page = Kind(Shown(), "2");
             Assert.Matches("^Concert\\W+Exhibition$", page.Text("ctr1_1_3_cbl"));
 
-            page = Kind(page, "1");
+            page = Kind(page, "1", "4");
             Assert.Contains("id=\"ctr1_1_3_cblrfv1_1\" style=\"display:none;\"></div>", page.Html);
+            Assert.Matches("^Concert\\W+Exhibition$", Kind(page, "2").Text("ctr1_1_3_cbl"));
+
+            Add(page, "CF news", "REF-7");
+            Assert.Equal("1", site.Scalar("SELECT group_concat(FieldElementID) FROM LanraVexNews_CFArticleSelectedValues s JOIN LanraVexNews_Articles a ON a.ArticleID = s.ArticleID WHERE a.Title = 'CF news'"));
         }
 
         [Fact]

@@ -1680,6 +1680,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             if (!hasItems)
                             {
                                 listContainer.Style[displayStyle] = hiddenStyle;
+                                checkBoxList.Enabled = false;
                             }
                             listContainer.Controls.Add(checkBoxList);
                             valueCell.Controls.Add(listContainer);
