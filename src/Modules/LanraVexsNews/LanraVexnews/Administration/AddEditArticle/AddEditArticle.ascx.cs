@@ -772,7 +772,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     lblArticleFineUploaderSelectFiles.Text = SelectFiles;
 
-                    if (!IsPostBack)
+                    if (!IsPostBack && !IsArticleEditMode) // an opened article's settings are loaded by FillArticleForm, after its display type's panel
                         LoadGallerySettings();
 
 
