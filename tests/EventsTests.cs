@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -114,6 +115,9 @@ namespace LanraVexNews.Tests
             string doc = site.Scalar("SELECT MAX(DocumentID) FROM LanraVexNews_Documents WHERE Title = 'Event agenda'").ToString();
             page = site.Post(page, "__EVENTTARGET=ctr1$btnRecurringEventAddExistingDocument", new Dictionary<string, string> { { "ctr1$tbxRecurringEventExistingDocumentID", doc } });
             Assert.Contains("Event agenda", page.Text("ctr1_gvRecurringEventDocuments"));
+            // a document uploaded for the occurrence downloads from the path stored with it
+            site.PostFiles(page, "ctr1$btnRecurringEventDocUpload", null, "ctr1$fuRecurringEventDocFileUpload", "programme.pdf", Encoding.UTF8.GetBytes("the programme"));
+            Assert.Equal("the programme", site.Get((string)site.Scalar("SELECT FilePath FROM LanraVexNews_Documents WHERE FileName = 'programme'")).Html);
 
             string first = "(SELECT MIN(RecurringID) FROM LanraVexNews_EventsRecurring WHERE ArticleID = " + id + ")";
             Assert.Equal("Own summary|Own text", string.Join("|", site.Query("SELECT Summary, Article FROM LanraVexNews_EventsRecurringContent WHERE RecurringID = " + first).Rows[0].ItemArray));

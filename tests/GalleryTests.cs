@@ -128,9 +128,17 @@ namespace LanraVexNews.Tests
         {
             var page = site.Post(site.Post(site.Get("/"), "__EVENTTARGET=ctr1$ibAddImages"), "__EVENTTARGET=ctr1$rblArticleGalleryUploadType$1", new Dictionary<string, string> { { "ctr1$rblArticleGalleryUploadType", "1" } });
             page = site.Post(Upload(page, "gallery-new.png", Color.Red), "__EVENTTARGET=ctr1$gvArticleMediaList$ctl02$lbSetArticleImage");
+            page = site.Post(Upload(page, "gallery-deck.png", Color.Blue), "__EVENTTARGET=ctr1$gvArticleMediaList$ctl03$lbSetDetailsImage", new Dictionary<string, string> { { "ctr1$cbAddDetailsImage", "on" } });
             var added = site.Post(page, "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Gallery new image" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
             string stored = "SELECT ArticleImageSet || '|' || ArticleImage FROM LanraVexNews_Articles WHERE Title = 'Gallery new image'";
             Assert.StartsWith("1|gallery-new", (string)site.Scalar(stored));
+            // both images moved into the article's folder, shown again from there
+            page = site.Get(added.Location);
+            string id = added.Location.Substring(added.Location.IndexOf("articleid=") + 10);
+            Assert.True(File.Exists(Path.Combine(site.Dir, "Portals/0/NewsArticleImages", id, ((string)site.Scalar(stored)).Substring(2))));
+            Assert.StartsWith("/Portals/0/NewsArticleImages/" + id + "/images/gallery-deck", Regex.Match(page.Html, "id=\"ctr1_imgDetailsArticleImage\" src=\"([^\"]*)\"").Groups[1].Value);
+            foreach (var image in new[] { "imgArticleImage", "imgDetailsArticleImage" })
+                site.Get(Regex.Match(page.Html, "id=\"ctr1_" + image + "\" src=\"([^\"]*)\"").Groups[1].Value);
 
             page = site.Post(site.Get(added.Location), "__EVENTTARGET=ctr1$btnRemoveArticleImage");
             site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");

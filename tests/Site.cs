@@ -45,8 +45,9 @@ namespace LanraVexNews.Tests
             foreach (string file in Directory.GetFiles(Path.Combine(Dir, "App_Data")))
                 File.Delete(file);
             // the article folders of an earlier run name articles of the database just deleted
-            if (Directory.Exists(Path.Combine(Dir, "Portals/0/Articles")))
-                Directory.Delete(Path.Combine(Dir, "Portals/0/Articles"), true);
+            foreach (string folder in new[] { "Articles", "NewsArticleImages" })
+                if (Directory.Exists(Path.Combine(Dir, "Portals/0", folder)))
+                    Directory.Delete(Path.Combine(Dir, "Portals/0", folder), true);
             server = new Server(Dir, 18000 + new Random().Next(1000));
             Client.BaseAddress = new Uri(server.Address);
         }

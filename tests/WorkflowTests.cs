@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace LanraVexNews.Tests
@@ -101,6 +103,28 @@ namespace LanraVexNews.Tests
                 Assert.Equal("Reviewed again", page.Value("ctr1$tbArticleTitle"));
                 site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$cbApproveArticle", "on" } });
                 Assert.Equal("Reviewed again", site.Scalar("SELECT Title FROM LanraVexNews_Articles WHERE ArticleID = " + id));
+            }
+        }
+
+        // workflow 2: the editor's edit of a published article is a revision, in review until it is approved
+        [Fact]
+        public void ADocumentReplacedInARevisionIsStoredUnderTheRevisionsFolder()
+        {
+            using (var site = new Site("editor"))
+            {
+                site.Get("/");
+                site.Query("UPDATE LanraVexNews_ModuleSettings SET WorkflowId = 2 WHERE ModuleID = 1");
+                long id = WorkflowTests.AddArticle(site, "Revised", false);
+                string url = "/Default.aspx?tabid=1&articleid=" + id;
+                site.PostFiles(site.Get(url), "__EVENTTARGET=ctr1$btnDocUpload", null, "ctr1$fuDocFileUpload", "old.txt", Encoding.UTF8.GetBytes("old content"));
+                for (int i = 0; i < 2; i++)
+                    site.Post(site.Get(url), "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$cbApproveArticle", "on" } });
+
+                var page = site.Post(site.Get(url), "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnEditDocument");
+                site.PostFiles(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnSaveDocument", null, "ctr1$gvArticleDocuments$ctl02$FileUploadArticleDocument", "new.txt", Encoding.UTF8.GetBytes("new content"));
+                string path = Regex.Match((string)site.Scalar("SELECT DocumentsData FROM LanraVexNews_ArticleRevisions WHERE ArticleID = " + id), "\"FilePath\":\"([^\"]*)\"").Groups[1].Value;
+                Assert.StartsWith("/Portals/0/Articles/" + id + "/Revisions/", path);
+                Assert.Equal("new content", site.Get(path).Html);
             }
         }
 

@@ -30,9 +30,13 @@ namespace EvriRen.Modules.LanraVexNews
                 using (var pragma = new SqliteCommand("PRAGMA foreign_keys = ON", connection))
                     pragma.ExecuteNonQuery();
                 if (create)
+                {
+                    // the portal's folder of article images, which the module's install makes with the database
+                    Directory.CreateDirectory(HostingEnvironment.MapPath("~/Portals/0/" + Resources.PictureLibarayMapFolder));
                     using (var schema = new StreamReader(typeof(DataAccess).Assembly.GetManifestResourceStream("LanraVexNews.Schema.sql")))
                     using (var command = new SqliteCommand(schema.ReadToEnd(), connection))
                         command.ExecuteNonQuery();
+                }
                 return connection;
             }
         }

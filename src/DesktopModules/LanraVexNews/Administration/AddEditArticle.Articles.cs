@@ -171,6 +171,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 imgArticleImage.ImageUrl = PortalSettings.HomeDirectory + Resources.PictureLibarayFolder + article.ArticleID + Resources.PictureLibarayThumbnailFolder + Resources.ThumbFolder + article.ArticleImage;
                 imgArticleImage.Visible = pnlArticleImage.Visible = true;
             }
+            if (!string.IsNullOrEmpty(article.DetailsArticleImage))
+            {
+                imgDetailsArticleImage.ImageUrl = PortalSettings.HomeDirectory + Resources.PictureLibarayFolder + article.ArticleID + Resources.PictureLibarayThumbnailFolder + Resources.DetailsImageFolder + article.DetailsArticleImage;
+                imgDetailsArticleImage.Visible = cbAddDetailsImage.Checked = true;
+                divAddDetailsImageMessage.Visible = false;
+            }
             tbMainImageTitle.Text = article.MainImageTitle;
             tbMainImageDescription.Text = article.MainImageDescription;
             cbShowMainArticleImage.Checked = article.ShowMainImage;

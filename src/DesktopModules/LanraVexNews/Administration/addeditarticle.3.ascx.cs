@@ -912,13 +912,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     //  move main article image and details image to the folder based on articleId
                                                     if (!String.IsNullOrEmpty(article.ArticleImage))
                                                     {
-                                                        if (!Directory.Exists(this.PortalSettings.HomeDirectoryMapPath + @"NewsArticleImages\" + article.ArticleID + "\\"))
-                                                            Directory.CreateDirectory(this.PortalSettings.HomeDirectoryMapPath + @"NewsArticleImages\" + article.ArticleID + "\\");
+                                                        if (!Directory.Exists(this.PortalSettings.HomeDirectoryMapPath + @"NewsArticleImages/" + article.ArticleID + "/"))
+                                                            Directory.CreateDirectory(this.PortalSettings.HomeDirectoryMapPath + @"NewsArticleImages/" + article.ArticleID + "/");
                                                         try
                                                         {
                                                             File.Move(Server.MapPath(PortalSettings.HomeDirectory + @"NewsArticleImages/" + article.ArticleImage), Server.MapPath(PortalSettings.HomeDirectory + @"NewsArticleImages/" + article.ArticleID + "/" + article.ArticleImage));
-                                                            if (File.Exists(Server.MapPath(PortalSettings.HomeDirectory + @"NewsArticleImages\tmp\" + article.ArticleImage))) //  very old images have to be deleted as well
-                                                                File.Delete(Server.MapPath(PortalSettings.HomeDirectory + @"NewsArticleImages\tmp\" + article.ArticleImage));
+                                                            EvriRen.Modules.LanraVexNews.NewsData.ProportionalyResizeImage(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, article.ArticleImage, 150, 150, Resources.PictureLibarayFolder + article.ArticleID, 10, 97, Resources.ThumbnailLibraryFolder, false, 95);
+                                                            if (File.Exists(Server.MapPath(PortalSettings.HomeDirectory + @"NewsArticleImages/tmp/" + article.ArticleImage))) //  very old images have to be deleted as well
+                                                                File.Delete(Server.MapPath(PortalSettings.HomeDirectory + @"NewsArticleImages/tmp/" + article.ArticleImage));
                                                         }
                                                         catch
                                                         {
@@ -927,13 +928,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                                     if (!String.IsNullOrEmpty(article.DetailsArticleImage))
                                                     {
-                                                        if (!Directory.Exists(this.PortalSettings.HomeDirectoryMapPath + @"NewsArticleImages\" + article.ArticleID + "\\"))
-                                                            Directory.CreateDirectory(this.PortalSettings.HomeDirectoryMapPath + @"NewsArticleImages\" + article.ArticleID + "\\");
+                                                        if (!Directory.Exists(this.PortalSettings.HomeDirectoryMapPath + @"NewsArticleImages/" + article.ArticleID + "/"))
+                                                            Directory.CreateDirectory(this.PortalSettings.HomeDirectoryMapPath + @"NewsArticleImages/" + article.ArticleID + "/");
                                                         try
                                                         {
                                                             File.Move(Server.MapPath(PortalSettings.HomeDirectory + @"NewsArticleImages/" + article.DetailsArticleImage), Server.MapPath(PortalSettings.HomeDirectory + @"NewsArticleImages/" + article.ArticleID + "/" + article.DetailsArticleImage));
-                                                            if (File.Exists(Server.MapPath(PortalSettings.HomeDirectory + @"NewsArticleImages\tmp\" + article.DetailsArticleImage))) //  very old images have to be deleted as well
-                                                                File.Delete(Server.MapPath(PortalSettings.HomeDirectory + @"NewsArticleImages\tmp\" + article.DetailsArticleImage));
+                                                            EvriRen.Modules.LanraVexNews.NewsData.ProportionalyResizeImage(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, article.DetailsArticleImage, 150, 150, Resources.PictureLibarayFolder + article.ArticleID, 10, 97, Resources.ImageLibraryFolder, false, 95);
+                                                            if (File.Exists(Server.MapPath(PortalSettings.HomeDirectory + @"NewsArticleImages/tmp/" + article.DetailsArticleImage))) //  very old images have to be deleted as well
+                                                                File.Delete(Server.MapPath(PortalSettings.HomeDirectory + @"NewsArticleImages/tmp/" + article.DetailsArticleImage));
                                                         }
                                                         catch
                                                         {
@@ -982,7 +984,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         try
                                                         {
                                                             // remove thumbnails
-                                                            string thumbnailFolder = this.PortalSettings.HomeDirectoryMapPath + @"NewsArticleImages\" + article.ArticleID + @"\EasyDNN_News_gallery_thumbs_" + this.ModuleId.ToString();
+                                                            string thumbnailFolder = this.PortalSettings.HomeDirectoryMapPath + @"NewsArticleImages/" + article.ArticleID + @"/EasyDNN_News_gallery_thumbs_" + this.ModuleId.ToString();
                                                             DirectoryInfo di = new DirectoryInfo(thumbnailFolder);
 
                                                             if (di.Exists)

@@ -130,7 +130,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 && DotNetNuke.Entities.Host.Host.AllowedExtensionWhitelist.IsAllowedExtension(fileExtension))
               {
 
-                var uploadFolder2 = PortalSettings.HomeDirectoryMapPath + Utility.GetOriginalPhotoFolderPath() + Article_EDITING.ArticleID + @"\";
+                var uploadFolder2 = PortalSettings.HomeDirectoryMapPath + Utility.GetOriginalPhotoFolderPath() + Article_EDITING.ArticleID + @"/";
 
                 if (Directory.Exists(uploadFolder2) == false)
                 {

@@ -197,7 +197,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 string sExtension = System.IO.Path.GetExtension(sFileName).ToLower();
                                                 if (sExtension != ".swf" && sExtension != ".doc" && sExtension != ".pdf")
                                                 {
-                                                    string strBaseFolder = PortalSettings.HomeDirectoryMapPath + @"Articles" + @"\" + Article_EDITING.ArticleID + @"\" + @"Revisions" + @"\" + RevisionHistoryEntryID + @"\";
+                                                    string strBaseFolder = PortalSettings.HomeDirectoryMapPath + @"Articles" + @"/" + Article_EDITING.ArticleID + @"/" + @"Revisions" + @"/" + RevisionHistoryEntryID + @"/";
                                                     if (!Directory.Exists(strBaseFolder))
                                                     {
                                                         Directory.CreateDirectory(strBaseFolder);
@@ -220,7 +220,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     System.IO.FileInfo fi = new System.IO.FileInfo(strBaseFolder + FinalFileNameUpload);
                                                     if (fi.Exists)
                                                     {
-                                                        chosen.DocumentTemp.FilePath = PortalSettings.HomeDirectory + @"Articles" + @"\" + Article_EDITING.ArticleID + @"\" + @"Revisions" + @"\" + RevisionHistoryEntryID + @"\" + FinalFileNameUpload;
+                                                        chosen.DocumentTemp.FilePath = PortalSettings.HomeDirectory + @"Articles" + @"/" + Article_EDITING.ArticleID + @"/" + @"Revisions" + @"/" + RevisionHistoryEntryID + @"/" + FinalFileNameUpload;
                                                         chosen.DocumentTemp.FileName = filenamenoextension;
                                                         chosen.DocumentTemp.FileExtension = sExtension;
                                                         chosen.DocumentTemp.DateUploaded = DateTime.UtcNow;
