@@ -224,5 +224,27 @@ namespace LanraVexNews.Tests
                 Assert.Equal(stored, string.Join("|", site.Query(row).Rows[0].ItemArray));
             }
         }
+
+        // the Chameleon slider's layouts (fixed width or responsive) and its theme and styles ship with the module
+        [Fact]
+        public void AChameleonSliderKeepsItsResponsiveOrFixedLayoutThemeStyleAndWidth()
+        {
+            string gallery = MakeGallery("Chameleon layouts");
+            foreach (var layout in new[] { Tuple.Create("Responsive", "DefaultResponsive.html", "ctr1$tbxChameleonResponsiveMainImageWidth", "ResponsiveMainImageWidth", "1"), Tuple.Create("FixedWidth", "Default.html", "ctr1$tbxGalleryWidth", "MainImageWidth", "0") })
+            {
+                var page = IncludeGallery(OpenWithGallery("Chameleon " + layout.Item1), gallery);
+                string url = page.Url, row = "SELECT Responsive, Template, Theme, ThemeStyle, " + layout.Item4 + " FROM LanraVexNews_ChameleonSettings WHERE ArticleID = " + url.Substring(url.IndexOf("articleid=") + 10);
+                string stored = layout.Item5 + "|" + layout.Item2 + "|Default|dark.css|640";
+                page = site.Post(page, "__EVENTTARGET=ctr1$ddlGalleryDisplayType", new Dictionary<string, string> { { "ctr1$ddlGalleryDisplayType", "Chameleon Slider" }, { "ctr1$rblFixedResponsiveLayoutTypeSelect", layout.Item1 } });
+                var settings = new Dictionary<string, string> { { "ctr1$rblFixedResponsiveLayoutTypeSelect", layout.Item1 }, { "ctr1$ddlChameleonLayout", layout.Item2 }, { "ctr1$ddlChameleonGalleryThemeSelect", "Default" }, { "ctr1$ddlChameleonGalleryThemeSelectStyling", "dark.css" }, { layout.Item3, "640" } };
+                site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle", settings);
+                Assert.Equal(stored, string.Join("|", site.Query(row).Rows[0].ItemArray));
+
+                page = site.Get(url);
+                Assert.All(settings, s => Assert.Equal(s.Value, page.Value(s.Key)));
+                site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
+                Assert.Equal(stored, string.Join("|", site.Query(row).Rows[0].ItemArray));
+            }
+        }
     }
 }

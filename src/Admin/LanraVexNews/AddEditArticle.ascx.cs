@@ -98,6 +98,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 pnlChameleonGallery.Visible = true;
                 pnlLightboxGallery.Visible = false;
                 LoadChameleonLayouts();
+                ddlChameleonGalleryThemeSelect.Items.Clear();
+                foreach (DirectoryInfo theme in new DirectoryInfo(Server.MapPath(_ControlPath + Resources.Documents)).GetDirectories())
+                {
+                    ddlChameleonGalleryThemeSelect.Items.Add(theme.Name);
+                }
+                ddlChameleonGalleryThemeSelect_SelectedIndexChanged(null, null);
                 trGalleryLightboxSelection.Visible = true;
                 tblCommonGallerySettings.Visible = true;
                 pnlGravityGallerySettings.Visible = false;
