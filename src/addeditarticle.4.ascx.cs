@@ -160,7 +160,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         var newTempDoc = new DocumentTemp();
                         newTempDoc.DocEntryID = newDOCTEMPPath;
                         newTempDoc.TitleAsFilename = true;
-                        newTempDoc.Title = HttpUtility.HtmlEncode(System.IO.Path.GetFileNameWithoutExtension(sFilename));
+                        newTempDoc.Title = System.IO.Path.GetFileNameWithoutExtension(sFilename);
                         newTempDoc.FilePath = newDOCTEMPPath;
                         newTempDoc.FileName = System.IO.Path.GetFileNameWithoutExtension(sFilename);
                         newTempDoc.FileExtension = System.IO.Path.GetExtension(sFilename).ToLower();

@@ -21,9 +21,9 @@ namespace LanraVexNews.Tests
             return "/Default.aspx?tabid=1&articleid=" + id;
         }
 
-        static long AddArticle(Site site, string title)
+        static long AddArticle(Site site, string title, Page page = null)
         {
-            site.Post(site.Get("/"), "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", title }, { "ctr1$txtSummary$Text", "s" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
+            site.Post(page ?? site.Get("/"), "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", title }, { "ctr1$txtSummary$Text", "s" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
             return (long)site.Scalar("SELECT MAX(ArticleID) FROM LanraVexNews_Articles WHERE Title = '" + title + "'");
         }
 
@@ -99,6 +99,26 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
+        public void DocumentsOfANewArticleAreStoredAsEditedBeforeItsFirstSaveAndAnotherArticlesDocumentKeepsItsFile()
+        {
+            long other = AddArticle(site, "Docs annex");
+            Upload(site, site.Get(Url(other)), "annex.txt");
+            var annex = site.Query("SELECT d.DocumentID, d.FilePath FROM LanraVexNews_ArticleDocuments a JOIN LanraVexNews_Documents d ON d.DocumentID = a.DocumentID WHERE a.ArticleID = " + other).Rows[0];
+
+            // the title's row is not edited: the edit row posts its title back as typed
+            var page = Upload(site, Upload(site, site.Get("/"), "R&D plan.txt"), "one.txt");
+            page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl03$btnEditDocument");
+            page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl03$btnSaveDocument", new Dictionary<string, string> { { "ctr1$gvArticleDocuments$ctl03$ddlTarget", "0" } });
+            page = site.Post(page, "__EVENTTARGET=ctr1$rblAddDocumentType$1", new Dictionary<string, string> { { "ctr1$rblAddDocumentType", "1" } });
+            page = site.Post(page, "__EVENTTARGET=ctr1$btnAddExistingDocument", new Dictionary<string, string> { { "ctr1$tbxExistingDocumentID", annex[0].ToString() } });
+            page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl04$btnDeleteDocument");
+            Assert.True(File.Exists(Path.Combine(site.Dir, ((string)annex[1]).TrimStart('/'))));
+
+            long id = AddArticle(site, "Docs before saving", page);
+            Assert.Equal("R&amp;Dplan|2|one|0", site.Scalar("SELECT group_concat(Title || '|' || Target, '|') FROM (SELECT d.Title, d.Target FROM LanraVexNews_ArticleDocuments a JOIN LanraVexNews_Documents d ON d.DocumentID = a.DocumentID WHERE a.ArticleID = " + id + " ORDER BY a.Position)"));
+        }
+
+        [Fact]
         public void PastTheDocumentLimitTheControlSaysSoAndAddsNothing()
         {
             using (var editor = new Site("editor"))
@@ -141,6 +161,14 @@ namespace LanraVexNews.Tests
             Assert.Contains("Example site", reopened);
             Assert.DoesNotContain("About", reopened);
             Assert.Equal("example.org/", site.Scalar("SELECT URL FROM LanraVexNews_Links WHERE LinkID = " + links.Rows[0][0]));
+        }
+
+        [Fact]
+        public void AnHttpsLinkAddedBeforeTheFirstSaveKeepsItsScheme()
+        {
+            var page = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$lbAddLink", new Dictionary<string, string> { { "ctr1$tbxCustomLink", "https://port.example.org:8443/x" }, { "ctr1$tbxLinkTitle", "Port" } });
+            long id = AddArticle(site, "Https link", page);
+            Assert.Equal("https|port.example.org:8443/x", site.Scalar("SELECT l.Protocol || '|' || l.URL FROM LanraVexNews_ArticleLinks a JOIN LanraVexNews_Links l ON l.LinkID = a.LinkID WHERE a.ArticleID = " + id));
         }
 
         [Fact]

@@ -1791,7 +1791,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                                 if (linkTemp.URL.Contains("://"))
                                                                                     link.URL = linkTemp.URL;
                                                                                 else
-                                                                                    link.URL = "http://" + linkTemp.URL;
+                                                                                    link.URL = linkTemp.Protocol + "://" + linkTemp.URL;
                                                                                 if (Uri.IsWellFormedUriString(link.URL, UriKind.RelativeOrAbsolute))
                                                                                 {
                                                                                     UriBuilder uri = new UriBuilder(link.URL);

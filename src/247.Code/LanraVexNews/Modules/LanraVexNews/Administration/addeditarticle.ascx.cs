@@ -398,7 +398,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     case "deleted":
                         string filePath = Convert.ToString(e.CommandArgument);
-                        FileHelper.DeleteFile(Server.MapPath(filePath));
+                        if (!GetDocumentTemps().Any(d => d.FilePath == filePath && d.InUseByOther))
+                            FileHelper.DeleteFile(Server.MapPath(filePath));
                         List<DocumentTemp> remainingDocuments = GetDocumentTemps().Where(d => d.FilePath != filePath).ToList();
                         gvArticleDocuments.DataSource = remainingDocuments;
                         gvArticleDocuments.DataBind();
@@ -465,6 +466,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     TextBox description = (TextBox)gvr.FindControl("txtDocumentDescription");
                                     d.Title = title.Text;
                                     d.Description = description.Text;
+                                    d.Target = (Byte)Convert.ToInt16(((DropDownList)gvr.FindControl("ddlTarget")).SelectedValue);
                                     bool isallChecked = false;
                                     string locales = "";
                                     if (LocalizationEnabled)
