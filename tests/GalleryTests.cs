@@ -139,6 +139,15 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
+        public void DisplayGalleryWithArticleIsOfferedOnceTheArticleHasItsGallery()
+        {
+            var added = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Gallery not made" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
+            var pages = new[] { site.Get("/"), site.Get(added.Location) };
+            Assert.All(pages, p => Assert.DoesNotContain("ctr1$ibDisplayArticleGallery", p.Html));
+            Assert.All(pages, p => Assert.Contains("ctr1$ibDisplayArticleGallery", site.Post(p, "__EVENTTARGET=ctr1$ibAddImages").Html));
+        }
+
+        [Fact]
         public void AnImageAddedToTheSharedGalleryIsShownInAnotherArticlesSharedGallery()
         {
             var page = site.Post(OpenWithGallery("Gallery shared 1"), "__EVENTTARGET=ctr1$lbSharedArticleGalleryImages");

@@ -217,7 +217,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             repIncludedGalleries.DataBind();
             pnlIncludedGalleries.Visible = IntegratedGalleries.Count > 0;
             pnlRemoveArticleGallery.Visible = IntegratedGalleries.Any(g => g.GalleryID == article.ArticleGalleryID);
-            pnlDisplayArticleGallery.Visible = !pnlRemoveArticleGallery.Visible;
+            pnlDisplayArticleGallery.Visible = article.ArticleGalleryID > 0 && !pnlRemoveArticleGallery.Visible;
             BindArticleImages();
         }
 

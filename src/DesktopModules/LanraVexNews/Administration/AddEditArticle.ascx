@@ -327,7 +327,7 @@
             <asp:Panel ID="pnlYouCanNotAddMedia" runat="server">
               <div><asp:Label ID="lblYouCanNotAddMedia" runat="server" /></div>
             </asp:Panel>
-            <asp:Panel ID="pnlDisplayArticleGallery" runat="server">
+            <asp:Panel ID="pnlDisplayArticleGallery" runat="server" Visible="false">
               <div><asp:LinkButton ID="ibDisplayArticleGallery" runat="server" OnClick="lbDisplayArticleGallery_Click" CausesValidation="false" Text="Display gallery with article" /></div>
             </asp:Panel>
             <asp:Panel ID="pnlRemoveArticleGallery" runat="server" Visible="false">

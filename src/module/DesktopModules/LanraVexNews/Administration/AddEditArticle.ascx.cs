@@ -619,6 +619,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             pnlEmptyGallery.Visible = false;
             pnlArticleGalleryAddMedia.Visible = true;
+            pnlDisplayArticleGallery.Visible = true;
 
             //insert a gallery
             curentActiveGalleryId.Value = hfGalID.Value = GalleryDataAccess.InsertGallery(PortalId, ArticleFolderId, tbArticleTitle.Text, "", UserId).ToString();
