@@ -100,6 +100,15 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
+        public void TheArticleUrlKeepsItsLettersAndAnUnchangedUpdateKeepsIt()
+        {
+            int typed = AddArticle("Typed URL", more: new Dictionary<string, string> { { "ctr1$tbArticleURL", "fähren-über-land" } });
+            int made = AddArticle("Q&A über Fähren");
+            site.Post(site.Get("/Default.aspx?tabid=1&articleid=" + made), "__EVENTTARGET=ctr1$btnUpdateArticle");
+            Assert.Equal("fähren-über-land|q-a-über-fähren", site.Scalar("SELECT group_concat(TitleLink, '|') FROM (SELECT TitleLink FROM LanraVexNews_Articles WHERE ArticleID IN (" + typed + ", " + made + ") ORDER BY ArticleID)"));
+        }
+
+        [Fact]
         public void APageDetailTypeIsStoredShownAgainAndKeptByAnUpdate()
         {
             var page = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$rblDetailType$1", new Dictionary<string, string> { { "ctr1$rblDetailType", "Page" } });

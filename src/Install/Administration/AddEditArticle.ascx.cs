@@ -420,7 +420,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					string.IsNullOrEmpty(art.TitleLink.Trim()))
 				{
 					tbArticleURL.Text = StringHelpers.CleanInvalidHexadecimalChars(tbArticleURL.Text);
-					tbArticleURL.Text = HttpUtility.HtmlEncode(tbArticleURL.Text.Trim().Trim('?'));
+					tbArticleURL.Text = tbArticleURL.Text.Trim().Trim('?');
 
 					tbArticleURL.Text = tbArticleURL.Text == string.Empty ? tbArticleTitle.Text : tbArticleURL.Text;
 

@@ -535,7 +535,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                     //  create a title link, it will be the article URL as well
                                     tbArticleURL.Text = StringHelpers.CleanInvalidHexadecimalChars(tbArticleURL.Text);
-                                    tbArticleURL.Text = HttpUtility.HtmlEncode(tbArticleURL.Text.Trim().Trim(new char[] { '?', '&', '/', '=', '\\' }));
+                                    tbArticleURL.Text = tbArticleURL.Text.Trim().Trim(new char[] { '?', '&', '/', '=', '\\' });
                                     tbArticleURL.Text = EvriRen.Modules.LanraVexNews.StringHelpers.ReplaceChars(tbArticleURL.Text.Trim() == String.Empty ? tbArticleTitle.Text : tbArticleURL.Text);
                                     tbArticleURL.Text = StringHelpers.ReplaceCharacters(tbArticleURL.Text, edsCacheManager.GetSEOReplaceCharacters(this.PortalId));
                                     article.TitleLink = tbArticleURL.Text;
