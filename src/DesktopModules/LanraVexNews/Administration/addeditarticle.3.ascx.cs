@@ -535,7 +535,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                     //  create a title link, it will be the article URL as well
                                     tbArticleURL.Text = StringHelpers.CleanInvalidHexadecimalChars(tbArticleURL.Text);
-                                    tbArticleURL.Text = HttpUtility.HtmlEncode(tbArticleURL.Text.Trim().Trim(new char[] { '?', '&', '/', '=', '\\' }));
+                                    tbArticleURL.Text = tbArticleURL.Text.Trim().Trim(new char[] { '?', '&', '/', '=', '\\' });
                                     tbArticleURL.Text = EvriRen.Modules.LanraVexNews.StringHelpers.ReplaceChars(tbArticleURL.Text.Trim() == String.Empty ? tbArticleTitle.Text : tbArticleURL.Text);
                                     tbArticleURL.Text = StringHelpers.ReplaceCharacters(tbArticleURL.Text, edsCacheManager.GetSEOReplaceCharacters(this.PortalId));
                                     article.TitleLink = tbArticleURL.Text;
@@ -1793,7 +1793,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                                 if (linkTemp.URL.Contains("://"))
                                                                                     link.URL = linkTemp.URL;
                                                                                 else
-                                                                                    link.URL = "http://" + linkTemp.URL;
+                                                                                    link.URL = linkTemp.Protocol + "://" + linkTemp.URL;
                                                                                 if (Uri.IsWellFormedUriString(link.URL, UriKind.RelativeOrAbsolute))
                                                                                 {
                                                                                     UriBuilder uri = new UriBuilder(link.URL);
