@@ -31,7 +31,7 @@ namespace LanraVexNews.Tests
             return site.Post(page, "__EVENTTARGET=ctr1$rblArticleGalleryUploadType$1", new Dictionary<string, string> { { "ctr1$rblArticleGalleryUploadType", "1" } });
         }
 
-        static byte[] Png(Color color)
+        internal static byte[] Png(Color color)
         {
             using (var bitmap = new Bitmap(400, 300))
             using (var stream = new MemoryStream())

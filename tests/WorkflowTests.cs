@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -106,25 +109,63 @@ namespace LanraVexNews.Tests
             }
         }
 
-        // workflow 2: the editor's edit of a published article is a revision, in review until it is approved
+        static string ImageUrl(Page page)
+        {
+            return Regex.Match(page.Html, "id=\"ctr1_imgArticleImage\" src=\"([^\"]*)\"").Groups[1].Value;
+        }
+
+        // workflow 2: the editor's edit of a published article is a revision, in review until it is approved;
+        // article 1 and its revision 1 (a path holding both ids), its image, gallery, documents
         [Fact]
-        public void ADocumentReplacedInARevisionIsStoredUnderTheRevisionsFolder()
+        public void WhatTheEditorChangesInARevisionIsPublishedByItsApproval()
         {
             using (var site = new Site("editor"))
             {
                 site.Get("/");
                 site.Query("UPDATE LanraVexNews_ModuleSettings SET WorkflowId = 2 WHERE ModuleID = 1");
-                long id = WorkflowTests.AddArticle(site, "Revised", false);
-                string url = "/Default.aspx?tabid=1&articleid=" + id;
+                var page = site.Post(site.Post(site.Get("/"), "__EVENTTARGET=ctr1$ibAddImages"), "__EVENTTARGET=ctr1$rblArticleGalleryUploadType$1", new Dictionary<string, string> { { "ctr1$rblArticleGalleryUploadType", "1" } });
+                foreach (var image in new[] { "one", "two", "three", "four" })
+                    page = site.Post(site.PostFiles(page, "ctr1$urlAddGalleryImagesFromServer$Upload", null, "ctr1$urlAddGalleryImagesFromServer$File", image + ".png", GalleryTests.Png(Color.Red)), "__EVENTTARGET=ctr1$lbAddGalleryImageFromServer");
+                page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleMediaList$ctl02$lbSetArticleImage");
+                site.Post(page, "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Revised" }, { "ctr1$txtSummary$Text", "The summary" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
+                string url = "/Default.aspx?tabid=1&articleid=1";
                 site.PostFiles(site.Get(url), "__EVENTTARGET=ctr1$btnDocUpload", null, "ctr1$fuDocFileUpload", "old.txt", Encoding.UTF8.GetBytes("old content"));
                 for (int i = 0; i < 2; i++)
                     site.Post(site.Get(url), "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$cbApproveArticle", "on" } });
+                long other = WorkflowTests.AddArticle(site, "Other", false);
+                site.PostFiles(site.Get("/Default.aspx?tabid=1&articleid=" + other), "__EVENTTARGET=ctr1$btnDocUpload", null, "ctr1$fuDocFileUpload", "annex.txt", Encoding.UTF8.GetBytes("annex"));
+                string annex = site.Scalar("SELECT DocumentID FROM LanraVexNews_Documents WHERE FileName = 'annex'").ToString();
 
-                var page = site.Post(site.Get(url), "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnEditDocument");
-                site.PostFiles(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnSaveDocument", null, "ctr1$gvArticleDocuments$ctl02$FileUploadArticleDocument", "new.txt", Encoding.UTF8.GetBytes("new content"));
-                string path = Regex.Match((string)site.Scalar("SELECT DocumentsData FROM LanraVexNews_ArticleRevisions WHERE ArticleID = " + id), "\"FilePath\":\"([^\"]*)\"").Groups[1].Value;
-                Assert.StartsWith("/Portals/0/Articles/" + id + "/Revisions/", path);
-                Assert.Equal("new content", site.Get(path).Html);
+                // the revision: the document's file replaced, an existing and an uploaded document added, two made the
+                // image, four deleted, two moved up and three hidden
+                page = site.Post(site.Get(url), "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnEditDocument");
+                page = site.PostFiles(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnSaveDocument", null, "ctr1$gvArticleDocuments$ctl02$FileUploadArticleDocument", "new.txt", Encoding.UTF8.GetBytes("new content"));
+                page = site.PostFiles(page, "__EVENTTARGET=ctr1$btnDocUpload", null, "ctr1$fuDocFileUpload", "fresh.txt", Encoding.UTF8.GetBytes("fresh"));
+                page = site.Post(page, "__EVENTTARGET=ctr1$rblAddDocumentType$1", new Dictionary<string, string> { { "ctr1$rblAddDocumentType", "1" } });
+                page = site.Post(page, "__EVENTTARGET=ctr1$btnAddExistingDocument", new Dictionary<string, string> { { "ctr1$tbxExistingDocumentID", annex } });
+                page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleMediaList$ctl03$lbSetArticleImage");
+                page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleMediaList$ctl05$lbDeleteMedia");
+                page = site.Post(page, "__EVENTTARGET=", new Dictionary<string, string> { { "ctr1$gvArticleMediaList$ctl03$btnNext.x", "1" }, { "ctr1$gvArticleMediaList$ctl03$btnNext.y", "1" } });
+                page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleMediaList$ctl04$lbEnable");
+                site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Revised again" }, { "ctr1$cbApproveArticle", "on" } });
+
+                string media = "SELECT group_concat(Title || ShowMedia, ',') FROM (SELECT Title, ShowMedia FROM LanraVexNews_GalleryMedia ORDER BY Position)";
+                Assert.Equal("Revised|one.png", string.Join("|", site.Query("SELECT Title, ArticleImage FROM LanraVexNews_Articles WHERE ArticleID = 1").Rows[0].ItemArray));
+                Assert.Equal("one1,two1,three1,four1", site.Scalar(media));
+                page = site.Get(url);
+                Assert.Equal("Revised again", page.Value("ctr1$tbArticleTitle"));
+                Assert.EndsWith("/two.png", ImageUrl(page));
+                site.Get(ImageUrl(page));
+                Assert.Equal(new[] { "two", "one", "three" }, Regex.Matches(page.Html, "imgMediaThumb_\\d+\" src=\"[^\"]*/(\\w+)\\.png\"").Cast<Match>().Select(m => m.Groups[1].Value));
+
+                site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$cbApproveArticle", "on" } });
+                Assert.Equal("Revised again|two.png", string.Join("|", site.Query("SELECT Title, ArticleImage FROM LanraVexNews_Articles WHERE ArticleID = 1").Rows[0].ItemArray));
+                site.Get("/Portals/0/NewsArticleImages/1/thumbs/two.png");
+                Assert.Equal("two1,one1,three0", site.Scalar(media));
+                var documents = site.Query("SELECT d.FileName, d.FilePath, d.Visible FROM LanraVexNews_ArticleDocuments a JOIN LanraVexNews_Documents d ON d.DocumentID = a.DocumentID WHERE a.ArticleID = 1 ORDER BY a.Position").Rows.Cast<DataRow>().ToList();
+                Assert.Equal("new|fresh|annex", string.Join("|", documents.Select(d => d[0])));
+                Assert.All(documents, d => Assert.Equal(1L, d[2]));
+                Assert.Equal("new content", site.Get((string)documents[0][1]).Html);
             }
         }
 

@@ -7,17 +7,18 @@ namespace EvriRen.Modules.LanraVexNews
 {
     public static partial class DataAccess
     {
-        // the media list's ObjectDataSource: the gallery's media in their order, or by description
-        public static List<GalleryMedia> GetGalleryMedia(int galleryID, bool orderByDescription)
+        // the media list's ObjectDataSource: the gallery's media in their order, or by description; in a revision, as the revision has them
+        public static List<GalleryMedia> GetGalleryMedia(int galleryID, bool orderByDescription, int revisionHistoryEntryID)
         {
-            return ExecuteDataSet("SELECT " + GalleryDataAccess.MediaColumns + " FROM LanraVexNews_GalleryMedia WHERE GalleryID = @p0 ORDER BY "
+            List<GalleryMedia> media = ExecuteDataSet("SELECT " + GalleryDataAccess.MediaColumns + " FROM LanraVexNews_GalleryMedia WHERE GalleryID = @p0 ORDER BY "
                 + (orderByDescription ? "Description, Position" : "Position"), galleryID).Tables[0].Rows.Cast<DataRow>().Select(GalleryDataAccess.ToMedia).ToList();
+            return revisionHistoryEntryID > 0 ? ArticleRevisions.ArticleRevisionsController.GetGalleryMediaRevision(revisionHistoryEntryID, media, orderByDescription) : media;
         }
 
         // the shared gallery's media list (odsSharedImages): the media of the module's shared gallery, galleryID
         public static List<GalleryMedia> GetSharedGalleryMedia(int portalID, int moduleID, int galleryID, int userID, bool orderByDescription)
         {
-            return GetGalleryMedia(galleryID, orderByDescription);
+            return GetGalleryMedia(galleryID, orderByDescription, 0);
         }
 
         public static DataSet GetImagesFromGallery(int galleryId)
@@ -28,6 +29,11 @@ namespace EvriRen.Modules.LanraVexNews
         // direction 1 swaps the item with the one before it, 0 with the one after it
         public static void ExchangeGalleryPicturePositions(int pictureId, int direction, int revisionHistoryEntryID)
         {
+            if (revisionHistoryEntryID > 0)
+            {
+                ArticleRevisions.ArticleRevisionsController.ExchangeGalleryMediaRevisionPositions(revisionHistoryEntryID, pictureId, direction);
+                return;
+            }
             DataTable pair = ExecuteDataSet(direction == 1
                 ? "SELECT m.Position, o.PictureID AS OtherID, o.Position AS OtherPosition FROM LanraVexNews_GalleryMedia m JOIN LanraVexNews_GalleryMedia o ON o.GalleryID = m.GalleryID AND o.Position < m.Position WHERE m.PictureID = @p0 ORDER BY o.Position DESC LIMIT 1"
                 : "SELECT m.Position, o.PictureID AS OtherID, o.Position AS OtherPosition FROM LanraVexNews_GalleryMedia m JOIN LanraVexNews_GalleryMedia o ON o.GalleryID = m.GalleryID AND o.Position > m.Position WHERE m.PictureID = @p0 ORDER BY o.Position LIMIT 1", pictureId).Tables[0];

@@ -75,7 +75,10 @@ namespace EvriRen.Modules.LanraVexNews
 
         public static void UpdateShowMedia(int pictureId, int revisionHistoryEntryID, bool showMedia)
         {
-            DataAccess.ExecuteNonQuery("UPDATE LanraVexNews_GalleryMedia SET ShowMedia = @p1 WHERE PictureID = @p0", pictureId, showMedia ? 1 : 0);
+            if (revisionHistoryEntryID > 0)
+                ArticleRevisions.ArticleRevisionsController.UpdateGalleryMediaRevisionShowMedia(revisionHistoryEntryID, pictureId, showMedia);
+            else
+                DataAccess.ExecuteNonQuery("UPDATE LanraVexNews_GalleryMedia SET ShowMedia = @p1 WHERE PictureID = @p0", pictureId, showMedia ? 1 : 0);
         }
 
         // the main article image is left out of the gallery: that item is hidden, the others of its gallery shown

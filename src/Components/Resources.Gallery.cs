@@ -3,14 +3,15 @@ namespace EvriRen.Modules.LanraVexNews
     public static partial class Resources
     {
         // the article images chosen from the gallery, under the portal's home folder:
-        // NewsArticleImages/{articleId}/[revisions/{revisionId}/]{file}, resized into images/ (details) and thumbs/ (main)
+        // NewsArticleImages/{articleId}/[{revisionId}/]{file}, resized into images/ (details) and thumbs/ (main); a revision's
+        // folder is the one its creation copies the article's images into and its approval copies them back from
         public const string PictureLibarayFolder = "NewsArticleImages/";
         public const string PictureLibarayMapFolder = "NewsArticleImages/";
         public const string PictureLibarayThumbnailFolder = "/";
         public const string PictureLibarayMapThumbnailFolder = "/";
-        public const string RevisionsFolder = "revisions/";
-        public const string ArticleRevisions = "/revisions/";
-        public const string ArticleRevisionsMap = "/revisions/";
+        public const string RevisionsFolder = "";
+        public const string ArticleRevisions = "/";
+        public const string ArticleRevisionsMap = "/";
         public const string ImageLibraryFolder = "images/";
         public const string ThumbnailLibraryFolder = "thumbs/";
         public const string DetailsImageFolder = "images/";

@@ -145,7 +145,7 @@ namespace EvriRen.Modules.LanraVexNews.ArticleRevisions
         // the picture as the revision has it: deleted, or with its new title, description and position (when given)
         public static void UpdateArticleGalleryMediaRevision(int revisionHistoryEntryID, int pictureId, string title, string description, int? position, bool deleted)
         {
-            List<GalleryMediaRevision> media = JsonHelper.Deserialize<List<GalleryMediaRevision>>(ArticleRevisionsDB.SelectGalleryImageRevisions(revisionHistoryEntryID)) ?? new List<GalleryMediaRevision>();
+            List<GalleryMediaRevision> media = GetGalleryMedia(revisionHistoryEntryID);
             GalleryMediaRevision item = media.FirstOrDefault(m => m.PictureID == pictureId);
             if (item == null)
             {
@@ -160,6 +160,51 @@ namespace EvriRen.Modules.LanraVexNews.ArticleRevisions
                 if (position.HasValue)
                     item.Position = position.Value;
             }
+            ArticleRevisionsDB.UpdateArticleRevisionGalleryImages(revisionHistoryEntryID, JsonHelper.Serialize(media));
+        }
+
+        static List<GalleryMediaRevision> GetGalleryMedia(int revisionHistoryEntryID)
+        {
+            return JsonHelper.Deserialize<List<GalleryMediaRevision>>(ArticleRevisionsDB.SelectGalleryImageRevisions(revisionHistoryEntryID)) ?? new List<GalleryMediaRevision>();
+        }
+
+        // the gallery's media as the revision has them: its deleted ones left out, the others with its position and visibility
+        public static List<GalleryMedia> GetGalleryMediaRevision(int revisionHistoryEntryID, List<GalleryMedia> media, bool orderByDescription)
+        {
+            List<GalleryMediaRevision> revision = GetGalleryMedia(revisionHistoryEntryID);
+            foreach (GalleryMedia item in media)
+            {
+                GalleryMediaRevision revised = revision.FirstOrDefault(m => m.PictureID == item.PictureID);
+                if (revised != null)
+                {
+                    item.Position = revised.Position;
+                    item.ShowMedia = revised.ShowMedia;
+                }
+            }
+            IEnumerable<GalleryMedia> kept = media.Where(item => !revision.Any(m => m.PictureID == item.PictureID && m.Deleted));
+            return (orderByDescription ? kept : kept.OrderBy(item => item.Position)).ToList();
+        }
+
+        // direction 1 swaps the picture with the one before it in the revision's order, 0 with the one after it
+        public static void ExchangeGalleryMediaRevisionPositions(int revisionHistoryEntryID, int pictureId, int direction)
+        {
+            List<GalleryMediaRevision> media = GetGalleryMedia(revisionHistoryEntryID);
+            List<GalleryMediaRevision> ordered = media.Where(m => !m.Deleted).OrderBy(m => m.Position).ToList();
+            int index = ordered.FindIndex(m => m.PictureID == pictureId);
+            int other = direction == 1 ? index - 1 : index + 1;
+            if (index < 0 || other < 0 || other >= ordered.Count)
+                return;
+            int position = ordered[index].Position;
+            ordered[index].Position = ordered[other].Position;
+            ordered[other].Position = position;
+            ArticleRevisionsDB.UpdateArticleRevisionGalleryImages(revisionHistoryEntryID, JsonHelper.Serialize(media));
+        }
+
+        public static void UpdateGalleryMediaRevisionShowMedia(int revisionHistoryEntryID, int pictureId, bool showMedia)
+        {
+            List<GalleryMediaRevision> media = GetGalleryMedia(revisionHistoryEntryID);
+            foreach (GalleryMediaRevision item in media.Where(m => m.PictureID == pictureId))
+                item.ShowMedia = showMedia;
             ArticleRevisionsDB.UpdateArticleRevisionGalleryImages(revisionHistoryEntryID, JsonHelper.Serialize(media));
         }
 
@@ -191,9 +236,13 @@ namespace EvriRen.Modules.LanraVexNews.ArticleRevisions
                 document.SelectedLocales = "";
                 document.InUseByOther = fromExistingArticle;
             }
+            // an uploaded document was added hidden to the published article; it shows once the revision is published
+            if (!fromExistingArticle)
+                document.Visible = true;
             document.Position = documents.Where(d => !d.Deleted).Select(d => d.DocumentTemp.Position).DefaultIfEmpty(0).Max() + 1;
             documents.RemoveAll(d => d.DocumentTemp.DocumentId == documentId);
-            documents.Add(new DocumentTempRevision { DocumentTemp = document, FromExistingArticle = fromExistingArticle ? articleId : 0 });
+            // an existing document keeps the article it comes from, where the approval reads it
+            documents.Add(new DocumentTempRevision { DocumentTemp = document, FromExistingArticle = fromExistingArticle ? DataAccess.ToInt(DataAccess.ExecuteScalar("SELECT ArticleID FROM LanraVexNews_ArticleDocuments WHERE DocumentID = @p0", documentId)) : 0 });
             ArticleRevisionsDB.UpdateArticleRevisionDocumetsRevisions(revisionHistoryEntryID, JsonHelper.Serialize(documents));
         }
 

@@ -1179,8 +1179,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 						{
 							if (item.Deleted)
 							{
-								DataAccess.DeleteImage(item.PictureID);
 								DeleteMediaFiles(item.PictureID);
+								DataAccess.DeleteImage(item.PictureID);
 							}
 							else
 							{
@@ -1191,33 +1191,33 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 					if (!String.IsNullOrEmpty(art.ArticleImage))
 					{
-						string revisionImagePath = Server.MapPath(PortalSettings.HomeDirectory + "Images/" + art.ArticleID + "/" + RevisionHistoryEntryID + "/" + art.ArticleImage);
+						string revisionImagePath = Server.MapPath(PortalSettings.HomeDirectory + Resources.PictureLibarayFolder + art.ArticleID + "/" + RevisionHistoryEntryID + "/" + art.ArticleImage);
 						if (File.Exists(revisionImagePath))
 						{
-							if (!Directory.Exists(PortalSettings.HomeDirectoryMapPath + "Images/" + art.ArticleID + "/"))
+							if (!Directory.Exists(PortalSettings.HomeDirectoryMapPath + Resources.PictureLibarayFolder + art.ArticleID + "/"))
 							{
-								Directory.CreateDirectory(PortalSettings.HomeDirectoryMapPath + "Images/" + art.ArticleID + "/");
+								Directory.CreateDirectory(PortalSettings.HomeDirectoryMapPath + Resources.PictureLibarayFolder + art.ArticleID + "/");
 							}
 
 							string updatedImageName = art.ArticleImage;
-							File.Copy(revisionImagePath, PortalSettings.HomeDirectoryMapPath + "Images/" + art.ArticleID + "/" + updatedImageName, true);
-							NewsData.ProportionalyResizeImage(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, updatedImageName, 150, 150, "Images/" + Article_EDITING.ArticleID + "/", 10, 97, "_ThbGI", false, 95);
+							File.Copy(revisionImagePath, PortalSettings.HomeDirectoryMapPath + Resources.PictureLibarayFolder + art.ArticleID + "/" + updatedImageName, true);
+							NewsData.ProportionalyResizeImage(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, updatedImageName, 150, 150, Resources.PictureLibarayFolder + Article_EDITING.ArticleID + "/", 10, 97, Resources.ThumbnailLibraryFolder, false, 95);
 							art.ArticleImage = updatedImageName;
 						}
 
 						if (!String.IsNullOrEmpty(art.DetailsArticleImage))
 						{
-							string revisionDetailsImagePath = Server.MapPath(PortalSettings.HomeDirectory + "Images/" + art.ArticleID + "/" + RevisionHistoryEntryID + "/" + art.DetailsArticleImage);
+							string revisionDetailsImagePath = Server.MapPath(PortalSettings.HomeDirectory + Resources.PictureLibarayFolder + art.ArticleID + "/" + RevisionHistoryEntryID + "/" + art.DetailsArticleImage);
 							if (File.Exists(revisionDetailsImagePath))
 							{
-								if (!Directory.Exists(PortalSettings.HomeDirectoryMapPath + "Images/" + art.ArticleID + "/"))
+								if (!Directory.Exists(PortalSettings.HomeDirectoryMapPath + Resources.PictureLibarayFolder + art.ArticleID + "/"))
 								{
-									Directory.CreateDirectory(PortalSettings.HomeDirectoryMapPath + "Images/" + art.ArticleID + "/");
+									Directory.CreateDirectory(PortalSettings.HomeDirectoryMapPath + Resources.PictureLibarayFolder + art.ArticleID + "/");
 								}
 
 								string updatedImageName = art.DetailsArticleImage;
-								File.Copy(revisionDetailsImagePath, PortalSettings.HomeDirectoryMapPath + "Images/" + art.ArticleID + "/" + updatedImageName, true);
-								NewsData.ProportionalyResizeImage(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, updatedImageName, 150, 150, "Images/" + Article_EDITING.ArticleID + "/", 10, 97, "_ThbSS", false, 95);
+								File.Copy(revisionDetailsImagePath, PortalSettings.HomeDirectoryMapPath + Resources.PictureLibarayFolder + art.ArticleID + "/" + updatedImageName, true);
+								NewsData.ProportionalyResizeImage(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, updatedImageName, 150, 150, Resources.PictureLibarayFolder + Article_EDITING.ArticleID + "/", 10, 97, Resources.ImageLibraryFolder, false, 95);
 								art.DetailsArticleImage = updatedImageName;
 							}
 						}
@@ -1261,7 +1261,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 							if (itemRev.Replaced && File.Exists(Server.MapPath(itemRev.DocumentTemp.FilePath)))
 							{
 								string textToRemoveFirst = ("/" + RevisionHistoryEntryID + "/");
-								string PathWithRightIndex = itemRev.DocumentTemp.FilePath.Replace(textToRemoveFirst, "/");
+								string PathWithRightIndex = itemRev.DocumentTemp.FilePath.Remove(itemRev.DocumentTemp.FilePath.LastIndexOf(textToRemoveFirst), textToRemoveFirst.Length - 1);
 
 								File.Delete(Server.MapPath(PathWithRightIndex));
 								File.Move(Server.MapPath(itemRev.DocumentTemp.FilePath), Server.MapPath(PathWithRightIndex));
@@ -1563,7 +1563,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 						WorkflowsController.DeleteAllArticleWorkflowStates(art.ArticleID);
 					}
 
-					DirectoryHelper.Delete(Server.MapPath(PortalSettings.HomeDirectory + "Images/" + art.ArticleID + "/" + RevisionHistoryEntryID + "/"), true);
+					DirectoryHelper.Delete(Server.MapPath(PortalSettings.HomeDirectory + Resources.PictureLibarayFolder + art.ArticleID + "/" + RevisionHistoryEntryID + "/"), true);
 
 					try
 					{

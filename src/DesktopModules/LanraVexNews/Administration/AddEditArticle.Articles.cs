@@ -166,14 +166,16 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             ViewState["DefaultArticleImageUrl"] = article.ArticleImage;
             ViewState["DefaultGalleryImageUrl"] = article.DetailsArticleImage;
+            // a revision's images are in its own folder (as SetArticleImageFromMedia puts them) until its approval
+            string imageFolder = PortalSettings.HomeDirectory + Resources.PictureLibarayFolder + article.ArticleID + Resources.PictureLibarayThumbnailFolder + (IS_ARTICLE_REVISION ? Resources.RevisionsFolder + RevisionHistoryEntryID + Resources.PictureLibarayThumbnailFolder : "");
             if (!string.IsNullOrEmpty(article.ArticleImage))
             {
-                imgArticleImage.ImageUrl = PortalSettings.HomeDirectory + Resources.PictureLibarayFolder + article.ArticleID + Resources.PictureLibarayThumbnailFolder + Resources.ThumbFolder + article.ArticleImage;
+                imgArticleImage.ImageUrl = imageFolder + Resources.ThumbFolder + article.ArticleImage;
                 imgArticleImage.Visible = pnlArticleImage.Visible = true;
             }
             if (!string.IsNullOrEmpty(article.DetailsArticleImage))
             {
-                imgDetailsArticleImage.ImageUrl = PortalSettings.HomeDirectory + Resources.PictureLibarayFolder + article.ArticleID + Resources.PictureLibarayThumbnailFolder + Resources.DetailsImageFolder + article.DetailsArticleImage;
+                imgDetailsArticleImage.ImageUrl = imageFolder + Resources.DetailsImageFolder + article.DetailsArticleImage;
                 imgDetailsArticleImage.Visible = cbAddDetailsImage.Checked = true;
                 divAddDetailsImageMessage.Visible = false;
             }

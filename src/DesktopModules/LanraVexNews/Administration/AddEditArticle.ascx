@@ -1188,6 +1188,7 @@
       <SelectParameters>
         <asp:Parameter Name="galleryID" Type="Int32" DefaultValue="-1" />
         <asp:Parameter Name="orderByDescription" Type="Boolean" DefaultValue="False" />
+        <asp:Parameter Name="revisionHistoryEntryID" Type="Int32" DefaultValue="0" />
       </SelectParameters>
       <DeleteParameters>
         <asp:Parameter Name="pictureID" Type="Int32" />

@@ -294,6 +294,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     odsArticleImages.SelectParameters[0].DefaultValue = Article_EDITING.ArticleGalleryID.ToString();
                 else
                     odsArticleImages.SelectParameters[0].DefaultValue = "-1";
+                odsArticleImages.SelectParameters[2].DefaultValue = RevisionHistoryEntryID.ToString();
 
                 gvArticleMediaList.DataBind();
                 ViewState["gvArticleMediaList.Rows.Count"] = gvArticleMediaList.Rows.Count.ToString();
