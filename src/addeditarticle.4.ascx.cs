@@ -361,7 +361,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         string sExtension = Path.GetExtension(sNewFileName).ToLower();
                                         if (sExtension != DocumentFileTypes.OBJFileExtNoPeriod &&
                                             sExtension != DocumentFileTypes.XMLFileExtNoPeriod &&
-                                            sExtension != DocumentFileTypes.XMLFileAttachmentExtNoPeriod)
+                                            sExtension != DocumentFileTypes.XMLFileAttachmentExtNoPeriod &&
+                                            DotNetNuke.Entities.Host.Host.AllowedExtensionWhitelist.IsAllowedExtension(sExtension))
                                         {
                                             string sDocDir = base.PortalSettings.HomeDirectoryMapPath + DocumentFileStorage.DocumentFilePath + Article_EDITING.ArticleID + "/";
 
@@ -382,7 +383,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             {
                                                 fuDocumentFile.SaveAs(sDocDir + newName);
                                             }
-                                            catch { }
+                                            catch
+                                            {
+                                                lblRecurringEventDocUploadmessage.Visible = true;
+                                                lblRecurringEventDocUploadmessage.Text = _("Article_CanNotUploadToServer");
+                                            }
 
                                             FileInfo fi = new FileInfo(sDocDir + newName);
                                             if (fi.Exists)
@@ -392,9 +397,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 articleDocument.FileExtension = sExtension;
                                                 articleDocument.DateUploaded = DateTime.UtcNow;
                                                 articleDocument.FileSize = fuDocumentFile.PostedFile.ContentLength;
-                                            }
 
-                                            FileHelper.DeleteFile(Server.MapPath(previousFilePath));
+                                                FileHelper.DeleteFile(Server.MapPath(previousFilePath));
+                                            }
                                         }
                                     }
                                     // Encode document title as it encompasses only non-html wysiwyg input
@@ -485,6 +490,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 }
                                 catch
                                 {
+                                    lblRecurringEventDocUploadmessage.Visible = true;
+                                    lblRecurringEventDocUploadmessage.Text = _("Article_SomeError");
                                 }
                             }
                         }

@@ -73,14 +73,22 @@ namespace LanraVexNews.Tests
             // renamed, and its file replaced in the edit row
             page = site.PostFiles(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnSaveDocument", new Dictionary<string, string> { { "ctr1$gvArticleDocuments$ctl02$txtDocumentTitle", "First one" } }, "ctr1$gvArticleDocuments$ctl02$FileUploadArticleDocument", "new.txt", Encoding.UTF8.GetBytes("new content"));
             Assert.DoesNotContain("txtDocumentTitle", page.Html);
+            // a PDF replaces the third one's file
+            page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl04$btnEditDocument");
+            page = site.PostFiles(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl04$btnSaveDocument", null, "ctr1$gvArticleDocuments$ctl04$FileUploadArticleDocument", "three.pdf", Encoding.UTF8.GetBytes("pdf content"));
             page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl04$btnMoveUp");
             site.Post(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl04$btnDeleteDocument");
+            // a replacement that can't be saved (a folder holds its name) keeps the document's file
+            Directory.CreateDirectory(Path.Combine(site.Dir, "Portals", "0", "Articles", id.ToString(), "blocked.txt"));
+            page = site.Post(site.Get(Url(id)), "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnEditDocument");
+            site.PostFiles(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnSaveDocument", null, "ctr1$gvArticleDocuments$ctl02$FileUploadArticleDocument", "blocked.txt", Encoding.UTF8.GetBytes("blocked"));
 
             Assert.Equal("First one|three.txt", Titles(id));
             Assert.Matches("(?s)new\\.\u200Btxt.*First one.*three\\.txt", site.Get(Url(id)).Text("ctr1_gvArticleDocuments"));
             string path = (string)site.Scalar("SELECT d.FilePath FROM LanraVexNews_ArticleDocuments a JOIN LanraVexNews_Documents d ON d.DocumentID = a.DocumentID WHERE a.ArticleID = " + id + " AND d.Title = 'First one'");
             Assert.Equal("/Portals/0/Articles/" + id + "/new.txt", path);
             Assert.Equal("new content", site.Get(path).Html);
+            Assert.Equal("/Portals/0/Articles/" + id + "/three.pdf", site.Scalar("SELECT d.FilePath FROM LanraVexNews_ArticleDocuments a JOIN LanraVexNews_Documents d ON d.DocumentID = a.DocumentID WHERE a.ArticleID = " + id + " AND d.Title = 'three.txt'"));
         }
 
         [Fact]

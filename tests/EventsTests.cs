@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -116,7 +117,12 @@ namespace LanraVexNews.Tests
             page = site.Post(page, "__EVENTTARGET=ctr1$btnRecurringEventAddExistingDocument", new Dictionary<string, string> { { "ctr1$tbxRecurringEventExistingDocumentID", doc } });
             Assert.Contains("Event agenda", page.Text("ctr1_gvRecurringEventDocuments"));
             // a document uploaded for the occurrence downloads from the path stored with it
-            site.PostFiles(page, "ctr1$btnRecurringEventDocUpload", null, "ctr1$fuRecurringEventDocFileUpload", "programme.pdf", Encoding.UTF8.GetBytes("the programme"));
+            page = site.PostFiles(page, "ctr1$btnRecurringEventDocUpload", null, "ctr1$fuRecurringEventDocFileUpload", "programme.pdf", Encoding.UTF8.GetBytes("the programme"));
+            Assert.Equal("Successfully updated.", page.Text("ctr1_lblRecurringEventDocUploadmessage"));
+            // neither a file of a type the portal doesn't take nor one that can't be saved (a folder holds its name) replaces it
+            Directory.CreateDirectory(Path.Combine(site.Dir, "Portals", "0", "NewsArticleDocuments", id, "blocked.pdf"));
+            foreach (var name in new[] { "setup.exe", "blocked.pdf" })
+                site.PostFiles(site.Post(page, "__EVENTTARGET=ctr1$gvRecurringEventDocuments$ctl03$lbEditRecurringDocument"), "__EVENTTARGET=ctr1$gvRecurringEventDocuments$ctl03$lbUpdateRecurringDocument", null, "ctr1$gvRecurringEventDocuments$ctl03$fuDocumentFile", name, Encoding.UTF8.GetBytes("other"));
             Assert.Equal("the programme", site.Get((string)site.Scalar("SELECT FilePath FROM LanraVexNews_Documents WHERE FileName = 'programme'")).Html);
 
             string first = "(SELECT MIN(RecurringID) FROM LanraVexNews_EventsRecurring WHERE ArticleID = " + id + ")";

@@ -136,11 +136,13 @@ namespace LanraVexNews.Tests
                 site.PostFiles(site.Get("/Default.aspx?tabid=1&articleid=" + other), "__EVENTTARGET=ctr1$btnDocUpload", null, "ctr1$fuDocFileUpload", "annex.txt", Encoding.UTF8.GetBytes("annex"));
                 string annex = site.Scalar("SELECT DocumentID FROM LanraVexNews_Documents WHERE FileName = 'annex'").ToString();
 
-                // the revision: the document's file replaced, an existing and an uploaded document added, two made the
+                // the revision: the document's file replaced, an existing and an uploaded document added (its file replaced by a PDF), two made the
                 // image, four deleted, two moved up and three hidden
                 page = site.Post(site.Get(url), "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnEditDocument");
                 page = site.PostFiles(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl02$btnSaveDocument", null, "ctr1$gvArticleDocuments$ctl02$FileUploadArticleDocument", "new.txt", Encoding.UTF8.GetBytes("new content"));
                 page = site.PostFiles(page, "__EVENTTARGET=ctr1$btnDocUpload", null, "ctr1$fuDocFileUpload", "fresh.txt", Encoding.UTF8.GetBytes("fresh"));
+                page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl03$btnEditDocument");
+                page = site.PostFiles(page, "__EVENTTARGET=ctr1$gvArticleDocuments$ctl03$btnSaveDocument", null, "ctr1$gvArticleDocuments$ctl03$FileUploadArticleDocument", "fresh.pdf", Encoding.UTF8.GetBytes("fresh pdf"));
                 page = site.Post(page, "__EVENTTARGET=ctr1$rblAddDocumentType$1", new Dictionary<string, string> { { "ctr1$rblAddDocumentType", "1" } });
                 page = site.Post(page, "__EVENTTARGET=ctr1$btnAddExistingDocument", new Dictionary<string, string> { { "ctr1$tbxExistingDocumentID", annex } });
                 page = site.Post(page, "__EVENTTARGET=ctr1$gvArticleMediaList$ctl03$lbSetArticleImage");
@@ -166,6 +168,8 @@ namespace LanraVexNews.Tests
                 Assert.Equal("new|fresh|annex", string.Join("|", documents.Select(d => d[0])));
                 Assert.All(documents, d => Assert.Equal(1L, d[2]));
                 Assert.Equal("new content", site.Get((string)documents[0][1]).Html);
+                Assert.EndsWith("/fresh.pdf", (string)documents[1][1]);
+                Assert.Equal("fresh pdf", site.Get((string)documents[1][1]).Html);
             }
         }
 

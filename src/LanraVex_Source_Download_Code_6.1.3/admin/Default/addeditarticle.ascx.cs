@@ -119,7 +119,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             lblRecurringEventDocUploadmessage.CssClass = "NormalRed";
             lblRecurringEventDocUploadmessage.Visible = true;
 
-            bool colorMessageGreen = true;
+            bool colorMessageGreen = false;
 
             if (fuRecurringEventDocFileUpload.HasFile)
             {
@@ -178,8 +178,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                   if (documentID != 0)
                   {
                     var articleDocumentInsertResult = DocumentDataDB.InsertRecurringEventDocumentItem(Article_EDITING.ArticleID, EditEventRecurringID, documentID);
-                    if (articleDocumentInsertResult == 1)
+                    if (articleDocumentInsertResult == 0)
                     {
+                      colorMessageGreen = true;
                       lblRecurringEventDocUploadmessage.Text = _("Article_SuccessfullyUpdated");
                     }
                     else if (articleDocumentInsertResult == 2)

@@ -195,7 +195,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             {
                                                 String sFileName = fu.FileName.Replace("+", "");
                                                 string sExtension = System.IO.Path.GetExtension(sFileName).ToLower();
-                                                if (sExtension != ".swf" && sExtension != ".doc" && sExtension != ".pdf")
+                                                if (DotNetNuke.Entities.Host.Host.AllowedExtensionWhitelist.IsAllowedExtension(sExtension))
                                                 {
                                                     string strBaseFolder = PortalSettings.HomeDirectoryMapPath + @"Articles" + @"/" + Article_EDITING.ArticleID + @"/" + @"Revisions" + @"/" + RevisionHistoryEntryID + @"/";
                                                     if (!Directory.Exists(strBaseFolder))
@@ -216,6 +216,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     }
                                                     catch
                                                     {
+                                                        lblDocUploadmessage.Visible = true;
+                                                        lblDocUploadmessage.Text = _("Article_CanNotUploadToServer");
                                                     }
                                                     System.IO.FileInfo fi = new System.IO.FileInfo(strBaseFolder + FinalFileNameUpload);
                                                     if (fi.Exists)
@@ -254,7 +256,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         String oldfilePath = ad.FilePath;
                                         String sFileName = fu.FileName.Replace("+", "");
                                         string sExtension = System.IO.Path.GetExtension(sFileName).ToLower();
-                                        if (sExtension != ".swf" && sExtension != ".doc" && sExtension != ".pdf")
+                                        if (DotNetNuke.Entities.Host.Host.AllowedExtensionWhitelist.IsAllowedExtension(sExtension))
                                         {
                                             string strBaseFolder = PortalSettings.HomeDirectoryMapPath + @"Articles" + @"/" + Article_EDITING.ArticleID + @"/";
                                             if (!Directory.Exists(strBaseFolder))
@@ -276,6 +278,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             }
                                             catch
                                             {
+                                                lblDocUploadmessage.Visible = true;
+                                                lblDocUploadmessage.Text = _("Article_CanNotUploadToServer");
                                             }
                                             System.IO.FileInfo fi = new System.IO.FileInfo(strBaseFolder + FinalFileNameUpload);
                                             if (fi.Exists)
@@ -285,8 +289,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 ad.FileExtension = sExtension;
                                                 ad.DateUploaded = DateTime.UtcNow;
                                                 ad.FileSize = fu.PostedFile.ContentLength;
+                                                FileHelper.DeleteFile(Server.MapPath(oldfilePath));
                                             }
-                                            FileHelper.DeleteFile(Server.MapPath(oldfilePath));
                                         }
                                     }
                                     #endregion
@@ -381,8 +385,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     description.Dispose();
                                 }
                             }
-                            catch
+                            catch (Exception ex)
                             {
+                                LogError(ex, "GridView_OnRowUpdating");
                             }
                         }
                         gvArticleDocuments_RowUpdating(sender, null);
