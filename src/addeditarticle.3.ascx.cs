@@ -439,7 +439,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 if (IsArticleEditMode)
                     selectedFilePath = PortalSettings.HomeDirectoryMapPath + "NewsArticleDocuments/" + Article_EDITING.ArticleID + "/";
                 else
-                    selectedFilePath = PortalSettings.HomeDirectoryMapPath + "NewsArticleDocuments/" + hfGUID.Value + "/";
+                    selectedFilePath = PortalSettings.HomeDirectoryMapPath + "NewsArticleDocuments/" + Path.GetFileName(hfGUID.Value) + "/";
 
                 if (!Directory.Exists(selectedFilePath))
                     Directory.CreateDirectory(selectedFilePath);

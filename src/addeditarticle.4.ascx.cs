@@ -146,11 +146,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 // This performs the process for adding a new document to the article documents
                 // when editing a revision.
 
-                FileInfo newDocPath = new FileInfo(Server.MapPath(base.PortalSettings.HomeDirectory + "NewsArticleDocuments/" + hfGUID.Value + "/" + sDocumentPath));
+                FileInfo newDocPath = new FileInfo(Server.MapPath(base.PortalSettings.HomeDirectory + "NewsArticleDocuments/" + Path.GetFileName(hfGUID.Value) + "/" + sDocumentPath));
                 if (newDocPath.Exists)
                 {
                     var newDOCTEMPPath =
-                        base.PortalSettings.HomeDirectory + "NewsArticleDocuments/" + hfGUID.Value + "/" + sDocumentPath;
+                        base.PortalSettings.HomeDirectory + "NewsArticleDocuments/" + Path.GetFileName(hfGUID.Value) + "/" + sDocumentPath;
 
                     // Append the new document to the document collection
                     List<DocumentTemp> currentDocs = GetDocumentTemps();

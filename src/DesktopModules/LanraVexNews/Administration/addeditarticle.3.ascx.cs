@@ -1652,7 +1652,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                     var fi = new FileInfo(Server.MapPath(documentTemp.FilePath));
                                                                     if (fi.Exists)
                                                                     {
-                                                                        var newFilePath = documentTemp.FilePath.Replace("NewsArticleDocuments/" + this.hfGUID.Value, @"NewsArticleDocuments/" + article.ArticleID);
+                                                                        var newFilePath = documentTemp.FilePath.Replace("NewsArticleDocuments/" + Path.GetFileName(this.hfGUID.Value), @"NewsArticleDocuments/" + article.ArticleID);
 
                                                                         try
                                                                         {

@@ -395,7 +395,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         if (IsArticleEditMode)
                             articleDocumentsDirPath = PortalSettings.HomeDirectoryMapPath + "NewsArticleDocuments/" + Article_EDITING.ArticleID + "/";
                         else
-                            articleDocumentsDirPath = PortalSettings.HomeDirectoryMapPath + "NewsArticleDocuments/" + hfGUID.Value + "/";
+                            articleDocumentsDirPath = PortalSettings.HomeDirectoryMapPath + "NewsArticleDocuments/" + Path.GetFileName(hfGUID.Value) + "/";
 
                         if (!Directory.Exists(articleDocumentsDirPath))
                             Directory.CreateDirectory(articleDocumentsDirPath);
