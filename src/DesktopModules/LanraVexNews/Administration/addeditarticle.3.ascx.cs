@@ -1747,8 +1747,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             Directory.Delete(tempDocumentsFolder, true);
                                                         }
                                                     }
-                                                    catch
+                                                    catch (Exception e)
                                                     {
+                                                        this.LogError(e, System.Reflection.MethodBase.GetCurrentMethod().Name);
                                                     }
                                                 }
                                             }
