@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Text;
 using Xunit;
 
 namespace LanraVexNews.Tests
@@ -85,6 +87,20 @@ namespace LanraVexNews.Tests
             Assert.Equal("4", page.Value("ctr1$1_3_cbl$1"));
             Assert.Null(page.Value("ctr1$1_3_cbl$0"));
             Assert.Equal("05/06/2024", page.Value("ctr1$1_4ctlDateTextBox"));
+        }
+
+        [Fact]
+        public void AFileFieldsUploadWithAnEncodedSlashInItsNameIsStoredInTheArticlesFilesFolder()
+        {
+            // a file field of the group, as the module's custom fields screen adds it
+            site.Get("/");
+            site.Query("INSERT INTO LanraVexNews_CustomFields (CustomFieldID, TemplateID, Position, ControlTypeID, Title, FrontLabel) VALUES (5, 1, 5, 24, 'Attachment', 'cfAttachment')");
+            site.PostFiles(Shown(), "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "CF file" }, { "ctr1_tvCatAndSubCat_cs_0", "on" }, { "ctr1$1_1ctlTextBox", "REF-5" } },
+                "ctr1$1_5ctlUpload", "Q1%2FQ2 figures.pdf", Encoding.UTF8.GetBytes("figures"));
+            site.Query("DELETE FROM LanraVexNews_CustomFields WHERE CustomFieldID = 5");
+            long id = (long)site.Scalar("SELECT ArticleID FROM LanraVexNews_Articles WHERE Title = 'CF file'");
+            Assert.Equal("Q1Q2 figures.pdf", site.Scalar("SELECT ValueText FROM LanraVexNews_CFArticleValues WHERE CustomFieldID = 5 AND ArticleID = " + id));
+            Assert.True(File.Exists(Path.Combine(site.Dir, "Portals", "0", "LanraVexNews", "Articles", id.ToString(), "Files", "Q1Q2 figures.pdf")));
         }
     }
 }

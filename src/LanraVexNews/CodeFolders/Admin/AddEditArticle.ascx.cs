@@ -606,7 +606,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     if (!DotNetNuke.Entities.Host.Host.AllowedExtensionWhitelist.IsAllowedExtension(fileExt))
                                         break;
                                     var fileName = System.IO.Path.GetFileNameWithoutExtension(xupload.FileName);
-                                    fileName = HttpUtility.UrlDecode(StringHelpers.RemoveInvalidFileNameCharacters(fileName));
+                                    fileName = StringHelpers.RemoveInvalidFileNameCharacters(HttpUtility.UrlDecode(fileName));
 
                                     if (!Directory.Exists(Server.MapPath(url)))
                                     {
