@@ -85,7 +85,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     lblLinksInfo.Text = "URL specified is not valid!";
                                 }
                             }
-                            catch { }
+                            catch { lblLinksInfo.Text = "URL specified is not valid!"; }
                             break;
                         case LinkType.InternalTab:
 
@@ -130,7 +130,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     lblLinksInfo.Text = _("Cannot parse ID for expecting integer.");
                                 }
                             }
-                            catch { }
+                            catch { lblLinksInfo.Text = _("An error occured while trying to insert link!"); }
                             break;
                         case LinkType.ExistingLink:
                             try
@@ -237,7 +237,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 lblLinksInfo.Text = _("URL specified is not valid!");
                             }
                         }
-                        catch { }
+                        catch { lblLinksInfo.Text = _("URL specified is not valid!"); }
                         break;
                     case LinkType.InternalTab:
                         try
@@ -269,7 +269,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 if (article != null)
                                 {
                                     _link.ArticleID = articleID;
-                                    _link.ExistingArticleData = "<Article Title=\"" + article.Title + "\" Link=\"" + article.TitleLink + "\" DetailType=\"" + article.DetailType + "\" DetailLink=\"" + article.DetailTypeData + "\"></Article>";
+                                    _link.ExistingArticleData = "<Article Title=\"" + System.Web.HttpUtility.HtmlAttributeEncode(article.Title) + "\" Link=\"" + System.Web.HttpUtility.HtmlAttributeEncode(article.TitleLink) + "\" DetailType=\"" + System.Web.HttpUtility.HtmlAttributeEncode(article.DetailType) + "\" DetailLink=\"" + System.Web.HttpUtility.HtmlAttributeEncode(article.DetailTypeData) + "\"></Article>";
                                     insert = true;
                                 }
                                 else
@@ -326,7 +326,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     if (nodeAttribs != null)
                                                     {
                                                         _link.ArticleID = link.ArticleID.Value;
-                                                        _link.ExistingArticleData = "<Article Title=\"" + nodeAttribs.Attributes["Title"].Value + "\" Link=\"" + nodeAttribs.Attributes["Title"].Value + "\" DetailType=\"" + nodeAttribs.Attributes["Type"].Value + "\" DetailLink=\"" + nodeAttribs.Attributes["Link"].Value + "\"></Article>";
+                                                        _link.ExistingArticleData = "<Article Title=\"" + System.Web.HttpUtility.HtmlAttributeEncode(nodeAttribs.Attributes["Title"].Value) + "\" Link=\"" + System.Web.HttpUtility.HtmlAttributeEncode(nodeAttribs.Attributes["Title"].Value) + "\" DetailType=\"" + System.Web.HttpUtility.HtmlAttributeEncode(nodeAttribs.Attributes["Type"].Value) + "\" DetailLink=\"" + System.Web.HttpUtility.HtmlAttributeEncode(nodeAttribs.Attributes["Link"].Value) + "\"></Article>";
                                                         insert = true;
                                                     }
                                                 }
