@@ -137,7 +137,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         if (li.Selected)
                                                         {
                                                             hasNone = false;
-                                                            LINK_TEMP_REVISION.LinkTemp.SelectedLocales = LINK_TEMP_REVISION.LinkTemp.SelectedLocales + "," + li.Value + NEW_LINE;
+                                                            LINK_TEMP_REVISION.LinkTemp.SelectedLocales = LINK_TEMP_REVISION.LinkTemp.SelectedLocales + li.Value + NEW_LINE;
                                                         }
                                                     }
                                                     LINK_TEMP_REVISION.LinkTemp.SelectedLocales = LINK_TEMP_REVISION.LinkTemp.SelectedLocales.TrimEnd(',');
@@ -269,6 +269,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsDB.UpdateArticleRevisionLinksRevisions(RevisionHistoryEntryID, EvriRen.Modules.LanraVexnews.JsonHelper.Serialize(collLinks));
 
                                                 EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.ReorganizeLinkPositions(RevisionHistoryEntryID);
+                                                gvArticleLinks_RowUpdating(sender, null);
                                                 return;
                                             }
                                         }
@@ -753,6 +754,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             TEMP_LINK_WEB.Title = HttpUtility.HtmlEncode(TEMP_LINK_Title.Text);
                                             TEMP_LINK_WEB.Description = HttpUtility.HtmlEncode(TEMP_LINK_TextBox_Description.Text);
                                             TEMP_LINK_WEB.Target = (LinkTarget)Convert.ToInt16(TEMP_LINK_DropDownList_Target.SelectedValue);
+                                            TEMP_LINK_WEB.Visible = TEMP_LINK.Visible;
 
                                             TEMP_LINK_WEB.AllLanguages = true;
 
