@@ -178,6 +178,7 @@ namespace LanraVexNews.Tests
             var page = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$lbAddLink", new Dictionary<string, string> { { "ctr1$tbxCustomLink", "https://port.example.org:8443/x" }, { "ctr1$tbxLinkTitle", "Port" } });
             page = site.Post(page, "__EVENTTARGET=ctr1$rblCreateLinkType$2", new Dictionary<string, string> { { "ctr1$rblCreateLinkType", "2" } });
             page = site.Post(page, "__EVENTTARGET=ctr1$lbAddLink", new Dictionary<string, string> { { "ctr1$tbxExistingArticleID", qa.ToString() }, { "ctr1$tbxLinkTitle", "Q&A" } });
+            page = site.Post(site.Post(page, "__EVENTTARGET=ctr1$gvArticleLinks$ctl03$lnkEditLink"), "__EVENTTARGET=ctr1$gvArticleLinks$ctl03$lnkSaveLink");
             long id = AddArticle(site, "Https link", page);
             Assert.Equal("https|port.example.org:8443/x", site.Scalar("SELECT l.Protocol || '|' || l.URL FROM LanraVexNews_ArticleLinks a JOIN LanraVexNews_Links l ON l.LinkID = a.LinkID WHERE a.ArticleID = " + id + " AND l.Type = 0"));
             Assert.Equal(qa, site.Scalar("SELECT l.ArticleID FROM LanraVexNews_ArticleLinks a JOIN LanraVexNews_Links l ON l.LinkID = a.LinkID WHERE a.ArticleID = " + id + " AND l.Type = 2"));

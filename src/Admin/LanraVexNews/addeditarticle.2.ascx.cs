@@ -692,7 +692,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         {
                                                             TEMP_LINK.ArticleID = aid;
 
-                                                            TEMP_LINK.ExistingArticleData = "<Article Title=\"" + tempArticle.Title + "\" Link=\"" + tempArticle.TitleLink + "\" DetailType=\"" + tempArticle.DetailType + "\" DetailLink=\"" + tempArticle.DetailTypeData + "\"></Article>";
+                                                            TEMP_LINK.ExistingArticleData = "<Article Title=\"" + HttpUtility.HtmlAttributeEncode(tempArticle.Title) + "\" Link=\"" + HttpUtility.HtmlAttributeEncode(tempArticle.TitleLink) + "\" DetailType=\"" + HttpUtility.HtmlAttributeEncode(tempArticle.DetailType) + "\" DetailLink=\"" + HttpUtility.HtmlAttributeEncode(tempArticle.DetailTypeData) + "\"></Article>";
                                                         }
                                                         else
                                                         {
