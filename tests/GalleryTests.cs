@@ -110,6 +110,18 @@ namespace LanraVexNews.Tests
             Assert.Single(Thumbs(page));
         }
 
+        // cameras name their files clip.MP4 or clip.MOV
+        [Fact]
+        public void AVideoFileWithAnUpperCaseExtensionIsUploadedToWistiaAndVimeo()
+        {
+            var page = OpenWithGallery("Gallery video upload");
+            foreach (var service in new[] { "Wistia", "Vimeo" })
+            {
+                page = site.PostFiles(page, "ctr1$btn" + service + "SingleUpload", null, "ctr1$fu" + service + "VideoFileInput", "clip.MP4", new byte[] { 0, 0, 0, 24 });
+                Assert.Equal("The video was uploaded.", page.Text("ctr1_lbl" + service + "SingleUploadMessage"));
+            }
+        }
+
         [Fact]
         public void AnImageOfTheGallerySetAsArticleImageIsStoredWithTheArticle()
         {

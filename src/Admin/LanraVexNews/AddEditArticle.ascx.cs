@@ -338,7 +338,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
             if (fuWistiaVideoFileInput.HasFile == true)
             {
-                string fileExt = Path.GetExtension(fuWistiaVideoFileInput.PostedFile.FileName);
+                string fileExt = Path.GetExtension(fuWistiaVideoFileInput.PostedFile.FileName).ToLower();
                 if (fileExt == StringResources.StringTable.GetString(54810) || fileExt == StringResources.StringTable.GetString(54822) || fileExt == StringResources.StringTable.GetString(54834)
                     || fileExt == StringResources.StringTable.GetString(54846) || fileExt == StringResources.StringTable.GetString(54860) || fileExt == StringResources.StringTable.GetString(54872)
                     || fileExt == StringResources.StringTable.GetString(54884) || fileExt == StringResources.StringTable.GetString(54896) || fileExt == StringResources.StringTable.GetString(54908))
@@ -376,7 +376,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
             if (fuVimeoVideoFileInput.HasFile == true)
             {
-                string fileExt = Path.GetExtension(fuVimeoVideoFileInput.PostedFile.FileName);
+                string fileExt = Path.GetExtension(fuVimeoVideoFileInput.PostedFile.FileName).ToLower();
                 if (fileExt == StringResources.StringTable.GetString(54810) || fileExt == StringResources.StringTable.GetString(54822) || fileExt == StringResources.StringTable.GetString(54834)
                     || fileExt == StringResources.StringTable.GetString(54846) || fileExt == StringResources.StringTable.GetString(54860) || fileExt == StringResources.StringTable.GetString(54872)
                     || fileExt == StringResources.StringTable.GetString(54884) || fileExt == StringResources.StringTable.GetString(54896) || fileExt == StringResources.StringTable.GetString(54908))
