@@ -122,6 +122,30 @@ namespace LanraVexNews.Tests
             }
         }
 
+        // a video of the gallery module (after the gallery's poster image) made the main media: the article keeps the video's id
+        [Fact]
+        public void AVideoChosenAsMainMediaIsStoredWithItsVideoId()
+        {
+            string video = "INSERT INTO LanraVexNews_GalleryMedia (GalleryID, PortalID, Title, FileName, ThumbUrl, MediaType, Info, ShortEmbedUrl, Position) SELECT GalleryID, PortalID, 'clip', FileName, ThumbUrl, 'embed', '{1}', '{2}', 2 FROM LanraVexNews_GalleryMedia WHERE GalleryID = {0}";
+            string stored = "SELECT DetailMediaData FROM LanraVexNews_Articles WHERE Title = ";
+
+            // a new article (Add)
+            var page = site.Post(site.Post(site.Get("/"), "__EVENTTARGET=ctr1$ibAddImages"), "__EVENTTARGET=ctr1$rblArticleGalleryUploadType$1", new Dictionary<string, string> { { "ctr1$rblArticleGalleryUploadType", "1" } });
+            page = Upload(page, "main-media-poster.png", Color.Gray);
+            site.Query(string.Format(video, page.Value("ctr1$hfGalID"), "You Tube Link", "https://www.youtube.com/watch?v=dQw4w9WgXcQ"));
+            page = site.Post(Upload(page, "main-media-other.png", Color.Gray), "__EVENTTARGET=ctr1$gvArticleMediaList$ctl03$lbSetArticleImage");
+            site.Post(page, "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Main media new" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
+            Assert.Equal("dQw4w9WgXcQ", site.Scalar(stored + "'Main media new'"));
+
+            // an opened article (Update)
+            page = Upload(OpenWithGallery("Main media edited"), "main-media-poster.png", Color.Gray);
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
+            site.Query(string.Format(video, page.Value("ctr1$hfGalID"), "vimeo", "https://player.vimeo.com/video/76979871"));
+            page = site.Post(site.Get(page.Url), "__EVENTTARGET=ctr1$gvArticleMediaList$ctl03$lbSetArticleImage");
+            site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
+            Assert.Equal("76979871", site.Scalar(stored + "'Main media edited'"));
+        }
+
         [Fact]
         public void AnImageOfTheGallerySetAsArticleImageIsStoredWithTheArticle()
         {

@@ -623,13 +623,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 							{
 								string video = gm.ShortEmbedUrl;
 								DetailMediaType = "vimeo";
-								DetailMediaData = video.Substring(video.IndexOf("video/") + 1);
+								DetailMediaData = video.Substring(video.IndexOf("video/") + 6);
 							}
 							else if (gm.Info.Contains("dailymotion"))
 							{
 								string video = gm.ShortEmbedUrl;
 								DetailMediaType = "dailymotion";
-								DetailMediaData = video.Substring(video.IndexOf("video/") + 1);
+								DetailMediaData = video.Substring(video.IndexOf("video/") + 6);
 							}
 
 							if (DetailMediaData.Contains("?controls=")) {

@@ -689,7 +689,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     {
                                                         string fileTemp = gm.ShortEmbedUrl;
                                                         detailsFile = "YouTube";
-                                                        detailsFolder = fileTemp.Substring(fileTemp.IndexOf("watch?v=") + 1);
+                                                        detailsFolder = fileTemp.Substring(fileTemp.IndexOf("watch?v=") + 8);
                                                     }
                                                     else if (gm.Info.Contains("Vimeo"))
                                                     {
