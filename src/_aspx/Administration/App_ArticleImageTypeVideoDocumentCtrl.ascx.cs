@@ -34,8 +34,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                     imagePic = PortalSettings.HomeDirectory + "contentimages/" + Article_EDITING.ArticleID + "/gallery/thumbs/" + imagePic;
 
                     LanraVexNews.FileHelper.DeleteFile(Server.MapPath(fileName));//delete picture
-                    if (thumbName.Contains("/thumbs")) {
-                        thumbName = thumbName.Replace("/thumbs", "thumbs/");
+                    if (thumbName.Contains("//thumbs/")) {
+                        thumbName = thumbName.Replace("//thumbs/", "/thumbs/");
                     }
 
                     LanraVexNews.FileHelper.DeleteFile(Server.MapPath(thumbName));
@@ -53,13 +53,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
 
                     string thumbName = fileName.Insert(fileName.LastIndexOf('/') + 1, "thumbs/");
 
-                    if (thumbName.Contains("/thumbs")) {
-                        thumbName = thumbName.Replace("/thumbs", "thumbs/");
+                    if (thumbName.Contains("//thumbs/")) {
+                        thumbName = thumbName.Replace("//thumbs/", "/thumbs/");
                     }
                     EvriRen.Modules.LanraVexNews.FileHelper.DeleteFile(Server.MapPath(thumbName));
                 }
             }
-            catch {
+            catch (Exception ex) {
+                LogError(ex, "gvGalleryMediaList_RowDeleting");
+                e.Cancel = true;
             }        
         }
 
