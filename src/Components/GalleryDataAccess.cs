@@ -98,7 +98,7 @@ namespace EvriRen.Modules.LanraVexNews
 
         public static int GetNumberOfMediaInGalleryByType(int galleryId, int mediaType)
         {
-            return CountMedia(galleryId, (GalleryMediaType)mediaType == GalleryMediaType.Image ? Literals.Image : Literals.VideoUrl);
+            return (GalleryMediaType)mediaType == GalleryMediaType.Image ? CountMedia(galleryId, Literals.Image) : GetNumberOfMediaInGallery(galleryId).VideoCount;
         }
 
         static int CountMedia(int galleryId, string mediaType)
