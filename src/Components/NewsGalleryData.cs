@@ -47,7 +47,7 @@ namespace EvriRen.Modules.LanraVexNews
                 string source = HostingEnvironment.MapPath(StripQuery(media.MediaType == Literals.Image ? media.FileName : media.ThumbUrl));
                 string folder = Path.Combine(portalSettings.HomeDirectoryMapPath, "Thumbs", articleId.ToString(), width + "x" + height);
                 Directory.CreateDirectory(folder);
-                SaveResizedImage(source, Path.Combine(folder, media.PictureID + "_" + Path.GetFileName(media.ThumbUrl)), width, height,
+                SaveResizedImage(source, Path.Combine(folder, media.PictureID + "_" + Path.GetFileName(StripQuery(media.ThumbUrl))), width, height,
                     string.Equals(resizeCrop, "True", StringComparison.OrdinalIgnoreCase), false, 1, 90);
             }
         }

@@ -173,7 +173,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     DeleteMediaFiles(MediaID);
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                LogError(ex, "gvArticleMediaList_RowDeleting");
+                e.Cancel = true;
+            }
         }
         private void DeleteMediaFiles(int MediaID)
         {
@@ -200,7 +204,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     DirectoryInfo[] dirsSizeTumbs = dirSizeTumbs.GetDirectories();
                     foreach (DirectoryInfo mediaOnSpecSizeDir in dirsSizeTumbs)
                     {
-                        FileInfo[] actualFilesToDel = mediaOnSpecSizeDir.GetFiles("*_" + System.IO.Path.GetFileName(media.ThumbUrl));
+                        FileInfo[] actualFilesToDel = mediaOnSpecSizeDir.GetFiles("*_" + System.IO.Path.GetFileName(NewsGalleryData.StripQuery(media.ThumbUrl)));
                         if (actualFilesToDel.Length > 0)
                         {
                             foreach (FileInfo actualFileToDel in actualFilesToDel)
@@ -212,7 +216,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
 
                 //Delete top folder
-                string GalleryMediaFolderPath = Server.MapPath(PortalSettings.HomeDirectory + "Thumbs/" + MediaID);
+                string GalleryMediaFolderPath = Server.MapPath(PortalSettings.HomeDirectory + "Thumbs/" + Article_EDITING.ArticleID + "/" + MediaID);
                 if (System.IO.Directory.Exists(GalleryMediaFolderPath))
                 {
                     System.IO.Directory.Delete(GalleryMediaFolderPath, true);
