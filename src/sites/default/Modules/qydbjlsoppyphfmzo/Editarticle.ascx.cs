@@ -110,7 +110,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
                     catch (Exception ex)
                     {
-
+                        LogError(ex, "Loading the lightbox gallery settings");
                     }
                     break;
                 case "Chamelon":
@@ -165,7 +165,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
                     catch (Exception ex)
                     {
-
+                        LogError(ex, "Loading the Chameleon slider settings");
                     }
                     break;
                 case "AudioGallery":
@@ -200,7 +200,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
                     catch (Exception ex)
                     { 
-                        
+                        LogError(ex, "Loading the audio gallery settings");
                     }
 
                     break;
@@ -235,7 +235,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
                     catch (Exception ex)
                     {
-
+                        LogError(ex, "Loading the video gallery settings");
                     }
                     break;
                    
