@@ -358,8 +358,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     localization.DetailTypeData = ctlURLLoc.Url;
                     break;
                 case ArticleDetailType.File:
-                    IFileInfo file = FileManager.Instance.GetFile(int.Parse(ctlURLLoc.Url.Substring(7)));
-                    localization.DetailTypeData = PortalSettings.HomeDirectory + file.Folder + file.FileName;
+                    int fileId;
+                    IFileInfo file = ctlURLLoc.Url.StartsWith(StringResources.StringTable.GetString(17062)) && int.TryParse(ctlURLLoc.Url.Substring(7), out fileId) ? FileManager.Instance.GetFile(fileId) : null;
+                    localization.DetailTypeData = file == null ? string.Empty : PortalSettings.HomeDirectory + file.Folder + file.FileName;
                     break;
             }
 

@@ -147,6 +147,14 @@ namespace LanraVexNews.Tests
             page = site.PostFiles(site.Get(added.Location), "ctr1$ctlURL$Upload", null, "ctr1$ctlURL$File", "detail-two.txt", new byte[] { 50 });
             site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle");
             Assert.Equal("File|/Portals/0/detail-two.txt", site.Scalar(stored));
+
+            // no file chosen: the update, and a new article, are stored without one and open again
+            site.Post(site.Get(added.Location), "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$ctlURL$Text", "" } });
+            Assert.Equal("File|", site.Scalar(stored));
+            page = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$rblDetailType$2", new Dictionary<string, string> { { "ctr1$rblDetailType", "File" } });
+            added = site.Post(page, "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "No file" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
+            Assert.Equal("File|", site.Scalar("SELECT DetailType || '|' || DetailTypeData FROM LanraVexNews_Articles WHERE Title = 'No file'"));
+            Assert.Equal("", site.Get(added.Location).Value("ctr1$ctlURL$Text"));
         }
 
         [Fact]

@@ -48,6 +48,18 @@ namespace LanraVexNews.Tests
         }
 
         [Fact]
+        public void TheGermanContentOfAFileArticleIsSavedWithoutAFile()
+        {
+            var page = site.Post(site.Get("/"), "__EVENTTARGET=ctr1$rblDetailType$2", new Dictionary<string, string> { { "ctr1$rblDetailType", "File" } });
+            page = site.PostFiles(page, "ctr1$ctlURL$Upload", null, "ctr1$ctlURL$File", "english.txt", new byte[] { 49 });
+            site.Post(page, "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "File in German" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
+            string id = site.Scalar("SELECT ArticleID FROM LanraVexNews_Articles WHERE Title = 'File in German'").ToString();
+
+            SaveGerman(OpenLocalization(id), "Datei auf Deutsch");
+            Assert.Equal("Datei auf Deutsch|", site.Scalar("SELECT Title || '|' || DetailTypeData FROM LanraVexNews_ArticleLocalization WHERE ArticleID = " + id));
+        }
+
+        [Fact]
         public void CopyDefaultsFillsTheGermanFieldsFromTheDefaultOnes()
         {
             string id = AddArticle("Copied");

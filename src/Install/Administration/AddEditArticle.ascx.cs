@@ -463,8 +463,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 				}
 				else if (GetPermissions2().File && rblDetailType.SelectedValue == "File")
 				{
-					IFileInfo f = FileManager.Instance.GetFile(Int32.Parse(ctlURL.Url.Substring(7)));
-					art.DetailTypeData = PortalSettings.HomeDirectory + f.Folder + f.FileName;
+					int fileId;
+					IFileInfo f = ctlURL.Url.StartsWith("FileID=") && Int32.TryParse(ctlURL.Url.Substring(7), out fileId) ? FileManager.Instance.GetFile(fileId) : null;
+					art.DetailTypeData = f == null ? string.Empty : PortalSettings.HomeDirectory + f.Folder + f.FileName;
 				}
 				else if (GetPermissions2().Link && rblDetailType.SelectedValue == "Link")
 				{

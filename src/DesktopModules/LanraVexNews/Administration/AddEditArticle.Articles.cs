@@ -131,7 +131,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             {
                 ctlURL.Url = article.DetailTypeData;
             }
-            else if (article.DetailType == ArticleType.File)
+            else if (article.DetailType == ArticleType.File && article.DetailTypeData.StartsWith(PortalSettings.HomeDirectory))
             {
                 // the stored path as DNN's UrlControl gives a file ("FileID=N"), as the update reads it
                 DotNetNuke.Services.FileSystem.IFileInfo file = DotNetNuke.Services.FileSystem.FileManager.Instance.GetFile(PortalId, article.DetailTypeData.Substring(PortalSettings.HomeDirectory.Length));

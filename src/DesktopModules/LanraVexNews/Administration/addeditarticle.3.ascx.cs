@@ -562,8 +562,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         article.DetailTypeData = this.ddlDetailTypePage.SelectedValue;
                                     else if (this.GetPermissions2().File && rblDetailType.SelectedValue == DetailType.File.ToString())
                                     {
-                                        DotNetNuke.Services.FileSystem.IFileInfo fileInfo = DotNetNuke.Services.FileSystem.FileManager.Instance.GetFile(int.Parse(ctlURL.Url.Substring(7)));
-                                        article.DetailTypeData = this.PortalSettings.HomeDirectory + fileInfo.Folder + fileInfo.FileName;
+                                        int fileId;
+                                        DotNetNuke.Services.FileSystem.IFileInfo fileInfo = ctlURL.Url.StartsWith("FileID=") && int.TryParse(ctlURL.Url.Substring(7), out fileId) ? DotNetNuke.Services.FileSystem.FileManager.Instance.GetFile(fileId) : null;
+                                        article.DetailTypeData = fileInfo == null ? string.Empty : this.PortalSettings.HomeDirectory + fileInfo.Folder + fileInfo.FileName;
                                     }
                                     else if (this.GetPermissions2().Link && rblDetailType.SelectedValue == DetailType.Link.ToString())
                                         article.DetailTypeData = this.ctlURL.Url;
