@@ -195,6 +195,26 @@ namespace LanraVexNews.Tests
         }
     }
 
+    // a portal whose default language is Bulgarian (add) or German (update) stores the texts' letters as typed
+    public class PortalLanguageTests
+    {
+        [Fact]
+        public void TheAddOnABulgarianAndTheUpdateOnAGermanPortalKeepTheLetters()
+        {
+            using (var site = new Site("admin", "bg-BG"))
+            {
+                site.Post(site.Get("/"), "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Новини от София" }, { "ctr1$txtSubtitle", "Съобщение" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
+                Assert.Equal("Новини от София|Съобщение", site.Scalar("SELECT Title || '|' || SubTitle FROM LanraVexNews_Articles"));
+            }
+            using (var site = new Site("admin", "de-DE"))
+            {
+                site.Post(site.Get("/"), "__EVENTTARGET=ctr1$btnAddNewArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Fähren" }, { "ctr1_tvCatAndSubCat_cs_0", "on" } });
+                site.Post(site.Get("/Default.aspx?tabid=1&articleid=1"), "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$tbArticleTitle", "Fähren über die Straße" }, { "ctr1$txtSubtitle", "Grüße" } });
+                Assert.Equal("Fähren über die Straße|Grüße", site.Scalar("SELECT Title || '|' || SubTitle FROM LanraVexNews_Articles"));
+            }
+        }
+    }
+
     public class PermissionTests
     {
         [Fact]

@@ -27,8 +27,8 @@ namespace LanraVexNews.Tests
         {
         }
 
-        // the site as another user sees it: a copy whose web.config names that user
-        internal Site(string user)
+        // the site as another user sees it: a copy whose web.config names that user (and the portal's default language)
+        internal Site(string user, string defaultLanguage = "en-US")
         {
             if (user != null)
             {
@@ -40,7 +40,8 @@ namespace LanraVexNews.Tests
                 foreach (string file in Directory.GetFiles(Built, "*", SearchOption.AllDirectories))
                     File.Copy(file, file.Replace(Built, Dir));
                 string config = Path.Combine(Dir, "web.config");
-                File.WriteAllText(config, File.ReadAllText(config).Replace("key=\"dnn:CurrentUser\" value=\"admin\"", "key=\"dnn:CurrentUser\" value=\"" + user + "\""));
+                File.WriteAllText(config, File.ReadAllText(config).Replace("key=\"dnn:CurrentUser\" value=\"admin\"", "key=\"dnn:CurrentUser\" value=\"" + user + "\"")
+                    .Replace("key=\"dnn:DefaultLanguage\" value=\"en-US\"", "key=\"dnn:DefaultLanguage\" value=\"" + defaultLanguage + "\""));
             }
             foreach (string file in Directory.GetFiles(Path.Combine(Dir, "App_Data")))
                 File.Delete(file);

@@ -1,4 +1,4 @@
-// Stand-in for DNN Platform's localization: the portal's languages en-US (its default) and de-DE;
+// Stand-in for DNN Platform's localization: the portal's languages en-US (its default, web.config's dnn:DefaultLanguage) and de-DE;
 // GetString reads the key from the .resx of the resource file, and from its culture-specific
 // .resx (AddEditArticle.ascx.de-DE.resx) where there is one for the current culture.
 using System.Collections.Concurrent;

@@ -39,7 +39,7 @@ namespace DotNetNuke.Entities.Portals
                         HomeDirectoryMapPath = HostingEnvironment.MapPath("~/Portals/0/"),
                         AdministratorRoleId = 0,
                         AdministratorRoleName = "Administrators",
-                        DefaultLanguage = "en-US",
+                        DefaultLanguage = Host.HostSettings.DefaultLanguage,
                         CultureCode = culture == "" ? "en-US" : culture,
                         TimeZone = TimeZoneInfo.Local,
                         ActiveTab = TabController.Tabs.First(t => t.TabID == Host.HostSettings.TabId)
@@ -100,6 +100,7 @@ namespace DotNetNuke.Entities.Host
         public static int ModuleId { get { return int.Parse(ConfigurationManager.AppSettings["dnn:ModuleId"] ?? "1"); } }
         public static bool UseFriendlyUrls { get { return bool.Parse(ConfigurationManager.AppSettings["dnn:UseFriendlyUrls"] ?? "false"); } }
         public static string CurrentUser { get { return ConfigurationManager.AppSettings["dnn:CurrentUser"] ?? "admin"; } }
+        public static string DefaultLanguage { get { return ConfigurationManager.AppSettings["dnn:DefaultLanguage"] ?? "en-US"; } }
     }
 
     public static class Host

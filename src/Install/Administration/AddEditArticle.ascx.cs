@@ -789,10 +789,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 				if (PortalSettings.DefaultLanguage.ToLowerInvariant() == "de-de")
 				{
-					art.Title = System.Text.Encoding.ASCII.GetString(System.Text.Encoding.ASCII.GetBytes(art.Title));
-					art.SubTitle = System.Text.Encoding.ASCII.GetString(System.Text.Encoding.ASCII.GetBytes(art.SubTitle));
-					art.Summary = System.Text.Encoding.ASCII.GetString(System.Text.Encoding.ASCII.GetBytes(art.Summary));
-					art.ArticleText = System.Text.Encoding.ASCII.GetString(System.Text.Encoding.ASCII.GetBytes(art.ArticleText));
+					art.Title = System.Text.Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetBytes(art.Title));
+					art.SubTitle = art.SubTitle == null ? null : System.Text.Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetBytes(art.SubTitle));
+					art.Summary = art.Summary == null ? null : System.Text.Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetBytes(art.Summary));
+					art.ArticleText = art.ArticleText == null ? null : System.Text.Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetBytes(art.ArticleText));
 				}
 
 				if (IS_ARTICLE_REVISION)

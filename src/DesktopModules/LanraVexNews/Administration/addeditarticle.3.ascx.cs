@@ -789,10 +789,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                     if (this.PortalSettings.DefaultLanguage.ToLowerInvariant() == "bg-bg")
                                     {
-                                        article.Title = ASCIIEncoding.ASCII.GetString(System.Text.ASCIIEncoding.ASCII.GetBytes(article.Title));
-                                        article.SubTitle = ASCIIEncoding.ASCII.GetString(System.Text.ASCIIEncoding.ASCII.GetBytes(article.SubTitle));
-                                        article.Summary = ASCIIEncoding.ASCII.GetString(System.Text.ASCIIEncoding.ASCII.GetBytes(article.Summary));
-                                        article.ArticleText = ASCIIEncoding.ASCII.GetString(System.Text.ASCIIEncoding.ASCII.GetBytes(article.ArticleText));
+                                        article.Title = Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetBytes(article.Title));
+                                        article.SubTitle = article.SubTitle == null ? null : Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetBytes(article.SubTitle));
+                                        article.Summary = article.Summary == null ? null : Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetBytes(article.Summary));
+                                        article.ArticleText = article.ArticleText == null ? null : Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetBytes(article.ArticleText));
                                     }
 
                                     if (article.Approved && article.Active)
