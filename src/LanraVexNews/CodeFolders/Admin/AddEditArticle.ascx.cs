@@ -335,16 +335,46 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         var colorControl = (TextBox)phCustomFields.FindControl(_TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
                                                                                "ctlTextBox");
                         if (colorControl != null)
-                            CustomFieldsDB.InsertUpdateCustomFieldText(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId,
-                                colorControl.Text);
+                        {
+                            if (targetArticleIdForRevision != 0)
+                            {
+                                var _cfrevval = new CustomFieldRevisionValue
+                                {
+                                    CustomFieldId = Convert.ToInt32(cf[CFDATA_CustomFieldID]),
+                                    Id = _TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
+                                         "ctlTextBox",
+                                    Value = colorControl.Text
+                                };
+
+                                customFieldsRevisionData.CustomFieldRevisionValueList.Add(_cfrevval);
+                            }
+                            else
+                                CustomFieldsDB.InsertUpdateCustomFieldText(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId,
+                                    colorControl.Text);
+                        }
                         break;
 
                     case CFControlType.PhoneNumber:
                         var phoneControl = (TextBox)phCustomFields.FindControl(_TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
                                                                                "ctlTextBox");
                         if (phoneControl != null)
-                            CustomFieldsDB.InsertUpdateCustomFieldText(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId,
-                                phoneControl.Text);
+                        {
+                            if (targetArticleIdForRevision != 0)
+                            {
+                                var _cfrevval = new CustomFieldRevisionValue
+                                {
+                                    CustomFieldId = Convert.ToInt32(cf[CFDATA_CustomFieldID]),
+                                    Id = _TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
+                                         "ctlTextBox",
+                                    Value = phoneControl.Text
+                                };
+
+                                customFieldsRevisionData.CustomFieldRevisionValueList.Add(_cfrevval);
+                            }
+                            else
+                                CustomFieldsDB.InsertUpdateCustomFieldText(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId,
+                                    phoneControl.Text);
+                        }
                         break;
 
                     case CFControlType.DateChoose:
