@@ -106,6 +106,11 @@ namespace LanraVexNews.Tests
                 Assert.Equal("Reviewed again", page.Value("ctr1$tbArticleTitle"));
                 site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$cbApproveArticle", "on" } });
                 Assert.Equal("Reviewed again", site.Scalar("SELECT Title FROM LanraVexNews_Articles WHERE ArticleID = " + id));
+
+                // a new article not sent to review is in Draft, its author's state done (stored as rejected with his approval), and opening it keeps that
+                long draft = WorkflowTests.AddArticle(site, "Draft only", false);
+                Assert.EndsWith("State: Draft", State(site, draft));
+                Assert.Equal("3,1", site.Scalar("SELECT group_concat(s.Status || ',' || e.EditStatus) FROM LanraVexNews_ArticleWorkflowStates s JOIN LanraVexNews_ArticleWorkflowStateUserEdits e ON e.ArticleWorkflowStateID = s.ArticleWorkflowStateID WHERE s.ArticleID = " + draft));
             }
         }
 

@@ -98,6 +98,7 @@ namespace EvriRen.Modules.LanraVexNews.Workflows
                     DataRow last = edits.Tables[0].Rows.Cast<DataRow>().LastOrDefault(e => Convert.ToInt32(e["ArticleWorkflowStateID"]) == state.Id);
                     bool sentBack = last == null || (ArticleWorkflowStateEditedStatus)Convert.ToInt32(last["EditStatus"]) == ArticleWorkflowStateEditedStatus.Rejected;
                     state.StateStatus = sentBack ? ArticleWorkflowStateStatus.Pending : ArticleWorkflowStateStatus.Approved;
+                    state.IsUnpublishedArticleState = sentBack;
                 }
 
                 foreach (DataRow edit in edits.Tables[0].Rows.Cast<DataRow>().Where(e => Convert.ToInt32(e["ArticleWorkflowStateID"]) == state.Id))
