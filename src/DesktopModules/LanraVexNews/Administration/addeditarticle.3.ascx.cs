@@ -562,8 +562,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         article.DetailTypeData = this.ddlDetailTypePage.SelectedValue;
                                     else if (this.GetPermissions2().File && rblDetailType.SelectedValue == DetailType.File.ToString())
                                     {
-                                        DotNetNuke.Services.FileSystem.IFileInfo fileInfo = DotNetNuke.Services.FileSystem.FileManager.Instance.GetFile(int.Parse(ctlURL.Url.Substring(7)));
-                                        article.DetailTypeData = this.PortalSettings.HomeDirectory + fileInfo.Folder + fileInfo.FileName;
+                                        int fileId;
+                                        DotNetNuke.Services.FileSystem.IFileInfo fileInfo = ctlURL.Url.StartsWith("FileID=") && int.TryParse(ctlURL.Url.Substring(7), out fileId) ? DotNetNuke.Services.FileSystem.FileManager.Instance.GetFile(fileId) : null;
+                                        article.DetailTypeData = fileInfo == null ? string.Empty : this.PortalSettings.HomeDirectory + fileInfo.Folder + fileInfo.FileName;
                                     }
                                     else if (this.GetPermissions2().Link && rblDetailType.SelectedValue == DetailType.Link.ToString())
                                         article.DetailTypeData = this.ctlURL.Url;
@@ -788,10 +789,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                     if (this.PortalSettings.DefaultLanguage.ToLowerInvariant() == "bg-bg")
                                     {
-                                        article.Title = ASCIIEncoding.ASCII.GetString(System.Text.ASCIIEncoding.ASCII.GetBytes(article.Title));
-                                        article.SubTitle = ASCIIEncoding.ASCII.GetString(System.Text.ASCIIEncoding.ASCII.GetBytes(article.SubTitle));
-                                        article.Summary = ASCIIEncoding.ASCII.GetString(System.Text.ASCIIEncoding.ASCII.GetBytes(article.Summary));
-                                        article.ArticleText = ASCIIEncoding.ASCII.GetString(System.Text.ASCIIEncoding.ASCII.GetBytes(article.ArticleText));
+                                        article.Title = Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetBytes(article.Title));
+                                        article.SubTitle = article.SubTitle == null ? null : Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetBytes(article.SubTitle));
+                                        article.Summary = article.Summary == null ? null : Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetBytes(article.Summary));
+                                        article.ArticleText = article.ArticleText == null ? null : Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetBytes(article.ArticleText));
                                     }
 
                                     if (article.Approved && article.Active)
