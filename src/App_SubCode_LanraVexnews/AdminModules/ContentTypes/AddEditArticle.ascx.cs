@@ -1068,13 +1068,6 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 {
                                                     dropDown.Items.Add(new ListItem(element.Text, element.FieldElementID.ToString()));
                                                 }
-                                                if (isParent)
-                                                {
-                                                    dropDown.AutoPostBack = true;
-                                                    dropDown.SelectedIndexChanged += ddlSelectedIndexChangedCF;
-                                                    dropDown.Attributes.Add(changeAttribute, dropDownScriptStart + fieldId + scriptEnd);
-                                                    IsCustomFieldsChanged = true;
-                                                }
                                             }
                                             else
                                             {
