@@ -142,7 +142,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             ddlCRecursive.Enabled = false;
                                                             for (int j = 0; j < LastTriggeredByList.Count; j++)
                                                             {
-                                                                if (LastTriggeredByList[j].CustomFieldTypeID == (int)CFType.DropDownList && LastTriggeredByList[j].TriggerdByCustomFieldID == triggeredCustomFieldID && LastTriggeredByList[j].TriggeredCustomFieldID == multiElementInfo.CustomFieldID)
+                                                                if (LastTriggeredByList[j].CustomFieldTypeID == (int)CFType.DropDownList && LastTriggeredByList[j].TriggerdByCustomFieldID == multiElementInfo.CustomFieldID && LastTriggeredByList[j].TriggeredCustomFieldID == Convert.ToInt32(dr["CustomFieldID"]))
                                                                 {
                                                                     LastTriggeredByList.RemoveAt(j);
                                                                     break;
