@@ -52,6 +52,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 ddlChameleonGalleryThemeSelectStyling.DataTextField = Literals.Text;
                 ddlChameleonGalleryThemeSelectStyling.DataValueField = Literals.Value;
                 ddlChameleonGalleryThemeSelectStyling.DataBind();
+                ddlChameleonGalleryThemeSelectStyling.Enabled = true;
             }
             else
             {
