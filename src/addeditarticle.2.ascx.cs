@@ -67,7 +67,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 if (ddlRoles.SelectedValue == base.PortalSettings.AdministratorRoleId.ToString())
                 {
-                    if (!authorList.Any(l => l.Value == "-1"))
+                    if (!authorList.Any(l => l.Value == "1"))
                     {
                         article_author = new UserController().GetUser(this.PortalId, 1);
                         if (article_author != null)
