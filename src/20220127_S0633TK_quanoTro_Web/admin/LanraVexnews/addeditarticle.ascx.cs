@@ -70,7 +70,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     UpdateCountLabel(lblRecurringEventSummaryCountMaxChar, tbxRecurringEventSummary.Text, ((NewsSettings)GetModuleSettings()).TextEditorMaxChar);
                     UpdateCountLabel(lblRecurringEventArticleCountMaxChar, tbxRecurringEventArticle.Text, ((NewsSettings)GetModuleSettings()).TextEditorMaxChar);
                 }
-                lblAddEventContentInfo.Text = "RecurringContentSaved.Text";
+                lblAddEventContentInfo.Text = _("RecurringContentSaved.Text");
                 ddlRecurringEventsLocales_SelectedIndexChanged(null, null);
                 return true;
             }
@@ -379,7 +379,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     gvRecurringEvents.DataSource = EventsDataDB.GetRecurringEventsByArticle(Article_EDITING.ArticleID);
                     gvRecurringEvents.DataBind();
 
-                    lblSaveRecuringEventInfo.Text = "RecurringEventSavedSuccessfully.Text";
+                    lblSaveRecuringEventInfo.Text = _("RecurringEventSavedSuccessfully.Text");
 
                     pnlAddRecurringEvent.Visible = false;
                     btnShowAddRecuringEvent.Visible = true;
