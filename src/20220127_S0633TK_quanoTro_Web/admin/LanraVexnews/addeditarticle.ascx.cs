@@ -274,9 +274,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     divEventRecurringOptionsPanel.Visible = true;
                     gvRecurringEvents.Visible = true;
                 }
-                catch
+                catch (Exception ex) when (ex is ArgumentException || ex is SqlTypeException)
                 {
                     lblSaveRecuringEventInfo.Text = _("ErrorInvalidDateOrTime.Text");
+                }
+                catch (Exception ex)
+                {
+                    LogError(ex, "UpdateRecurringEventDates");
+                    lblSaveRecuringEventInfo.Text = _("Article_SomeError");
                 }
             }
         }
@@ -386,9 +391,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     divEventRecurringOptionsPanel.Visible = true;
                     gvRecurringEvents.Visible = true;
                 }
-                catch
+                catch (Exception ex) when (ex is ArgumentException || ex is SqlTypeException)
                 {
                     lblSaveRecuringEventInfo.Text = _("ErrorInvalidDateOrTime.Text");
+                }
+                catch (Exception ex)
+                {
+                    LogError(ex, "InsertRecurringEvent");
+                    lblSaveRecuringEventInfo.Text = _("Article_SomeError");
                 }
             }
         }
