@@ -236,7 +236,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             // is hidden field empty
             if (String.IsNullOrEmpty(DateMatrixHf.Value))
             {
-                lbltoshow.Text = "Costs.DateCostMatrix.Error.MissingData";
+                lbltoshow.Text = _("Costs.DateCostMatrix.Error.MissingData");
                 lbltoshow.CssClass = "FormError";
                 return false;
             }
@@ -247,7 +247,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 if (matrix.Structure.x.Count == 0 || matrix.Structure.y.Count == 0)
                 {
-                    lbltoshow.Text = "Costs.DateCostMatrix.Error.MissingColumns";
+                    lbltoshow.Text = _("Costs.DateCostMatrix.Error.MissingColumns");
                     lbltoshow.CssClass = "FormError";
                     return false;
                 }
@@ -255,7 +255,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 // matrix width = structure.x x-coordinate count
                 if (matrix.Matrix.Length != matrix.Structure.x.Count)
                 {
-                    lbltoshow.Text = "Costs.DateCostMatrix.Error.DifferentCellCount";
+                    lbltoshow.Text = _("Costs.DateCostMatrix.Error.DifferentCellCount");
                     lbltoshow.CssClass = "FormError";
                     return false;
                 }
@@ -265,7 +265,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     if (matrix.Matrix[x].Length != matrix.Structure.y.Count)
                     {
-                        lbltoshow.Text = "Costs.DateCostMatrix.Error.DifferentCellCount";
+                        lbltoshow.Text = _("Costs.DateCostMatrix.Error.DifferentCellCount");
                         lbltoshow.CssClass = "FormError";
                         return false;
                     }
@@ -276,7 +276,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     if (String.IsNullOrEmpty(matrix.Structure.y[y].Name))
                     {
-                        lbltoshow.Text = "Costs.DateCostMatrix.Error.MissingName";
+                        lbltoshow.Text = _("Costs.DateCostMatrix.Error.MissingName");
                         lbltoshow.CssClass = "FormError";
                         return false;
                     }
@@ -287,14 +287,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     if (String.IsNullOrEmpty(matrix.Structure.x[x].Value))
                     {
-                        lbltoshow.Text = "Costs.DateCostMatrix.Error.MissingDate";
+                        lbltoshow.Text = _("Costs.DateCostMatrix.Error.MissingDate");
                         lbltoshow.CssClass = "FormError";
                         return false;
                     }
                     DateTime outDateTime;
                     if (!DateTime.TryParse(matrix.Structure.x[x].Value, out outDateTime))
                     {
-                        lbltoshow.Text = "Costs.DateCostMatrix.Error.WrongDateFormat";
+                        lbltoshow.Text = _("Costs.DateCostMatrix.Error.WrongDateFormat");
                         lbltoshow.CssClass = "FormError";
                         return false;
                     }
@@ -308,7 +308,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         decimal outNumeric;
                         if (!decimal.TryParse(matrix.Matrix[x][y], NumberStyles.Any, CultureInfo.CurrentCulture, out outNumeric))
                         {
-                            lbltoshow.Text = "Costs.DateCostMatrix.Error.WrongCostFormat";
+                            lbltoshow.Text = _("Costs.DateCostMatrix.Error.WrongCostFormat");
                             lbltoshow.CssClass = "FormError";
                             return false;
                         }
@@ -318,7 +318,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
             catch
             {
-                lbltoshow.Text = "Costs.DateCostMatrix.Error.InternalFailure";
+                lbltoshow.Text = _("Costs.DateCostMatrix.Error.InternalFailure");
                 lbltoshow.CssClass = "FormError";
                 return false;
             }

@@ -218,7 +218,7 @@ namespace LanraVexNews.Tests
                 "<Structure><x><MatrixDate><Value>2030-04-01</Value></MatrixDate><MatrixDate><Value>2030-05-01</Value></MatrixDate></x><y><MatrixName><Name>Adult</Name></MatrixName></y></Structure></MatrixMembers>";
             page = site.Post(page, "__EVENTTARGET=ctr1$btnUpdateArticle", new Dictionary<string, string> { { "ctr1$tbxMaxNumberOfTickets", "5" }, { "ctr1$hfDateCostMatrix", matrix } });
 
-            Assert.Equal("Costs.DateCostMatrix.Error.DifferentCellCount", page.Text("ctr1_lblMainEditMessage"));
+            Assert.Equal("Every date must have a cost for every name.", page.Text("ctr1_lblMainEditMessage"));
             Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM LanraVexNews_EventRegistration r JOIN LanraVexNews_Articles a ON a.ArticleID = r.ArticleID WHERE a.Title = 'Event matrix'"));
         }
     }
