@@ -106,12 +106,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                 foreach (var item in finalResult)
                                 {
-                                    sb.AppendLine("<li><div class='workflowtasks'><span>" + _("ArticleState.State") + ": " + HttpUtility.HtmlEncode(item.StateTitle) + "</span><span>" + _("ArticleState.By") + ": " + HttpUtility.HtmlEncode(item.FinishedByUserDisplayName) + "</span><span>" + _("ArticleState.On") + ": " + CommonHelper.DateTimeHelper.ConvertDateTimeFromUTC(item.DateCreate, this.PortalSettings, null).ToString() + "</span><span>" + _("ArticleState.StatusLabel") + ": " + _(item.EditStatus.ToString()));
+                                    sb.AppendLine("<li><div class='workflowtasks'><span>" + _("ArticleState.State") + ": " + HttpUtility.HtmlEncode(item.StateTitle) + "</span><span>" + _("ArticleState.By") + ": " + HttpUtility.HtmlEncode(item.FinishedByUserDisplayName) + "</span><span>" + _("ArticleState.On") + ": " + CommonHelper.DateTimeHelper.ConvertDateTimeFromUTC(item.DateCreate, this.PortalSettings, null).ToString() + "</span><span>" + _("ArticleState.StatusLabel") + ": " + _(item.EditStatus.ToString()) + "</span></div></li>");
                                 }
 
                                 sb.AppendLine("</ul>");
-                                sb.AppendLine("</div>");
-                                sb.AppendLine("</div>");
                                 liCurrentWorkFlowState.Text = sb.ToString();
 
                             }
