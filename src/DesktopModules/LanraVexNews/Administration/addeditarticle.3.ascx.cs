@@ -1954,8 +1954,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             var integerValue = 0;
                                                             if (this.Request.QueryString["userid"] != null && int.TryParse(this.Request.QueryString["userid"], out integerValue))
                                                             {
-                                                                fwdString = "fwd=" + userId.ToString();
-                                                                fwdAuthorId = userId;
+                                                                fwdString = "fwd=" + integerValue.ToString();
+                                                                fwdAuthorId = integerValue;
                                                             }
                                                             else if (this.Request.QueryString["profileid"] != null && int.TryParse(this.Request.QueryString["profileid"], out integerValue))
                                                             {
