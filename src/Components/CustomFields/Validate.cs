@@ -62,6 +62,9 @@ namespace EvriRen.Modules.LanraVexNews.CustomFields
                                     case CFControlType.Email:
                                         invalid = !Regex.IsMatch(text, @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
                                         break;
+                                    case CFControlType.Url:
+                                        invalid = !Regex.IsMatch(text, @"^(https?://)?([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?$");
+                                        break;
                                     case CFControlType.Integer:
                                         invalid = !int.TryParse(text, out integer);
                                         break;
