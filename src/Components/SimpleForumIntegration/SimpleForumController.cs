@@ -8,9 +8,8 @@ namespace EvriRen.Modules.LanraVexNews.SimpleForumIntegration
     {
         public static int AddNewForumTopic(PortalSettings portalSettings, Article article, int forumId, int categoryId)
         {
-            DataAccess.ExecuteNonQuery("INSERT INTO SimpleForum_Topics (PortalID, ForumID, CategoryID, UserID, Subject, Body, DateCreated, DateUpdated) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p6)",
-                portalSettings.PortalId, forumId, categoryId, article.UserID, article.Title, article.Summary, DateTime.UtcNow);
-            return Convert.ToInt32(DataAccess.ExecuteScalar("SELECT MAX(TopicID) FROM SimpleForum_Topics WHERE PortalID = @p0 AND ForumID = @p1", portalSettings.PortalId, forumId));
+            return Convert.ToInt32(DataAccess.ExecuteScalar("INSERT INTO SimpleForum_Topics (PortalID, ForumID, CategoryID, UserID, Subject, Body, DateCreated, DateUpdated) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p6); SELECT last_insert_rowid();",
+                portalSettings.PortalId, forumId, categoryId, article.UserID, article.Title, article.Summary, DateTime.UtcNow));
         }
 
         public static void UpdateForumTopic(PortalSettings portalSettings, Article article, int topicId)
