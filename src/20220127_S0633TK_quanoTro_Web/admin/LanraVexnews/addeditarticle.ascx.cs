@@ -70,7 +70,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     UpdateCountLabel(lblRecurringEventSummaryCountMaxChar, tbxRecurringEventSummary.Text, ((NewsSettings)GetModuleSettings()).TextEditorMaxChar);
                     UpdateCountLabel(lblRecurringEventArticleCountMaxChar, tbxRecurringEventArticle.Text, ((NewsSettings)GetModuleSettings()).TextEditorMaxChar);
                 }
-                lblAddEventContentInfo.Text = "RecurringContentSaved.Text";
+                lblAddEventContentInfo.Text = _("RecurringContentSaved.Text");
                 ddlRecurringEventsLocales_SelectedIndexChanged(null, null);
                 return true;
             }
@@ -274,9 +274,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     divEventRecurringOptionsPanel.Visible = true;
                     gvRecurringEvents.Visible = true;
                 }
-                catch
+                catch (Exception ex) when (ex is ArgumentException || ex is SqlTypeException)
                 {
                     lblSaveRecuringEventInfo.Text = _("ErrorInvalidDateOrTime.Text");
+                }
+                catch (Exception ex)
+                {
+                    LogError(ex, "UpdateRecurringEventDates");
+                    lblSaveRecuringEventInfo.Text = _("Article_SomeError");
                 }
             }
         }
@@ -379,16 +384,21 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     gvRecurringEvents.DataSource = EventsDataDB.GetRecurringEventsByArticle(Article_EDITING.ArticleID);
                     gvRecurringEvents.DataBind();
 
-                    lblSaveRecuringEventInfo.Text = "RecurringEventSavedSuccessfully.Text";
+                    lblSaveRecuringEventInfo.Text = _("RecurringEventSavedSuccessfully.Text");
 
                     pnlAddRecurringEvent.Visible = false;
                     btnShowAddRecuringEvent.Visible = true;
                     divEventRecurringOptionsPanel.Visible = true;
                     gvRecurringEvents.Visible = true;
                 }
-                catch
+                catch (Exception ex) when (ex is ArgumentException || ex is SqlTypeException)
                 {
                     lblSaveRecuringEventInfo.Text = _("ErrorInvalidDateOrTime.Text");
+                }
+                catch (Exception ex)
+                {
+                    LogError(ex, "InsertRecurringEvent");
+                    lblSaveRecuringEventInfo.Text = _("Article_SomeError");
                 }
             }
         }
