@@ -99,10 +99,8 @@ namespace LanraVexNews.Tests
                 "ctr1$1_5ctlUpload", "Q1%2FQ2 figures.pdf", Encoding.UTF8.GetBytes("figures"));
             site.Query("DELETE FROM LanraVexNews_CustomFields WHERE CustomFieldID = 5");
             long id = (long)site.Scalar("SELECT ArticleID FROM LanraVexNews_Articles WHERE Title = 'CF file'");
-            // (numbered, Q1Q2 figures_1.pdf, when an earlier run's article of that id left its file there)
-            string name = (string)site.Scalar("SELECT ValueText FROM LanraVexNews_CFArticleValues WHERE CustomFieldID = 5 AND ArticleID = " + id);
-            Assert.Matches("^Q1Q2 figures(_\\d+)?\\.pdf$", name);
-            Assert.True(File.Exists(Path.Combine(site.Dir, "Portals", "0", "LanraVexNews", "Articles", id.ToString(), "Files", name)));
+            Assert.Equal("Q1Q2 figures.pdf", site.Scalar("SELECT ValueText FROM LanraVexNews_CFArticleValues WHERE CustomFieldID = 5 AND ArticleID = " + id));
+            Assert.True(File.Exists(Path.Combine(site.Dir, "Portals", "0", "LanraVexNews", "Articles", id.ToString(), "Files", "Q1Q2 figures.pdf")));
         }
     }
 }

@@ -46,7 +46,7 @@ namespace LanraVexNews.Tests
             foreach (string file in Directory.GetFiles(Path.Combine(Dir, "App_Data")))
                 File.Delete(file);
             // the article folders of an earlier run name articles of the database just deleted
-            foreach (string folder in new[] { "Articles", "NewsArticleImages" })
+            foreach (string folder in new[] { "Articles", "NewsArticleImages", "LanraVexNews" })
                 if (Directory.Exists(Path.Combine(Dir, "Portals/0", folder)))
                     Directory.Delete(Path.Combine(Dir, "Portals/0", folder), true);
             server = new Server(Dir, 18000 + new Random().Next(1000));

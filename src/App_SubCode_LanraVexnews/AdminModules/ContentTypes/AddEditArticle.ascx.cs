@@ -1068,6 +1068,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 {
                                                     dropDown.Items.Add(new ListItem(element.Text, element.FieldElementID.ToString()));
                                                 }
+                                                if (isParent)
+                                                {
+                                                    dropDown.AutoPostBack = true;
+                                                    dropDown.SelectedIndexChanged += ddlSelectedIndexChangedCF;
+                                                    dropDown.Attributes.Add(changeAttribute, dropDownScriptStart + fieldId + scriptEnd);
+                                                    IsCustomFieldsChanged = true;
+                                                }
                                             }
                                             else
                                             {
@@ -1090,6 +1097,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 if (isParent)
                                 {
                                     dropDown.AutoPostBack = true;
+                                    // the child branch above may have attached it already: attach it once
+                                    dropDown.SelectedIndexChanged -= ddlSelectedIndexChangedCF;
                                     dropDown.SelectedIndexChanged += ddlSelectedIndexChangedCF;
                                     dropDown.Attributes.Add(changeAttribute, dropDownScriptStart + fieldId + scriptEnd);
                                     IsCustomFieldsChanged = true;

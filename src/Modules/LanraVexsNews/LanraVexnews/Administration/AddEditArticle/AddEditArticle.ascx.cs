@@ -327,6 +327,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     articleRevision.ArticleImageFolder = SharedConstants.UploadFolder;
 
                                 }
+                            }
 
                                 if (!string.IsNullOrEmpty(revision.DetailsArticleImage))
                                 {
@@ -355,7 +356,6 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     }
 
                                 }
-                            }
 
 
                             InsertUpdateEditorAllGalleriesPictures_Revision();
