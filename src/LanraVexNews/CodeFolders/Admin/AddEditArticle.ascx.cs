@@ -52,6 +52,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 switch (controlType)
                 {
                     case CFControlType.TextBox:
+                    case CFControlType.ColorPicker:
+                    case CFControlType.PhoneNumber:
                         var txtControl = (TextBox)phCustomFields.FindControl(_TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
                                         "ctlTextBox");
                         if (txtControl != null)
@@ -328,52 +330,6 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     CustomFieldsDB.InsertUpdateCustomFieldText(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId,
                                         link);
                             }
-                        }
-                        break;
-
-                    case CFControlType.ColorPicker:
-                        var colorControl = (TextBox)phCustomFields.FindControl(_TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
-                                                                               "ctlTextBox");
-                        if (colorControl != null)
-                        {
-                            if (targetArticleIdForRevision != 0)
-                            {
-                                var _cfrevval = new CustomFieldRevisionValue
-                                {
-                                    CustomFieldId = Convert.ToInt32(cf[CFDATA_CustomFieldID]),
-                                    Id = _TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
-                                         "ctlTextBox",
-                                    Value = colorControl.Text
-                                };
-
-                                customFieldsRevisionData.CustomFieldRevisionValueList.Add(_cfrevval);
-                            }
-                            else
-                                CustomFieldsDB.InsertUpdateCustomFieldText(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId,
-                                    colorControl.Text);
-                        }
-                        break;
-
-                    case CFControlType.PhoneNumber:
-                        var phoneControl = (TextBox)phCustomFields.FindControl(_TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
-                                                                               "ctlTextBox");
-                        if (phoneControl != null)
-                        {
-                            if (targetArticleIdForRevision != 0)
-                            {
-                                var _cfrevval = new CustomFieldRevisionValue
-                                {
-                                    CustomFieldId = Convert.ToInt32(cf[CFDATA_CustomFieldID]),
-                                    Id = _TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
-                                         "ctlTextBox",
-                                    Value = phoneControl.Text
-                                };
-
-                                customFieldsRevisionData.CustomFieldRevisionValueList.Add(_cfrevval);
-                            }
-                            else
-                                CustomFieldsDB.InsertUpdateCustomFieldText(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId,
-                                    phoneControl.Text);
                         }
                         break;
 
