@@ -30,7 +30,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 return;
             }
 
-            SettingsController.NewsSettings newsSettings = (SettingsController.NewsSettings)GetModuleSettings();
+            SettingsController.NewsSettings newsSettings = GetModuleSettings();
             ApplyEditorVisibility(newsSettings.TextEditorType, newsSettings.TextEditorMaxChar, newsSettings.TextEditorArticleMaxChar);
 
             if (IsPostBack)
@@ -232,7 +232,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         // the rich text editor's counterpart of the plain editor's length checks: the text without its markup must keep to the module's limits
         private bool validateInputForRTEVersion()
         {
-            SettingsController.NewsSettings newsSettings = (SettingsController.NewsSettings)GetModuleSettings();
+            SettingsController.NewsSettings newsSettings = GetModuleSettings();
             if (newsSettings.TextEditorType != TextEditorType.Advanced)
             {
                 return true;

@@ -319,7 +319,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             ddlGaleries.Items.Clear();
             ddlGaleries.Items.Add(new ListItem(_(34625), "-1"));
-            ddlGaleries.DataSource = DataAccess.GetCatGalleriesByUserID(Convert.ToInt32(ddlCategories.SelectedValue), ((NewsSettings)GetModuleSettings()).UserCanSeeOnlyTheirGalleries, base.UserId);
+            ddlGaleries.DataSource = DataAccess.GetCatGalleriesByUserID(Convert.ToInt32(ddlCategories.SelectedValue), GetModuleSettings().UserCanSeeOnlyTheirGalleries, base.UserId);
             ddlGaleries.DataBind();
             ddlGaleries_SelectedIndexChanged(sender, e);
         }

@@ -190,7 +190,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     if (gvArticleMediaList.Rows.Count != 0)
                     {
                         ViewState["FilesUploaded"] = gvArticleMediaList.Rows.Count.ToString();
-                        if (((SettingsController.NewsSettings)GetModuleSettings()).AutomaticallySetMainArticleImage)
+                        if (GetModuleSettings().AutomaticallySetMainArticleImage)
                         {
                             if (!(IsArticleEditMode && GetShowMainImageLocalization())) //the main image needs to be set only once 
                             {
@@ -199,7 +199,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     SetArticleImageFromMedia(id, false);
                             }
                         }
-                        ToggleDisplayGallery(((SettingsController.NewsSettings)GetModuleSettings()).AutomaticallyDisplayGalleryInArticle);
+                        ToggleDisplayGallery(GetModuleSettings().AutomaticallyDisplayGalleryInArticle);
                     }
                 }
             }
@@ -329,7 +329,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             || gfi.MediaType == Literals.EmbedVideo)
                             rblSelectMainImageEmbedTypeDiv.Visible = true;
                     }
-                    if (!((SettingsController.NewsSettings)GetModuleSettings()).DisplayMainArticleImageInGallery)
+                    if (!GetModuleSettings().DisplayMainArticleImageInGallery)
                     {
                         if (!IS_ARTICLE_REVISION)
                         {
@@ -390,7 +390,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 || gfi.MediaType == Literals.EmbedVideo)
                             rblSelectMainImageEmbedTypeDiv.Visible = true;
                     }
-                    if (!((SettingsController.NewsSettings)GetModuleSettings()).DisplayMainArticleImageInGallery)
+                    if (!GetModuleSettings().DisplayMainArticleImageInGallery)
                     {
                         if (!IS_ARTICLE_REVISION)
                         {

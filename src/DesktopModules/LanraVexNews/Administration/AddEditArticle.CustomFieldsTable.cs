@@ -168,7 +168,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     else
                                     {
                                         Field saved = savedValues.Where(row.ba).FirstOrDefault();
-                                        if ((object)saved != null)
+                                        if (saved != null)
                                         {
                                             textBox.Text = saved.Text ?? string.Empty;
                                         }
@@ -220,7 +220,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     else
                                     {
                                         Field saved = savedValues.Where(row.bc).FirstOrDefault();
-                                        if ((object)saved != null)
+                                        if (saved != null)
                                         {
                                             richText.Value = saved.RText ?? string.Empty;
                                         }
@@ -259,7 +259,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     else
                                     {
                                         Field saved = savedValues.Where(row.be).FirstOrDefault();
-                                        if ((object)saved != null)
+                                        if (saved != null)
                                         {
                                             numberBox.Text = saved.Int.HasValue ? saved.Int.Value.ToString() : string.Empty;
                                         }
@@ -321,7 +321,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     else
                                     {
                                         Field saved = savedValues.Where(row.bg).FirstOrDefault();
-                                        if ((object)saved != null)
+                                        if (saved != null)
                                         {
                                             if (saved.Decimal.HasValue && decimal.TryParse(saved.Decimal.Value.ToString(), out value))
                                             {
@@ -387,7 +387,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     else
                                     {
                                         Field saved = savedValues.Where(row.bi).FirstOrDefault();
-                                        if ((object)saved != null)
+                                        if (saved != null)
                                         {
                                             if (saved.Decimal.HasValue && decimal.TryParse(saved.Decimal.Value.ToString(), out value))
                                             {
@@ -453,7 +453,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     else
                                     {
                                         Field saved = savedValues.Where(row.bk).FirstOrDefault();
-                                        if ((object)saved != null)
+                                        if (saved != null)
                                         {
                                             emailBox.Text = saved.Text ?? string.Empty;
                                         }
@@ -513,7 +513,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     else
                                     {
                                         Field saved = savedValues.Where(row.bm).FirstOrDefault();
-                                        if ((object)saved != null)
+                                        if (saved != null)
                                         {
                                             urlBox.Text = saved.Text ?? string.Empty;
                                         }
@@ -613,7 +613,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     else
                                     {
                                         Field saved = savedValues.Where(row.bo).FirstOrDefault();
-                                        if ((object)saved != null)
+                                        if (saved != null)
                                         {
                                             dateBox.Text = saved.DateTime.HasValue ? saved.DateTime.Value.ToString() : string.Empty;
                                         }
@@ -717,7 +717,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     else
                                     {
                                         Field saved = savedValues.Where(row.bq).FirstOrDefault();
-                                        if ((object)saved != null)
+                                        if (saved != null)
                                         {
                                             checkBox.Checked = saved.Bit.GetValueOrDefault();
                                         }

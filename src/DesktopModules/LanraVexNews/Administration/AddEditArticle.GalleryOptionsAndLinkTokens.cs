@@ -43,7 +43,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 //The form of this in the database is "FileID=" and the number.
                 var file = DotNetNuke.ComponentModel.ComponentBase<IFileManager, FileManager>.Instance.GetFile(Int32.Parse(urlAddSharedGalleryImagesFromServer.Url.Substring(7)));
 
-                NewsGalleryData.CopyAndAddImageToGallery(PortalSettings, UserId, file.RelativePath, ModuleId, Convert.ToInt32(hfSharedGalID.Value), ((NewsSettings)GetModuleSettings()).ImageResizeWidth, ((NewsSettings)GetModuleSettings()).ImageResizeHeight, ((NewsSettings)GetModuleSettings()).ResizeUploadImage, RevisionHistoryEntryID);
+                NewsGalleryData.CopyAndAddImageToGallery(PortalSettings, UserId, file.RelativePath, ModuleId, Convert.ToInt32(hfSharedGalID.Value), GetModuleSettings().ImageResizeWidth, GetModuleSettings().ImageResizeHeight, GetModuleSettings().ResizeUploadImage, RevisionHistoryEntryID);
                 galleryUploadComplete_Click(null, null);
 
                 lblAddSharedGalleryImagesFromServerMessage.Visible = true;
@@ -93,7 +93,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 //The form of this in the database is "FileID=dd".
                 var file = DotNetNuke.ComponentModel.ComponentBase<IFileManager, FileManager>.Instance.GetFile(Int32.Parse(urlAddCustomGalleryImagesFromServer.Url.Substring(7)));
 
-                NewsGalleryData.CopyAndAddImageToGallery(PortalSettings, UserId, file.RelativePath, ModuleId, Convert.ToInt32(ddlGaleries.SelectedValue), ((NewsSettings)GetModuleSettings()).ImageResizeWidth, ((NewsSettings)GetModuleSettings()).ImageResizeHeight, ((NewsSettings)GetModuleSettings()).ResizeUploadImage, RevisionHistoryEntryID);
+                NewsGalleryData.CopyAndAddImageToGallery(PortalSettings, UserId, file.RelativePath, ModuleId, Convert.ToInt32(ddlGaleries.SelectedValue), GetModuleSettings().ImageResizeWidth, GetModuleSettings().ImageResizeHeight, GetModuleSettings().ResizeUploadImage, RevisionHistoryEntryID);
                 galleryUploadComplete_Click(null, null);
 
                 lblAddCustomGalleryImagesFromServerMessage.Visible = true;

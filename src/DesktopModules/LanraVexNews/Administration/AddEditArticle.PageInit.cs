@@ -53,7 +53,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             bool isCategoriesSelectableForArticlePermissionsUsers = false;
             this.LocalResourceFile = this.LocalResourceFile.Replace(DynamicSharedConstants.AdministrationPath, DynamicSharedConstants.ArticleFolder);
-            this.LocalResourceFile = EvriRen.Modules.LanraVexNews.FrameworkHelpers.LocalizationHelper.GetResxFile(this.LocalResourceFile, ((SettingsController.NewsSettings)GetModuleSettings()).CustomResxFolder);
+            this.LocalResourceFile = EvriRen.Modules.LanraVexNews.FrameworkHelpers.LocalizationHelper.GetResxFile(this.LocalResourceFile, GetModuleSettings().CustomResxFolder);
 
             if (this.Request.QueryString["articleid"] != null && EvriRen.Modules.LanraVexNews.StringHelpers.TryParseIntPrimaryKeySql(this.Request.QueryString["articleid"], out editArticleId))
             {
@@ -73,9 +73,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
                     else
                     {
-                        WorkflowInfo = Workflows.WorkflowsController.GetWorkflowViewMeta(((SettingsController.NewsSettings)GetModuleSettings()).WorkflowId);
-                        Workflows.WorkflowsController.UpdateArticleWorkflowId(Article_EDITING.ArticleID, ((SettingsController.NewsSettings)GetModuleSettings()).WorkflowId);
-                        Article_EDITING.WorkflowId = ((SettingsController.NewsSettings)GetModuleSettings()).WorkflowId;
+                        WorkflowInfo = Workflows.WorkflowsController.GetWorkflowViewMeta(GetModuleSettings().WorkflowId);
+                        Workflows.WorkflowsController.UpdateArticleWorkflowId(Article_EDITING.ArticleID, GetModuleSettings().WorkflowId);
+                        Article_EDITING.WorkflowId = GetModuleSettings().WorkflowId;
                     }
 
                     _states = Workflows.WorkflowsController.GetArticleWorkflowStates((int)Article_EDITING.WorkflowId, Article_EDITING.ArticleID, this.UserId);
@@ -248,11 +248,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         }
                     }
 
-                    string workflowTitle = (string.IsNullOrEmpty((Localization.GetString(SharedConstants.Workflow + ((Workflows.Workflow)WorkflowInfo).Name.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile))) ? ((Workflows.Workflow)WorkflowInfo).Name : Localization.GetString(SharedConstants.Workflow + ((Workflows.Workflow)WorkflowInfo).Name.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile));
+                    string workflowTitle = (string.IsNullOrEmpty((Localization.GetString(SharedConstants.Workflow + WorkflowInfo.Name.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile))) ? WorkflowInfo.Name : Localization.GetString(SharedConstants.Workflow + WorkflowInfo.Name.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile));
                     string workflowStateTitle = (string.IsNullOrEmpty((Localization.GetString(SharedConstants.WorkflowState + CurrentWorkflowState.Title.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile))) ? CurrentWorkflowState.Title : Localization.GetString(SharedConstants.WorkflowState + CurrentWorkflowState.Title.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile));
                     this.spnCurrentWorkFlow.InnerText = workflowTitle + " > " + _("txtEditArticleState.Text") + workflowStateTitle;
 
-                    Article articleRevision = EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.GetArticleRevision(Article_EDITING.ArticleID, (int)Article_EDITING.RevisionHistoryEntryID, PortalSettings);
+                    Article articleRevision = EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.GetArticleRevision(Article_EDITING.ArticleID, Article_EDITING.RevisionHistoryEntryID, PortalSettings);
 
                     if (Article_EDITING.Published && isEditorWebViewSelectableByArticle != false || articleRevision != null)
                     {
@@ -286,17 +286,17 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             Article revision = (Article)Article_EDITING.Clone();
                             RevisionHistoryEntryID = EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.InsertUpdateArticleRevision(revision, this.PortalSettings);
 
-                            EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateArticleRevision(Article_EDITING.ArticleID, (int)RevisionHistoryEntryID);
+                            EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateArticleRevision(Article_EDITING.ArticleID, RevisionHistoryEntryID);
 
                             Article_EDITING.RevisionHistoryEntryID = RevisionHistoryEntryID;
 
-                            articleRevision = EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.GetArticleRevision(Article_EDITING.ArticleID, (int)Article_EDITING.RevisionHistoryEntryID, PortalSettings);
+                            articleRevision = EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.GetArticleRevision(Article_EDITING.ArticleID, Article_EDITING.RevisionHistoryEntryID, PortalSettings);
 
                             if (articleRevision.ArticleGalleryID.HasValue)
                             {
                                 if (articleRevision.ArticleGalleryID.Value > 0)
                                 {
-                                    EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.SetArticleGalleryRevision(articleRevision.ArticleGalleryID.Value, (int)RevisionHistoryEntryID);
+                                    EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.SetArticleGalleryRevision(articleRevision.ArticleGalleryID.Value, RevisionHistoryEntryID);
                                 }
                             }
 
@@ -387,20 +387,20 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     UserID = Convert.ToInt32(ds.Tables[0].Rows[0]["userid"])
                                 };
 
-                                EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateArticleRevisionMapsRevisions((int)RevisionHistoryEntryID, LanraVexnews.JsonHelper.Serialize(revisionData));
+                                EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateArticleRevisionMapsRevisions(RevisionHistoryEntryID, LanraVexnews.JsonHelper.Serialize(revisionData));
                             }
 
                             if (Article_EDITING.TagList.Any())
                             {
-                                EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateArticleRevisionTagsRevision((int)RevisionHistoryEntryID, LanraVexnews.JsonHelper.Serialize(Article_EDITING.TagList));
+                                EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateArticleRevisionTagsRevision(RevisionHistoryEntryID, LanraVexnews.JsonHelper.Serialize(Article_EDITING.TagList));
                             }
 
-                            EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateArticleCategoriesRevision((int)RevisionHistoryEntryID, LanraVexnews.JsonHelper.Serialize(GetCheckedCategories()));
+                            EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateArticleCategoriesRevision(RevisionHistoryEntryID, LanraVexnews.JsonHelper.Serialize(GetCheckedCategories()));
 
                             List<EvriRen.Modules.LanraVexNews.ArticleIntegratedGallery> articleIntegratedGalleries = EvriRen.Modules.LanraVexNews.NewsGalleryContentController.GetArticleGaleriesForEditArticle(Article_EDITING.ArticleID);
 
                             // insert article galleries
-                            EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateArticleRevisionIntegratedGalleries((int)RevisionHistoryEntryID, LanraVexnews.JsonHelper.Serialize(articleIntegratedGalleries));
+                            EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateArticleRevisionIntegratedGalleries(RevisionHistoryEntryID, LanraVexnews.JsonHelper.Serialize(articleIntegratedGalleries));
 
                             if (Article_EDITING.EventArticle)
                             {
@@ -410,7 +410,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 {
                                     if (CurrentArticleEvent.Recurring == false && CurrentArticleEvent.EventType == null)
                                     {
-                                        EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateArticleRevisionEventRevisions((int)RevisionHistoryEntryID, LanraVexnews.JsonHelper.Serialize(CurrentArticleEvent));
+                                        EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateArticleRevisionEventRevisions(RevisionHistoryEntryID, LanraVexnews.JsonHelper.Serialize(CurrentArticleEvent));
                                     }
                                     else
                                     {
@@ -485,14 +485,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         Article_EDITING.MainImageTitle = articleRevision.MainImageTitle;
                         Article_EDITING.MainImageDescription = articleRevision.MainImageDescription;
 
-                        string articletagsrevision = EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.SelectArticleTagssRevisions((int)RevisionHistoryEntryID);
+                        string articletagsrevision = EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.SelectArticleTagssRevisions(RevisionHistoryEntryID);
                         List<EvriRen.Modules.LanraVexNews.Tag> articletags = LanraVexnews.JsonHelper.Deserialize<List<EvriRen.Modules.LanraVexNews.Tag>>(articletagsrevision);
                         if (articletags != null)
                         {
                             Article_EDITING.TagList = articletags;
                         }
 
-                        string articlecategoriesrevision = EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.SelectArticleCategoriesRevisions((int)RevisionHistoryEntryID);
+                        string articlecategoriesrevision = EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.SelectArticleCategoriesRevisions(RevisionHistoryEntryID);
                         List<string> articlecats = LanraVexnews.JsonHelper.Deserialize<List<string>>(articlecategoriesrevision);
                         if (articlecats != null)
                         {
@@ -510,12 +510,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 
                     // if user can delete article and prevent article deletion is true, and not our admin, and article is published, we prevent deletion anyway
-                    if (((SettingsController.NewsSettings)GetModuleSettings()).PreventArticleDeletion && Article_EDITING.Published && !UserInfo.IsSuperUser && !UserInfo.IsInRole(PortalSettings.AdministratorRoleName))
+                    if (GetModuleSettings().PreventArticleDeletion && Article_EDITING.Published && !UserInfo.IsSuperUser && !UserInfo.IsInRole(PortalSettings.AdministratorRoleName))
                     {
                         divDeleteArticle.Visible = false;
                     }
 
-                    if (Article_EDITING.Active && ((SettingsController.NewsSettings)GetModuleSettings()).AllowComments && ((SettingsController.NewsSettings)GetModuleSettings()).CommentsSource == "SimpleForum")
+                    if (Article_EDITING.Active && GetModuleSettings().AllowComments && GetModuleSettings().CommentsSource == "SimpleForum")
                     {
                         if (!Article_EDITING.SimpleForumTopicId.HasValue)
                         {
@@ -592,14 +592,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
 
                 this.LocalResourceFile = this.LocalResourceFile.Replace(DynamicSharedConstants.AdministrationPath, DynamicSharedConstants.ArticleFolder);
-                this.LocalResourceFile = EvriRen.Modules.LanraVexNews.FrameworkHelpers.LocalizationHelper.GetResxFile(this.LocalResourceFile, ((SettingsController.NewsSettings)GetModuleSettings()).CustomResxFolder);
+                this.LocalResourceFile = EvriRen.Modules.LanraVexNews.FrameworkHelpers.LocalizationHelper.GetResxFile(this.LocalResourceFile, GetModuleSettings().CustomResxFolder);
 
 
                 if (IsArticleEditMode)
                 {
                     bool isDirectPublishArticleForArticlePerm = Article_EDITING.HasPermissions;
 
-                    if (!IsEventArticle && EvriRen.Modules.LanraVexNews.DataAccess.CanUserEditArticleByArticlePermission(this.UserId, (int)Article_EDITING.ArticleID))
+                    if (!IsEventArticle && EvriRen.Modules.LanraVexNews.DataAccess.CanUserEditArticleByArticlePermission(this.UserId, Article_EDITING.ArticleID))
                     {
                         GetPermissions2().PermissionsPerArticle(GetPermissions2());
                         isDirectPublishArticleForArticlePerm = true;
@@ -648,7 +648,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         }
                     }
 
-                    if (((SettingsController.NewsSettings)GetModuleSettings()).UserCanEditOnlyTheirArticles && !UserInfo.IsInRole(PortalSettings.AdministratorRoleName) && !isDirectPublishArticleForArticlePerm)
+                    if (GetModuleSettings().UserCanEditOnlyTheirArticles && !UserInfo.IsInRole(PortalSettings.AdministratorRoleName) && !isDirectPublishArticleForArticlePerm)
                     {
                         if (Article_EDITING.UserID != null)
                         {
@@ -675,10 +675,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
                 else
                 {
-                    WorkflowInfo = Workflows.WorkflowsController.GetWorkflowViewMeta(((SettingsController.NewsSettings)GetModuleSettings()).WorkflowId);
+                    WorkflowInfo = Workflows.WorkflowsController.GetWorkflowViewMeta(GetModuleSettings().WorkflowId);
                     var allStates = Workflows.WorkflowsController.GetAllWorkflowStates(WorkflowInfo.Id);
 
-                    string workflowTitle = (string.IsNullOrEmpty((Localization.GetString(SharedConstants.Workflow + ((Workflows.Workflow)WorkflowInfo).Name.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile))) ? ((Workflows.Workflow)WorkflowInfo).Name : Localization.GetString(SharedConstants.Workflow + ((Workflows.Workflow)WorkflowInfo).Name.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile));
+                    string workflowTitle = (string.IsNullOrEmpty((Localization.GetString(SharedConstants.Workflow + WorkflowInfo.Name.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile))) ? WorkflowInfo.Name : Localization.GetString(SharedConstants.Workflow + WorkflowInfo.Name.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile));
                     string workflowStateTitle = (string.IsNullOrEmpty((Localization.GetString(SharedConstants.WorkflowState + allStates[0].Title.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile))) ? allStates[0].Title : Localization.GetString(SharedConstants.WorkflowState + allStates[0].Title.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile));
                     this.spnCurrentWorkFlow.InnerText = workflowTitle + " > " + _("txtEditArticleState.Text") + workflowStateTitle;
 
@@ -686,7 +686,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     if (WorkflowInfo.WorkflowType == Workflows.Workflowtype.DirectPublish)
                     {
                         SetUpWorkflowBoxInfo(allStates, allStates[0]);
-                        cbApproveArticle.Checked = (((SettingsController.NewsSettings)GetModuleSettings()).DirectPublishDefaultState == DirectPublishState.ApprovedAsDefault);
+                        cbApproveArticle.Checked = (GetModuleSettings().DirectPublishDefaultState == DirectPublishState.ApprovedAsDefault);
                         divWorkflowinfo.Visible = false;
                         lblApprove.Visible = false;
                         lblApproveDirectPublish.Visible = true;
@@ -716,7 +716,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 if (IsEventArticle)
                 {
-                    Workflows.WorkflowsController.GetWorkflow(((SettingsController.NewsSettings)GetModuleSettings()).WorkflowId);
+                    Workflows.WorkflowsController.GetWorkflow(GetModuleSettings().WorkflowId);
 
                     ArticleIdValue = CommonView.GetSocialQueryString(this.Request);
 
@@ -733,15 +733,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     askForLocation = GetNewsPortalConfig().MapsUserLocationRequest.ToString().ToLower();
 
-                    if (((SettingsController.NewsSettings)GetModuleSettings()).OpenInTab == DynamicSharedConstants.Info)
+                    if (GetModuleSettings().OpenInTab == DynamicSharedConstants.Info)
                     {
                         MaxGalleryItems = TabId;
                         MaxDocuments = ModuleId;
                     }
                     else
                     {
-                        MaxGalleryItems = Convert.ToInt32(((SettingsController.NewsSettings)GetModuleSettings()).OpenInTab.Substring(0, ((SettingsController.NewsSettings)GetModuleSettings()).OpenInTab.IndexOf(SharedConstants.Dot)));
-                        MaxDocuments = Convert.ToInt32(((SettingsController.NewsSettings)GetModuleSettings()).OpenInTab.Substring(((SettingsController.NewsSettings)GetModuleSettings()).OpenInTab.IndexOf(SharedConstants.Dot) + 1));
+                        MaxGalleryItems = Convert.ToInt32(GetModuleSettings().OpenInTab.Substring(0, GetModuleSettings().OpenInTab.IndexOf(SharedConstants.Dot)));
+                        MaxDocuments = Convert.ToInt32(GetModuleSettings().OpenInTab.Substring(GetModuleSettings().OpenInTab.IndexOf(SharedConstants.Dot) + 1));
                     }
 
 
@@ -758,7 +758,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     // gallery integration
 
-                    IsRegistrationOpen = GalleryDataAccess.CheckForGallery(this.PortalId) && ((SettingsController.NewsSettings)GetModuleSettings()).EnableGalleryIntegration;
+                    IsRegistrationOpen = GalleryDataAccess.CheckForGallery(this.PortalId) && GetModuleSettings().EnableGalleryIntegration;
 
                     SelectFiles = _("SelectFiles");
 

@@ -32,7 +32,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 System.Data.DataSet ds = DataAccess.GetOneArchiveArticle(Convert.ToInt32(e.CommandArgument));
                 tbArticleTitle.Text = ds.Tables[0].Rows[0].ItemArray[3].ToString();
                 txtSubtitle.Text = ds.Tables[0].Rows[0].ItemArray[4].ToString();
-                if (((NewsSettings)GetModuleSettings()).TextEditorType == TextEditorType.BasicText)
+                if (GetModuleSettings().TextEditorType == TextEditorType.BasicText)
                 {
                     txtSummary.Text = ds.Tables[0].Rows[0].ItemArray[5].ToString();
                     txtContent.Text = ds.Tables[0].Rows[0].ItemArray[6].ToString();
@@ -431,7 +431,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             {
                 IFileInfo fileInfo = ComponentBase<IFileManager, FileManager>.Instance.GetFile(int.Parse(urlAddGalleryImagesFromServer.Url.Substring(7)));
                 NewsGalleryData.CopyAndAddImageToGallery(PortalSettings, UserId, fileInfo.RelativePath, ModuleId, Convert.ToInt32(hfGalID.Value),
-                        ((NewsSettings)GetModuleSettings()).ImageResizeWidth, ((NewsSettings)GetModuleSettings()).ImageResizeHeight, ((NewsSettings)GetModuleSettings()).ResizeUploadImage, this.RevisionHistoryEntryID);
+                        GetModuleSettings().ImageResizeWidth, GetModuleSettings().ImageResizeHeight, GetModuleSettings().ResizeUploadImage, this.RevisionHistoryEntryID);
                 galleryUploadComplete_Click(null, null);
 
                 lblAddGalleryImagesFromServerMessage.Visible = true;

@@ -108,7 +108,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                   btnAddAndView.Visible = true;
 
                   //hide add and view button for visitors if any level of workflow
-                  if (((Workflows.Workflow)WorkflowInfo).WorkflowType != Workflows.Workflowtype.NoWorkflow && UserId == -1)
+                  if (WorkflowInfo.WorkflowType != Workflows.Workflowtype.NoWorkflow && UserId == -1)
                   {
                     btnAddAndView.Visible = false;
                   }
@@ -170,18 +170,18 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     resourceManager.RegisterScript("DesktopModules/LanraVexNews/library/js/UpDown.min.js");
 
-                    liAdminNavigation.Text = AdminTopButtons.GenerateHTML(PortalSettings, ModuleId, TabId, UserInfo, GetPermissions2().AddEditCategories, GetPermissions2().ApproveComments, false, ArticleIdValue, _ControlPath, GetNewsPortalConfig().UseAdminNoSkinUrl, ((LanraVexNews.SettingsController.NewsSettings)GetModuleSettings()).CustomResxFolder);
+                    liAdminNavigation.Text = AdminTopButtons.GenerateHTML(PortalSettings, ModuleId, TabId, UserInfo, GetPermissions2().AddEditCategories, GetPermissions2().ApproveComments, false, ArticleIdValue, _ControlPath, GetNewsPortalConfig().UseAdminNoSkinUrl, GetModuleSettings().CustomResxFolder);
 
                     if ((UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || HasDnnEditPermissions) ||
-                        ((((LanraVexNews.SettingsController.NewsSettings)GetModuleSettings()).EnableThemeChange && GetPermissions2().ChangeTemplate) ||
-                        (((LanraVexNews.SettingsController.NewsSettings)GetModuleSettings()).ContactEmailByArticle && GetPermissions2().ContactEmail) ||
-                        (((LanraVexNews.SettingsController.NewsSettings)GetModuleSettings()).EnableAuthorAliases && GetPermissions2().AuthorAlias)))
+                        ((GetModuleSettings().EnableThemeChange && GetPermissions2().ChangeTemplate) ||
+                        (GetModuleSettings().ContactEmailByArticle && GetPermissions2().ContactEmail) ||
+                        (GetModuleSettings().EnableAuthorAliases && GetPermissions2().AuthorAlias)))
                     {
                         divAdvancedSettings.Visible = true;
                         tblChangeOwner.Visible = (UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || HasDnnEditPermissions);
-                        tblContactEmail.Visible = ((LanraVexNews.SettingsController.NewsSettings)GetModuleSettings()).ContactEmailByArticle && GetPermissions2().ContactEmail;
-                        tblAuthorAlias.Visible = ((LanraVexNews.SettingsController.NewsSettings)GetModuleSettings()).EnableAuthorAliases && GetPermissions2().AuthorAlias;
-                        pnlChangeTheme.Visible = ((LanraVexNews.SettingsController.NewsSettings)GetModuleSettings()).EnableThemeChange && GetPermissions2().ChangeTemplate;
+                        tblContactEmail.Visible = GetModuleSettings().ContactEmailByArticle && GetPermissions2().ContactEmail;
+                        tblAuthorAlias.Visible = GetModuleSettings().EnableAuthorAliases && GetPermissions2().AuthorAlias;
+                        pnlChangeTheme.Visible = GetModuleSettings().EnableThemeChange && GetPermissions2().ChangeTemplate;
                     }
                     else
                     {

@@ -46,7 +46,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 nRecurringEventContent.RecurringID = EditEventRecurringID;
                 nRecurringEventContent.LocaleCode = ddlRecurringEventsLocales.SelectedValue;
 
-                if (((NewsSettings)GetModuleSettings()).TextEditorType == TextEditorType.Basic)
+                if (GetModuleSettings().TextEditorType == TextEditorType.Basic)
                 {
                     nRecurringEventContent.Summary = teRecurringEventSummary.Text;
                     nRecurringEventContent.Article = teRecurringEventArticle.Text;
@@ -58,7 +58,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
 
                 EventsDataDB.InsertUpdateRecurringEventContent(nRecurringEventContent);
-                if (((NewsSettings)GetModuleSettings()).TextEditorType == TextEditorType.Basic)
+                if (GetModuleSettings().TextEditorType == TextEditorType.Basic)
                 {
                     teRecurringEventSummary.Text = string.Empty;
                     teRecurringEventArticle.Text = string.Empty;
@@ -67,8 +67,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     tbxRecurringEventSummary.Text = string.Empty;
                     tbxRecurringEventArticle.Text = string.Empty;
-                    UpdateCountLabel(lblRecurringEventSummaryCountMaxChar, tbxRecurringEventSummary.Text, ((NewsSettings)GetModuleSettings()).TextEditorMaxChar);
-                    UpdateCountLabel(lblRecurringEventArticleCountMaxChar, tbxRecurringEventArticle.Text, ((NewsSettings)GetModuleSettings()).TextEditorMaxChar);
+                    UpdateCountLabel(lblRecurringEventSummaryCountMaxChar, tbxRecurringEventSummary.Text, GetModuleSettings().TextEditorMaxChar);
+                    UpdateCountLabel(lblRecurringEventArticleCountMaxChar, tbxRecurringEventArticle.Text, GetModuleSettings().TextEditorMaxChar);
                 }
                 lblAddEventContentInfo.Text = _("RecurringContentSaved.Text");
                 ddlRecurringEventsLocales_SelectedIndexChanged(null, null);
@@ -174,7 +174,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     DateTime nStartDate;
 
-                    if (!(DateTime.TryParse(tbxRecurringEventStartDate.Text, out nStartDate) && (SqlDateTime)nStartDate <= SqlDateTime.MaxValue && (SqlDateTime)nStartDate >= SqlDateTime.MinValue))
+                    if (!(DateTime.TryParse(tbxRecurringEventStartDate.Text, out nStartDate) && nStartDate <= SqlDateTime.MaxValue && nStartDate >= SqlDateTime.MinValue))
                     {
                         lblSaveRecuringEventInfo.Text = _("RecurringEventStartDateWrongFormat.Text");
                         return;
@@ -182,7 +182,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     DateTime nEndDate;
 
-                    if (!(DateTime.TryParse(tbxRecurringEventEndDate.Text, out nEndDate) && (SqlDateTime)nEndDate <= SqlDateTime.MaxValue && (SqlDateTime)nEndDate >= SqlDateTime.MinValue))
+                    if (!(DateTime.TryParse(tbxRecurringEventEndDate.Text, out nEndDate) && nEndDate <= SqlDateTime.MaxValue && nEndDate >= SqlDateTime.MinValue))
                     {
                         lblSaveRecuringEventInfo.Text = _("RecurringEventEndDateWrongFormat.Text");
                         return;
@@ -294,7 +294,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     DateTime nStartDate;
 
-                    if (!(DateTime.TryParse(tbxRecurringEventStartDate.Text, out nStartDate) && (SqlDateTime)nStartDate <= SqlDateTime.MaxValue && (SqlDateTime)nStartDate >= SqlDateTime.MinValue))
+                    if (!(DateTime.TryParse(tbxRecurringEventStartDate.Text, out nStartDate) && nStartDate <= SqlDateTime.MaxValue && nStartDate >= SqlDateTime.MinValue))
                     {
                         lblSaveRecuringEventInfo.Text = _("RecurringEventStartDateWrongFormat.Text");
                         return;
@@ -302,7 +302,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     DateTime nEndDate;
 
-                    if (!(DateTime.TryParse(tbxRecurringEventEndDate.Text, out nEndDate) && (SqlDateTime)nEndDate <= SqlDateTime.MaxValue && (SqlDateTime)nEndDate >= SqlDateTime.MinValue))
+                    if (!(DateTime.TryParse(tbxRecurringEventEndDate.Text, out nEndDate) && nEndDate <= SqlDateTime.MaxValue && nEndDate >= SqlDateTime.MinValue))
                     {
                         lblSaveRecuringEventInfo.Text = _("RecurringEventEndDateWrongFormat.Text");
                         return;
@@ -405,7 +405,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected void lbRecurringEventsCopyContent_Click(object sender, EventArgs e)
         {
-            if (((NewsSettings)GetModuleSettings()).TextEditorType == TextEditorType.Basic)
+            if (GetModuleSettings().TextEditorType == TextEditorType.Basic)
             {
                 teRecurringEventSummary.Text = txtSummary.Text;
                 teRecurringEventArticle.Text = txtContent.Text;
@@ -414,8 +414,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             {
                 tbxRecurringEventSummary.Text = tbxSummary.Text;
                 tbxRecurringEventArticle.Text = tbxContent.Text;
-                UpdateCountLabel(lblRecurringEventSummaryCountMaxChar, tbxRecurringEventSummary.Text, ((NewsSettings)GetModuleSettings()).TextEditorMaxChar);
-                UpdateCountLabel(lblRecurringEventArticleCountMaxChar, tbxRecurringEventArticle.Text, ((NewsSettings)GetModuleSettings()).TextEditorArticleMaxChar);
+                UpdateCountLabel(lblRecurringEventSummaryCountMaxChar, tbxRecurringEventSummary.Text, GetModuleSettings().TextEditorMaxChar);
+                UpdateCountLabel(lblRecurringEventArticleCountMaxChar, tbxRecurringEventArticle.Text, GetModuleSettings().TextEditorArticleMaxChar);
             }
         }
 
@@ -427,7 +427,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             {
                 EventsDataDB.DeleteRecurringEventContent(Article_EDITING.ArticleID, EditEventRecurringID, ddlRecurringEventsLocales.SelectedValue);
 
-                if (((NewsSettings)GetModuleSettings()).TextEditorType == TextEditorType.Basic)
+                if (GetModuleSettings().TextEditorType == TextEditorType.Basic)
                 {
                     teRecurringEventSummary.Text = string.Empty;
                     teRecurringEventArticle.Text = string.Empty;
@@ -436,8 +436,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     tbxRecurringEventSummary.Text = string.Empty;
                     tbxRecurringEventArticle.Text = string.Empty;
-                    UpdateCountLabel(lblRecurringEventSummaryCountMaxChar, tbxRecurringEventSummary.Text, ((NewsSettings)GetModuleSettings()).TextEditorMaxChar);
-                    UpdateCountLabel(lblRecurringEventArticleCountMaxChar, tbxRecurringEventArticle.Text, ((NewsSettings)GetModuleSettings()).TextEditorArticleMaxChar);
+                    UpdateCountLabel(lblRecurringEventSummaryCountMaxChar, tbxRecurringEventSummary.Text, GetModuleSettings().TextEditorMaxChar);
+                    UpdateCountLabel(lblRecurringEventArticleCountMaxChar, tbxRecurringEventArticle.Text, GetModuleSettings().TextEditorArticleMaxChar);
                 }
                 lblAddEventContentInfo.Text = _("RecurringContentDeleted.Text");
             }
@@ -446,7 +446,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         protected void ddlRecurringEventsLocales_SelectedIndexChanged(object sender, EventArgs e)
         {
             #region "Reset Fields"
-            if (((NewsSettings)GetModuleSettings()).TextEditorType == TextEditorType.Basic)
+            if (GetModuleSettings().TextEditorType == TextEditorType.Basic)
             {
                 teRecurringEventSummary.Text = string.Empty;
                 teRecurringEventArticle.Text = string.Empty;
@@ -455,8 +455,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             {
                 tbxRecurringEventSummary.Text = string.Empty;
                 tbxRecurringEventArticle.Text = string.Empty;
-                UpdateCountLabel(lblRecurringEventSummaryCountMaxChar, tbxRecurringEventSummary.Text, ((NewsSettings)GetModuleSettings()).TextEditorMaxChar);
-                UpdateCountLabel(lblRecurringEventArticleCountMaxChar, tbxRecurringEventArticle.Text, ((NewsSettings)GetModuleSettings()).TextEditorArticleMaxChar);
+                UpdateCountLabel(lblRecurringEventSummaryCountMaxChar, tbxRecurringEventSummary.Text, GetModuleSettings().TextEditorMaxChar);
+                UpdateCountLabel(lblRecurringEventArticleCountMaxChar, tbxRecurringEventArticle.Text, GetModuleSettings().TextEditorArticleMaxChar);
             }
             #endregion "Reset Fields"
 
@@ -468,7 +468,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 if (nRecurringEventContent != null)
                 {
-                    if (((NewsSettings)GetModuleSettings()).TextEditorType == TextEditorType.Basic)
+                    if (GetModuleSettings().TextEditorType == TextEditorType.Basic)
                     {
                         teRecurringEventSummary.Text = nRecurringEventContent.Summary;
                         teRecurringEventArticle.Text = nRecurringEventContent.Article;
@@ -477,8 +477,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     {
                         tbxRecurringEventSummary.Text = HttpUtility.HtmlDecode(StringHelpers.ReplaceParagraphWithNewLine(nRecurringEventContent.Summary));
                         tbxRecurringEventArticle.Text = HttpUtility.HtmlDecode(StringHelpers.ReplaceParagraphWithNewLine(nRecurringEventContent.Article));
-                        UpdateCountLabel(lblRecurringEventSummaryCountMaxChar, tbxRecurringEventSummary.Text, ((NewsSettings)GetModuleSettings()).TextEditorMaxChar);
-                        UpdateCountLabel(lblRecurringEventArticleCountMaxChar, tbxRecurringEventArticle.Text, ((NewsSettings)GetModuleSettings()).TextEditorArticleMaxChar);
+                        UpdateCountLabel(lblRecurringEventSummaryCountMaxChar, tbxRecurringEventSummary.Text, GetModuleSettings().TextEditorMaxChar);
+                        UpdateCountLabel(lblRecurringEventArticleCountMaxChar, tbxRecurringEventArticle.Text, GetModuleSettings().TextEditorArticleMaxChar);
                     }
 
                     lblRecurringContentLocalizationLocalizedLanguagesList.Text = nRecurringEventContent.ListOfLocaleCode;

@@ -354,23 +354,23 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             switch (this.GetModuleSettings().ExpireDateValueType)
                             {
                                 case 0:
-                                    expireDate = publishDate.AddDays((int)this.GetModuleSettings().ExpireDateValueToAdd);
+                                    expireDate = publishDate.AddDays(this.GetModuleSettings().ExpireDateValueToAdd);
                                     break;
                                 case 1:
-                                    expireDate = publishDate.AddDays(((int)this.GetModuleSettings().ExpireDateValueToAdd) * 7);
+                                    expireDate = publishDate.AddDays(this.GetModuleSettings().ExpireDateValueToAdd * 7);
                                     break;
                                 case 2:
-                                    expireDate = publishDate.AddMonths((int)this.GetModuleSettings().ExpireDateValueToAdd);
+                                    expireDate = publishDate.AddMonths(this.GetModuleSettings().ExpireDateValueToAdd);
                                     break;
                                 case 3:
-                                    expireDate = publishDate.AddYears((int)this.GetModuleSettings().ExpireDateValueToAdd);
+                                    expireDate = publishDate.AddYears(this.GetModuleSettings().ExpireDateValueToAdd);
                                     break;
                                 case 4:
                                     if (this.GetModuleSettings().ExpireDateValue.HasValue)
                                         expireDate = DateTimeHelper.ConvertDateTimeFromUTC(this.GetModuleSettings().ExpireDateValue.Value, PortalSettings, SelectedGalleryId);
                                     break;
                                 default:
-                                    expireDate = publishDate.AddYears((int)this.GetModuleSettings().ExpireDateValueToAdd);
+                                    expireDate = publishDate.AddYears(this.GetModuleSettings().ExpireDateValueToAdd);
                                     break;
                             }
                         }
@@ -1388,13 +1388,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                     if (int.TryParse(this.ddlRepeatedOnEvery.SelectedValue, out parsedValue) && parsedValue > 0 && parsedValue < 6)
                                                                         articleEvent.RecurringMonthDay = (byte)parsedValue;
                                                                     else
-                                                                        articleEvent.RecurringMonthDay = (byte)1;
+                                                                        articleEvent.RecurringMonthDay = 1;
                                                                     if (int.TryParse(this.ddlRepeatedOnDay.SelectedValue, out parsedValue) && parsedValue > 0 && parsedValue < 8)
                                                                         articleEvent.RecurringMonthDayOfWeek = (byte)parsedValue;
                                                                     else
-                                                                        articleEvent.RecurringMonthDayOfWeek = (byte)1;
+                                                                        articleEvent.RecurringMonthDayOfWeek = 1;
                                                                     if (int.TryParse(this.tbxOfEveryMonth.Text, out parsedValue))
-                                                                        articleEvent.RecurringMonth = (int)(byte)parsedValue;
+                                                                        articleEvent.RecurringMonth = (byte)parsedValue;
                                                                     else
                                                                         articleEvent.RecurringMonth = 1;
                                                                 }
@@ -1404,9 +1404,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                     if (int.TryParse(this.tbxRepeatedOnDay.Text, out parsedValue) && parsedValue > 0 && parsedValue < 32)
                                                                         articleEvent.RecurringMonthDay = (byte)parsedValue;
                                                                     else
-                                                                        articleEvent.RecurringMonthDay = (byte)1;
+                                                                        articleEvent.RecurringMonthDay = 1;
                                                                     if (int.TryParse(this.tbxOfEveryMonth.Text, out parsedValue))
-                                                                        articleEvent.RecurringMonth = (int)(byte)parsedValue;
+                                                                        articleEvent.RecurringMonth = (byte)parsedValue;
                                                                     else
                                                                         articleEvent.RecurringMonth = 1;
                                                                 }
@@ -1419,11 +1419,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                     if (int.TryParse(this.ddlSimpleMonthOfYear.SelectedValue, out parsedValue) && parsedValue > 0 && parsedValue < 13)
                                                                         articleEvent.RecurringYearMonth = (byte)parsedValue;
                                                                     else
-                                                                        articleEvent.RecurringYearMonth = (byte)1;
+                                                                        articleEvent.RecurringYearMonth = 1;
                                                                     if (int.TryParse(this.tbxYearlyDayOfMonth.Text, out parsedValue))
                                                                         articleEvent.RecurringYearMonthDay = (byte)parsedValue;
                                                                     else
-                                                                        articleEvent.RecurringYearMonthDay = (byte)1;
+                                                                        articleEvent.RecurringYearMonthDay = 1;
                                                                 }
                                                                 else
                                                                 {
@@ -1431,15 +1431,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                     if (int.TryParse(this.ddlComplexMonthOfYear.SelectedValue, out parsedValue) && parsedValue > 0 && parsedValue < 13)
                                                                         articleEvent.RecurringYearMonth = (byte)parsedValue;
                                                                     else
-                                                                        articleEvent.RecurringYearMonth = (byte)1;
+                                                                        articleEvent.RecurringYearMonth = 1;
                                                                     if (int.TryParse(this.ddlYearlyRepeatedOnDay.SelectedValue, out parsedValue) && parsedValue > 0 && parsedValue < 8)
                                                                         articleEvent.RecurringYearDayOfWeek = (byte)parsedValue;
                                                                     else
-                                                                        articleEvent.RecurringYearDayOfWeek = (byte)1;
+                                                                        articleEvent.RecurringYearDayOfWeek = 1;
                                                                     if (int.TryParse(this.ddlYearlyRepeatedOnEvery.Text, out parsedValue) && parsedValue > 0 && parsedValue < 6)
                                                                         articleEvent.RecurringYearMonthDay = (byte)parsedValue;
                                                                     else
-                                                                        articleEvent.RecurringYearMonthDay = (byte)1;
+                                                                        articleEvent.RecurringYearMonthDay = 1;
                                                                 }
                                                                 articleEvent.RecurringYear = 1;
                                                                 break;

@@ -298,7 +298,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 				return editArticleTransferClass;
 			}
 
-			SettingsController.NewsSettings newsSettings = (SettingsController.NewsSettings)GetModuleSettings();
+			SettingsController.NewsSettings newsSettings = GetModuleSettings();
 			if (newsSettings.ContactEmailByArticle && !String.IsNullOrEmpty(tbxContactEmail.Text.Trim()) && !StringHelpers.IsValidEmail(tbxContactEmail.Text.Trim()))
 			{
 				lblMainEditMessage.CssClass = "NormalRed";
@@ -733,12 +733,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 				{
 					if (newsSettings.CFUserSelectionType == 2)
 					{
-						art.CFGroupeID = (GetArticleCount() != 0 ? (int?)GetArticleCount() : (int?)null);
+						art.CFGroupeID = (GetArticleCount() != 0 ? GetArticleCount() : (int?)null);
 					}
 					else if (newsSettings.CFUserSelectionType == 0 || newsSettings.CFUserSelectionType == 1)
 					{
 						if (cbShowCustomFields.Checked) {
-							art.CFGroupeID = (GetArticleCount() != 0 ? (int?)GetArticleCount() : (int?)null);
+							art.CFGroupeID = (GetArticleCount() != 0 ? GetArticleCount() : (int?)null);
 						}
 						else {
 							art.CFGroupeID = (int?)null;
@@ -2228,7 +2228,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 													CurrentArticleEvent.RecurringType = EventRecurringType.Yearly;
 													if (rblYearlyRecurringEventType.SelectedValue == "0")
 													{
-														CurrentArticleEvent.RecurringYearType = (byte)0;
+														CurrentArticleEvent.RecurringYearType = 0;
 														if (int.TryParse(ddlSimpleMonthOfYear.SelectedValue, out auxTempValue) && auxTempValue > 0 && auxTempValue < 13)
 														{
 															CurrentArticleEvent.RecurringYearMonth = (byte)auxTempValue;

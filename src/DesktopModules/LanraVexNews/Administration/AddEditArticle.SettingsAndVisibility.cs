@@ -32,9 +32,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
             if (c.SimpleForumTopicId == null)
             {
-                if (((NewsSettings)GetModuleSettings()).AllowComments)
+                if (GetModuleSettings().AllowComments)
                 {
-                    if (((NewsSettings)GetModuleSettings()).CommentsSource == EvriRen.Modules.LanraVexNews.Common.Settings.CommentsSources.SimpleForum)
+                    if (GetModuleSettings().CommentsSource == EvriRen.Modules.LanraVexNews.Common.Settings.CommentsSources.SimpleForum)
                     {
                         List<int> AllCategories = new List<int>();
                         try
@@ -52,11 +52,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 
                         // make the forum for the topic                        
-                        int intForumId = (int)((NewsSettings)GetModuleSettings()).SimpleForumDefaultCategory;
+                        int intForumId = (int)GetModuleSettings().SimpleForumDefaultCategory;
 
                         if (GetModuleSettings().CommentsPMSource)
                         {
-                            if (((NewsSettings)GetModuleSettings()).SimpleForumAllCategoriesDefault == false)
+                            if (GetModuleSettings().SimpleForumAllCategoriesDefault == false)
                             {
                                 //get all the PM smf forums used by the articles cats
                                 List<EvriRen.Modules.LanraVexNews.Common.Settings.NewsCategoryLink> smfForums = SimpleForumIntegratinDataDB.GetPortalNewsCategorySimpleForumLinks(PortalId);
@@ -73,7 +73,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             }
 
                         }
-                        else if (((NewsSettings)GetModuleSettings()).SimpleForumAllCategoriesDefault == false)
+                        else if (GetModuleSettings().SimpleForumAllCategoriesDefault == false)
                         {
                             //get all the cat smf forums used by the articles cats
                             List<EvriRen.Modules.LanraVexNews.Common.Settings.NewsCategoryLink> smfForums = SimpleForumIntegratinDataDB.GetModuleNewsCategorySimpleForumLinks(ModuleId);
@@ -89,7 +89,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             }
 
                         }
-                        int simpleForumTopicId = SimpleForumController.AddNewForumTopic(PortalSettings, c, intForumId, (int)((NewsSettings)GetModuleSettings()).SimpleForumDefaultCategory);
+                        int simpleForumTopicId = SimpleForumController.AddNewForumTopic(PortalSettings, c, intForumId, (int)GetModuleSettings().SimpleForumDefaultCategory);
                         if (simpleForumTopicId != 0)
                         {
 
@@ -607,7 +607,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected string GenerateTokens(int pictureId)
         {
-            return @"<div align=""left"">#{[[" + pictureId.ToString() + "_image=0,Width=" + ((NewsSettings)GetModuleSettings()).TokenWidth.ToString() + ",Height=" + ((NewsSettings)GetModuleSettings()).TokenHeight.ToString() + ",CSSClass=" + ((NewsSettings)GetModuleSettings()).TokenCSSClass + ",ResizeCrop=" + ((NewsSettings)GetModuleSettings()).TokenResizeCrop.ToString() + ",CreateLink_To_Page=,Image_Width_Percent=0,URLwithoutarticleID=False,LightBox=" + ((NewsSettings)GetModuleSettings()).TokenLightBox.ToString() + ",Title=" + ((NewsSettings)GetModuleSettings()).TokenTitle.ToString() + ",Description=" + ((NewsSettings)GetModuleSettings()).TokenDescription.ToString() + ",Setting1=,Setting2=,EmbedImage_Width=0,EmbedImage_Height=0]]}# </div>";
+            return @"<div align=""left"">#{[[" + pictureId.ToString() + "_image=0,Width=" + GetModuleSettings().TokenWidth.ToString() + ",Height=" + GetModuleSettings().TokenHeight.ToString() + ",CSSClass=" + GetModuleSettings().TokenCSSClass + ",ResizeCrop=" + GetModuleSettings().TokenResizeCrop.ToString() + ",CreateLink_To_Page=,Image_Width_Percent=0,URLwithoutarticleID=False,LightBox=" + GetModuleSettings().TokenLightBox.ToString() + ",Title=" + GetModuleSettings().TokenTitle.ToString() + ",Description=" + GetModuleSettings().TokenDescription.ToString() + ",Setting1=,Setting2=,EmbedImage_Width=0,EmbedImage_Height=0]]}# </div>";
         }
 
 
