@@ -5,7 +5,7 @@ using Xunit;
 
 namespace LanraVexNews.Tests
 {
-    // Job 13: the custom fields of the module's template group 1 (required text "Reference", dropdown "Kind"
+    // The custom fields of the module's template group 1 (required text "Reference", dropdown "Kind"
     // whose choice Event shows the checkbox list "Topics", date) built, shown and hidden, validated and saved.
     [Collection("site")]
     public class CustomFieldsTests

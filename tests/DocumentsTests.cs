@@ -5,7 +5,7 @@ using Xunit;
 
 namespace LanraVexNews.Tests
 {
-    // Jobs 10-11: an article's documents (upload, add from the portal's folder, the grid, the limit) and links.
+    // An article's documents (upload, add from the portal's folder, the grid, the limit) and links.
     [Collection("site")]
     public class DocumentsTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace LanraVexNews.Tests
 {
-    // Jobs 1-8: open the editor, add, update, cancel and delete an article, its categories and tags.
+    // Open the editor, add, update, cancel and delete an article, its categories and tags.
     [Collection("site")]
     public class EditorPageTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace LanraVexNews.Tests
 {
-    // Job 12: an article as an event (dates, all-day), recurring events and their occurrences, registration and payment.
+    // An article as an event (dates, all-day), recurring events and their occurrences, registration and payment.
     [Collection("site")]
     public class EventsTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace LanraVexNews.Tests
 {
-    // Job 9: the article gallery (upload, add from the portal's folder, embed video, order, delete, article image),
+    // The article gallery (upload, add from the portal's folder, embed video, order, delete, article image),
     // the galleries included in the article and the gallery settings.
     [Collection("site")]
     public class GalleryTests

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace LanraVexNews.Tests
 {
-    // Job 14: an article's content per language (the portal has en-US, its default, and de-DE), and a media item's.
+    // An article's content per language (the portal has en-US, its default, and de-DE), and a media item's.
     [Collection("site")]
     public class LocalizationTests
     {

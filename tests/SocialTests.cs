@@ -3,7 +3,7 @@ using Xunit;
 
 namespace LanraVexNews.Tests
 {
-    // Job 18: social posts, sharing history, forum topic and Google map of an article on save.
+    // Social posts, sharing history, forum topic and Google map of an article on save.
     [Collection("site")]
     public class SocialTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace LanraVexNews.Tests
 {
-    // Jobs 15-17: per-article permissions, the history of an article's texts, and the workflow.
+    // Per-article permissions, the history of an article's texts, and the workflow.
     [Collection("site")]
     public class WorkflowTests
     {
