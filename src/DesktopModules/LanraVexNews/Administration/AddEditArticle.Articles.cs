@@ -15,8 +15,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         protected void Page_Load(object sender, EventArgs e)
         {
             LocalizeLabels();
-            // the notifications' texts (GetThumbnailFolder) come from the control's resource file, as Page_Init set it
-            SetThumbnailFolder(LocalResourceFile);
+            // the notifications' texts (GetNotificationResourceFile) come from the control's resource file, as Page_Init set it
+            SetNotificationResourceFile(LocalResourceFile);
 
             // a gallery made with "Add images" while editing is the article's gallery (BindArticleImages reads it) before the article is stored
             int newGalleryId;
@@ -25,7 +25,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 Article_EDITING.ArticleGalleryID = newGalleryId;
             }
 
-            if (!IsEventArticle)
+            if (!CanEditArticle)
             {
                 return;
             }
@@ -65,10 +65,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
 
                 BindArticleDocuments(Article_EDITING.ArticleID);
-                if (GetPermissions2().DocumentLimit != null)
+                if (GetPermissions().DocumentLimit != null)
                     SetupDocumentControlsForCountLimit();
                 BindArticleLinks(Article_EDITING.ArticleID);
-                if (GetPermissions2().LinkLimit != null)
+                if (GetPermissions().LinkLimit != null)
                     ApplyStoredLinkLimit();
 
                 foreach (TreeNode node in tvCatAndSubCat.Nodes)
@@ -78,7 +78,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
             else
             {
-                DateTime publishDate = CommonHelper.DateTimeHelper.ConvertDateTimeFromUTC(DateTime.UtcNow, PortalSettings, SelectedGalleryId);
+                DateTime publishDate = CommonHelper.DateTimeHelper.ConvertDateTimeFromUTC(DateTime.UtcNow, PortalSettings, TimeZoneOffsetMinutes);
                 tbPublishDate.Text = publishDate.ToString(dateFormat);
                 tbPublishTime.Text = CommonHelper.DateTimeHelper.ToLocalTimeString(publishDate);
                 tbExpireDate.Text = publishDate.AddYears(1000).ToString(dateFormat);

@@ -454,7 +454,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
 
             this.ViewState["display"] = "custom";
-            if (IsRegistrationOpen)
+            if (IsGalleryIntegrationEnabled)
             {
                 if (IS_ARTICLE_REVISION)
                     this.EditingSharedCustomGallery = true;

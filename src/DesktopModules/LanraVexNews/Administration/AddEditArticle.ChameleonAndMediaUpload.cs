@@ -205,7 +205,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
 
             //Check if we have limits present
-            if (GetPermissions2().ImageLimit.HasValue || GetPermissions2().VideoLimit.HasValue)
+            if (GetPermissions().ImageLimit.HasValue || GetPermissions().VideoLimit.HasValue)
             {
                 UpdateUploadLimitVisibility();
             }

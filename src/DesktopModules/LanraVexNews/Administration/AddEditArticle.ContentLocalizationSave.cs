@@ -204,15 +204,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 return;
             }
 
-            if (GetPermissions2().CustomFields && phCustomFieldsLocalization.Controls.Count > 0 && Article_EDITING.CFGroupeID.HasValue && Article_EDITING.CFGroupeID.Value == GetArticleCount())
+            if (GetPermissions().CustomFields && phCustomFieldsLocalization.Controls.Count > 0 && Article_EDITING.CFGroupeID.HasValue && Article_EDITING.CFGroupeID.Value == GetTemplateGroupId())
             {
-                DataSet customFields = CustomFieldsDB.GetArticleCustomFieldsTextBoxLoc(Article_EDITING.ArticleID, GetArticleCount(), true, true, ddlCLLanguageSelect.SelectedItem.Value);
+                DataSet customFields = CustomFieldsDB.GetArticleCustomFieldsTextBoxLoc(Article_EDITING.ArticleID, GetTemplateGroupId(), true, true, ddlCLLanguageSelect.SelectedItem.Value);
                 if (customFields.Tables[0].Rows.Count > 0)
                 {
                     foreach (DataRow row in customFields.Tables[0].Rows)
                     {
                         int fieldType = Convert.ToInt32(row[StringResources.StringTable.GetString(1604)]);
-                        string controlIdPrefix = GetArticleCount() + StringResources.StringTable.GetString(1342) + row[StringResources.StringTable.GetString(1348)].ToString();
+                        string controlIdPrefix = GetTemplateGroupId() + StringResources.StringTable.GetString(1342) + row[StringResources.StringTable.GetString(1348)].ToString();
                         switch (fieldType)
                         {
                             case 1:
@@ -398,11 +398,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 NewsDataDB.UpdateArticleHideDefaultLocaleOption(Article_EDITING.ArticleID, cbHideDefaultLocale.Checked);
             }
 
-            if (!IS_ARTICLE_REVISION && GetPermissions2().CustomFields && GetArticleCount() != 0)
+            if (!IS_ARTICLE_REVISION && GetPermissions().CustomFields && GetTemplateGroupId() != 0)
             {
-                if (Article_EDITING.CFGroupeID == GetArticleCount())
+                if (Article_EDITING.CFGroupeID == GetTemplateGroupId())
                 {
-                    SaveCustomFieldsLocalization(CustomFieldsData, Article_EDITING.ArticleID, GetArticleCount(), ddlCLLanguageSelect.SelectedValue);
+                    SaveCustomFieldsLocalization(CustomFieldsData, Article_EDITING.ArticleID, GetTemplateGroupId(), ddlCLLanguageSelect.SelectedValue);
                 }
             }
 

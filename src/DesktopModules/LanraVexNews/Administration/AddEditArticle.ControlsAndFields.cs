@@ -961,57 +961,57 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         #region "Private Properties"
 
-        private bool IsDocumentUploadEnabled;
-        private bool IsLinkUploadEnabled;
-        private bool IsEventRecurring;
-        private bool IsRegistrationOpen;
-        private System.Data.DataSet CategoryDataSet;
+        private bool IsEditingByArticlePermission;
+        private bool HasEditableCategories;
+        private bool KeepArticlePermissions;
+        private bool IsGalleryIntegrationEnabled;
+        private System.Data.DataSet TemplateCustomFields;
         private System.Data.DataSet CustomFieldsData;
 
         protected string time24h;
 
         private bool IsTagsLoaded;
-        private int? SelectedGalleryId;
-        private int MaxGalleryItems;
-        private int MaxDocuments;
+        private int? TimeZoneOffsetMinutes;
+        private int OpenInTabId;
+        private int OpenInModuleId;
         private int MaxLinks;
 
         protected string dateFormat;
 
-        private string CustomTokenText;
+        private string TimeFormat;
         protected string hasGapiKey;
 
         private List<ArticleIntegratedGallery> IntegratedGalleries;
-        private int ArticleImageCount;
+        private int SelectedTemplateGroupId;
         private bool IsImageChanged;
-        private List<int> SelectedCategoryIds;
+        private List<int> LoadedTemplateGroupIds;
         private List<CFLastTriggerdByList> LastTriggeredByList;
-        private bool IsCustomFieldsChanged;
-        private bool IsRecurringOccurrenceEdit;
+        private bool HasParentDropDownList;
+        private bool HasParentCheckBoxList;
         private List<CustomFieldsParentHiddenField> CustomFieldParentFields;
-        private List<AddEditArticle.ArticleGalleryItem> ArticleGalleryItems;
-        private List<AddEditArticle.ArticleGalleryItem> SharedGalleryItems;
-        private List<string> TagNames;
-        private List<AddEditArticle.ArticleLinkItem> ArticleLinkItems;
+        private List<AddEditArticle.ArticleGalleryItem> CustomFieldItems;
+        private List<AddEditArticle.ArticleGalleryItem> LocalizedCustomFieldItems;
+        private List<string> FileUploadIdPrefixes;
+        private List<AddEditArticle.ArticleLinkItem> FileUploadFields;
         private List<System.Web.UI.Control> DynamicControls;
-        private int CurrentPageIndex;
+        private int BuiltTemplateGroupId;
         private ArticleEvent CurrentArticleEvent;
-        private bool IsEventArticle;
+        private bool CanEditArticle;
         protected string MatrixDateTimePickerSettings;
 
         protected string initTextEditorCountMaxChar;
         protected string initDocumentUploadRblSelection;
         protected string includeLanguageListboxFunctions;
-        private List<ListItem> LanguageListItems;
-        private List<ListItem> TemplateListItems;
-        private string SelectedLocaleCode;
-        private string DefaultLocaleCode;
+        private List<ListItem> RoleListItems;
+        private List<ListItem> PremiumRoleListItems;
+        private string PaymentResourceFile;
+        private string NotificationResourceFile;
         #endregion
 
         private Dictionary<string, DotNetNuke.Services.Localization.Locale> LocalesByCode;
-        private List<string> PendingUploadFiles = new List<string>();
-        private List<string> RemovedDocumentNames = new List<string>();
-        private List<string> RemovedLinkNames = new List<string>();
+        private List<string> CheckedCategories = new List<string>();
+        private List<string> EditableCategories = new List<string>();
+        private List<string> PendingCategories = new List<string>();
 
         private Article EditedArticle;
 

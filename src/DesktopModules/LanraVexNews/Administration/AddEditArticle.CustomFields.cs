@@ -26,15 +26,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             get
             {
                 System.Collections.Generic.List<string> keys = new System.Collections.Generic.List<string>();
-                if (phCustomFields.Visible && CategoryDataSet.Tables.Count > 0)
+                if (phCustomFields.Visible && TemplateCustomFields.Tables.Count > 0)
                 {
-                    foreach (DataRow row in CategoryDataSet.Tables[0].Rows)
+                    foreach (DataRow row in TemplateCustomFields.Tables[0].Rows)
                     {
                         if (System.Convert.ToBoolean(row["IsChild"]))
                         {
                             foreach (string parentId in row["ParentIDs"].ToString().Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries))
                             {
-                                keys.Add("'" + CurrentPageIndex + "_" + row["CFID"] + "__" + parentId + "'");
+                                keys.Add("'" + BuiltTemplateGroupId + "_" + row["CFID"] + "__" + parentId + "'");
                             }
                         }
                     }

@@ -49,9 +49,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
             }
 
-            CurrentPageIndex = templateContext.templateGroupId;
-            CategoryDataSet = CustomFieldsDB.GetTemplateCustomFieldsLoc(templateContext.templateGroupId, LanguageCode);
-            if (CategoryDataSet.Tables[0].Rows.Count == 0)
+            BuiltTemplateGroupId = templateContext.templateGroupId;
+            TemplateCustomFields = CustomFieldsDB.GetTemplateCustomFieldsLoc(templateContext.templateGroupId, LanguageCode);
+            if (TemplateCustomFields.Tables[0].Rows.Count == 0)
             {
                 return;
             }
@@ -60,7 +60,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             List<Field> savedValues;
             if (!IsPostBack && IsArticleEditMode && Article_EDITING.CFGroupeID.HasValue && Article_EDITING.CFGroupeID == templateContext.templateGroupId)
             {
-                savedValues = CustomFieldsDB.GetMultiAndSingleValuesByPosition(Article_EDITING.ArticleID, GetArticleCount(), true, true, string.Empty);
+                savedValues = CustomFieldsDB.GetMultiAndSingleValuesByPosition(Article_EDITING.ArticleID, GetTemplateGroupId(), true, true, string.Empty);
                 loadSavedValues = true;
             }
             else
@@ -111,7 +111,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             Table table = new Table();
             table.CssClass = resource(2488);
 
-            foreach (DataRow dataRow in CategoryDataSet.Tables[0].Rows)
+            foreach (DataRow dataRow in TemplateCustomFields.Tables[0].Rows)
             {
                 FieldRowContext row = new FieldRowContext();
                 row.ay = templateContext;
@@ -632,7 +632,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     DateTime parsedDate;
                                     if (DateTime.TryParse(dateBox.Text, out parsedDate))
                                     {
-                                        localDate = DateTimeHelper.ConvertDateTimeFromUTC(parsedDate, PortalSettings, SelectedGalleryId);
+                                        localDate = DateTimeHelper.ConvertDateTimeFromUTC(parsedDate, PortalSettings, TimeZoneOffsetMinutes);
                                         dateBox.Text = localDate.Value.ToShortDateString();
                                     }
                                     else
@@ -747,7 +747,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             if (Convert.ToBoolean(row.field[isParentColumn]))
                             {
                                 string childFilter = resource(1202) + fieldId + resource(1240) + fieldId + resource(1332);
-                                if (CategoryDataSet.Tables[0].Select(childFilter).Length == 0)
+                                if (TemplateCustomFields.Tables[0].Select(childFilter).Length == 0)
                                 {
                                     row.field[isParentColumn] = falseValue;
                                 }
@@ -765,7 +765,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         parentFilter = parentFilter + resource(4424) + parentId + resource(4460);
                                     }
                                     parentFilter = parentFilter.Remove(parentFilter.Length - 4, 4);
-                                    if (CategoryDataSet.Tables[0].Select(parentFilter).Length == 0)
+                                    if (TemplateCustomFields.Tables[0].Select(parentFilter).Length == 0)
                                     {
                                         row.field[isChildColumn] = falseValue;
                                     }
@@ -884,7 +884,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         dropDown.AutoPostBack = true;
                                                         dropDown.SelectedIndexChanged += ddlSelectedIndexChangedCF;
                                                         dropDown.Attributes.Add(changeAttribute, dropDownScriptStart + fieldId + scriptEnd);
-                                                        IsCustomFieldsChanged = true;
+                                                        HasParentDropDownList = true;
                                                     }
                                                 }
                                                 else
@@ -963,7 +963,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     dropDown.AutoPostBack = true;
                                                     dropDown.SelectedIndexChanged += ddlSelectedIndexChangedCF;
                                                     dropDown.Attributes.Add(changeAttribute, dropDownScriptStart + fieldId + scriptEnd);
-                                                    IsCustomFieldsChanged = true;
+                                                    HasParentDropDownList = true;
                                                 }
                                             }
                                         }
@@ -999,7 +999,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 dropDown.AutoPostBack = true;
                                                 dropDown.SelectedIndexChanged += ddlSelectedIndexChangedCF;
                                                 dropDown.Attributes.Add(changeAttribute, dropDownScriptStart + fieldId + scriptEnd);
-                                                IsCustomFieldsChanged = true;
+                                                HasParentDropDownList = true;
                                             }
                                         }
                                         else
@@ -1032,7 +1032,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             dropDown.AutoPostBack = true;
                                             dropDown.SelectedIndexChanged += ddlSelectedIndexChangedCF;
                                             dropDown.Attributes.Add(changeAttribute, dropDownScriptStart + fieldId + scriptEnd);
-                                            IsCustomFieldsChanged = true;
+                                            HasParentDropDownList = true;
                                         }
                                     }
                                     else
@@ -1073,7 +1073,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     dropDown.AutoPostBack = true;
                                                     dropDown.SelectedIndexChanged += ddlSelectedIndexChangedCF;
                                                     dropDown.Attributes.Add(changeAttribute, dropDownScriptStart + fieldId + scriptEnd);
-                                                    IsCustomFieldsChanged = true;
+                                                    HasParentDropDownList = true;
                                                 }
                                             }
                                             else
@@ -1101,7 +1101,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     dropDown.SelectedIndexChanged -= ddlSelectedIndexChangedCF;
                                     dropDown.SelectedIndexChanged += ddlSelectedIndexChangedCF;
                                     dropDown.Attributes.Add(changeAttribute, dropDownScriptStart + fieldId + scriptEnd);
-                                    IsCustomFieldsChanged = true;
+                                    HasParentDropDownList = true;
                                 }
                             }
                             else
@@ -1122,7 +1122,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         dropDown.AutoPostBack = true;
                                         dropDown.SelectedIndexChanged += ddlSelectedIndexChangedCF;
                                         dropDown.Attributes.Add(changeAttribute, dropDownScriptStart + fieldId + scriptEnd);
-                                        IsCustomFieldsChanged = true;
+                                        HasParentDropDownList = true;
                                     }
                                 }
                                 else
@@ -1247,7 +1247,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             if (Convert.ToBoolean(row.field[isParentColumn]))
                             {
                                 string childFilter = resource(1202) + fieldId + resource(1240) + fieldId + resource(1332);
-                                if (CategoryDataSet.Tables[0].Select(childFilter).Length == 0)
+                                if (TemplateCustomFields.Tables[0].Select(childFilter).Length == 0)
                                 {
                                     row.field[isParentColumn] = falseValue;
                                 }
@@ -1265,7 +1265,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         parentFilter = parentFilter + resource(4424) + parentId + resource(4460);
                                     }
                                     parentFilter = parentFilter.Remove(parentFilter.Length - 4, 4);
-                                    if (CategoryDataSet.Tables[0].Select(parentFilter).Length == 0)
+                                    if (TemplateCustomFields.Tables[0].Select(parentFilter).Length == 0)
                                     {
                                         row.field[isChildColumn] = falseValue;
                                     }
@@ -1440,7 +1440,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             checkBoxList.AutoPostBack = true;
                                                             checkBoxList.SelectedIndexChanged += cblSelectedIndexChangedCF;
                                                             checkBoxList.Attributes.Add(changeAttribute, checkBoxListScriptStart + fieldId + scriptEnd);
-                                                            IsRecurringOccurrenceEdit = true;
+                                                            HasParentCheckBoxList = true;
                                                         }
                                                         hasItems = true;
                                                     }
@@ -1527,7 +1527,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             checkBoxList.AutoPostBack = true;
                                                             checkBoxList.SelectedIndexChanged += cblSelectedIndexChangedCF;
                                                             checkBoxList.Attributes.Add(changeAttribute, checkBoxListScriptStart + fieldId + scriptEnd);
-                                                            IsRecurringOccurrenceEdit = true;
+                                                            HasParentCheckBoxList = true;
                                                         }
                                                         hasItems = true;
                                                     }
@@ -1568,7 +1568,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 checkBoxList.AutoPostBack = true;
                                                 checkBoxList.SelectedIndexChanged += cblSelectedIndexChangedCF;
                                                 checkBoxList.Attributes.Add(changeAttribute, checkBoxListScriptStart + fieldId + scriptEnd);
-                                                IsRecurringOccurrenceEdit = true;
+                                                HasParentCheckBoxList = true;
                                             }
                                             hasItems = true;
                                         }
@@ -1595,7 +1595,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             checkBoxList.AutoPostBack = true;
                                             checkBoxList.SelectedIndexChanged += cblSelectedIndexChangedCF;
                                             checkBoxList.Attributes.Add(changeAttribute, checkBoxListScriptStart + fieldId + scriptEnd);
-                                            IsRecurringOccurrenceEdit = true;
+                                            HasParentCheckBoxList = true;
                                         }
                                         hasItems = true;
                                     }
@@ -1643,7 +1643,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     checkBoxList.AutoPostBack = true;
                                                     checkBoxList.SelectedIndexChanged += cblSelectedIndexChangedCF;
                                                     checkBoxList.Attributes.Add(changeAttribute, checkBoxListScriptStart + fieldId + scriptEnd);
-                                                    IsRecurringOccurrenceEdit = true;
+                                                    HasParentCheckBoxList = true;
                                                 }
                                                 hasItems = true;
                                             }
@@ -1655,7 +1655,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     checkBoxList.AutoPostBack = true;
                                     checkBoxList.SelectedIndexChanged += cblSelectedIndexChangedCF;
                                     checkBoxList.Attributes.Add(changeAttribute, checkBoxListScriptStart + fieldId + scriptEnd);
-                                    IsRecurringOccurrenceEdit = true;
+                                    HasParentCheckBoxList = true;
                                 }
                             }
                             else
@@ -1672,7 +1672,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         checkBoxList.AutoPostBack = true;
                                         checkBoxList.SelectedIndexChanged += cblSelectedIndexChangedCF;
                                         checkBoxList.Attributes.Add(changeAttribute, checkBoxListScriptStart + fieldId + scriptEnd);
-                                        IsRecurringOccurrenceEdit = true;
+                                        HasParentCheckBoxList = true;
                                     }
                                     hasItems = true;
                                 }
@@ -1702,7 +1702,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             uploadButton.ID = idPrefix + resource(4800);
                             uploadButton.Value = resource(4816);
                             uploadPanel.Controls.Add(uploadButton);
-                            TagNames.Add(idPrefix);
+                            FileUploadIdPrefixes.Add(idPrefix);
                             HtmlInputButton cancelButton = new HtmlInputButton();
                             cancelButton.ID = idPrefix + resource(2318);
                             cancelButton.Value = resource(4830);
@@ -1775,13 +1775,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             ArticleLinkItem linkItem = new ArticleLinkItem();
                             linkItem.CustomFieldId = fieldId;
                             linkItem.IdWithoutIndex = idPrefix;
-                            ArticleLinkItems.Add(linkItem);
+                            FileUploadFields.Add(linkItem);
                             valueCell.Controls.Add(filePanel);
                             break;
                         }
                 }
 
-                ArticleGalleryItems.Add(item);
+                CustomFieldItems.Add(item);
                 tableRow.Cells.Add(valueCell);
                 table.Rows.Add(tableRow);
             }

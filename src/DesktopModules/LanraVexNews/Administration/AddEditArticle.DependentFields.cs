@@ -29,7 +29,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         {
                             if (String.IsNullOrEmpty(ddl.SelectedValue) || ddl.SelectedValue == "0")
                             {
-                                DataRow[] drs = CategoryDataSet.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=20");
+                                DataRow[] drs = TemplateCustomFields.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=20");
                                 if (drs.Length > 0)
                                 {
                                     foreach (DataRow dr in drs)
@@ -119,7 +119,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                             if (String.IsNullOrEmpty(ddlRecursive.SelectedValue) || ddlRecursive.SelectedValue == "0")
                                             {
-                                                DataRow[] drsRecursive = CategoryDataSet.Tables[0].Select("ParentCustomFieldID=" + multiElementInfo.CustomFieldID + " AND CustomFieldID<>" + multiElementInfo.CustomFieldID + " AND CustomFieldTypeID=20");
+                                                DataRow[] drsRecursive = TemplateCustomFields.Tables[0].Select("ParentCustomFieldID=" + multiElementInfo.CustomFieldID + " AND CustomFieldID<>" + multiElementInfo.CustomFieldID + " AND CustomFieldTypeID=20");
                                                 if (drsRecursive.Length > 0)
                                                 {
                                                     foreach (DataRow dr in drsRecursive)
@@ -157,7 +157,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 }
                                 else
                                 {
-                                    DataRow[] drss = CategoryDataSet.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=20");
+                                    DataRow[] drss = TemplateCustomFields.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=20");
                                     if (drss.Length > 0)
                                     {
                                         foreach (DataRow dr in drss)
@@ -216,7 +216,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             if (cblMultiElementInfos.Any())
                             {
                                 List<int> deleteChildCheckBoxes = new List<int>();
-                                DataRow[] drChilds = CategoryDataSet.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=23");
+                                DataRow[] drChilds = TemplateCustomFields.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=23");
                                 for (int i = 0; i < drChilds.Length; i++)
                                 {
                                     DataRow dr = drChilds[i];
@@ -329,7 +329,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         private void ResetChildControls(int ModuleInstance, int triggeredCustomFieldID)
         {
-            DataRow[] drs = CategoryDataSet.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=23");
+            DataRow[] drs = TemplateCustomFields.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=23");
             if (drs.Length > 0)
             {
                 foreach (DataRow dr in drs)

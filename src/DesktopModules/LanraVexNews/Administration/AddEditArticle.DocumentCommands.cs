@@ -52,7 +52,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             }
                         }
                         BindArticleDocuments(Article_EDITING.ArticleID);
-                        if (GetPermissions2().DocumentLimit != null)
+                        if (GetPermissions().DocumentLimit != null)
                             SetupDocumentControlsForCountLimit();
                         break;
 
@@ -409,7 +409,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         gvArticleDocuments.DataSource = remainingDocuments;
                         gvArticleDocuments.DataBind();
                         SetDocumentTemps(remainingDocuments);
-                        if (GetPermissions2().DocumentLimit != null)
+                        if (GetPermissions().DocumentLimit != null)
                             ApplyDocumentLimit(remainingDocuments);
                         break;
 

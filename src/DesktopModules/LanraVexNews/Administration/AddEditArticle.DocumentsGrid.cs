@@ -127,29 +127,29 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
             if (PremiumRolesOnly)
             {
-                if (TemplateListItems.Any()) return TemplateListItems;
+                if (PremiumRoleListItems.Any()) return PremiumRoleListItems;
             }
             else
             {
-                if (LanguageListItems.Any()) return LanguageListItems;
+                if (RoleListItems.Any()) return RoleListItems;
             }
 
             var roleCntr = new DotNetNuke.Security.Roles.RoleController();
             if (PremiumRolesOnly)
             {
                 foreach (DotNetNuke.Security.Roles.RoleInfo r in roleCntr.GetPortalRoles(this.PortalId))
-                    TemplateListItems.Add(new ListItem(r.RoleName, r.RoleID.ToString()));
+                    PremiumRoleListItems.Add(new ListItem(r.RoleName, r.RoleID.ToString()));
 
-                TemplateListItems.Add(new ListItem("Any Authenticated User", "regusersOnly"));
-                TemplateListItems = TemplateListItems.OrderBy(x => x.Text).ToList();
+                PremiumRoleListItems.Add(new ListItem("Any Authenticated User", "regusersOnly"));
+                PremiumRoleListItems = PremiumRoleListItems.OrderBy(x => x.Text).ToList();
             }
             else
             {
                 foreach (DotNetNuke.Security.Roles.RoleInfo r in roleCntr.GetPortalRoles(this.PortalId))
-                    LanguageListItems.Add(new ListItem(r.RoleName, r.RoleID.ToString()));
+                    RoleListItems.Add(new ListItem(r.RoleName, r.RoleID.ToString()));
             }
 
-            return PremiumRolesOnly ? TemplateListItems : LanguageListItems;
+            return PremiumRolesOnly ? PremiumRoleListItems : RoleListItems;
         }
 
 
@@ -176,7 +176,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     {
                         ddlEditLanguage.Items.Add(new ListItem(base.LocalizeString("AllLanguages.Text"), ""));
 
-                        var enabledLanguages = GetLocales2();
+                        var enabledLanguages = GetLocales();
 
                         foreach (Locale l in enabledLanguages.Values)
                         {
@@ -333,7 +333,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             if (IsArticleEditMode)
             {
                 BindArticleDocuments(Article_EDITING.ArticleID);
-                if (GetPermissions2().DocumentLimit != null)
+                if (GetPermissions().DocumentLimit != null)
                     SetupDocumentControlsForCountLimit();
             }
             else
@@ -376,7 +376,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 gvArticleDocuments.DataSource = temp;
                 gvArticleDocuments.DataBind();
                 SetDocumentTemps(temp);
-                if (GetPermissions2().DocumentLimit != null)
+                if (GetPermissions().DocumentLimit != null)
                     ApplyDocumentLimit(temp);
 
                 hfUploadedDocs.Value = string.Empty;
@@ -389,13 +389,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             if (IsArticleEditMode)
             {
                 var currentAddedCount = DocumentDataDB.GetArticleDocumentsCount(Article_EDITING.ArticleID);
-                var limit = GetPermissions2().DocumentLimit;
+                var limit = GetPermissions().DocumentLimit;
                 if (currentAddedCount >= limit && limit != null)
                 {
                     rblAddDocumentType.Visible = false;
                     divAddDocuments.Visible = false;
                     divYouCanNotAddMoreDocuments.Visible = true;
-                    lblYouCanNotAddMoreDocuments.Text = string.Format(base.LocalizeString("DocumentLimitReached.Text"), GetPermissions2().DocumentLimit);
+                    lblYouCanNotAddMoreDocuments.Text = string.Format(base.LocalizeString("DocumentLimitReached.Text"), GetPermissions().DocumentLimit);
                     return false;
                 }
             }
@@ -407,9 +407,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected void lbAddDocumentsFromServer_Click(object sender, EventArgs e)
         {
-            if (GetPermissions2().DocumentUpload)
+            if (GetPermissions().DocumentUpload)
             {
-                if (GetPermissions2().DocumentLimit != null)
+                if (GetPermissions().DocumentLimit != null)
                     if (!SetupDocumentControlsForCountLimit())
                         return;
 

@@ -25,8 +25,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
 
             ArticleEvent articleEvent = CurrentArticleEvent;
-            DateTime start = DateTimeHelper.ConvertDateTimeFromUTC(articleEvent.StartDate, PortalSettings, SelectedGalleryId);
-            DateTime end = DateTimeHelper.ConvertDateTimeFromUTC(articleEvent.EndDate, PortalSettings, SelectedGalleryId);
+            DateTime start = DateTimeHelper.ConvertDateTimeFromUTC(articleEvent.StartDate, PortalSettings, TimeZoneOffsetMinutes);
+            DateTime end = DateTimeHelper.ConvertDateTimeFromUTC(articleEvent.EndDate, PortalSettings, TimeZoneOffsetMinutes);
             tbEventStartDate.Text = start.ToShortDateString();
             tbEventStartTime.Text = start.ToString("HH:mm", CultureInfo.InvariantCulture);
             tbEventEndDate.Text = end.ToShortDateString();
@@ -81,7 +81,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
                 else if (articleEvent.RecurringEndType == (byte)EventRecurringEndType.TillDate && articleEvent.RecurringEndByDate.HasValue)
                 {
-                    tbxRecurringEndByDate.Text = DateTimeHelper.ConvertDateTimeFromUTC(articleEvent.RecurringEndByDate.Value, PortalSettings, SelectedGalleryId).ToShortDateString();
+                    tbxRecurringEndByDate.Text = DateTimeHelper.ConvertDateTimeFromUTC(articleEvent.RecurringEndByDate.Value, PortalSettings, TimeZoneOffsetMinutes).ToShortDateString();
                 }
                 rblRecurringEndType_SelectedIndexChanged(null, null);
                 cbReccuringInEditMode.Checked = articleEvent.ReccuringInEditMode;
@@ -138,7 +138,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
                 if (!string.IsNullOrEmpty(articleEvent.DateRestrictionPayment))
                 {
-                    var dateRestrictionPayment = new DateRestrictionPayment(PortalSettings, UserInfo, GetNewsPortalConfig(), articleEvent.DateRestrictionPayment, GetUploadFolder());
+                    var dateRestrictionPayment = new DateRestrictionPayment(PortalSettings, UserInfo, GetNewsPortalConfig(), articleEvent.DateRestrictionPayment, GetPaymentResourceFile());
                     dateRestrictionPayment.ConvertToCurrentCulture();
                     hfDateCostMatrix.Value = DataContractHelper.Serialize(dateRestrictionPayment.MatrixMembers);
                     dateRestrictionPayment.ConvertToViewSpecificData();

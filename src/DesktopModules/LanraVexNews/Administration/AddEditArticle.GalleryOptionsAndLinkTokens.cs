@@ -27,9 +27,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         protected void lbSharedAddGalleryImageFromServer_Click(object sender, EventArgs e)
         {
             //From the context of the Edit article page, if the user is only allowed to have a certain number of images in the gallery, this will not let them exceed the limit.
-            if (GetPermissions2().ImageLimit.HasValue)
+            if (GetPermissions().ImageLimit.HasValue)
             {
-                if (GalleryDataAccess.GetNumberOfMediaInGalleryByType(Convert.ToInt32(hfSharedGalID.Value), (int)GalleryMediaType.Image) >= GetPermissions2().ImageLimit)
+                if (GalleryDataAccess.GetNumberOfMediaInGalleryByType(Convert.ToInt32(hfSharedGalID.Value), (int)GalleryMediaType.Image) >= GetPermissions().ImageLimit)
                 {
                     lblAddSharedGalleryImagesFromServerMessage.Visible = true;
                     lblAddSharedGalleryImagesFromServerMessage.Text = _("You cannot add media to a gallery that has reached its limit on the number of image files.");
@@ -77,9 +77,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         protected void lbAddCustomGalleryImageFromServer_Click(object sender, EventArgs e)
         {
             //From the context of the Edit article page, if the user is only allowed to have a certain number of images in the gallery, this will not let them exceed the limit.
-            if (GetPermissions2().ImageLimit.HasValue)
+            if (GetPermissions().ImageLimit.HasValue)
             {
-                if (GalleryDataAccess.GetNumberOfMediaInGalleryByType(Convert.ToInt32(ddlGaleries.SelectedValue), (int)GalleryMediaType.Image) >= GetPermissions2().ImageLimit)
+                if (GalleryDataAccess.GetNumberOfMediaInGalleryByType(Convert.ToInt32(ddlGaleries.SelectedValue), (int)GalleryMediaType.Image) >= GetPermissions().ImageLimit)
                 {
                     lblAddCustomGalleryImagesFromServerMessage.Visible = true;
                     lblAddCustomGalleryImagesFromServerMessage.Text = _("You cannot add media to a gallery that has reached its limit on the number of image files.");

@@ -15,7 +15,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
             if (IsArticleEditMode)
             {
-                if (GetPermissions2().Links)
+                if (GetPermissions().Links)
                 {
                     switch (e.CommandName)
                     {
@@ -34,7 +34,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 EvriRen.Modules.LanraVexNews.NewsLinksDB.DeleteLink(DeleteLinkID, Article_EDITING.ArticleID);
                             }
                             BindArticleLinks(Article_EDITING.ArticleID);
-                            if (GetPermissions2().LinkLimit.HasValue)
+                            if (GetPermissions().LinkLimit.HasValue)
                             {
                                 ApplyStoredLinkLimit();
                             }
@@ -235,7 +235,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             {
                                                                 NewsDataController newsController = new NewsDataController(PortalSettings, UserInfo, GetNewsPortalConfig().DaylightSavingTime);
 
-                                                                Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions2(), aid);
+                                                                Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions(), aid);
 
                                                                 if (tempArticle != null)
                                                                 {
@@ -407,7 +407,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     if (Int32.TryParse(PageControl3.Text, out aid))
                                                     {
                                                         NewsDataController newsController = new NewsDataController(PortalSettings, UserInfo, GetNewsPortalConfig().DaylightSavingTime);
-                                                        Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions2(), aid);
+                                                        Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions(), aid);
 
                                                         if (tempArticle != null)
                                                         {
@@ -503,7 +503,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             catLinkTempDelete.Remove(tempArticleLinkTempD);
                             gvArticleLinks.DataSource = catLinkTempDelete;
                             gvArticleLinks.DataBind();
-                            int? limit = GetPermissions2().LinkLimit;
+                            int? limit = GetPermissions().LinkLimit;
                             if (limit.HasValue)
                             {
                                 ApplyLinkCountLimit(catLinkTempDelete);
@@ -686,7 +686,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     if (Int32.TryParse(PageControl3.Text, out aid))
                                                     {
                                                         NewsDataController newsController = new NewsDataController(PortalSettings, UserInfo, GetNewsPortalConfig().DaylightSavingTime);
-                                                        Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions2(), aid);
+                                                        Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions(), aid);
 
                                                         if (tempArticle != null)
                                                         {
@@ -882,7 +882,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             if (Int32.TryParse(PageControl3.Text, out aid))
                                                             {
                                                                 NewsDataController newsController = new NewsDataController(PortalSettings, UserInfo, GetNewsPortalConfig().DaylightSavingTime);
-                                                                Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions2(), aid);
+                                                                Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions(), aid);
 
                                                                 if (tempArticle != null)
                                                                 {

@@ -36,12 +36,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
             if (IsArticleEditMode)
             {
-                if (GetPermissions2().Links)
+                if (GetPermissions().Links)
                 {
                     // updated for link limited support
-                    if (GetPermissions2().LinkLimit != null && NewsLinksDB.GetArticleLinksCount(Article_EDITING.ArticleID) >= GetPermissions2().LinkLimit && GetPermissions2().LinkLimit != null)
+                    if (GetPermissions().LinkLimit != null && NewsLinksDB.GetArticleLinksCount(Article_EDITING.ArticleID) >= GetPermissions().LinkLimit && GetPermissions().LinkLimit != null)
                     {
-                        lblLinksInfo.Text = string.Format(_("This article already has the maximum number of links supported, {0}"), GetPermissions2().LinkLimit);
+                        lblLinksInfo.Text = string.Format(_("This article already has the maximum number of links supported, {0}"), GetPermissions().LinkLimit);
                         lblLinksInfo.CssClass = "NormalRed";
                         return;
                     }
@@ -113,7 +113,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 if (int.TryParse(tbxExistingArticleID.Text, out articleID))
                                 {
                                     NewsDataController con = new NewsDataController(PortalSettings, UserInfo, GetNewsPortalConfig().DaylightSavingTime);
-                                    Article article = con.GetArticle(PortalId, GetModuleSettings(), GetPermissions2(), articleID);
+                                    Article article = con.GetArticle(PortalId, GetModuleSettings(), GetPermissions(), articleID);
 
                                     if (article != null)
                                     {
@@ -147,7 +147,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         tbxExistingLinksID.Text = "";
                                         BindArticleLinks(Article_EDITING.ArticleID);
                                         // updated for link limited support
-                                        if (GetPermissions2().LinkLimit != null)
+                                        if (GetPermissions().LinkLimit != null)
                                             ApplyStoredLinkLimit();
                                     }
                                 }
@@ -184,7 +184,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             BindArticleLinks(Article_EDITING.ArticleID);
 
                             // updated for link limited support
-                            if (GetPermissions2().LinkLimit != null)
+                            if (GetPermissions().LinkLimit != null)
                                 ApplyStoredLinkLimit();
                         }
                         else { lblLinksInfo.Text = _("An error occured while trying to insert link!"); }
@@ -264,7 +264,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             if (int.TryParse(tbxExistingArticleID.Text, out articleID))
                             {
                                 NewsDataController con = new NewsDataController(PortalSettings, UserInfo, GetNewsPortalConfig().DaylightSavingTime);
-                                Article article = con.GetArticle(PortalId, GetModuleSettings(), GetPermissions2(), articleID);
+                                Article article = con.GetArticle(PortalId, GetModuleSettings(), GetPermissions(), articleID);
 
                                 if (article != null)
                                 {
@@ -365,7 +365,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     gvArticleLinks.DataBind();
                     SetLinkTemps(links);
 
-                    if (GetPermissions2().LinkLimit != null)
+                    if (GetPermissions().LinkLimit != null)
                         ApplyLinkCountLimit(links);
                 }
             }

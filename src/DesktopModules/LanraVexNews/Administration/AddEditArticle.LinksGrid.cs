@@ -342,12 +342,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             if (IsArticleEditMode)
             {
                 int linkCount = EvriRen.Modules.LanraVexNews.NewsLinksDB.GetArticleLinksCount(Article_EDITING.ArticleID);
-                if (linkCount >= GetPermissions2().LinkLimit && GetPermissions2().LinkLimit != null)
+                if (linkCount >= GetPermissions().LinkLimit && GetPermissions().LinkLimit != null)
                 {
                     this.rblCreateLinkType.Visible = false;
                     this.divAddLinks.Visible = false;
                     this.divYouCanNotAddMoreLinks.Visible = true;
-                    this.lblYouCanNotAddMoreLinks.Text = string.Format(_("You have reached your link limit.<br />You can only add a total of <strong>{0}</strong> documents."), GetPermissions2().LinkLimit);
+                    this.lblYouCanNotAddMoreLinks.Text = string.Format(_("You have reached your link limit.<br />You can only add a total of <strong>{0}</strong> documents."), GetPermissions().LinkLimit);
                 }
                 else
                 {
@@ -428,12 +428,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         private void ApplyDocumentLimit(List<EvriRen.Modules.LanraVexNews.Documents.DocumentTemp> dataSourceDocuments)
         {
             int id = dataSourceDocuments.Count;
-            if (id >= GetPermissions2().DocumentLimit && GetPermissions2().DocumentLimit != null)
+            if (id >= GetPermissions().DocumentLimit && GetPermissions().DocumentLimit != null)
             {
                 this.rblAddDocumentType.Visible = false;
                 this.divAddDocuments.Visible = false;
                 this.divYouCanNotAddMoreDocuments.Visible = true;
-                this.lblYouCanNotAddMoreDocuments.Text = string.Format(_("You have reached your document limit.<br />You can only add a total of <strong>{0}</strong> documents."), GetPermissions2().DocumentLimit);
+                this.lblYouCanNotAddMoreDocuments.Text = string.Format(_("You have reached your document limit.<br />You can only add a total of <strong>{0}</strong> documents."), GetPermissions().DocumentLimit);
             }
             else
             {
@@ -445,12 +445,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         private void ApplyLinkCountLimit(List<EvriRen.Modules.LanraVexNews.LinkTemp> dataSourceLinks)
         {
             int id = dataSourceLinks.Count;
-            if (id >= GetPermissions2().LinkLimit && GetPermissions2().LinkLimit != null)
+            if (id >= GetPermissions().LinkLimit && GetPermissions().LinkLimit != null)
             {
                 this.rblCreateLinkType.Visible = false;
                 this.divAddLinks.Visible = false;
                 this.divYouCanNotAddMoreLinks.Visible = true;
-                this.lblYouCanNotAddMoreLinks.Text = string.Format(_("You have reached your link limit.<br />You can only add a total of <strong>{0}</strong> documents."), GetPermissions2().LinkLimit);
+                this.lblYouCanNotAddMoreLinks.Text = string.Format(_("You have reached your link limit.<br />You can only add a total of <strong>{0}</strong> documents."), GetPermissions().LinkLimit);
             }
             else
             {

@@ -11,7 +11,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         // the content localization panel's languages: the portal's own, but its default (as the media localization panel lists them)
         private void FillContentLocalizationLanguages()
         {
-            foreach (DotNetNuke.Services.Localization.Locale lang in GetLocales2().Values)
+            foreach (DotNetNuke.Services.Localization.Locale lang in GetLocales().Values)
             {
                 if (PortalSettings.DefaultLanguage != lang.Code)
                 {

@@ -153,15 +153,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         private void DeleteLocalizationAndCustomFields(string languageCode)
         {
             EvriRen.Modules.LanraVexNews.DataAccess.DeleteArticleLocalization(this.Article_EDITING.ArticleID, languageCode);
-            if (this.GetPermissions2().CustomFields && this.phCustomFieldsLocalization.Controls.Count > 0)
+            if (this.GetPermissions().CustomFields && this.phCustomFieldsLocalization.Controls.Count > 0)
             {
                 if (this.Article_EDITING.CFGroupeID != null)
                 {
-                    if (this.Article_EDITING.CFGroupeID.Value == this.GetArticleCount())
+                    if (this.Article_EDITING.CFGroupeID.Value == this.GetTemplateGroupId())
                     { 
                             EvriRen.Modules.LanraVexNews.CustomFields.CustomFieldsDB.DeleteCustomFieldArticleValueLoc(this.Article_EDITING.ArticleID, languageCode);
 
-                            DataSet dsCustomFields = EvriRen.Modules.LanraVexNews.CustomFields.CustomFieldsDB.GetArticleCustomFieldsTextBoxLoc(this.Article_EDITING.ArticleID, this.GetArticleCount(), true, true, this.ddlCLLanguageSelect.SelectedItem.Value);
+                            DataSet dsCustomFields = EvriRen.Modules.LanraVexNews.CustomFields.CustomFieldsDB.GetArticleCustomFieldsTextBoxLoc(this.Article_EDITING.ArticleID, this.GetTemplateGroupId(), true, true, this.ddlCLLanguageSelect.SelectedItem.Value);
                             if (dsCustomFields.Tables[0].Rows.Count > 0)
                             {
                                 foreach (System.Data.DataRow dr in dsCustomFields.Tables[0].Rows)
@@ -171,7 +171,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     {
                                         case (int)EvriRen.Modules.LanraVexNews.CustomFields.CustomFieldsDB.FieldTypes.TEXT_BOX:
 
-                                            TextBox txtCustomFieldTextBox = (TextBox)this.phCustomFieldsLocalization.FindControl(this.GetArticleCount() + "_" + dr["fieldLabel"].ToString() + "_cfTbx");
+                                            TextBox txtCustomFieldTextBox = (TextBox)this.phCustomFieldsLocalization.FindControl(this.GetTemplateGroupId() + "_" + dr["fieldLabel"].ToString() + "_cfTbx");
                                             if (txtCustomFieldTextBox != null)
                                             {
                                                 txtCustomFieldTextBox.Text = ((dr["customFieldValue"] != System.DBNull.Value) ? dr["customFieldValue"].ToString() : "");
@@ -179,7 +179,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             break;
                                         case (int)EvriRen.Modules.LanraVexNews.CustomFields.CustomFieldsDB.FieldTypes.TEXT_HTML:
 
-                                            DotNetNuke.UI.WebControls.DNNRichTextEditControl txtCustomFieldTextHtml = (DotNetNuke.UI.WebControls.DNNRichTextEditControl)this.phCustomFieldsLocalization.FindControl(this.GetArticleCount() + "_" + dr["fieldLabel"].ToString() + "_cfTEC");
+                                            DotNetNuke.UI.WebControls.DNNRichTextEditControl txtCustomFieldTextHtml = (DotNetNuke.UI.WebControls.DNNRichTextEditControl)this.phCustomFieldsLocalization.FindControl(this.GetTemplateGroupId() + "_" + dr["fieldLabel"].ToString() + "_cfTEC");
                                             if (txtCustomFieldTextHtml != null)
                                             {
                                                 txtCustomFieldTextHtml.Value = ((dr["customFieldValue"] != System.DBNull.Value) ? dr["customFieldValue"].ToString() : "");

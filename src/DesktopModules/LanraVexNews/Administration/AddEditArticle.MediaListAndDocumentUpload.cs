@@ -44,7 +44,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     this.ddlContentLocalizationSelectLanguage.Items.Clear();
                     ddlContentLocalizationSelectLanguage.Items.Add(new ListItem("Select", ""));
-                    foreach (DotNetNuke.Services.Localization.Locale lang in GetLocales2().Values)
+                    foreach (DotNetNuke.Services.Localization.Locale lang in GetLocales().Values)
                     {
                         if (this.PortalSettings.DefaultLanguage != lang.Code)
                         {
@@ -237,13 +237,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             MediaCount mediaCount = GalleryDataAccess.GetNumberOfMediaInGallery(Convert.ToInt32(curentActiveGalleryId.Value));
 
             //images
-            if (GetPermissions2().ImageLimit != null)
+            if (GetPermissions().ImageLimit != null)
             {
-                if (mediaCount.ImageCount >= GetPermissions2().ImageLimit)
+                if (mediaCount.ImageCount >= GetPermissions().ImageLimit)
                 {
                     pnlArticleGalleryImageUpload.Visible = false;
                     divYouCanNotUploadMoreImages.Visible = true;
-                    lblYouCanNotUploadMoreImages.Text = string.Format(_("You can't upload more images than the maximum number of {0}"), GetPermissions2().ImageLimit);
+                    lblYouCanNotUploadMoreImages.Text = string.Format(_("You can't upload more images than the maximum number of {0}"), GetPermissions().ImageLimit);
                 }
                 else
                 {
@@ -258,13 +258,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
 
             //videos
-            if (GetPermissions2().VideoLimit != null)
+            if (GetPermissions().VideoLimit != null)
             {
-                if (mediaCount.VideoCount >= GetPermissions2().VideoLimit)
+                if (mediaCount.VideoCount >= GetPermissions().VideoLimit)
                 {
                     pnlArticleGalleryAddVideo.Visible = false;
                     divYouCanNotAddMoreVideos.Visible = true;
-                    lblYouCanNotAddMoreVideos.Text = string.Format(_("You can't upload more videos than the maximum number of {0}"), GetPermissions2().VideoLimit);
+                    lblYouCanNotAddMoreVideos.Text = string.Format(_("You can't upload more videos than the maximum number of {0}"), GetPermissions().VideoLimit);
                 }
                 else
                 {
@@ -376,9 +376,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected void btnDocUpload_Click(Object sender, EventArgs e)
         {
-            if (GetPermissions2().DocumentUpload)
+            if (GetPermissions().DocumentUpload)
             {
-                if (GetPermissions2().DocumentLimit != null)
+                if (GetPermissions().DocumentLimit != null)
                 {
                     if (!SetupDocumentControlsForCountLimit())
                         return;
@@ -439,7 +439,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
             try
             {
-                if (GetPermissions2().DocumentUpload)
+                if (GetPermissions().DocumentUpload)
                 {
                     lblAddDocumentInfo.Visible = true;
                     int existingDocId;
@@ -477,7 +477,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         tbxDocumentText.Text = "";
                         tbxExistingDocumentID.Text = "";
                         BindArticleDocuments(Article_EDITING.ArticleID);
-                        if (GetPermissions2().DocumentLimit != null)
+                        if (GetPermissions().DocumentLimit != null)
                             SetupDocumentControlsForCountLimit();
                     }
                     else
@@ -511,7 +511,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             gvArticleDocuments.DataBind();
 
                             SetDocumentTemps(listDocs);
-                            if (GetPermissions2().DocumentLimit != null)
+                            if (GetPermissions().DocumentLimit != null)
                                 ApplyDocumentLimit(listDocs);
                         }
                     }

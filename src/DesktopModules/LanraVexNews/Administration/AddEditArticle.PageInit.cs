@@ -46,7 +46,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             SetPermissions(new PermissionsController().GetPermissions(this.PortalSettings, this.UserInfo, GetModuleSettings()));
 
             //if we have no permissions or module or edit article, we cannot continue
-            if (GetNewsPortalConfig() == null || GetModuleSettings() == null || GetPermissions2() == null)
+            if (GetNewsPortalConfig() == null || GetModuleSettings() == null || GetPermissions() == null)
             {
                 Redirect(Globals.NavigateURL(TabId));
             }
@@ -175,7 +175,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             else
                             {
                                 // else current user has no administrator permissions
-                                if (!UserInfo.IsSuperUser && !UserInfo.IsInRole(PortalSettings.AdministratorRoleName) && GetPermissions2().ApproveArticles)
+                                if (!UserInfo.IsSuperUser && !UserInfo.IsInRole(PortalSettings.AdministratorRoleName) && GetPermissions().ApproveArticles)
                                 {
                                     // and if he can approve we let it edit
                                     if (CurrentWorkflowState.AllUserEdit || CurrentWorkflowState.CanuserApprove)
@@ -184,38 +184,38 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         Cache.Insert(DynamicSharedConstants.ArticleLock + Article_EDITING.ArticleID, UserId, null, DateTime.UtcNow.AddMinutes(5), TimeSpan.Zero);
                                         isCategoriesSelectableForArticlePermissionsUsers = true;
 
-                                        GetPermissions2().ShowSharedGallery = true;
-                                        GetPermissions2().ShowCustomGallery = true;
-                                        GetPermissions2().AddPerArticle = true;
-                                        GetPermissions2().PostToSocialNetwork = true;
-                                        GetPermissions2().AddArticleToAll = true;
-                                        GetPermissions2().SubTitle = true;
-                                        GetPermissions2().SEO = true;
-                                        GetPermissions2().Summary = true;
-                                        GetPermissions2().Text = true;
-                                        GetPermissions2().Page = true;
-                                        GetPermissions2().File = true;
-                                        GetPermissions2().Link = true;
-                                        GetPermissions2().None = true;
-                                        GetPermissions2().Tags = true;
-                                        GetPermissions2().ArticleGallery = true;
-                                        GetPermissions2().GoogleMap = true;
-                                        GetPermissions2().Events = true;
-                                        GetPermissions2().Featured = true;
-                                        GetPermissions2().PublishExpire = true;
-                                        GetPermissions2().ChangeTemplate = true;
-                                        GetPermissions2().ContactEmail = true;
-                                        GetPermissions2().AuthorAlias = true;
-                                        GetPermissions2().AllowComments = true;
-                                        GetPermissions2().CustomFields = true;
-                                        GetPermissions2().Links = true;
-                                        GetPermissions2().EnabledEventRegistration = true;
-                                        GetPermissions2().EventRegistration = true;
-                                        GetPermissions2().DocumentUpload = true;
+                                        GetPermissions().ShowSharedGallery = true;
+                                        GetPermissions().ShowCustomGallery = true;
+                                        GetPermissions().AddPerArticle = true;
+                                        GetPermissions().PostToSocialNetwork = true;
+                                        GetPermissions().AddArticleToAll = true;
+                                        GetPermissions().SubTitle = true;
+                                        GetPermissions().SEO = true;
+                                        GetPermissions().Summary = true;
+                                        GetPermissions().Text = true;
+                                        GetPermissions().Page = true;
+                                        GetPermissions().File = true;
+                                        GetPermissions().Link = true;
+                                        GetPermissions().None = true;
+                                        GetPermissions().Tags = true;
+                                        GetPermissions().ArticleGallery = true;
+                                        GetPermissions().GoogleMap = true;
+                                        GetPermissions().Events = true;
+                                        GetPermissions().Featured = true;
+                                        GetPermissions().PublishExpire = true;
+                                        GetPermissions().ChangeTemplate = true;
+                                        GetPermissions().ContactEmail = true;
+                                        GetPermissions().AuthorAlias = true;
+                                        GetPermissions().AllowComments = true;
+                                        GetPermissions().CustomFields = true;
+                                        GetPermissions().Links = true;
+                                        GetPermissions().EnabledEventRegistration = true;
+                                        GetPermissions().EventRegistration = true;
+                                        GetPermissions().DocumentUpload = true;
                                     }
                                     else
                                     {
-                                        IsEventArticle = false;
+                                        CanEditArticle = false;
                                         pnlMainWrapper.Visible = false;
                                         pnlErrorInfo.Visible = true;
                                         lblErrorReasonMessage.InnerText = _("Youdonothavepermision");
@@ -226,7 +226,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 }
                                 else
                                 {
-                                    IsEventArticle = false;
+                                    CanEditArticle = false;
                                     pnlMainWrapper.Visible = false;
                                     pnlErrorInfo.Visible = true;
                                     lblErrorReasonMessage.InnerText = _("Youdonothavepermision");
@@ -238,7 +238,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         }
                         else
                         {
-                            IsEventArticle = false;
+                            CanEditArticle = false;
                             pnlMainWrapper.Visible = false;
                             pnlErrorInfo.Visible = true;
                             lblErrorReasonMessage.InnerText = _("ArticleLockedMessage");
@@ -534,7 +534,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             SetLocales(new LocaleController().GetLocales(this.PortalId));
 
-            LocalizationEnabled = GetLocales2().Count > 1;
+            LocalizationEnabled = GetLocales().Count > 1;
             if (LocalizationEnabled && !IsPostBack) FillContentLocalizationLanguages();
 
             if (LocalizationEnabled && PortalSettings.DefaultLanguage != System.Threading.Thread.CurrentThread.CurrentCulture.Name)
@@ -544,9 +544,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             {
                 // if user is admin or has rights to add news items to all categories
-                if (UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || GetPermissions2().AddArticleToAll)
+                if (UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || GetPermissions().AddArticleToAll)
                 {
-                    IsEventArticle = true;
+                    CanEditArticle = true;
 
                     if (!IsPostBack)
                     {
@@ -562,16 +562,16 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     {
                         foreach (var cat in cats)
                         {
-                            GetSelectedCategories().Add(cat.CategoryID.ToString());
+                            GetEditableCategories().Add(cat.CategoryID.ToString());
                         }
 
                         if (IsArticleEditMode)
                         {
                             foreach (var catId in GetCheckedCategories())
                             {
-                                if (GetSelectedCategories().Contains(catId))
+                                if (GetEditableCategories().Contains(catId))
                                 {
-                                    IsEventArticle = true;
+                                    CanEditArticle = true;
                                     if (!IsPostBack)
                                     {
                                         LanraVexNews.Categories.CategoryHelper.CreateCategoryTreeView(this.tvCatAndSubCat, cats);
@@ -582,7 +582,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         }
                         else
                         {
-                            IsEventArticle = true;
+                            CanEditArticle = true;
                             if (!IsPostBack)
                             {
                                 LanraVexNews.Categories.CategoryHelper.CreateCategoryTreeView(this.tvCatAndSubCat, cats);
@@ -599,12 +599,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     bool isDirectPublishArticleForArticlePerm = Article_EDITING.HasPermissions;
 
-                    if (!IsEventArticle && EvriRen.Modules.LanraVexNews.DataAccess.CanUserEditArticleByArticlePermission(this.UserId, Article_EDITING.ArticleID))
+                    if (!CanEditArticle && EvriRen.Modules.LanraVexNews.DataAccess.CanUserEditArticleByArticlePermission(this.UserId, Article_EDITING.ArticleID))
                     {
-                        GetPermissions2().PermissionsPerArticle(GetPermissions2());
+                        GetPermissions().PermissionsPerArticle(GetPermissions());
                         isDirectPublishArticleForArticlePerm = true;
-                        IsEventArticle = true;
-                        GetSelectedCategories().Clear();
+                        CanEditArticle = true;
+                        GetEditableCategories().Clear();
 
                         List<LanraVexNews.Categories.Category> cats = EvriRen.Modules.LanraVexNews.PermissionsDB.GetEditCategoriesForLevelFix(this.PortalId, this.ModuleId, this.UserId, (this.UserInfo.IsSuperUser || this.UserInfo.IsInRole(this.PortalSettings.AdministratorRoleName)), DateTime.UtcNow, LanguageCode);
                         EvriRen.Modules.LanraVexNews.Categories.CategoryController.FixCategoryLevels(cats);
@@ -613,7 +613,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         {
                             foreach (var cat in cats)
                             {
-                                GetSelectedCategories().Add(cat.CategoryID.ToString());
+                                GetEditableCategories().Add(cat.CategoryID.ToString());
                             }
 
                             if (!IsPostBack)
@@ -622,18 +622,18 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             }
                         }
 
-                        IsDocumentUploadEnabled = true;
-                        if (GetSelectedCategories().Count == 0)
+                        IsEditingByArticlePermission = true;
+                        if (GetEditableCategories().Count == 0)
                         {
-                            IsDocumentUploadEnabled = true;
+                            IsEditingByArticlePermission = true;
                             pnlCategoriesSelection.Visible = false;
                         }
                         else
                         {
-                            IsLinkUploadEnabled = true;
+                            HasEditableCategories = true;
                         }
 
-                        if (GetPermissions2().AddPerArticle)
+                        if (GetPermissions().AddPerArticle)
                         {
                             pnlPerArticlePermissions.Visible = true;
                             if (this.IS_ARTICLE_REVISION)
@@ -644,7 +644,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         else
                         {
                             pnlPerArticlePermissions.Visible = false;
-                            IsEventRecurring = true;
+                            KeepArticlePermissions = true;
                         }
                     }
 
@@ -654,20 +654,20 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         {
                             if (Article_EDITING.UserID != this.UserId && !isCategoriesSelectableForArticlePermissionsUsers)
                             {
-                                IsEventArticle = false;
+                                CanEditArticle = false;
                                 this.Youdonothavepermision = _("Youdonothavepermision");
                                 this.pnlEditArticle.Visible = false;
                             }
                         }
                         else if (UserId != -1)
                         {
-                            IsEventArticle = false;
+                            CanEditArticle = false;
                             this.Youdonothavepermision = _("Youdonothavepermision");
                             this.pnlEditArticle.Visible = false;
                         }
                         else
                         {
-                            IsEventArticle = false;
+                            CanEditArticle = false;
                             this.Youdonothavepermision = _("Youdonothavepermision");
                             this.pnlEditArticle.Visible = false;
                         }
@@ -714,7 +714,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
 
 
-                if (IsEventArticle)
+                if (CanEditArticle)
                 {
                     Workflows.WorkflowsController.GetWorkflow(GetModuleSettings().WorkflowId);
 
@@ -724,7 +724,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     this.gvArticleLinks.Columns[3].Visible = LocalizationEnabled;
 
                     this.dateFormat = Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortDatePattern;
-                    this.CustomTokenText = Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortTimePattern.ToLower();
+                    this.TimeFormat = Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortTimePattern.ToLower();
 
                     if (this.dateFormat.Count(x => x.Equals('d')) == 2)
                     {
@@ -735,18 +735,18 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     if (GetModuleSettings().OpenInTab == DynamicSharedConstants.Info)
                     {
-                        MaxGalleryItems = TabId;
-                        MaxDocuments = ModuleId;
+                        OpenInTabId = TabId;
+                        OpenInModuleId = ModuleId;
                     }
                     else
                     {
-                        MaxGalleryItems = Convert.ToInt32(GetModuleSettings().OpenInTab.Substring(0, GetModuleSettings().OpenInTab.IndexOf(SharedConstants.Dot)));
-                        MaxDocuments = Convert.ToInt32(GetModuleSettings().OpenInTab.Substring(GetModuleSettings().OpenInTab.IndexOf(SharedConstants.Dot) + 1));
+                        OpenInTabId = Convert.ToInt32(GetModuleSettings().OpenInTab.Substring(0, GetModuleSettings().OpenInTab.IndexOf(SharedConstants.Dot)));
+                        OpenInModuleId = Convert.ToInt32(GetModuleSettings().OpenInTab.Substring(GetModuleSettings().OpenInTab.IndexOf(SharedConstants.Dot) + 1));
                     }
 
 
 
-                    if (GetPermissions2().AddPerArticle)
+                    if (GetPermissions().AddPerArticle)
                     {
                         pnlPerArticlePermissions.Visible = true;
                         if (this.IS_ARTICLE_REVISION)
@@ -758,11 +758,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     // gallery integration
 
-                    IsRegistrationOpen = GalleryDataAccess.CheckForGallery(this.PortalId) && GetModuleSettings().EnableGalleryIntegration;
+                    IsGalleryIntegrationEnabled = GalleryDataAccess.CheckForGallery(this.PortalId) && GetModuleSettings().EnableGalleryIntegration;
 
                     SelectFiles = _("SelectFiles");
 
-                    if (IsRegistrationOpen)
+                    if (IsGalleryIntegrationEnabled)
                     {
                         allowexExtenzions = DynamicSharedConstants.Gallery_file_filter_extension_jpg_jpeg;
                         SelectFiles = _("btnIntegratedGalleryPlusFiles.Text");

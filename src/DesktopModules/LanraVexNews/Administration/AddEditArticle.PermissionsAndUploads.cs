@@ -229,7 +229,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected void cbAddPerArticlePermissions_CheckedChanged(object sender, EventArgs e)
         {
-            if (GetPermissions2().AddPerArticle == true && cbAddPerArticlePermissions.Checked == true)
+            if (GetPermissions().AddPerArticle == true && cbAddPerArticlePermissions.Checked == true)
             {
                 pnlAddPerArticlePermissions.Visible = true;
 

@@ -36,7 +36,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected override void OnPreRender(EventArgs e)
         {
-            if (IsEventArticle)
+            if (CanEditArticle)
             {
                 alertConfirm = "function alertConfirm(){\r\nif (confirm('" + System.Web.HttpUtility.JavaScriptStringEncode(Localization.GetString("DeleteAllPagesConfirm.Text", LocalResourceFile))
                     + "\\n\\n" + System.Web.HttpUtility.JavaScriptStringEncode(Localization.GetString("DeleteAllPagesConfirmInfo.Text", LocalResourceFile))
@@ -45,7 +45,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     + "') == true) {\r\nreturn true;\r\n}\r\nelse {\r\n return false;\r\n}\r\n}";
 
                 bool recurring = false;
-                DateTimeHelper.ConvertDateTimeFromUTC(DateTime.UtcNow, PortalSettings, SelectedGalleryId);
+                DateTimeHelper.ConvertDateTimeFromUTC(DateTime.UtcNow, PortalSettings, TimeZoneOffsetMinutes);
 
                 string dateFormatPattern = Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortDatePattern.ToUpper();
                 if (recurring)
@@ -170,18 +170,18 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     resourceManager.RegisterScript("DesktopModules/LanraVexNews/library/js/UpDown.min.js");
 
-                    liAdminNavigation.Text = AdminTopButtons.GenerateHTML(PortalSettings, ModuleId, TabId, UserInfo, GetPermissions2().AddEditCategories, GetPermissions2().ApproveComments, false, ArticleIdValue, _ControlPath, GetNewsPortalConfig().UseAdminNoSkinUrl, GetModuleSettings().CustomResxFolder);
+                    liAdminNavigation.Text = AdminTopButtons.GenerateHTML(PortalSettings, ModuleId, TabId, UserInfo, GetPermissions().AddEditCategories, GetPermissions().ApproveComments, false, ArticleIdValue, _ControlPath, GetNewsPortalConfig().UseAdminNoSkinUrl, GetModuleSettings().CustomResxFolder);
 
                     if ((UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || HasDnnEditPermissions) ||
-                        ((GetModuleSettings().EnableThemeChange && GetPermissions2().ChangeTemplate) ||
-                        (GetModuleSettings().ContactEmailByArticle && GetPermissions2().ContactEmail) ||
-                        (GetModuleSettings().EnableAuthorAliases && GetPermissions2().AuthorAlias)))
+                        ((GetModuleSettings().EnableThemeChange && GetPermissions().ChangeTemplate) ||
+                        (GetModuleSettings().ContactEmailByArticle && GetPermissions().ContactEmail) ||
+                        (GetModuleSettings().EnableAuthorAliases && GetPermissions().AuthorAlias)))
                     {
                         divAdvancedSettings.Visible = true;
                         tblChangeOwner.Visible = (UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || HasDnnEditPermissions);
-                        tblContactEmail.Visible = GetModuleSettings().ContactEmailByArticle && GetPermissions2().ContactEmail;
-                        tblAuthorAlias.Visible = GetModuleSettings().EnableAuthorAliases && GetPermissions2().AuthorAlias;
-                        pnlChangeTheme.Visible = GetModuleSettings().EnableThemeChange && GetPermissions2().ChangeTemplate;
+                        tblContactEmail.Visible = GetModuleSettings().ContactEmailByArticle && GetPermissions().ContactEmail;
+                        tblAuthorAlias.Visible = GetModuleSettings().EnableAuthorAliases && GetPermissions().AuthorAlias;
+                        pnlChangeTheme.Visible = GetModuleSettings().EnableThemeChange && GetPermissions().ChangeTemplate;
                     }
                     else
                     {
@@ -220,7 +220,7 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                             {
                               if (CFParentHidden.CustomFieldTypeID == 20)
                               {
-                                DropDownList ddlSelect = (DropDownList)phCustomFields.FindControl(CurrentPageIndex + "_" + CFParentHidden.CustomFieldID + "_ddl");
+                                DropDownList ddlSelect = (DropDownList)phCustomFields.FindControl(BuiltTemplateGroupId + "_" + CFParentHidden.CustomFieldID + "_ddl");
                                 if (ddlSelect != null)
                                 {
                                     hfParenSelectedValue.Value += ddlSelect.ClientID + "|" + CFParentHidden.SelectedValue + ";";
@@ -228,7 +228,7 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                               }
                               else if (CFParentHidden.CustomFieldTypeID == 23)
                               {
-                                CheckBoxList cblSelect = (CheckBoxList)phCustomFields.FindControl(CurrentPageIndex + "_" + CFParentHidden.CustomFieldID + "_cbl");
+                                CheckBoxList cblSelect = (CheckBoxList)phCustomFields.FindControl(BuiltTemplateGroupId + "_" + CFParentHidden.CustomFieldID + "_cbl");
                                 if (cblSelect != null)
                                 {
                                   string[] SelectedValues = CFParentHidden.SelectedValues.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
@@ -242,21 +242,21 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                         }
                     }
 
-                  if (CurrentPageIndex != 0 && LastTriggeredByList.Count > 0)
+                  if (BuiltTemplateGroupId != 0 && LastTriggeredByList.Count > 0)
                   {
                     foreach (CFLastTriggerdByList LastTriggerdByList in LastTriggeredByList)
                     {
                       if(LastTriggerdByList.CustomFieldTypeID == 20)
                       {
-                        string thisActiveTrigger = CurrentPageIndex + "_" + LastTriggerdByList.TriggeredCustomFieldID + "_"
+                        string thisActiveTrigger = BuiltTemplateGroupId + "_" + LastTriggerdByList.TriggeredCustomFieldID + "_"
                             + "_" + LastTriggerdByList.TriggerdByCustomFieldID + "|" + LastTriggerdByList.TriggerdBySelectedValue + ";";
 
                         if (!hfCFLastTriggerdByList.Value.Contains(thisActiveTrigger))
                         {
-                          if (hfCFLastTriggerdByList.Value.Contains(CurrentPageIndex + "_" + LastTriggerdByList.TriggeredCustomFieldID + "__"))
+                          if (hfCFLastTriggerdByList.Value.Contains(BuiltTemplateGroupId + "_" + LastTriggerdByList.TriggeredCustomFieldID + "__"))
                           {
                             //remove old value from the hidden field and continue with upserting the hidden field for the new active selection
-                            int index = hfCFLastTriggerdByList.Value.IndexOf(CurrentPageIndex + "_" + LastTriggerdByList.TriggeredCustomFieldID + "__");
+                            int index = hfCFLastTriggerdByList.Value.IndexOf(BuiltTemplateGroupId + "_" + LastTriggerdByList.TriggeredCustomFieldID + "__");
                             string first = hfCFLastTriggerdByList.Value.Substring(0, index);
                             string last = hfCFLastTriggerdByList.Value.Substring(hfCFLastTriggerdByList.Value.IndexOf(";", index) + 1);
                             hfCFLastTriggerdByList.Value = first + last;
@@ -267,7 +267,7 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                       }
                       else if(LastTriggerdByList.CustomFieldTypeID == 23)
                       {
-                        string thisActiveTrigger = CurrentPageIndex + "_" + LastTriggerdByList.TriggeredCustomFieldID + "_"
+                        string thisActiveTrigger = BuiltTemplateGroupId + "_" + LastTriggerdByList.TriggeredCustomFieldID + "_"
                                 + "_" + LastTriggerdByList.TriggerdByCustomFieldID + "|" + LastTriggerdByList.TriggerdBySelectedValues + ";";
 
                         if (!hfCFLastTriggerdByList.Value.Contains(thisActiveTrigger))
@@ -301,7 +301,7 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                 }
 
 
-                if (LocalizationEnabled && GetPermissions2().Links && rblCreateLinkType.SelectedValue != "3")
+                if (LocalizationEnabled && GetPermissions().Links && rblCreateLinkType.SelectedValue != "3")
                 {
                     includeLanguageListboxFunctions = "script";
                 }
@@ -312,7 +312,7 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
 
                 scrMgr.Append(@"
 $(function () {
-" + (GetPermissions2().Links ?
+" + (GetPermissions().Links ?
     @"    //setup links autocomplete field
     $('#" + tbxSearchText.ClientID + @"').autocomplete({
       source: '" + base._ControlPath + @"library/handlers/AutoComplete.ashx?type=article&moduleid=" + base.ModuleId + @"&tabid=" + base.TabId + @"&portalid=" + base.PortalId + @"&seed=' + $('#" + tbxSearchText.ClientID + @"').val(),
@@ -351,7 +351,7 @@ $(function () {
     }).bind('focus', function(){ $(this).autocomplete('search'); }
     );
 " : "") + @"
-" + (GetPermissions2().DocumentUpload ?
+" + (GetPermissions().DocumentUpload ?
     @"    //setup document autocomplete field
     $('#" + tbxDocumentText.ClientID + @"').autocomplete({
       source: '" + base._ControlPath + @"library/handlers/AutoComplete.ashx?type=document&moduleid=" + base.ModuleId + @"&tabid=" + base.TabId + @"&portalid=" + base.PortalId + @"&seed=' + $('#" + tbxDocumentText.ClientID + @"').val(),
@@ -394,7 +394,7 @@ $(function () {
                 phincludeAutoComplete.Controls.Add(includeSearchFunctionality);
 
                 hfPreviousCFTemplateID.Value = "";
-                foreach (int i in SelectedCategoryIds)
+                foreach (int i in LoadedTemplateGroupIds)
                 {
                     hfPreviousCFTemplateID.Value += i + ",";
                 }
@@ -403,7 +403,7 @@ $(function () {
 
                 RegisterLinkTypeScript(CreativeLinkType);
 
-                if (GetPermissions2().DocumentUpload)
+                if (GetPermissions().DocumentUpload)
                 {
                     initDocumentUploadRblSelection = @"$('document').ready(function ()
 {
@@ -422,21 +422,21 @@ $(function () {
                 }
 
 
-                if (ArticleGalleryItems.Count > 0)
+                if (CustomFieldItems.Count > 0)
                 {
-                    BuildCustomFieldControls(phCustomFields, ArticleGalleryItems);
+                    BuildCustomFieldControls(phCustomFields, CustomFieldItems);
                 }
 
 
-                if (SharedGalleryItems.Count > 0)
+                if (LocalizedCustomFieldItems.Count > 0)
                 {
-                    BuildCustomFieldControls(phCustomFieldsLocalization, SharedGalleryItems);
+                    BuildCustomFieldControls(phCustomFieldsLocalization, LocalizedCustomFieldItems);
                 }
 
 
-                if (TagNames.Count > 0)
+                if (FileUploadIdPrefixes.Count > 0)
                 {
-                    foreach (string UploadTriggerid in TagNames)
+                    foreach (string UploadTriggerid in FileUploadIdPrefixes)
                     {
                         HtmlInputButton HIB = (HtmlInputButton)phCustomFields.FindControl(UploadTriggerid + "_BTN");
                         FileUpload FU = (FileUpload)phCustomFields.FindControl(UploadTriggerid + "ctlUpload");
@@ -448,9 +448,9 @@ $(function () {
                 }
 
 
-                if (ArticleLinkItems.Count > 0)
+                if (FileUploadFields.Count > 0)
                 {
-                    foreach (ArticleLinkItem CFimage in ArticleLinkItems)
+                    foreach (ArticleLinkItem CFimage in FileUploadFields)
                     {
                         HtmlInputButton HIBUPLOAD = (HtmlInputButton)phCustomFields.FindControl(CFimage.IdWithoutIndex + "_BTNUPLOAD");
                         HtmlInputButton HIBBROWSELIBRARY = (HtmlInputButton)phCustomFields.FindControl(CFimage.IdWithoutIndex + "_BTNLIBRARY");

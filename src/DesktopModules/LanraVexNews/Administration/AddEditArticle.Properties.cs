@@ -66,54 +66,54 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             askForLocation = "Please take a look at the data, and select the appropriate languages. If you are adding another language, feel free to add the copy of one existing localization, but then be sure to change the information to be correct for the new language.";
             LanguageCode = string.Empty;
             ThisDetailsImage = string.Empty;
-            CategoryDataSet = new System.Data.DataSet();
+            TemplateCustomFields = new System.Data.DataSet();
             CustomFieldsData = new System.Data.DataSet();
             time24h = "{pattern: 'h:mm a'}";
             IsTagsLoaded = true;
-            SelectedGalleryId = null;
+            TimeZoneOffsetMinutes = null;
             MaxLinks = 50;
             dateFormat = string.Empty;
-            CustomTokenText = string.Empty;
+            TimeFormat = string.Empty;
             hasGapiKey = string.Empty;
             IntegratedGalleries = new List<ArticleIntegratedGallery>();
-            SelectedCategoryIds = new List<int>();
+            LoadedTemplateGroupIds = new List<int>();
             LastTriggeredByList = new List<CFLastTriggerdByList>();
             CustomFieldParentFields = new List<CustomFieldsParentHiddenField>();
-            ArticleGalleryItems = new List<ArticleGalleryItem>();
-            SharedGalleryItems = new List<ArticleGalleryItem>();
-            TagNames = new List<string>();
-            ArticleLinkItems = new List<ArticleLinkItem>();
+            CustomFieldItems = new List<ArticleGalleryItem>();
+            LocalizedCustomFieldItems = new List<ArticleGalleryItem>();
+            FileUploadIdPrefixes = new List<string>();
+            FileUploadFields = new List<ArticleLinkItem>();
             DynamicControls = new List<System.Web.UI.Control>();
             initTextEditorCountMaxChar = string.Empty;
             initDocumentUploadRblSelection = string.Empty;
             includeLanguageListboxFunctions = string.Empty;
-            LanguageListItems = new List<System.Web.UI.WebControls.ListItem>();
-            TemplateListItems = new List<System.Web.UI.WebControls.ListItem>();
+            RoleListItems = new List<System.Web.UI.WebControls.ListItem>();
+            PremiumRoleListItems = new List<System.Web.UI.WebControls.ListItem>();
             SetCheckedCategories(new List<string>());
-            SetSelectedCategories(new List<string>());
+            SetEditableCategories(new List<string>());
             SetPendingCategories(new List<string>());
-            SetUploadFolder(string.Empty);
-            SetThumbnailFolder(string.Empty);
+            SetPaymentResourceFile(string.Empty);
+            SetNotificationResourceFile(string.Empty);
         }
 
-        private string GetUploadFolder()
+        private string GetPaymentResourceFile()
         {
-            return SelectedLocaleCode;
+            return PaymentResourceFile;
         }
 
-        private void SetUploadFolder(string value)
+        private void SetPaymentResourceFile(string value)
         {
-            SelectedLocaleCode = value;
+            PaymentResourceFile = value;
         }
 
-        private string GetThumbnailFolder()
+        private string GetNotificationResourceFile()
         {
-            return DefaultLocaleCode;
+            return NotificationResourceFile;
         }
 
-        private void SetThumbnailFolder(string value)
+        private void SetNotificationResourceFile(string value)
         {
-            DefaultLocaleCode = value;
+            NotificationResourceFile = value;
         }
 
         protected bool IsArticleEditMode { get { return Article_EDITING != null; } }
@@ -123,7 +123,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             LanraVexNews.DataAccess.LogException(exception, message, UserId, base.PortalSettings);
         }
 
-        private Dictionary<string, Locale> GetLocales2()
+        private Dictionary<string, Locale> GetLocales()
         {
             return LocalesByCode;
         }
@@ -135,37 +135,37 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         private List<string> GetCheckedCategories()
         {
-            return PendingUploadFiles;
+            return CheckedCategories;
         }
 
         private void SetCheckedCategories(List<string> value)
         {
-            PendingUploadFiles = value;
+            CheckedCategories = value;
         }
 
-        private List<string> GetSelectedCategories()
+        private List<string> GetEditableCategories()
         {
-            return RemovedDocumentNames;
+            return EditableCategories;
         }
 
-        private void SetSelectedCategories(List<string> value)
+        private void SetEditableCategories(List<string> value)
         {
-            RemovedDocumentNames = value;
+            EditableCategories = value;
         }
 
         private List<string> GetPendingCategories()
         {
-            return RemovedLinkNames;
+            return PendingCategories;
         }
 
         private void SetPendingCategories(List<string> value)
         {
-            RemovedLinkNames = value;
+            PendingCategories = value;
         }
         #endregion
 
         #region "Methods"
-        private int GetArticleCount()
+        private int GetTemplateGroupId()
         {
             if (ViewState["ArticleMod"] == null)
             {
@@ -175,7 +175,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             return (int)ViewState["ArticleMod"];
         }
 
-        private void SetArticleCount(int value)
+        private void SetTemplateGroupId(int value)
         {
             ViewState["ArticleMod"] = value;
         }
@@ -247,7 +247,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             this.NewsPortalConfig = value;
         }
 
-        private Permissions GetPermissions2()
+        private Permissions GetPermissions()
         {
             return this.ArticlePermissions;
         }

@@ -133,7 +133,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 BindArticleDocuments(Article_EDITING.ArticleID);
 
-                int? docLimit = GetPermissions2().DocumentLimit;
+                int? docLimit = GetPermissions().DocumentLimit;
                 if (docLimit != null)
                 {
                     // this information must be regathered in different situations
@@ -198,7 +198,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     SetDocumentTemps(currentDocs);
 
-                    int? docLimit = GetPermissions2().DocumentLimit;
+                    int? docLimit = GetPermissions().DocumentLimit;
                     if (docLimit != null)
                     {
                         ApplyDocumentLimit(currentDocs);
@@ -211,7 +211,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected void lbRecurringEventAddExistingDocument_Click(object sender, EventArgs e)
         {
-            if (GetPermissions2().DocumentUpload &&
+            if (GetPermissions().DocumentUpload &&
                 IsArticleEditMode == true)
             {
                 lblRecurringEventAddDocumentInfo.Visible = true;
@@ -251,7 +251,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         gvRecurringEventDocuments.DataBind();
 
                         // Event Recurring Documents - update document remaining display
-                        int? docLimit = GetPermissions2().DocumentLimit;
+                        int? docLimit = GetPermissions().DocumentLimit;
                         if (docLimit != null)
                         {
                             UpdateDocumentLimitState(EditEventRecurringID);
@@ -296,7 +296,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             gvRecurringEventDocuments.DataBind();
 
                             // Event Recurring Documents - remaining documents refactored
-                            int? docLimit = GetPermissions2().DocumentLimit;
+                            int? docLimit = GetPermissions().DocumentLimit;
                             if (docLimit != null)
                             {
                                 UpdateDocumentLimitState(EditEventRecurringID);
@@ -567,7 +567,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         if (lbLanguages != null)
                         {
                             lbLanguages.Items.Add(new ListItem(_("AllLanguages"), "SelectLanguage.Text"));
-                            foreach (var li in this.GetLocales2().Values)
+                            foreach (var li in this.GetLocales().Values)
                             {
                                 if (base.PortalSettings.DefaultLanguage != li.Code)
                                 {

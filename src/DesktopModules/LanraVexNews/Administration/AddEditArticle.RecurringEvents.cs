@@ -150,7 +150,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 }
                                 else
                                 {
-                                    DateRestrictionPayment nDateRestrictionPayment = new DateRestrictionPayment(this.PortalSettings, this.UserInfo, GetNewsPortalConfig(), hfRecurringDateCostMatrix.Value, GetUploadFolder());
+                                    DateRestrictionPayment nDateRestrictionPayment = new DateRestrictionPayment(this.PortalSettings, this.UserInfo, GetNewsPortalConfig(), hfRecurringDateCostMatrix.Value, GetPaymentResourceFile());
                                     nDateRestrictionPayment.ConvertToInvariant();
                                     EventsDataDB.UpdateRecurringEventDateRestrictionPayment(Article_EDITING.ArticleID, EditEventRecurringID, DataContractHelper.Serialize<MatrixMembers>(nDateRestrictionPayment.MatrixMembers));
                                 }
@@ -256,8 +256,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         return;
                     }
 
-                    nNewStartTime = DateTimeHelper.ConvertDateTimeToUTC(nNewStartTime, this.PortalSettings, SelectedGalleryId);
-                    nNewEndTime = DateTimeHelper.ConvertDateTimeToUTC(nNewEndTime, this.PortalSettings, SelectedGalleryId);
+                    nNewStartTime = DateTimeHelper.ConvertDateTimeToUTC(nNewStartTime, this.PortalSettings, TimeZoneOffsetMinutes);
+                    nNewEndTime = DateTimeHelper.ConvertDateTimeToUTC(nNewEndTime, this.PortalSettings, TimeZoneOffsetMinutes);
 
                     EventsDataDB.UpdateRecurringEvent(Article_EDITING.ArticleID, EditEventRecurringID, nNewStartTime, nNewEndTime);
 
@@ -288,7 +288,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         private void InsertRecurringEvent()
         {
-            if (IsArticleEditMode && GetPermissions2().Events && cbIsArticleEvent.Checked)
+            if (IsArticleEditMode && GetPermissions().Events && cbIsArticleEvent.Checked)
             {
                 try
                 {
@@ -376,8 +376,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         return;
                     }
 
-                    nNewStartTime = DateTimeHelper.ConvertDateTimeToUTC(nNewStartTime, this.PortalSettings, SelectedGalleryId);
-                    nNewEndTime = DateTimeHelper.ConvertDateTimeToUTC(nNewEndTime, this.PortalSettings, SelectedGalleryId);
+                    nNewStartTime = DateTimeHelper.ConvertDateTimeToUTC(nNewStartTime, this.PortalSettings, TimeZoneOffsetMinutes);
+                    nNewEndTime = DateTimeHelper.ConvertDateTimeToUTC(nNewEndTime, this.PortalSettings, TimeZoneOffsetMinutes);
 
                     EventsDataDB.InsertToRecurringEvents(Article_EDITING.ArticleID, nNewStartTime, nNewEndTime);
 

@@ -223,14 +223,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
            
             //get CustomFields for default
-            if (GetPermissions2().CustomFields && phCustomFieldsLocalization.Controls.Count > 0)
+            if (GetPermissions().CustomFields && phCustomFieldsLocalization.Controls.Count > 0)
             {
 
                 if (Article_EDITING.CFGroupeID.HasValue)
                 {
-                    if (Article_EDITING.CFGroupeID == GetArticleCount())
+                    if (Article_EDITING.CFGroupeID == GetTemplateGroupId())
                     {
-                        var ds = CustomFieldsDB.GetArticleCustomFieldsTextBoxDefaultValuesOnlyForLocalization(Article_EDITING.ArticleID, GetArticleCount(), true, true);
+                        var ds = CustomFieldsDB.GetArticleCustomFieldsTextBoxDefaultValuesOnlyForLocalization(Article_EDITING.ArticleID, GetTemplateGroupId(), true, true);
                         if (ds.Tables[0].Rows.Count > 0)
                         {
                             foreach (DataRow dr in ds.Tables[0].Rows)
@@ -238,7 +238,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 switch (Convert.ToInt32(dr["FieldTypeID"]))
                                 {
                                     case 1:
-                                        var txtControl = (TextBox)phCustomFieldsLocalization.FindControl(GetArticleCount() + "_" + dr["CustomFieldsID"].ToString() + "_cfTbx");
+                                        var txtControl = (TextBox)phCustomFieldsLocalization.FindControl(GetTemplateGroupId() + "_" + dr["CustomFieldsID"].ToString() + "_cfTbx");
 
                                         if (txtControl != null)
                                         {
@@ -248,7 +248,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         break;
                                     case 2:
 
-                                        var richValue = (DNNRichTextEditControl)phCustomFieldsLocalization.FindControl(GetArticleCount() + "_" + dr["CustomFieldsID"].ToString() + "_cfTEC");
+                                        var richValue = (DNNRichTextEditControl)phCustomFieldsLocalization.FindControl(GetTemplateGroupId() + "_" + dr["CustomFieldsID"].ToString() + "_cfTEC");
 
                                         if (richValue != null)
                                         {

@@ -53,20 +53,20 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     return result;
                 }
 
-                if (this.GetPermissions2().CategoryLimit != null && this.tvCatAndSubCat.CheckedNodes.Count > this.GetPermissions2().CategoryLimit && this.GetPermissions2().CategoryLimit.HasValue)
+                if (this.GetPermissions().CategoryLimit != null && this.tvCatAndSubCat.CheckedNodes.Count > this.GetPermissions().CategoryLimit && this.GetPermissions().CategoryLimit.HasValue)
                 {
                     lblCategorySelectError.Visible = true;
-                    lblMainEditMessage.Text = lblCategorySelectError.Text = String.Format(_("You can select maximum {0} categories."), this.GetPermissions2().CategoryLimit);
+                    lblMainEditMessage.Text = lblCategorySelectError.Text = String.Format(_("You can select maximum {0} categories."), this.GetPermissions().CategoryLimit);
                     lblMainEditMessage.CssClass = "EDNNNormalRed";
                     return result;
                 }
 
-                if (this.GetPermissions2().Tags && this.GetPermissions2().TagLimit != null && !String.IsNullOrEmpty(this.tbTags.Text))
+                if (this.GetPermissions().Tags && this.GetPermissions().TagLimit != null && !String.IsNullOrEmpty(this.tbTags.Text))
                 {
                     var tagArr = this.tbTags.Text.Trim().Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                    if (tagArr.Length > this.GetPermissions2().TagLimit && this.GetPermissions2().TagLimit != null)
+                    if (tagArr.Length > this.GetPermissions().TagLimit && this.GetPermissions().TagLimit != null)
                     {
-                        lblMainEditMessage.Text = String.Format(_("Maximum {0} tags are allowed."), this.GetPermissions2().TagLimit);
+                        lblMainEditMessage.Text = String.Format(_("Maximum {0} tags are allowed."), this.GetPermissions().TagLimit);
                         lblMainEditMessage.CssClass = "EDNNNormalRed";
                         return result;
                     }
@@ -75,7 +75,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 var EventDatesOk = true;
                 EventDateRange PEDatesManager = new EventDateRange();
 
-                if (this.GetPermissions2().Events && this.cbIsArticleEvent.Checked)
+                if (this.GetPermissions().Events && this.cbIsArticleEvent.Checked)
                 {
                     try
                     {
@@ -180,7 +180,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 var errorInPubExpDates = true;
                 DateTime publishDate = DateTime.SpecifyKind(TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, PortalSettings.TimeZone), DateTimeKind.Unspecified);
                 DateTime expireDate = publishDate.AddYears(1000);
-                if (this.GetPermissions2().PublishExpire)
+                if (this.GetPermissions().PublishExpire)
                 {
                     if (DateTime.TryParse(tbPublishDate.Text, out publishDate) && publishDate <= SqlDateTime.MaxValue && publishDate >= SqlDateTime.MinValue)
                     {
@@ -219,9 +219,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         }
                     }
 
-                    if (this.GetPermissions2().ExpireDateLimit.HasValue)
+                    if (this.GetPermissions().ExpireDateLimit.HasValue)
                     {
-                        expireDate = publishDate.Add(TimeSpan.FromMinutes(this.GetPermissions2().ExpireDateLimit.Value));
+                        expireDate = publishDate.Add(TimeSpan.FromMinutes(this.GetPermissions().ExpireDateLimit.Value));
                         tbExpireDate.Text = expireDate.Date.ToString(dateFormat);
                         tbExpireTime.Text = DateTimeHelper.ToLocalTimeString(expireDate);
                     }
@@ -272,68 +272,68 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         switch (this.GetModuleSettings().PublishDateValueType)
                         {
                             case 0:
-                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(DateTime.UtcNow, PortalSettings, SelectedGalleryId);
+                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(DateTime.UtcNow, PortalSettings, TimeZoneOffsetMinutes);
                                 break;
                             case 1:
                                 if (this.GetModuleSettings().PublishDateValue.HasValue)
-                                    publishDate = DateTimeHelper.ConvertDateTimeFromUTC(this.GetModuleSettings().PublishDateValue.Value, PortalSettings, SelectedGalleryId);
+                                    publishDate = DateTimeHelper.ConvertDateTimeFromUTC(this.GetModuleSettings().PublishDateValue.Value, PortalSettings, TimeZoneOffsetMinutes);
                                 break;
                             case 2:
-                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, SelectedGalleryId);
+                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, TimeZoneOffsetMinutes);
                                 while (publishDate.DayOfWeek != System.DayOfWeek.Monday)
                                 {
                                     publishDate = publishDate.AddDays(1);
                                 }
                                 break;
                             case 3:
-                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, SelectedGalleryId);
+                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, TimeZoneOffsetMinutes);
                                 while (publishDate.DayOfWeek != System.DayOfWeek.Tuesday)
                                 {
                                     publishDate = publishDate.AddDays(1);
                                 }
                                 break;
                             case 4:
-                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, SelectedGalleryId);
+                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, TimeZoneOffsetMinutes);
                                 while (publishDate.DayOfWeek != System.DayOfWeek.Wednesday)
                                 {
                                     publishDate = publishDate.AddDays(1);
                                 }
                                 break;
                             case 5:
-                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, SelectedGalleryId);
+                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, TimeZoneOffsetMinutes);
                                 while (publishDate.DayOfWeek != System.DayOfWeek.Thursday)
                                 {
                                     publishDate = publishDate.AddDays(1);
                                 }
                                 break;
                             case 6:
-                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, SelectedGalleryId);
+                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, TimeZoneOffsetMinutes);
                                 while (publishDate.DayOfWeek != System.DayOfWeek.Friday)
                                 {
                                     publishDate = publishDate.AddDays(1);
                                 }
                                 break;
                             case 7:
-                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, SelectedGalleryId);
+                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, TimeZoneOffsetMinutes);
                                 while (publishDate.DayOfWeek != System.DayOfWeek.Saturday)
                                 {
                                     publishDate = publishDate.AddDays(1);
                                 }
                                 break;
                             case 8:
-                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, SelectedGalleryId);
+                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, TimeZoneOffsetMinutes);
                                 while (publishDate.DayOfWeek != System.DayOfWeek.Sunday)
                                 {
                                     publishDate = publishDate.AddDays(1);
                                 }
                                 break;
                             case 9:
-                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, SelectedGalleryId);
+                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, this.GetModuleSettings().PublishDateValue.Value.Hour, this.GetModuleSettings().PublishDateValue.Value.Minute, 0), PortalSettings, TimeZoneOffsetMinutes);
                                 if (publishDate.Day == DateTime.UtcNow.Day)
                                     publishDate = publishDate.AddDays(1);
                                 break;
                             default:
-                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(DateTime.UtcNow, PortalSettings, SelectedGalleryId);
+                                publishDate = DateTimeHelper.ConvertDateTimeFromUTC(DateTime.UtcNow, PortalSettings, TimeZoneOffsetMinutes);
                                 break;
                         }
                     }
@@ -341,9 +341,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     {
                     }
 
-                    if (this.GetPermissions2().ExpireDateLimit.HasValue)
+                    if (this.GetPermissions().ExpireDateLimit.HasValue)
                     {
-                        expireDate = publishDate.Add(TimeSpan.FromMinutes(this.GetPermissions2().ExpireDateLimit.Value));
+                        expireDate = publishDate.Add(TimeSpan.FromMinutes(this.GetPermissions().ExpireDateLimit.Value));
                         tbExpireDate.Text = expireDate.Date.ToString(dateFormat);
                         tbExpireTime.Text = DateTimeHelper.ToLocalTimeString(expireDate);
                     }
@@ -367,7 +367,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     break;
                                 case 4:
                                     if (this.GetModuleSettings().ExpireDateValue.HasValue)
-                                        expireDate = DateTimeHelper.ConvertDateTimeFromUTC(this.GetModuleSettings().ExpireDateValue.Value, PortalSettings, SelectedGalleryId);
+                                        expireDate = DateTimeHelper.ConvertDateTimeFromUTC(this.GetModuleSettings().ExpireDateValue.Value, PortalSettings, TimeZoneOffsetMinutes);
                                     break;
                                 default:
                                     expireDate = publishDate.AddYears(this.GetModuleSettings().ExpireDateValueToAdd);
@@ -385,7 +385,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
                     else
                     {
-                        publishDate = DateTime.SpecifyKind(DateTimeHelper.ConvertDateTimeFromUTC(DateTime.UtcNow, PortalSettings, SelectedGalleryId), DateTimeKind.Unspecified);
+                        publishDate = DateTime.SpecifyKind(DateTimeHelper.ConvertDateTimeFromUTC(DateTime.UtcNow, PortalSettings, TimeZoneOffsetMinutes), DateTimeKind.Unspecified);
                         expireDate = publishDate.AddYears(1000);
                     }
                 }
@@ -404,7 +404,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 //  GoogleMapTokenChecked
                 var googletokenOk = true;
 
-                if (this.GetPermissions2().GoogleMap)
+                if (this.GetPermissions().GoogleMap)
                 {
                     try
                     {
@@ -460,7 +460,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
                 }
                 //  GoogleMapTokenChecked - end
-                var customFieldsValidator = new Validate(this.PortalSettings, this.GetPermissions2(), this.GetModuleSettings(), this.phCustomFields, this.CategoryDataSet, this.cbShowCustomFields.Checked, this.hfUploadFieldState.Value, this.GetArticleCount(), this.SelectedGalleryId, "Invalid Custom Field email");
+                var customFieldsValidator = new Validate(this.PortalSettings, this.GetPermissions(), this.GetModuleSettings(), this.phCustomFields, this.TemplateCustomFields, this.cbShowCustomFields.Checked, this.hfUploadFieldState.Value, this.GetTemplateGroupId(), this.TimeZoneOffsetMinutes, "Invalid Custom Field email");
                 if (!customFieldsValidator.IsValid)
                 {
                     lblMainEditMessage.CssClass = "EDNNNormalBlue";
@@ -495,7 +495,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     int? newArticleGalleryId = null;
                                     bool showGallery = false;
 
-                                    if (this.GetPermissions2().ArticleGallery || this.GetPermissions2().ShowSharedGallery || this.GetPermissions2().ShowCustomGallery)
+                                    if (this.GetPermissions().ArticleGallery || this.GetPermissions().ShowSharedGallery || this.GetPermissions().ShowCustomGallery)
                                     {
                                         this.IntegratedGalleries = this.ViewState[CST_ARTICLEGALLERIES] as List<ArticleIntegratedGallery>;
 
@@ -530,7 +530,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                     tbArticleTitle.Text = tbArticleTitle.Text.Trim();
                                     article.Title = StringHelpers.HTMLReplaceLessGreater(tbArticleTitle.Text);
-                                    if (this.GetPermissions2().SubTitle)
+                                    if (this.GetPermissions().SubTitle)
                                         article.SubTitle = EvriRen.Modules.LanraVexNews.StringHelpers.HTMLReplaceLessGreater(this.txtSubtitle.Text);
 
                                     //  create a title link, it will be the article URL as well
@@ -542,7 +542,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                     if (String.IsNullOrEmpty(article.TitleLink))
                                         article.TitleLink = "&nbsp;";
-                                    if (this.GetPermissions2().SEO)
+                                    if (this.GetPermissions().SEO)
                                     {
                                         article.TitleTag = this.tbTitleTag.Text.Trim();
                                         article.MetaDecription = this.tbMetaDescription.Text;
@@ -553,30 +553,30 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     article.TwitterCardMetaTags = this.tbTwitterCardMetaTags.Text;
                                     article.StructuredDataJSON = this.tbStructuredDataJSON.Text;
 
-                                    if (this.GetPermissions2().Text || this.GetPermissions2().Page || this.GetPermissions2().File || this.GetPermissions2().Link || this.GetPermissions2().None)
+                                    if (this.GetPermissions().Text || this.GetPermissions().Page || this.GetPermissions().File || this.GetPermissions().Link || this.GetPermissions().None)
                                         article.DetailType = this.rblDetailType.SelectedValue;
                                     else
                                         article.DetailType = DetailType.None.ToString();
 
-                                    if (this.GetPermissions2().Page && rblDetailType.SelectedValue == DetailType.Page.ToString())
+                                    if (this.GetPermissions().Page && rblDetailType.SelectedValue == DetailType.Page.ToString())
                                         article.DetailTypeData = this.ddlDetailTypePage.SelectedValue;
-                                    else if (this.GetPermissions2().File && rblDetailType.SelectedValue == DetailType.File.ToString())
+                                    else if (this.GetPermissions().File && rblDetailType.SelectedValue == DetailType.File.ToString())
                                     {
                                         int fileId;
                                         DotNetNuke.Services.FileSystem.IFileInfo fileInfo = ctlURL.Url.StartsWith("FileID=") && int.TryParse(ctlURL.Url.Substring(7), out fileId) ? DotNetNuke.Services.FileSystem.FileManager.Instance.GetFile(fileId) : null;
                                         article.DetailTypeData = fileInfo == null ? string.Empty : this.PortalSettings.HomeDirectory + fileInfo.Folder + fileInfo.FileName;
                                     }
-                                    else if (this.GetPermissions2().Link && rblDetailType.SelectedValue == DetailType.Link.ToString())
+                                    else if (this.GetPermissions().Link && rblDetailType.SelectedValue == DetailType.Link.ToString())
                                         article.DetailTypeData = this.ctlURL.Url;
 
-                                    if (this.GetPermissions2().Summary)
+                                    if (this.GetPermissions().Summary)
                                     {
                                         if (this.GetModuleSettings().TextEditorType == TextEditorType.DNNTextEditor)
                                             article.Summary = this.txtSummary.Text.Trim();
                                         else
                                             article.Summary = EvriRen.Modules.LanraVexNews.StringHelpers.ReplaceNewLineWithParagraph(HttpUtility.HtmlEncode(this.tbxSummary.Text));
                                     }
-                                    if (this.GetPermissions2().Text)
+                                    if (this.GetPermissions().Text)
                                     {
                                         if (this.GetModuleSettings().TextEditorType == TextEditorType.DNNTextEditor)
                                             article.ArticleText = this.txtContent.Text.Trim();
@@ -585,8 +585,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     }
 
                                     article.DateAdded = DateTime.UtcNow;
-                                    article.PublishDate = DateTimeHelper.ConvertDateTimeToUTC(publishDate, PortalSettings, SelectedGalleryId);
-                                    article.ExpireDate = DateTimeHelper.ConvertDateTimeToUTC(expireDate, PortalSettings, SelectedGalleryId);
+                                    article.PublishDate = DateTimeHelper.ConvertDateTimeToUTC(publishDate, PortalSettings, TimeZoneOffsetMinutes);
+                                    article.ExpireDate = DateTimeHelper.ConvertDateTimeToUTC(expireDate, PortalSettings, TimeZoneOffsetMinutes);
                                     article.LastModified = DateTime.UtcNow;
 
                                     //  if workflow is set
@@ -621,16 +621,16 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     }
 
                                     //  featured article
-                                    if (this.GetPermissions2().Featured)
+                                    if (this.GetPermissions().Featured)
                                         article.Featured = this.cbFeaturedArticle.Checked;
 
                                     article.NumberOfViews = 0;
                                     article.RatingValue = Convert.ToDecimal(0);
                                     article.RatingCount = 0;
                                     article.WorkflowId = this.GetModuleSettings().WorkflowId;
-                                    if (this.GetPermissions2().AllowComments)
+                                    if (this.GetPermissions().AllowComments)
                                         article.AllowComments = this.cbAllowComments.Checked;
-                                    if (this.GetPermissions2().ChangeTemplate)
+                                    if (this.GetPermissions().ChangeTemplate)
                                     {
                                         if (cbUseDefaultTemplate.Checked)
                                         {
@@ -654,7 +654,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             article.DetailsRelatedArticlesTemplate = this.ddlDetailsRelatedArticlesTemplate.SelectedValue;
                                         }
                                     }
-                                    if (this.GetPermissions2().ArticleGallery || this.GetPermissions2().ShowSharedGallery || this.GetPermissions2().ShowCustomGallery)
+                                    if (this.GetPermissions().ArticleGallery || this.GetPermissions().ShowSharedGallery || this.GetPermissions().ShowCustomGallery)
                                     {
                                         if (((this.hfMainArticlePictureID.Value != "-1") || (this.hfMainArticlePictureID.Value == "Empty")))
                                         {
@@ -742,15 +742,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     article.NumberOfComments = 0;
 
                                     // custom fields
-                                    if (this.GetPermissions2().CustomFields)
+                                    if (this.GetPermissions().CustomFields)
                                     {
                                         if (this.GetModuleSettings().CFUserSelectionType == 2)
-                                            article.CFGroupeID = this.GetArticleCount() >= 1 ? this.GetArticleCount() : (int?)null;
+                                            article.CFGroupeID = this.GetTemplateGroupId() >= 1 ? this.GetTemplateGroupId() : (int?)null;
                                         else if (this.GetModuleSettings().CFUserSelectionType == 0 || this.GetModuleSettings().CFUserSelectionType == 1)
                                         {
                                             if (cbShowCustomFields.Checked)
                                             {
-                                                article.CFGroupeID = this.GetArticleCount() >= 1 ? this.GetArticleCount() : (int?)null;
+                                                article.CFGroupeID = this.GetTemplateGroupId() >= 1 ? this.GetTemplateGroupId() : (int?)null;
                                             }
                                             else
                                             {
@@ -768,13 +768,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                     this.txtSummary.HtmlEncode = false;
                                     this.txtContent.HtmlEncode = false;
-                                    article.CleanArticleData = article.GetCleanArticleData(this.GetPermissions2(), this.txtSummary.Text, this.txtContent.Text);
+                                    article.CleanArticleData = article.GetCleanArticleData(this.GetPermissions(), this.txtSummary.Text, this.txtContent.Text);
                                     this.txtSummary.HtmlEncode = true;
                                     this.txtContent.HtmlEncode = true;
 
-                                    article.HasPermissions = this.GetPermissions2().AddPerArticle && this.cbAddPerArticlePermissions.Checked;
+                                    article.HasPermissions = this.GetPermissions().AddPerArticle && this.cbAddPerArticlePermissions.Checked;
 
-                                    article.EventArticle = this.GetPermissions2().Events && this.cbIsArticleEvent.Checked;
+                                    article.EventArticle = this.GetPermissions().Events && this.cbIsArticleEvent.Checked;
 
                                     article.DetailMediaType = detailsFile;
                                     article.DetailMediaData = detailsFolder;
@@ -908,7 +908,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             //  other article declarations
                                             try
                                             {
-                                                if (this.GetPermissions2().ArticleGallery || this.GetPermissions2().ShowSharedGallery || this.GetPermissions2().ShowCustomGallery)
+                                                if (this.GetPermissions().ArticleGallery || this.GetPermissions().ShowSharedGallery || this.GetPermissions().ShowCustomGallery)
                                                 {
                                                     //  move main article image and details image to the folder based on articleId
                                                     if (!String.IsNullOrEmpty(article.ArticleImage))
@@ -943,7 +943,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         }
                                                     }
 
-                                                    if (articleGalleryID > 0 && this.IsRegistrationOpen)
+                                                    if (articleGalleryID > 0 && this.IsGalleryIntegrationEnabled)
                                                     {
                                                         GalleryDataAccess.UpdateGalley(articleGalleryID, tbArticleTitle.Text, txtSubtitle.Text);
                                                         // add permission for article gallery
@@ -1336,7 +1336,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             //  event declaration
                                             try
                                             {
-                                                if (this.GetPermissions2().Events && this.cbIsArticleEvent.Checked)
+                                                if (this.GetPermissions().Events && this.cbIsArticleEvent.Checked)
                                                 {
                                                     //  event object
                                                     var articleEvent = new Events.ArticleEvent();
@@ -1469,9 +1469,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             DateTime parsedDate = new DateTime();
 
                                                             if (DateTime.TryParse(this.tbxRecurringEndByDate.Text, out parsedDate))
-                                                                articleEvent.RecurringEndByDate = DateTimeHelper.ConvertDateTimeToUTC(parsedDate, PortalSettings, SelectedGalleryId);
+                                                                articleEvent.RecurringEndByDate = DateTimeHelper.ConvertDateTimeToUTC(parsedDate, PortalSettings, TimeZoneOffsetMinutes);
                                                             else
-                                                                articleEvent.RecurringEndByDate = DateTimeHelper.ConvertDateTimeToUTC(PEDatesManager.EventStartDate, PortalSettings, SelectedGalleryId).AddYears(1);
+                                                                articleEvent.RecurringEndByDate = DateTimeHelper.ConvertDateTimeToUTC(PEDatesManager.EventStartDate, PortalSettings, TimeZoneOffsetMinutes).AddYears(1);
                                                         }
                                                     }
 
@@ -1503,7 +1503,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         }
                                                     }
 
-                                                    EvriRen.Modules.LanraVexNews.Events.EventsDataDB.InsertUpdateEventToArticle(articleEvent, this.PortalSettings, SelectedGalleryId);
+                                                    EvriRen.Modules.LanraVexNews.Events.EventsDataDB.InsertUpdateEventToArticle(articleEvent, this.PortalSettings, TimeZoneOffsetMinutes);
                                                     this.SaveEventRegistration(article.ArticleID);
                                                     this.SaveEventPostSettings(article.ArticleID);
                                                 }
@@ -1529,7 +1529,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             //  add permissions
                                             try
                                             {
-                                                if (this.GetPermissions2().AddPerArticle && this.cbAddPerArticlePermissions.Checked)
+                                                if (this.GetPermissions().AddPerArticle && this.cbAddPerArticlePermissions.Checked)
                                                 {
                                                     DataAccess.AddUserToArticle(article.ArticleID, userId, true, true, true, true);
 
@@ -1580,11 +1580,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             //  CF declaration
                                             try
                                             {
-                                                if (this.GetPermissions2().CustomFields)
+                                                if (this.GetPermissions().CustomFields)
                                                 {
-                                                    if (article.CFGroupeID != null && this.GetArticleCount() != 0) // ok, we have fields
+                                                    if (article.CFGroupeID != null && this.GetTemplateGroupId() != 0) // ok, we have fields
                                                     {
-                                                        SaveCustomFieldValues(this.CategoryDataSet, article.ArticleID, (int)article.CFGroupeID, 0, false);
+                                                        SaveCustomFieldValues(this.TemplateCustomFields, article.ArticleID, (int)article.CFGroupeID, 0, false);
                                                     }
                                                 }
                                             }
@@ -1596,7 +1596,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             //  google map declaration
                                             try
                                             {
-                                                if (this.GetPermissions2().GoogleMap && this.hfGooglemapTokenGenerated.Value != "")
+                                                if (this.GetPermissions().GoogleMap && this.hfGooglemapTokenGenerated.Value != "")
                                                 {
                                                     var googlemaptokenArray = this.hfGooglemapTokenGenerated.Value.Substring(0, this.hfGooglemapTokenGenerated.Value.Length - 1).Trim().Split('|'); //  remove last character
                                                     if (googlemaptokenArray.Length >= 8)
@@ -1629,7 +1629,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             //  Documents
                                             try
                                             {
-                                                if (this.GetPermissions2().DocumentUpload)
+                                                if (this.GetPermissions().DocumentUpload)
                                                 {
                                                     try
                                                     {
@@ -1762,7 +1762,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             //  links
                                             try
                                             {
-                                                if (this.GetPermissions2().Links)
+                                                if (this.GetPermissions().Links)
                                                 {
                                                     try
                                                     {
@@ -1815,7 +1815,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                             break;
                                                                         case LinkType.ARTICLE:
                                                                             var newsDataController = new NewsDataController(this.PortalSettings, this.UserInfo, this.GetNewsPortalConfig().DaylightSavingTime);
-                                                                            var article1 = newsDataController.GetArticle(this.PortalId, this.GetModuleSettings(), this.GetPermissions2(), linkTemp.ArticleID);
+                                                                            var article1 = newsDataController.GetArticle(this.PortalId, this.GetModuleSettings(), this.GetPermissions(), linkTemp.ArticleID);
                                                                             if (article1 != null)
                                                                             {
                                                                                 link.ArticleID = article1.ArticleID;
@@ -1867,7 +1867,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             //  tags
                                             try
                                             {
-                                                if (this.GetPermissions2().Tags)
+                                                if (this.GetPermissions().Tags)
                                                 {
                                                     try
                                                     {
@@ -1943,7 +1943,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             //  social networks
                                             try
                                             {
-                                                if (this.GetPermissions2().PostToSocialNetwork && userId != -1 && this.UserId != -1 && article.Published)
+                                                if (this.GetPermissions().PostToSocialNetwork && userId != -1 && this.UserId != -1 && article.Published)
                                                 {
                                                     //  post on at least one social network
                                                     if (cbPostToTwitter.Checked || cbPostToFacebook.Checked || cbPostToLinkedIn.Checked || cbPostToJournal.Checked)
@@ -2077,14 +2077,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     this.GetNewsPortalConfig(),
                                                     this.GetModuleSettings(),
                                                     article,
-                                                    this.GetThumbnailFolder(),
+                                                    this.GetNotificationResourceFile(),
                                                     this.IsArticleEditMode,
                                                     this._UseFriendlyUrls,
-                                                    this.MaxGalleryItems,
-                                                    this.MaxDocuments,
+                                                    this.OpenInTabId,
+                                                    this.OpenInModuleId,
                                                     this.ArticleIdValue,
                                                     this.CurrentWorkflowState,
-                                                    this.GetPermissions2(),
+                                                    this.GetPermissions(),
                                                     false,
                                                     null,
                                                     null,

@@ -383,7 +383,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     RecurranceID = 0;
                 }
 
-                Redirect(LanraVexNewsLinkManager.CreateArticleLink(_UseFriendlyUrls, base.PortalId, vr.ArticleData().ArticleID.ToString(), RecurranceID, Title, vr.ArticleData().TitleLink, vr.ArticleData().DetailType, vr.ArticleData().DetailTypeData, MaxDocuments, MaxGalleryItems, ArticleIdValue, "AspxErrorPath"));
+                Redirect(LanraVexNewsLinkManager.CreateArticleLink(_UseFriendlyUrls, base.PortalId, vr.ArticleData().ArticleID.ToString(), RecurranceID, Title, vr.ArticleData().TitleLink, vr.ArticleData().DetailType, vr.ArticleData().DetailTypeData, OpenInModuleId, OpenInTabId, ArticleIdValue, "AspxErrorPath"));
             }
         }
 
@@ -474,7 +474,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     RecurranceID = 0;
                 }
 
-                Redirect(LanraVexNewsLinkManager.CreateArticleLink(_UseFriendlyUrls, base.PortalId, vr.ArticleData().ArticleID.ToString(), RecurranceID, Title, vr.ArticleData().TitleLink, vr.ArticleData().DetailType, vr.ArticleData().DetailTypeData, MaxDocuments, MaxGalleryItems, ArticleIdValue, "AspxErrorPath"));
+                Redirect(LanraVexNewsLinkManager.CreateArticleLink(_UseFriendlyUrls, base.PortalId, vr.ArticleData().ArticleID.ToString(), RecurranceID, Title, vr.ArticleData().TitleLink, vr.ArticleData().DetailType, vr.ArticleData().DetailTypeData, OpenInModuleId, OpenInTabId, ArticleIdValue, "AspxErrorPath"));
             }
         }
     }

@@ -391,7 +391,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         DateTimeValue =
                                             DateTimeHelper.ConvertDateTimeToUTC(
                                                 new DateTime(date.Year, date.Month, date.Day, hours, minutes, 0),
-                                                PortalSettings, SelectedGalleryId)
+                                                PortalSettings, TimeZoneOffsetMinutes)
                                     };
 
                                     customFieldsRevisionData.CustomFieldRevisionValueList.Add(_cfrevval);
@@ -401,7 +401,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         Convert.ToInt32(cf[CFDATA_CustomFieldID]),
                                         articleId,
                                         DateTimeHelper.ConvertDateTimeToUTC(new DateTime(date.Year, date.Month, date.Day, hours, minutes, 0),
-                                            PortalSettings, SelectedGalleryId));
+                                            PortalSettings, TimeZoneOffsetMinutes));
                             }
                         }
                         break;

@@ -26,7 +26,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 			lblPubDateError.Visible = false;
 			lblExpireDateError.Visible = false;
 			lblMainEditMessage.Text = string.Empty;
-			if (!IsDocumentUploadEnabled)
+			if (!IsEditingByArticlePermission)
 			{
 				if (tvCatAndSubCat.CheckedNodes.Count == 0)
 				{
@@ -35,18 +35,18 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					lblMainEditMessage.CssClass = "NormalRed";
 					return editArticleTransferClass;
 				}
-				else if (GetPermissions2().CategoryLimit.HasValue && tvCatAndSubCat.CheckedNodes.Count > Math.Max(GetPermissions2().CategoryLimit.Value, GetCheckedCategories().Count))
+				else if (GetPermissions().CategoryLimit.HasValue && tvCatAndSubCat.CheckedNodes.Count > Math.Max(GetPermissions().CategoryLimit.Value, GetCheckedCategories().Count))
 				{
 					lblCategorySelectError.Visible = true;
-					lblMainEditMessage.Text = lblCategorySelectError.Text = string.Format(_("Please select not more then {0} category per article. Scroll down to see the category selection."), Math.Max(GetPermissions2().CategoryLimit.Value, GetCheckedCategories().Count));
+					lblMainEditMessage.Text = lblCategorySelectError.Text = string.Format(_("Please select not more then {0} category per article. Scroll down to see the category selection."), Math.Max(GetPermissions().CategoryLimit.Value, GetCheckedCategories().Count));
 					lblMainEditMessage.CssClass = "NormalRed";
 					return editArticleTransferClass;
 				}
 			}
 
-			if (GetPermissions2().Tags)
+			if (GetPermissions().Tags)
 			{
-				if (GetPermissions2().TagLimit != null)
+				if (GetPermissions().TagLimit != null)
 				{
 					if (!String.IsNullOrEmpty(tbTags.Text))
 					{
@@ -58,9 +58,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 						}
 						else
 						{
-							TagsCount = GetPermissions2().TagLimit.Value;
+							TagsCount = GetPermissions().TagLimit.Value;
 						}
-						int tagsLimit = Math.Max(GetPermissions2().TagLimit.Value, TagsCount);
+						int tagsLimit = Math.Max(GetPermissions().TagLimit.Value, TagsCount);
 						if (wordArray.Length > tagsLimit)
 						{
 							lblMainEditMessage.Text = string.Format(_("Please select not more then {0} tag(s) per article."), tagsLimit);
@@ -71,10 +71,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 				}
 			}
 
-			DateTime publishDate = DateTime.SpecifyKind(CommonHelper.DateTimeHelper.ConvertDateTimeFromUTC(DateTime.UtcNow, PortalSettings, SelectedGalleryId), DateTimeKind.Unspecified);
+			DateTime publishDate = DateTime.SpecifyKind(CommonHelper.DateTimeHelper.ConvertDateTimeFromUTC(DateTime.UtcNow, PortalSettings, TimeZoneOffsetMinutes), DateTimeKind.Unspecified);
 			DateTime expireDate = publishDate.AddYears(1000);
 
-			if (GetPermissions2().PublishExpire)
+			if (GetPermissions().PublishExpire)
 			{
 				if (DateTime.TryParse(tbPublishDate.Text, out publishDate) && publishDate <= SqlDateTime.MaxValue && publishDate >= SqlDateTime.MinValue)
 				{
@@ -90,9 +90,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					lblPubDateError.Visible = true;
 					return editArticleTransferClass;
 				}
-				if (GetPermissions2().ExpireDateLimit != null)
+				if (GetPermissions().ExpireDateLimit != null)
 				{
-					expireDate = publishDate.Add(TimeSpan.FromMinutes(GetPermissions2().ExpireDateLimit.Value));
+					expireDate = publishDate.Add(TimeSpan.FromMinutes(GetPermissions().ExpireDateLimit.Value));
 					tbExpireDate.Text = expireDate.Date.ToString(dateFormat);
 					tbExpireTime.Text = CommonHelper.DateTimeHelper.ToLocalTimeString(expireDate);
 				}
@@ -118,7 +118,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 				}
 			}
 
-			if (GetPermissions2().GoogleMap)
+			if (GetPermissions().GoogleMap)
 			{
 				//Check token
 				bool isValidToken = true;
@@ -194,7 +194,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 			}
 
 			EventDateRange eventDates = new EventDateRange();
-			if (GetPermissions2().Events && cbIsArticleEvent.Checked)
+			if (GetPermissions().Events && cbIsArticleEvent.Checked)
 			{
 				try
 				{
@@ -290,7 +290,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 				}
 			}
 
-			CustomFields.Validate cfValidate = new CustomFields.Validate(PortalSettings, GetPermissions2(), GetModuleSettings(), phCustomFields, CategoryDataSet, cbShowCustomFields.Checked, hfUploadFieldState.Value, GetArticleCount(), SelectedGalleryId, "Invalid value in custom field.");
+			CustomFields.Validate cfValidate = new CustomFields.Validate(PortalSettings, GetPermissions(), GetModuleSettings(), phCustomFields, TemplateCustomFields, cbShowCustomFields.Checked, hfUploadFieldState.Value, GetTemplateGroupId(), TimeZoneOffsetMinutes, "Invalid value in custom field.");
 			if (cfValidate.IsValid == false)
 			{
 				lblMainEditMessage.CssClass = "NormalRed";
@@ -371,7 +371,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 				int? galIDAdd = null;
 				bool galleryDoesNotExistInDb = false;
 
-				if (GetPermissions2().ArticleGallery || GetPermissions2().ShowSharedGallery || GetPermissions2().ShowCustomGallery)
+				if (GetPermissions().ArticleGallery || GetPermissions().ShowSharedGallery || GetPermissions().ShowCustomGallery)
 				{
 					IntegratedGalleries = ViewState["IncGalleryList"] as List<ArticleIntegratedGallery>;
 					if (IntegratedGalleries == null) {
@@ -411,11 +411,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 				tbArticleTitle.Text = tbArticleTitle.Text.Trim();
 				art.Title = StringHelpers.HTMLReplaceLessGreater(tbArticleTitle.Text);
 
-				if (GetPermissions2().SubTitle) {
+				if (GetPermissions().SubTitle) {
 					art.SubTitle = StringHelpers.HTMLReplaceLessGreater(txtSubtitle.Text);
 				}
 
-				if (GetPermissions2().SEO ||
+				if (GetPermissions().SEO ||
 					//For the case the SEO Friendly Urls option is switched to OFF after the Article is Edited.
 					string.IsNullOrEmpty(art.TitleLink.Trim()))
 				{
@@ -438,7 +438,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					}
 				}
 
-				if (GetPermissions2().SEO)
+				if (GetPermissions().SEO)
 				{
 					art.TitleTag = tbTitleTag.Text.Trim();
 					art.MetaDecription = tbMetaDescription.Text;
@@ -448,26 +448,26 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					art.StructuredDataJSON = tbStructuredDataJSON.Text;
 				}
 
-				if (GetPermissions2().Text ||
-					GetPermissions2().Page ||
-					GetPermissions2().File ||
-					GetPermissions2().Link ||
-					GetPermissions2().None)
+				if (GetPermissions().Text ||
+					GetPermissions().Page ||
+					GetPermissions().File ||
+					GetPermissions().Link ||
+					GetPermissions().None)
 				{
 					art.DetailType = rblDetailType.SelectedValue;
 				}
 
-				if (GetPermissions2().Page && rblDetailType.SelectedValue == "Page")
+				if (GetPermissions().Page && rblDetailType.SelectedValue == "Page")
 				{
 					art.DetailTypeData = ddlDetailTypePage.SelectedValue;
 				}
-				else if (GetPermissions2().File && rblDetailType.SelectedValue == "File")
+				else if (GetPermissions().File && rblDetailType.SelectedValue == "File")
 				{
 					int fileId;
 					IFileInfo f = ctlURL.Url.StartsWith("FileID=") && Int32.TryParse(ctlURL.Url.Substring(7), out fileId) ? FileManager.Instance.GetFile(fileId) : null;
 					art.DetailTypeData = f == null ? string.Empty : PortalSettings.HomeDirectory + f.Folder + f.FileName;
 				}
-				else if (GetPermissions2().Link && rblDetailType.SelectedValue == "Link")
+				else if (GetPermissions().Link && rblDetailType.SelectedValue == "Link")
 				{
 					art.DetailTypeData = ctlURL.Url;
 				}
@@ -496,7 +496,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					}
 				}
 
-				if (GetPermissions2().Summary) {
+				if (GetPermissions().Summary) {
 					if (newsSettings.TextEditorType == TextEditorType.Advanced)
 					{
 						art.Summary = txtSummary.Text.Trim();
@@ -507,7 +507,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					}
 				}
 
-				if (GetPermissions2().Text)
+				if (GetPermissions().Text)
 				{
 					if (newsSettings.TextEditorType == TextEditorType.Advanced)
 					{
@@ -519,15 +519,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					}
 				}
 
-				if (GetPermissions2().PublishExpire)
+				if (GetPermissions().PublishExpire)
 				{
-					art.PublishDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(publishDate, PortalSettings, SelectedGalleryId);
-					art.ExpireDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(expireDate, PortalSettings, SelectedGalleryId);
+					art.PublishDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(publishDate, PortalSettings, TimeZoneOffsetMinutes);
+					art.ExpireDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(expireDate, PortalSettings, TimeZoneOffsetMinutes);
 				}
 				else
 				{
-					art.PublishDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(art.PublishDate, PortalSettings, SelectedGalleryId);
-					art.ExpireDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(art.ExpireDate, PortalSettings, SelectedGalleryId);
+					art.PublishDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(art.PublishDate, PortalSettings, TimeZoneOffsetMinutes);
+					art.ExpireDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(art.ExpireDate, PortalSettings, TimeZoneOffsetMinutes);
 				}
 
 				art.LastModified = DateTime.UtcNow;
@@ -545,17 +545,17 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					art.Approved = false;
 				}
 
-				if (GetPermissions2().Featured)
+				if (GetPermissions().Featured)
 				{
 					art.Featured = cbFeaturedArticle.Checked;
 				}
 
-				if (GetPermissions2().AllowComments)
+				if (GetPermissions().AllowComments)
 				{
 					art.AllowComments = cbAllowComments.Checked;
 				}
 
-				if (GetPermissions2().ChangeTemplate)
+				if (GetPermissions().ChangeTemplate)
 				{
 					if (cbUseDefaultTemplate.Checked)
 					{
@@ -582,7 +582,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 				string DetailMediaType = Article_EDITING.DetailMediaType;
 				string DetailMediaData = Article_EDITING.DetailMediaData;
 
-				if (GetPermissions2().ArticleGallery || GetPermissions2().ShowSharedGallery || GetPermissions2().ShowCustomGallery)
+				if (GetPermissions().ArticleGallery || GetPermissions().ShowSharedGallery || GetPermissions().ShowCustomGallery)
 				{
 					if (rblSelectMainImageEmbedTypeDiv.Visible)
 					{
@@ -729,16 +729,16 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					art.ArticleGalleryID = galIDAdd;
 				}
 
-				if (GetPermissions2().CustomFields)
+				if (GetPermissions().CustomFields)
 				{
 					if (newsSettings.CFUserSelectionType == 2)
 					{
-						art.CFGroupeID = (GetArticleCount() != 0 ? GetArticleCount() : (int?)null);
+						art.CFGroupeID = (GetTemplateGroupId() != 0 ? GetTemplateGroupId() : (int?)null);
 					}
 					else if (newsSettings.CFUserSelectionType == 0 || newsSettings.CFUserSelectionType == 1)
 					{
 						if (cbShowCustomFields.Checked) {
-							art.CFGroupeID = (GetArticleCount() != 0 ? GetArticleCount() : (int?)null);
+							art.CFGroupeID = (GetTemplateGroupId() != 0 ? GetTemplateGroupId() : (int?)null);
 						}
 						else {
 							art.CFGroupeID = (int?)null;
@@ -760,21 +760,21 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 				}
 
 				//Update the art values of CleanArticleData, HasPermissions, EventArticle
-				art.CleanArticleData = art.GetCleanArticleData(GetPermissions2(), art.Summary, art.ArticleText);
+				art.CleanArticleData = art.GetCleanArticleData(GetPermissions(), art.Summary, art.ArticleText);
 
-				if (GetPermissions2().AddPerArticle)
+				if (GetPermissions().AddPerArticle)
 				{
 					if (IsArticleEditMode)
 					{
-						art.HasPermissions = IsEventRecurring ? Article_EDITING.HasPermissions : cbAddPerArticlePermissions.Checked;
+						art.HasPermissions = KeepArticlePermissions ? Article_EDITING.HasPermissions : cbAddPerArticlePermissions.Checked;
 					}
 					else
 					{
-						art.HasPermissions = (GetPermissions2().AddPerArticle && cbAddPerArticlePermissions.Checked) ? true : false;
+						art.HasPermissions = (GetPermissions().AddPerArticle && cbAddPerArticlePermissions.Checked) ? true : false;
 					}
 				}
 
-				if(GetPermissions2().Events)
+				if(GetPermissions().Events)
 				{
 					art.EventArticle = cbIsArticleEvent.Checked;
 				}
@@ -824,7 +824,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					editArticleTransferClass.SetSuccess(true);
 
 					// Google Map
-					if (GetPermissions2().GoogleMap)
+					if (GetPermissions().GoogleMap)
 					{
 						if (!String.IsNullOrEmpty(hfGooglemapTokenGenerated.Value))
 						{
@@ -903,7 +903,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					//Tags
 					try
 					{
-						if (GetPermissions2().Tags)
+						if (GetPermissions().Tags)
 						{
 							Func<Tag, bool> condition = null;
 							string[] nanwAdded = tbTags.Text.Split(DataAccess.TagDelimiter.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
@@ -981,18 +981,18 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 							}
 						}
 
-						CurrentArticleEvent.StartDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(CurrentArticleEvent.StartDate, PortalSettings, SelectedGalleryId);
-						CurrentArticleEvent.EndDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(CurrentArticleEvent.EndDate, PortalSettings, SelectedGalleryId);
+						CurrentArticleEvent.StartDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(CurrentArticleEvent.StartDate, PortalSettings, TimeZoneOffsetMinutes);
+						CurrentArticleEvent.EndDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(CurrentArticleEvent.EndDate, PortalSettings, TimeZoneOffsetMinutes);
 
 						ArticleRevisionsController.UpdateArticleRevisionEventRevisions(RevisionHistoryEntryID, JsonHelper.Serialize(CurrentArticleEvent));
 					}
 
 					ArticleRevisionsController.UpdateArticleRevisionIntegratedGalleries(RevisionHistoryEntryID, JsonHelper.Serialize(IntegratedGalleries));
 
-					if (art.CFGroupeID.HasValue && GetArticleCount() != 0)
+					if (art.CFGroupeID.HasValue && GetTemplateGroupId() != 0)
 					{
 						ArticleRevisionsController.UpdateArticleCFGroupeIDRevision(RevisionHistoryEntryID, art.CFGroupeID.Value);
-						SaveCustomFieldValues(CategoryDataSet, art.ArticleID, art.CFGroupeID.Value, RevisionHistoryEntryID, false);
+						SaveCustomFieldValues(TemplateCustomFields, art.ArticleID, art.CFGroupeID.Value, RevisionHistoryEntryID, false);
 					}
 
 				}
@@ -1080,13 +1080,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 							// set the type
 							notification.NotificationTypeID = 5;
 							notification.IncludeDismissAction = true;
-							notification.Subject = DotNetNuke.Services.Localization.Localization.GetString("RejectNotificationSubject", GetThumbnailFolder()).Replace("[Title]", art.Title);
+							notification.Subject = DotNetNuke.Services.Localization.Localization.GetString("RejectNotificationSubject", GetNotificationResourceFile()).Replace("[Title]", art.Title);
 							if (tbRejectMessage.Text.Length > 0)
 							{
-								notification.Body = (DotNetNuke.Services.Localization.Localization.GetString("RejectNotificationSubject", GetThumbnailFolder()).Replace("[Title]", art.Title) + "<br/>" + DotNetNuke.Services.Localization.Localization.GetString("RejectMessage", GetThumbnailFolder()) + "<br/>" + HttpUtility.HtmlEncode(tbRejectMessage.Text));
+								notification.Body = (DotNetNuke.Services.Localization.Localization.GetString("RejectNotificationSubject", GetNotificationResourceFile()).Replace("[Title]", art.Title) + "<br/>" + DotNetNuke.Services.Localization.Localization.GetString("RejectMessage", GetNotificationResourceFile()) + "<br/>" + HttpUtility.HtmlEncode(tbRejectMessage.Text));
 							}else
 							{
-								notification.Body = DotNetNuke.Services.Localization.Localization.GetString("RejectNotificationSubject", GetThumbnailFolder()).Replace("[Title]", art.Title);
+								notification.Body = DotNetNuke.Services.Localization.Localization.GetString("RejectNotificationSubject", GetNotificationResourceFile()).Replace("[Title]", art.Title);
 							}
 							notification.SenderUserID = UserId;
 							notification.Context = "articleid:" + art.ArticleID;
@@ -1100,7 +1100,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 							if (GetNewsPortalConfig().NotificationProvider == NotificationProvider.Smtp || GetNewsPortalConfig().NotificationProvider == NotificationProvider.Both)
 							{
-								Notifications.SmtpSystemNotifications smtpSystemNotifications = new Notifications.SmtpSystemNotifications(PortalSettings, GetNewsPortalConfig(), GetModuleSettings(), art, Notifications.NotificationType.Reject, MaxDocuments, MaxGalleryItems, notification.Subject, notification.Body, true, null);
+								Notifications.SmtpSystemNotifications smtpSystemNotifications = new Notifications.SmtpSystemNotifications(PortalSettings, GetNewsPortalConfig(), GetModuleSettings(), art, Notifications.NotificationType.Reject, OpenInModuleId, OpenInTabId, notification.Subject, notification.Body, true, null);
 								smtpSystemNotifications.SendMail();
 							}
 						}
@@ -1144,7 +1144,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					{
 						try
 						{
-							Notifications.EdsNotifications.PostNotifications(this.Page, PortalSettings, UserInfo, GetNewsPortalConfig(), GetModuleSettings(), art, GetThumbnailFolder(), IsArticleEditMode, _UseFriendlyUrls, MaxGalleryItems, MaxDocuments, ArticleIdValue, wfBeforeSubmit, GetPermissions2(), false, cbRejectArticle.Checked ? DotNetNuke.Services.Localization.Localization.GetString("RejectMessage", GetThumbnailFolder()) + "<br/>" + HttpUtility.HtmlEncode(tbRejectMessage.Text) : "", null, false);
+							Notifications.EdsNotifications.PostNotifications(this.Page, PortalSettings, UserInfo, GetNewsPortalConfig(), GetModuleSettings(), art, GetNotificationResourceFile(), IsArticleEditMode, _UseFriendlyUrls, OpenInTabId, OpenInModuleId, ArticleIdValue, wfBeforeSubmit, GetPermissions(), false, cbRejectArticle.Checked ? DotNetNuke.Services.Localization.Localization.GetString("RejectMessage", GetNotificationResourceFile()) + "<br/>" + HttpUtility.HtmlEncode(tbRejectMessage.Text) : "", null, false);
 						}
 						catch (Exception ex)
 						{
@@ -1539,7 +1539,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 				art.RevisionHistoryEntryID = 0;
 
-				int result = NewsDataDB.ArticleInsertUpdate(art, GetPermissions2());
+				int result = NewsDataDB.ArticleInsertUpdate(art, GetPermissions());
 
 				if (result > 0)
 				{
@@ -1570,7 +1570,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					{
 						try
 						{
-							if (!IsDocumentUploadEnabled)
+							if (!IsEditingByArticlePermission)
 							{
 								DataAccess.DeleteArticleCategories(art.ArticleID);
 								GetPendingCategories().Clear();
@@ -1588,7 +1588,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 									}
 								}
 							}
-							else if (IsLinkUploadEnabled)
+							else if (HasEditableCategories)
 							{
 								foreach (TreeNode node in tvCatAndSubCat.Nodes)
 								{
@@ -1603,10 +1603,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 						try
 						{
-							if (GetPermissions2().ArticleGallery || GetPermissions2().ShowSharedGallery || GetPermissions2().ShowCustomGallery)
+							if (GetPermissions().ArticleGallery || GetPermissions().ShowSharedGallery || GetPermissions().ShowCustomGallery)
 							{
 								#region for shared galleria`s
-								if (galIDAdd.HasValue && IsRegistrationOpen)
+								if (galIDAdd.HasValue && IsGalleryIntegrationEnabled)
 								{ // if it has shared galleria then delete shared galleria security and new one into table
 									DataAccess.DeleteGallerySecurity(galIDAdd.Value);
 
@@ -2098,7 +2098,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 						//Save events
 						try
 						{
-							if (GetPermissions2().Events)
+							if (GetPermissions().Events)
 							{
 								if (cbIsArticleEvent.Checked)
 								{
@@ -2310,11 +2310,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 												DateTime dteRecurringEndByDate;
 												if (DateTime.TryParse(tbxRecurringEndByDate.Text, out dteRecurringEndByDate))
 												{
-													CurrentArticleEvent.RecurringEndByDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(dteRecurringEndByDate, PortalSettings, SelectedGalleryId);
+													CurrentArticleEvent.RecurringEndByDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(dteRecurringEndByDate, PortalSettings, TimeZoneOffsetMinutes);
 												}
 												else
 												{
-													CurrentArticleEvent.RecurringEndByDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(eventDates.GetStartDate(), PortalSettings, SelectedGalleryId).AddYears(1);
+													CurrentArticleEvent.RecurringEndByDate = CommonHelper.DateTimeHelper.ConvertDateTimeToUTC(eventDates.GetStartDate(), PortalSettings, TimeZoneOffsetMinutes).AddYears(1);
 												}
 											}
 										}
@@ -2347,7 +2347,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 											}
 										}
 
-										EvriRen.Modules.LanraVexNews.Events.EventsDataDB.InsertUpdateEventToArticle(CurrentArticleEvent, PortalSettings, SelectedGalleryId);
+										EvriRen.Modules.LanraVexNews.Events.EventsDataDB.InsertUpdateEventToArticle(CurrentArticleEvent, PortalSettings, TimeZoneOffsetMinutes);
 									}
 
 									if (!SaveEventRegistration(art.ArticleID))
@@ -2392,7 +2392,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 						// Save Permissions
 						try
 						{
-							if (GetPermissions2().AddPerArticle && !IsEventRecurring)
+							if (GetPermissions().AddPerArticle && !KeepArticlePermissions)
 							{
 								if (cbAddPerArticlePermissions.Checked && art.ArticleID != 0 && art.ArticleID != -1)
 								{
@@ -2464,7 +2464,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 						// Save Custom Fields
 						try
 						{
-							if (GetPermissions2().CustomFields)
+							if (GetPermissions().CustomFields)
 							{
 								if (!art.CFGroupeID.HasValue || (IsArticleEditMode && Article_EDITING.CFGroupeID != art.CFGroupeID))
 								{
@@ -2481,9 +2481,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 									CustomFields.CustomFieldsDB.DeleteCustomFieldDdlSelectedVal(art.ArticleID);
 									CustomFields.CustomFieldsDB.DeleteCustomFieldArticleValueLoc(art.ArticleID);
 								}
-								if (art.CFGroupeID.HasValue && GetArticleCount() != 0)
+								if (art.CFGroupeID.HasValue && GetTemplateGroupId() != 0)
 								{
-									SaveCustomFieldValues(CategoryDataSet, art.ArticleID, art.CFGroupeID.Value, 0, revisionDataRestored);
+									SaveCustomFieldValues(TemplateCustomFields, art.ArticleID, art.CFGroupeID.Value, 0, revisionDataRestored);
 								}
 							}
 						}
@@ -2495,7 +2495,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 						//Save Google Map
 						try
 						{
-							if (GetPermissions2().GoogleMap)
+							if (GetPermissions().GoogleMap)
 							{
 								string currentSelectedGoogleMapToken = DataAccess.SelectArticleGoogleMapFullToken(art.ArticleID);
 
@@ -2569,7 +2569,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 						bool areTagsChanged = false;
 						try
 						{
-							if (GetPermissions2().Tags)
+							if (GetPermissions().Tags)
 							{
 								string[] newTagList = tbTags.Text.Split(DataAccess.TagDelimiter.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 								List<string> tbTagListNanws = new List<string>();
@@ -2692,7 +2692,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 						#region Post to social networks
 						try
 						{
-							if (GetPermissions2().PostToSocialNetwork)
+							if (GetPermissions().PostToSocialNetwork)
 							{
 
 								//remove temporary posts on article edit
@@ -2835,7 +2835,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 						try
 						{
-							Notifications.EdsNotifications.PostNotifications(this.Page, PortalSettings, UserInfo, GetNewsPortalConfig(), GetModuleSettings(), art, GetThumbnailFolder(), IsArticleEditMode, _UseFriendlyUrls, MaxGalleryItems, MaxDocuments, ArticleIdValue, wfBeforeSubmit, GetPermissions2(), publishedState, cbRejectArticle.Checked ? DotNetNuke.Services.Localization.Localization.GetString("RejectMessage", GetThumbnailFolder()) + "<br/>" + HttpUtility.HtmlEncode(tbRejectMessage.Text) : "", wc, articleAlreadyInArchive);
+							Notifications.EdsNotifications.PostNotifications(this.Page, PortalSettings, UserInfo, GetNewsPortalConfig(), GetModuleSettings(), art, GetNotificationResourceFile(), IsArticleEditMode, _UseFriendlyUrls, OpenInTabId, OpenInModuleId, ArticleIdValue, wfBeforeSubmit, GetPermissions(), publishedState, cbRejectArticle.Checked ? DotNetNuke.Services.Localization.Localization.GetString("RejectMessage", GetNotificationResourceFile()) + "<br/>" + HttpUtility.HtmlEncode(tbRejectMessage.Text) : "", wc, articleAlreadyInArchive);
 						}
 						catch (Exception ex)
 						{
@@ -2902,7 +2902,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 		private bool SaveEventRegistration(int articleId)
 		{
-			if (GetPermissions2().EnabledEventRegistration)
+			if (GetPermissions().EnabledEventRegistration)
 			{
 				if (!cbRegistrationOnEvent.Checked)
 				{
@@ -3025,7 +3025,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 								}
 								else
 								{
-									Events.DateRestrictionPayment dateRestrictionPayment = new Events.DateRestrictionPayment(PortalSettings, UserInfo, GetNewsPortalConfig(), hfDateCostMatrix.Value, GetUploadFolder());
+									Events.DateRestrictionPayment dateRestrictionPayment = new Events.DateRestrictionPayment(PortalSettings, UserInfo, GetNewsPortalConfig(), hfDateCostMatrix.Value, GetPaymentResourceFile());
 									dateRestrictionPayment.ConvertToInvariant();
 									CurrentArticleEvent.DateRestrictionPayment = EvriRen.Modules.LanraVexnews.FrameworkHelpers.DataContractHelper.Serialize<Events.MatrixMembers>(dateRestrictionPayment.MatrixMembers);
 								}

@@ -354,10 +354,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
             if (UserInfo.IsSuperUser == false && UserInfo.IsInRole(PortalSettings.AdministratorRoleName) == false)
             {
-                if (GetPermissions2().ArticleLimit != null)
+                if (GetPermissions().ArticleLimit != null)
                 {
                     int UserArticleCount = PermissionsDB.GetUserArticleCount(PortalId, ModuleId, UserId, (UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName)), System.DateTime.UtcNow);
-                    int? articleLimit = GetPermissions2().ArticleLimit;
+                    int? articleLimit = GetPermissions().ArticleLimit;
                     if (UserArticleCount >= articleLimit && articleLimit != null)
                     {
                         pnlErrorInfo.Visible = true;
@@ -378,21 +378,21 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         private void UpdateSectionVisibility()
         {
 
-            pnlSubTitle.Visible = GetPermissions2().SubTitle;
-            pnlSEO.Visible = GetPermissions2().SEO;
-            pnlSummary.Visible = GetPermissions2().Summary;
-            upArticleTags.Visible = GetPermissions2().Tags;
-            upArticleImages.Visible = GetPermissions2().ArticleGallery || GetPermissions2().ShowSharedGallery || GetPermissions2().ShowCustomGallery;
+            pnlSubTitle.Visible = GetPermissions().SubTitle;
+            pnlSEO.Visible = GetPermissions().SEO;
+            pnlSummary.Visible = GetPermissions().Summary;
+            upArticleTags.Visible = GetPermissions().Tags;
+            upArticleImages.Visible = GetPermissions().ArticleGallery || GetPermissions().ShowSharedGallery || GetPermissions().ShowCustomGallery;
             if (upArticleImages.Visible)
             {
                 int buttonCount = 0;
-                if (GetPermissions2().ArticleGallery)
+                if (GetPermissions().ArticleGallery)
                     buttonCount++;
-                if (GetPermissions2().ShowSharedGallery)
+                if (GetPermissions().ShowSharedGallery)
                     buttonCount++;
-                if (GetPermissions2().ShowCustomGallery)
+                if (GetPermissions().ShowCustomGallery)
                     buttonCount++;
-                if (GetPermissions2().ArticleGallery)
+                if (GetPermissions().ArticleGallery)
                 {
                     lbArticleGalleryImages.Visible = true;
                 }
@@ -402,7 +402,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     pnlArticleGalleryUpload.Visible = false;
                 }
 
-                if (IsRegistrationOpen && GetPermissions2().ShowSharedGallery)
+                if (IsGalleryIntegrationEnabled && GetPermissions().ShowSharedGallery)
                 {
                     odsSharedImages.SelectParameters[2].DefaultValue = hfSharedGalID.Value = GalleryDataAccess.GetSharedGalleryId(PortalId, ModuleId).ToString();
                     lbSharedArticleGalleryImages.Visible = true;
@@ -415,7 +415,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     pnlSharedGalleryUpload.Visible = false;
                 }
 
-                if (IsRegistrationOpen && GetPermissions2().ShowCustomGallery)
+                if (IsGalleryIntegrationEnabled && GetPermissions().ShowCustomGallery)
                 {
                     lbCustomGallery.Visible = true;
                     if (!IsPostBack)
@@ -434,12 +434,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             //check if google map is active and apply google permission
             if (google_maps_main.Visible)
             {
-                google_maps_main.Visible = GetPermissions2().GoogleMap;
+                google_maps_main.Visible = GetPermissions().GoogleMap;
             }
-            pnlEventManager.Visible = GetPermissions2().Events;
-            if (rowAllowComents.Visible) rowAllowComents.Visible = GetPermissions2().AllowComments;
-            rowFeaturedArticle.Visible = GetPermissions2().Featured;
-            if (GetPermissions2().PublishExpire)
+            pnlEventManager.Visible = GetPermissions().Events;
+            if (rowAllowComents.Visible) rowAllowComents.Visible = GetPermissions().AllowComments;
+            rowFeaturedArticle.Visible = GetPermissions().Featured;
+            if (GetPermissions().PublishExpire)
             {
 
                 rowPublishDate.Visible = true;
@@ -457,7 +457,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 rowTimeZone.Visible = false;
             }
-            if (pnlPerArticlePermissions.Visible) pnlPerArticlePermissions.Visible = GetPermissions2().AddPerArticle;
+            if (pnlPerArticlePermissions.Visible) pnlPerArticlePermissions.Visible = GetPermissions().AddPerArticle;
 
         }
 
@@ -469,18 +469,18 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         private void UpdateDetailTypeOptions()
         {
 
-            if (GetPermissions2().Text || GetPermissions2().Page || GetPermissions2().File || GetPermissions2().Link || GetPermissions2().None)
+            if (GetPermissions().Text || GetPermissions().Page || GetPermissions().File || GetPermissions().Link || GetPermissions().None)
             {
                 // Visiblity for #1 selection
                 int TypesCount = 0;
-                if (GetPermissions2().Text) { TypesCount++; }
-                if (GetPermissions2().Page) { TypesCount++;; }
-                if (GetPermissions2().File) { TypesCount++; }
-                if (GetPermissions2().Link) { TypesCount++; }
-                if (GetPermissions2().None) { TypesCount++; }
+                if (GetPermissions().Text) { TypesCount++; }
+                if (GetPermissions().Page) { TypesCount++;; }
+                if (GetPermissions().File) { TypesCount++; }
+                if (GetPermissions().Link) { TypesCount++; }
+                if (GetPermissions().None) { TypesCount++; }
                 pnlDetailTypeSelection.Visible = true;
                 //Article Type = Text
-                if (GetPermissions2().Text)
+                if (GetPermissions().Text)
                 {
                     if (TypesCount == 1) { rblDetailType.SelectedValue = ArticleType.Text; pnlDetailTypeText.Visible = true; }
                 }
@@ -491,7 +491,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         rblDetailType.Items.Remove(new ListItem(rblDetailType.Items.FindByValue(ArticleType.Text).Text, ArticleType.Text));
                 }
                 //Article Type = Page
-                if (GetPermissions2().Page)
+                if (GetPermissions().Page)
                 {
                     if (TypesCount == 1) { rblDetailType.SelectedValue = ArticleType.PageName; pnlDetailTypePage.Visible = true; }
                 }
@@ -503,7 +503,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
                 //Article Type = File
 
-                if (GetPermissions2().File)
+                if (GetPermissions().File)
                 {
                     if (TypesCount == 1) { rblDetailType.SelectedValue = ArticleType.File; pnlDetailTypePage.Visible = true; }
                 }
@@ -514,7 +514,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
                 //Article Type = Link
 
-                if (GetPermissions2().Link)
+                if (GetPermissions().Link)
                 {
                     if (TypesCount == 1) { rblDetailType.SelectedValue = ArticleType.Link; pnlDetailTypePage.Visible = true; }
                 }
@@ -525,7 +525,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
                 //Article Type = None
 
-                if (GetPermissions2().None)
+                if (GetPermissions().None)
                 {
                     if (TypesCount == 1) { rblDetailType.SelectedValue = ArticleType.None; }
                 }
@@ -626,7 +626,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             odsArticleImages.SelectParameters[0].DefaultValue = hfGalID.Value;
             gvArticleMediaList.DataSourceID = odsArticleImages.ID;
-            if (GetPermissions2().ImageLimit != null || GetPermissions2().VideoLimit != null)
+            if (GetPermissions().ImageLimit != null || GetPermissions().VideoLimit != null)
             {
                 UpdateUploadLimitVisibility();
             }

@@ -102,7 +102,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
           gvRecurringEventDocuments.DataSource = Documents.DocumentDataDB.GetRecurringEventDocumentsForEdit(Article_EDITING.ArticleID, EditEventRecurringID);
           gvRecurringEventDocuments.DataBind();
 
-          if (GetPermissions2().DocumentLimit != null)
+          if (GetPermissions().DocumentLimit != null)
           {
             UpdateDocumentLimitState(EditEventRecurringID);
           }
@@ -113,7 +113,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
       {
         if (IsArticleEditMode == true)
         {
-          if (GetPermissions2().DocumentUpload == true && EditEventRecurringID != -1)
+          if (GetPermissions().DocumentUpload == true && EditEventRecurringID != -1)
           {
             lblRecurringEventDocUploadmessage.Text = "";
             lblRecurringEventDocUploadmessage.CssClass = "NormalRed";
@@ -236,7 +236,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
           gvRecurringEventDocuments.DataSource = Documents.DocumentDataDB.GetRecurringEventDocumentsForEdit(Article_EDITING.ArticleID, EditEventRecurringID);
           gvRecurringEventDocuments.DataBind();
 
-          if (GetPermissions2().DocumentLimit != null)
+          if (GetPermissions().DocumentLimit != null)
           {
             UpdateDocumentLimitState(EditEventRecurringID);
           }
@@ -249,7 +249,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         if (IsArticleEditMode == true)
         {
           var docCount = Documents.DocumentDataDB.GetRecurringEventDocumentsCount(Article_EDITING.ArticleID, eventsRecurringID);
-          var documentLimit = GetPermissions2().DocumentLimit;
+          var documentLimit = GetPermissions().DocumentLimit;
 
           if (docCount >= documentLimit && documentLimit != null)
           {
@@ -257,7 +257,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             divRecurringEventAddDocuments.Visible = false;
             divRecurringEventYouCanNotAddMoreDocuments.Visible = true;
 
-            lblRecurringEventYouCanNotAddMoreDocuments.Text = string.Format(_("Article_DocumentCount_REACHED"), GetPermissions2().DocumentLimit);
+            lblRecurringEventYouCanNotAddMoreDocuments.Text = string.Format(_("Article_DocumentCount_REACHED"), GetPermissions().DocumentLimit);
           }
           else
           {
@@ -448,7 +448,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
       protected string ConvertDateTimeFromUTCToPortalTimeZone(object dateTime)
       {
-        return DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(dateTime), PortalSettings, SelectedGalleryId).ToString();
+        return DateTimeHelper.ConvertDateTimeFromUTC(Convert.ToDateTime(dateTime), PortalSettings, TimeZoneOffsetMinutes).ToString();
       }
 
       protected string GetRecurringEventLocalization(object SelectedLocales)
@@ -484,7 +484,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
               ddlRecurringEventsLocales.Items.Clear();
               ddlRecurringEventsLocales.Items.Add(new ListItem("Localisation_None", "Localisation_None"));
-              foreach (var lang in GetLocales2().Values)
+              foreach (var lang in GetLocales().Values)
               {
                 if (PortalSettings.DefaultLanguage != lang.Code)
                 {
@@ -501,7 +501,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
               gvRecurringEventDocuments.DataSource = DocumentDataDB.GetRecurringEventDocumentsForEdit(Article_EDITING.ArticleID, EditEventRecurringID);
               gvRecurringEventDocuments.DataBind();
 
-              if (GetPermissions2().DocumentLimit != null)
+              if (GetPermissions().DocumentLimit != null)
               {
                 UpdateDocumentLimitState(EditEventRecurringID);
               }
@@ -518,11 +518,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
               var recurringEventDates = EventsDataDB.GetEventsRecurringData(Article_EDITING.ArticleID, EditEventRecurringID);
               if (recurringEventDates != null)
               {
-                var startDateTime = DateTimeHelper.ConvertDateTimeFromUTC(recurringEventDates.StartDateTime, this.PortalSettings, this.SelectedGalleryId);
+                var startDateTime = DateTimeHelper.ConvertDateTimeFromUTC(recurringEventDates.StartDateTime, this.PortalSettings, this.TimeZoneOffsetMinutes);
                 tbxRecurringEventStartDate.Text = startDateTime.Date.ToShortDateString();
                 tbxRecurringEventStartTime.Text = startDateTime.ToLocalTimeString();
 
-                var endDateTime = DateTimeHelper.ConvertDateTimeFromUTC(recurringEventDates.EndDateTime, this.PortalSettings, this.SelectedGalleryId);
+                var endDateTime = DateTimeHelper.ConvertDateTimeFromUTC(recurringEventDates.EndDateTime, this.PortalSettings, this.TimeZoneOffsetMinutes);
                 tbxRecurringEventEndDate.Text = endDateTime.Date.ToShortDateString();
                 tbxRecurringEventEndTime.Text = endDateTime.ToLocalTimeString();
 
@@ -573,7 +573,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                       UserInfo,
                       GetNewsPortalConfig(),
                       recurringEventDatesRestrictionPayment.DateRestrictionPaymentJson,
-                      GetUploadFolder());
+                      GetPaymentResourceFile());
                     options.ConvertToCurrentCulture();
                     hfRecurringDateCostMatrix.Value = DataContractHelper.Serialize(options.MatrixMembers);
                     options.ConvertToViewSpecificData();

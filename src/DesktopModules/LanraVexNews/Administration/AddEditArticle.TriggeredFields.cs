@@ -15,7 +15,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
     public partial class AddEditArticle : EvriRen.Modules.LanraVexnews.Library.AdminModuleBase {
         
         void LoadCustomFieldSelection() {
-            if (GetPermissions2().CustomFields) {
+            if (GetPermissions().CustomFields) {
                 pnlCustomFieldsSelect.Visible = true;
                 if (Page.IsPostBack) {
                     cbShowCustomFields_CheckedChanged(null, null);
@@ -33,28 +33,28 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                             int tmp_CFGroupeID;
                             if ((Request.Form[ddlCFgroup.UniqueID] != null)) {
                                 if (Int32.TryParse(Request.Form[ddlCFgroup.UniqueID].ToString(), out tmp_CFGroupeID)) {
-                                    SetArticleCount(tmp_CFGroupeID);
+                                    SetTemplateGroupId(tmp_CFGroupeID);
                                 } 
                                 else {
                                     if (this.IsArticleEditMode) {
                                         if (this.Article_EDITING.CFGroupeID != null) {
-                                            SetArticleCount(this.Article_EDITING.CFGroupeID.Value);
+                                            SetTemplateGroupId(this.Article_EDITING.CFGroupeID.Value);
                                         }
                                         else {
                                             if ((GetModuleSettings().CFSelectedGroup != null)) {
-                                                SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                                                SetTemplateGroupId(GetModuleSettings().CFSelectedGroup.Value);
                                             }
                                             else {
-                                                SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                                                SetTemplateGroupId(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
                                             }
                                         }
                                     }
                                     else {
                                         if ((GetModuleSettings().CFSelectedGroup != null)) {
-                                            SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                                            SetTemplateGroupId(GetModuleSettings().CFSelectedGroup.Value);
                                         }
                                         else {
-                                            SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                                            SetTemplateGroupId(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
                                         }
                                     }
                                 }
@@ -64,8 +64,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                                     foreach (CfTemplateItem cft in cftemplates) {
                                         ddlCFgroup.Items.Add(new ListItem(cft.Name, cft.Id.ToString()));
                                     }
-                                    if ((ddlCFgroup.Items.FindByValue(GetArticleCount().ToString()) != null)) {
-                                        ddlCFgroup.SelectedValue = GetArticleCount().ToString();
+                                    if ((ddlCFgroup.Items.FindByValue(GetTemplateGroupId().ToString()) != null)) {
+                                        ddlCFgroup.SelectedValue = GetTemplateGroupId().ToString();
                                     }
                                 }
                                 else {
@@ -80,8 +80,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                                     foreach (CfTemplateItem cft in cftemplates) {
                                         ddlCFgroup.Items.Add(new ListItem(cft.Name, cft.Id.ToString()));
                                     }
-                                    if ((ddlCFgroup.Items.FindByValue(GetArticleCount().ToString()) != null)) {
-                                        ddlCFgroup.SelectedValue = GetArticleCount().ToString();
+                                    if ((ddlCFgroup.Items.FindByValue(GetTemplateGroupId().ToString()) != null)) {
+                                        ddlCFgroup.SelectedValue = GetTemplateGroupId().ToString();
                                     }
                                 }
                                 else {
@@ -90,23 +90,23 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                                 }
                                 if (this.IsArticleEditMode) {
                                     if (Article_EDITING.CFGroupeID != null) {
-                                        SetArticleCount(Article_EDITING.CFGroupeID.Value);
+                                        SetTemplateGroupId(Article_EDITING.CFGroupeID.Value);
                                     }
                                     else {
                                         if ((GetModuleSettings().CFSelectedGroup != null)) {
-                                            SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                                            SetTemplateGroupId(GetModuleSettings().CFSelectedGroup.Value);
                                         }
                                         else {
-                                            SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                                            SetTemplateGroupId(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
                                         }
                                     }
                                 }
                                 else {
                                     if ((GetModuleSettings().CFSelectedGroup != null)) {
-                                        SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                                        SetTemplateGroupId(GetModuleSettings().CFSelectedGroup.Value);
                                     }
                                     else {
-                                        SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                                        SetTemplateGroupId(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
                                     }
                                 }
                             }
@@ -128,30 +128,30 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                         }
                         if (this.IsArticleEditMode) {
                             if (Article_EDITING.CFGroupeID != null) {
-                                SetArticleCount(Article_EDITING.CFGroupeID.Value);
+                                SetTemplateGroupId(Article_EDITING.CFGroupeID.Value);
                             }
                             else {
                                 if ((GetModuleSettings().CFSelectedGroup != null)) {
-                                    SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                                    SetTemplateGroupId(GetModuleSettings().CFSelectedGroup.Value);
                                 }
                                 else {
-                                    SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                                    SetTemplateGroupId(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
                                 }
                             }
                         }
                         else {
                             if ((GetModuleSettings().CFSelectedGroup != null)) {
-                                SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                                SetTemplateGroupId(GetModuleSettings().CFSelectedGroup.Value);
                             }
                             else {
-                                SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                                SetTemplateGroupId(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
                             }
                         }
                     }
-                    if ((GetArticleCount() != 0)) {
-                        if ((ddlCFgroup.Items.FindByValue(GetArticleCount().ToString()) != null)) {
-                            ddlCFgroup.SelectedValue = GetArticleCount().ToString();
-                            ArticleImageCount = GetArticleCount();
+                    if ((GetTemplateGroupId() != 0)) {
+                        if ((ddlCFgroup.Items.FindByValue(GetTemplateGroupId().ToString()) != null)) {
+                            ddlCFgroup.SelectedValue = GetTemplateGroupId().ToString();
+                            SelectedTemplateGroupId = GetTemplateGroupId();
                         }
                         if ((Request.Form[hfPreviousCFTemplateID.UniqueID] != null)) {
                             int tmp_pcfid = 0;
@@ -159,38 +159,38 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                             if (tmp_pcfids.Length > 0) {
                                 foreach (string id in tmp_pcfids) {
                                     if (Int32.TryParse(id, out tmp_pcfid)) {
-                                        if ((tmp_pcfid != GetArticleCount())) {
+                                        if ((tmp_pcfid != GetTemplateGroupId())) {
                                             BuildCustomFieldsTable(tmp_pcfid, true);
                                             BuildLocalizedCustomFields(tmp_pcfid);
                                         }
                                         else {
-                                            BuildCustomFieldsTable(GetArticleCount(), false);
-                                            BuildLocalizedCustomFields(GetArticleCount());
+                                            BuildCustomFieldsTable(GetTemplateGroupId(), false);
+                                            BuildLocalizedCustomFields(GetTemplateGroupId());
                                         }
-                                        if (!SelectedCategoryIds.Contains(tmp_pcfid)) {
-                                            SelectedCategoryIds.Add(tmp_pcfid);
+                                        if (!LoadedTemplateGroupIds.Contains(tmp_pcfid)) {
+                                            LoadedTemplateGroupIds.Add(tmp_pcfid);
                                         }
                                     }
                                 }
-                                if (!SelectedCategoryIds.Contains(GetArticleCount())) {
-                                    BuildCustomFieldsTable(GetArticleCount(), false);
-                                    BuildLocalizedCustomFields(GetArticleCount());
-                                    SelectedCategoryIds.Add(GetArticleCount());
+                                if (!LoadedTemplateGroupIds.Contains(GetTemplateGroupId())) {
+                                    BuildCustomFieldsTable(GetTemplateGroupId(), false);
+                                    BuildLocalizedCustomFields(GetTemplateGroupId());
+                                    LoadedTemplateGroupIds.Add(GetTemplateGroupId());
                                 }
                             }
                             else {
-                                BuildCustomFieldsTable(GetArticleCount(), false);
-                                BuildLocalizedCustomFields(GetArticleCount());
-                                if (!SelectedCategoryIds.Contains(GetArticleCount())) {
-                                    SelectedCategoryIds.Add(GetArticleCount());
+                                BuildCustomFieldsTable(GetTemplateGroupId(), false);
+                                BuildLocalizedCustomFields(GetTemplateGroupId());
+                                if (!LoadedTemplateGroupIds.Contains(GetTemplateGroupId())) {
+                                    LoadedTemplateGroupIds.Add(GetTemplateGroupId());
                                 }
                             }
                         }
                         else {
-                            BuildCustomFieldsTable(GetArticleCount(), false);
-                            BuildLocalizedCustomFields(GetArticleCount());
-                            if (!SelectedCategoryIds.Contains(GetArticleCount())) {
-                                SelectedCategoryIds.Add(GetArticleCount());
+                            BuildCustomFieldsTable(GetTemplateGroupId(), false);
+                            BuildLocalizedCustomFields(GetTemplateGroupId());
+                            if (!LoadedTemplateGroupIds.Contains(GetTemplateGroupId())) {
+                                LoadedTemplateGroupIds.Add(GetTemplateGroupId());
                             }
                         }
                     }
@@ -230,22 +230,22 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                     }
                     if (this.IsArticleEditMode) {
                         if ((Article_EDITING.CFGroupeID != null)) {
-                            SetArticleCount(Article_EDITING.CFGroupeID.Value);
+                            SetTemplateGroupId(Article_EDITING.CFGroupeID.Value);
                         }
                         else if ((GetModuleSettings().CFSelectedGroup != null)) {
-                            SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                            SetTemplateGroupId(GetModuleSettings().CFSelectedGroup.Value);
                         }
                         else {
-                            SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                            SetTemplateGroupId(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
                         }
                     }
                     else if ((GetModuleSettings().CFSelectedGroup != null)) {
-                        SetArticleCount(GetModuleSettings().CFSelectedGroup.Value);
+                        SetTemplateGroupId(GetModuleSettings().CFSelectedGroup.Value);
                     }
                     else {
-                        SetArticleCount(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
+                        SetTemplateGroupId(CustomFieldsDB.GetFirstCFTemplateIDByPosition(PortalId, CFTemplateType.Group));
                     }
-                    if (GetArticleCount() != 0) {
+                    if (GetTemplateGroupId() != 0) {
                         if (GetModuleSettings().CFEnableGroupSelection) {
                             tblCFGroupSelection.Visible = true;
                             var cftemplates = CustomFieldsDB.GetCustomFieldTemplates(PortalId, CFTemplateType.Group);
@@ -253,29 +253,29 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                                 foreach (CfTemplateItem cft in cftemplates) {
                                     ddlCFgroup.Items.Add(new ListItem(cft.Name, cft.Id.ToString()));
                                 }
-                                if ((ddlCFgroup.Items.FindByValue(GetArticleCount().ToString()) != null)) {
-                                    ddlCFgroup.SelectedValue = GetArticleCount().ToString();
+                                if ((ddlCFgroup.Items.FindByValue(GetTemplateGroupId().ToString()) != null)) {
+                                    ddlCFgroup.SelectedValue = GetTemplateGroupId().ToString();
                                     if (IS_ARTICLE_REVISION) {
                                         if ((Article_EDITING.CFGroupeID != null)) {
                                             ddlCFgroup.Enabled = false;
                                         }
                                     }
                                 }
-                                hfPreviousCFTemplateID.Value = GetArticleCount().ToString();
-                                SelectedCategoryIds.Add(GetArticleCount());
+                                hfPreviousCFTemplateID.Value = GetTemplateGroupId().ToString();
+                                LoadedTemplateGroupIds.Add(GetTemplateGroupId());
                             }
                             else {
                                 pnlCustomFieldsSelect.Visible = false;
                             }
                         }
                         else {
-                            hfPreviousCFTemplateID.Value = GetArticleCount().ToString();
-                            SelectedCategoryIds.Add(GetArticleCount());
+                            hfPreviousCFTemplateID.Value = GetTemplateGroupId().ToString();
+                            LoadedTemplateGroupIds.Add(GetTemplateGroupId());
                             tblCFGroupSelection.Visible = false;
                         }
                         if (cbShowCustomFields.Checked || (GetModuleSettings().CFUserSelectionType == 2)) {
-                            BuildCustomFieldsTable(GetArticleCount(), false);
-                            BuildLocalizedCustomFields(GetArticleCount());
+                            BuildCustomFieldsTable(GetTemplateGroupId(), false);
+                            BuildLocalizedCustomFields(GetTemplateGroupId());
                         }
                     }
                     else {
@@ -292,7 +292,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
         }
         
         private void DisableTriggeredFields(int parentID, int AID, int customFieldTypeID) {
-            DataRow[] childCustomfields = CategoryDataSet.Tables[0].Select(("ParentIDs LIKE '%," 
+            DataRow[] childCustomfields = TemplateCustomFields.Tables[0].Select(("ParentIDs LIKE '%," 
                             + (parentID + (",%' AND CustomFieldID <> " 
                             + parentID)))) ;
             if (childCustomfields.Length > 0) {

@@ -23,7 +23,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             if (!LocalizationEnabled ) return; // if localization is disabled, we dont need to create the fields...
 
             pnlCustomFieldsLocalization.Visible = true;
-            if ((IsArticleEditMode && Article_EDITING.CFGroupeID == null) || (IsArticleEditMode && Article_EDITING.CFGroupeID.Value != GetArticleCount()))
+            if ((IsArticleEditMode && Article_EDITING.CFGroupeID == null) || (IsArticleEditMode && Article_EDITING.CFGroupeID.Value != GetTemplateGroupId()))
             {
                 CustomFieldsData = CustomFieldsDB.GetTemplateCustomFieldsLocalize(TemplateCFGroupID);
                 if (CustomFieldsData.Tables[0].Rows.Count > 0)
@@ -92,7 +92,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             break;
                     }
 
-                    SharedGalleryItems.Add(RepeaterFieldsCFLocalize);
+                    LocalizedCustomFieldItems.Add(RepeaterFieldsCFLocalize);
 
                     tr.Cells.Add(tcControl);
                     t.Rows.Add(tr);
