@@ -13,7 +13,7 @@ namespace EvriRen.Modules.LanraVexNews.CustomFields
     // one field (a row of the template's fields) being built
     public class FieldRowContext
     {
-        public TemplateContext ay;
+        public TemplateContext template;
         public DataRow field;
 
         int FieldId
@@ -36,165 +36,131 @@ namespace EvriRen.Modules.LanraVexNews.CustomFields
         // a record "group_field__parent|value" of hfCFLastTriggerdByList about this field
         bool IsThisFieldTrigger(string record)
         {
-            return record.StartsWith(ay.templateGroupId + "_" + FieldId + "__");
+            return record.StartsWith(template.templateGroupId + "_" + FieldId + "__");
         }
 
-        public bool az(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool ba(Field value) { return IsThisField(value); }
-        public bool bb(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool bc(Field value) { return IsThisField(value); }
-        public bool bd(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool be(Field value) { return IsThisField(value); }
-        public bool bf(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool bg(Field value) { return IsThisField(value); }
-        public bool bh(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool bi(Field value) { return IsThisField(value); }
-        public bool bj(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool bk(Field value) { return IsThisField(value); }
-        public bool bl(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool bm(Field value) { return IsThisField(value); }
-        public bool bn(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool bo(Field value) { return IsThisField(value); }
-        public bool bp(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool bq(Field value) { return IsThisField(value); }
-        public bool br(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool bs(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool bt(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool bu(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool bv(string record) { return IsThisFieldTrigger(record); }
-        public bool bw(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool bx(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool bz(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool ca(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool cb(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool cc(string record) { return IsThisFieldTrigger(record); }
-        public bool cd(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool ce(Field value) { return IsThisField(value); }
-        public bool cf(Field value) { return IsThisField(value); }
-        public bool cg(CustomFieldRevisionValue value) { return IsThisField(value); }
+        public bool IsValueOfField(CustomFieldRevisionValue value) { return IsThisField(value); }
+        public bool IsValueOfField(Field value) { return IsThisField(value); }
+        public bool IsTriggerRecordOfField(string record) { return IsThisFieldTrigger(record); }
     }
 
     // a dropdown that depends on one parent field
     public class ChildSelectionContext
     {
-        public FieldRowContext ch;
-        public TemplateContext ci;
+        public FieldRowContext fieldRow;
+        public TemplateContext template;
         public int childeSingleParentId;
 
-        public bool cj(Field value) { return value.CustomFieldId == childeSingleParentId; }
-        public bool ck(CustomFieldRevisionValue value) { return value.CustomFieldId == childeSingleParentId; }
-        public bool cl(CustomFieldRevisionValue value) { return value.CustomFieldId == childeSingleParentId; }
+        public bool IsValueOfParent(Field value) { return value.CustomFieldId == childeSingleParentId; }
+        public bool IsValueOfParent(CustomFieldRevisionValue value) { return value.CustomFieldId == childeSingleParentId; }
     }
 
     // one of the parents of a dropdown that depends on several fields
     public class ParentFieldContext
     {
-        public ChildSelectionContext cm;
-        public FieldRowContext cn;
-        public TemplateContext co;
+        public ChildSelectionContext childSelection;
+        public FieldRowContext fieldRow;
+        public TemplateContext template;
         public string parent;
 
-        public bool cp(CustomFieldRevisionValue value) { return value.CustomFieldId == Convert.ToInt32(parent); }
-        public bool cq(CustomFieldRevisionValue value) { return value.CustomFieldId == Convert.ToInt32(parent); }
-        public bool cr(Field value) { return value.CustomFieldId == Convert.ToInt32(parent); }
+        public bool IsValueOfParent(CustomFieldRevisionValue value) { return value.CustomFieldId == Convert.ToInt32(parent); }
+        public bool IsValueOfParent(Field value) { return value.CustomFieldId == Convert.ToInt32(parent); }
     }
 
     // the revision value of the dependent dropdown while one of its parents is read
     public class FieldValueContext
     {
-        public ParentFieldContext cs;
-        public ChildSelectionContext ct;
-        public FieldRowContext cu;
-        public TemplateContext cv;
-        public CustomFieldRevisionValue ofield;
+        public ParentFieldContext parentField;
+        public ChildSelectionContext childSelection;
+        public FieldRowContext fieldRow;
+        public TemplateContext template;
+        public CustomFieldRevisionValue revisionValue;
 
         // the choice that the revision selected
-        public bool cw(CFMultiElementInfo element) { return element.FieldElementID.ToString() == ofield.Value; }
-        public bool cx(CFMultiElementInfo element) { return element.FieldElementID.ToString() == ofield.Value; }
+        public bool IsSelected(CFMultiElementInfo element) { return element.FieldElementID.ToString() == revisionValue.Value; }
     }
 
     // the choice selected in the dependent dropdown's revision
     public class ElementSelectionContext
     {
-        public FieldValueContext cy;
-        public ParentFieldContext cz;
-        public ChildSelectionContext da;
-        public FieldRowContext db;
-        public TemplateContext dc;
+        public FieldValueContext fieldValue;
+        public ParentFieldContext parentField;
+        public ChildSelectionContext childSelection;
+        public FieldRowContext fieldRow;
+        public TemplateContext template;
         public CFMultiElementInfo selCfElement;
 
         // the parent's choice that the selected choice belongs to
-        public bool dd(CFMultiElementInfo element) { return element.FieldElementID == selCfElement.FEParentID; }
+        public bool IsParentOfSelected(CFMultiElementInfo element) { return element.FieldElementID == selCfElement.FEParentID; }
     }
 
     // a checkbox list being built
     public class CheckBoxListContext
     {
-        public FieldRowContext de;
-        public TemplateContext df;
+        public FieldRowContext fieldRow;
+        public TemplateContext template;
         public int childeSingleParentId;
 
-        public bool dg(Field value) { return value.CustomFieldId == childeSingleParentId; }
-        public bool dh(CustomFieldRevisionValue value) { return value.CustomFieldId == childeSingleParentId; }
+        public bool IsValueOfParent(Field value) { return value.CustomFieldId == childeSingleParentId; }
+        public bool IsValueOfParent(CustomFieldRevisionValue value) { return value.CustomFieldId == childeSingleParentId; }
     }
 
     // one of the parents of a checkbox list that depends on several fields
     public class CheckBoxParentContext
     {
-        public CheckBoxListContext di;
-        public FieldRowContext dj;
-        public TemplateContext dk;
+        public CheckBoxListContext checkBoxList;
+        public FieldRowContext fieldRow;
+        public TemplateContext template;
         public string parent;
 
-        public bool dl(Field value) { return value.CustomFieldId == Convert.ToInt32(parent); }
-        public bool dm(CustomFieldRevisionValue value) { return value.CustomFieldId == Convert.ToInt32(parent); }
+        public bool IsValueOfParent(Field value) { return value.CustomFieldId == Convert.ToInt32(parent); }
+        public bool IsValueOfParent(CustomFieldRevisionValue value) { return value.CustomFieldId == Convert.ToInt32(parent); }
     }
 
     // the revision value of a checkbox list while one of its parents is read
     public class CheckBoxValueContext
     {
-        public CheckBoxParentContext dn;
-        public CheckBoxListContext dp;
-        public FieldRowContext dq;
-        public TemplateContext dr;
-        public CustomFieldRevisionValue ofield;
+        public CheckBoxParentContext checkBoxParent;
+        public CheckBoxListContext checkBoxList;
+        public FieldRowContext fieldRow;
+        public TemplateContext template;
+        public CustomFieldRevisionValue revisionValue;
 
         // a choice that the revision checked
-        public bool ds(CFMultiElementInfo element) { return ofield.MultiSelectValues.Contains(element.FieldElementID.ToString()); }
+        public bool IsChecked(CFMultiElementInfo element) { return revisionValue.MultiSelectValues.Contains(element.FieldElementID.ToString()); }
     }
 
     // one selected parent choice of a dependent checkbox list
     public class CheckBoxElementContext
     {
-        public CheckBoxListContext dt;
-        public FieldRowContext du;
-        public TemplateContext dv;
+        public CheckBoxListContext checkBoxList;
+        public FieldRowContext fieldRow;
+        public TemplateContext template;
         public string parent;
 
-        public bool dw(int parentId) { return parentId == Convert.ToInt32(parent); }
-        public bool dx(CFMultiElementInfo element) { return element.FEParentID == Convert.ToInt32(parent); }
-        public bool dy(CFMultiElementInfo element) { return element.FEParentID == Convert.ToInt32(parent); }
+        public bool IsParent(int parentId) { return parentId == Convert.ToInt32(parent); }
+        public bool BelongsToParent(CFMultiElementInfo element) { return element.FEParentID == Convert.ToInt32(parent); }
     }
 
     // a parent choice that is no longer selected
     public class CheckBoxParentIdContext
     {
-        public CheckBoxListContext dz;
-        public FieldRowContext ea;
-        public TemplateContext eb;
+        public CheckBoxListContext checkBoxList;
+        public FieldRowContext fieldRow;
+        public TemplateContext template;
         public int par;
 
-        public bool ec(CFMultiElementInfo element) { return element.FEParentID == par; }
+        public bool BelongsToParent(CFMultiElementInfo element) { return element.FEParentID == par; }
     }
 
     // the revision value of a checkbox list with a single parent
     public class MultiCheckBoxContext
     {
-        public CheckBoxListContext ed;
-        public FieldRowContext ee;
-        public TemplateContext ef;
-        public CustomFieldRevisionValue ofield;
+        public CheckBoxListContext checkBoxList;
+        public FieldRowContext fieldRow;
+        public TemplateContext template;
+        public CustomFieldRevisionValue revisionValue;
 
-        public bool eg(CFMultiElementInfo element) { return ofield.MultiSelectValues.Contains(element.FieldElementID.ToString()); }
+        public bool IsChecked(CFMultiElementInfo element) { return revisionValue.MultiSelectValues.Contains(element.FieldElementID.ToString()); }
     }
 }

@@ -114,7 +114,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             foreach (DataRow dataRow in TemplateCustomFields.Tables[0].Rows)
             {
                 FieldRowContext row = new FieldRowContext();
-                row.ay = templateContext;
+                row.template = templateContext;
                 row.field = dataRow;
 
                 string fieldId = row.field[fieldIdColumn].ToString();
@@ -159,7 +159,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 {
                                     if (useRevisionValues)
                                     {
-                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.az).FirstOrDefault();
+                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (revisionValue != null)
                                         {
                                             textBox.Text = revisionValue.Value ?? string.Empty;
@@ -167,7 +167,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     }
                                     else
                                     {
-                                        Field saved = savedValues.Where(row.ba).FirstOrDefault();
+                                        Field saved = savedValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (saved != null)
                                         {
                                             textBox.Text = saved.Text ?? string.Empty;
@@ -211,7 +211,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 {
                                     if (useRevisionValues)
                                     {
-                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.bb).FirstOrDefault();
+                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (revisionValue != null)
                                         {
                                             richText.Value = revisionValue.Value ?? string.Empty;
@@ -219,7 +219,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     }
                                     else
                                     {
-                                        Field saved = savedValues.Where(row.bc).FirstOrDefault();
+                                        Field saved = savedValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (saved != null)
                                         {
                                             richText.Value = saved.RText ?? string.Empty;
@@ -250,7 +250,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 {
                                     if (useRevisionValues)
                                     {
-                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.bd).FirstOrDefault();
+                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (revisionValue != null)
                                         {
                                             numberBox.Text = revisionValue.Value ?? string.Empty;
@@ -258,7 +258,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     }
                                     else
                                     {
-                                        Field saved = savedValues.Where(row.be).FirstOrDefault();
+                                        Field saved = savedValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (saved != null)
                                         {
                                             numberBox.Text = saved.Int.HasValue ? saved.Int.Value.ToString() : string.Empty;
@@ -312,7 +312,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 {
                                     if (useRevisionValues)
                                     {
-                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.bf).FirstOrDefault();
+                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (revisionValue != null)
                                         {
                                             decimalBox.Text = revisionValue.DecimalValue.ToString(CultureInfo.CurrentCulture);
@@ -320,7 +320,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     }
                                     else
                                     {
-                                        Field saved = savedValues.Where(row.bg).FirstOrDefault();
+                                        Field saved = savedValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (saved != null)
                                         {
                                             if (saved.Decimal.HasValue && decimal.TryParse(saved.Decimal.Value.ToString(), out value))
@@ -378,7 +378,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 {
                                     if (useRevisionValues)
                                     {
-                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.bh).FirstOrDefault();
+                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (revisionValue != null)
                                         {
                                             currencyBox.Text = revisionValue.DecimalValue.ToString(currencyFormat);
@@ -386,7 +386,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     }
                                     else
                                     {
-                                        Field saved = savedValues.Where(row.bi).FirstOrDefault();
+                                        Field saved = savedValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (saved != null)
                                         {
                                             if (saved.Decimal.HasValue && decimal.TryParse(saved.Decimal.Value.ToString(), out value))
@@ -444,7 +444,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 {
                                     if (useRevisionValues)
                                     {
-                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.bj).FirstOrDefault();
+                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (revisionValue != null)
                                         {
                                             emailBox.Text = revisionValue.Value ?? string.Empty;
@@ -452,7 +452,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     }
                                     else
                                     {
-                                        Field saved = savedValues.Where(row.bk).FirstOrDefault();
+                                        Field saved = savedValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (saved != null)
                                         {
                                             emailBox.Text = saved.Text ?? string.Empty;
@@ -504,7 +504,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 {
                                     if (useRevisionValues)
                                     {
-                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.bl).FirstOrDefault();
+                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (revisionValue != null)
                                         {
                                             urlBox.Text = revisionValue.Value ?? string.Empty;
@@ -512,7 +512,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     }
                                     else
                                     {
-                                        Field saved = savedValues.Where(row.bm).FirstOrDefault();
+                                        Field saved = savedValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (saved != null)
                                         {
                                             urlBox.Text = saved.Text ?? string.Empty;
@@ -604,7 +604,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 {
                                     if (useRevisionValues)
                                     {
-                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.bn).FirstOrDefault();
+                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (revisionValue != null)
                                         {
                                             dateBox.Text = revisionValue.DateTimeValue.ToString();
@@ -612,7 +612,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     }
                                     else
                                     {
-                                        Field saved = savedValues.Where(row.bo).FirstOrDefault();
+                                        Field saved = savedValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (saved != null)
                                         {
                                             dateBox.Text = saved.DateTime.HasValue ? saved.DateTime.Value.ToString() : string.Empty;
@@ -708,7 +708,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 {
                                     if (useRevisionValues)
                                     {
-                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.bp).FirstOrDefault();
+                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (revisionValue != null)
                                         {
                                             checkBox.Checked = Convert.ToBoolean(revisionValue.Value);
@@ -716,7 +716,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     }
                                     else
                                     {
-                                        Field saved = savedValues.Where(row.bq).FirstOrDefault();
+                                        Field saved = savedValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (saved != null)
                                         {
                                             checkBox.Checked = saved.Bit.GetValueOrDefault();
@@ -738,8 +738,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     case CFControlType.DropDownList:
                         {
                             ChildSelectionContext childContext = new ChildSelectionContext();
-                            childContext.ch = row;
-                            childContext.ci = templateContext;
+                            childContext.fieldRow = row;
+                            childContext.template = templateContext;
                             DropDownList dropDown = new DropDownList();
                             dropDown.ID = idPrefix + resource(1378);
                             item.BID = idPrefix + resource(1378);
@@ -798,33 +798,33 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             foreach (string parentId in row.field[parentIdsColumn].ToString().Split(listSeparator.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
                                             {
                                                 ParentFieldContext parentContext = new ParentFieldContext();
-                                                parentContext.cm = childContext;
-                                                parentContext.cn = row;
-                                                parentContext.co = templateContext;
+                                                parentContext.childSelection = childContext;
+                                                parentContext.fieldRow = row;
+                                                parentContext.template = templateContext;
                                                 parentContext.parent = parentId;
                                                 List<Field> parentValues = null;
                                                 if (useRevisionValues)
                                                 {
-                                                    if (revisionValues.Any(parentContext.cp))
+                                                    if (revisionValues.Any(parentContext.IsValueOfParent))
                                                     {
                                                         FieldValueContext valueContext = new FieldValueContext();
-                                                        valueContext.cs = parentContext;
-                                                        valueContext.ct = childContext;
-                                                        valueContext.cu = row;
-                                                        valueContext.cv = templateContext;
+                                                        valueContext.parentField = parentContext;
+                                                        valueContext.childSelection = childContext;
+                                                        valueContext.fieldRow = row;
+                                                        valueContext.template = templateContext;
                                                         parentValues = new List<Field>();
-                                                        CustomFieldRevisionValue parentRevision = revisionValues.FirstOrDefault(parentContext.cq);
-                                                        valueContext.ofield = revisionValues.Where(row.br).FirstOrDefault();
-                                                        if (valueContext.ofield != null && valueContext.ofield.CFMultiElementInfoList.Any(valueContext.cw))
+                                                        CustomFieldRevisionValue parentRevision = revisionValues.FirstOrDefault(parentContext.IsValueOfParent);
+                                                        valueContext.revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
+                                                        if (valueContext.revisionValue != null && valueContext.revisionValue.CFMultiElementInfoList.Any(valueContext.IsSelected))
                                                         {
                                                             ElementSelectionContext elementContext = new ElementSelectionContext();
-                                                            elementContext.cy = valueContext;
-                                                            elementContext.cz = parentContext;
-                                                            elementContext.da = childContext;
-                                                            elementContext.db = row;
-                                                            elementContext.dc = templateContext;
-                                                            elementContext.selCfElement = valueContext.ofield.CFMultiElementInfoList.FirstOrDefault(valueContext.cx);
-                                                            if (parentRevision.CFMultiElementInfoList.Any(elementContext.dd))
+                                                            elementContext.fieldValue = valueContext;
+                                                            elementContext.parentField = parentContext;
+                                                            elementContext.childSelection = childContext;
+                                                            elementContext.fieldRow = row;
+                                                            elementContext.template = templateContext;
+                                                            elementContext.selCfElement = valueContext.revisionValue.CFMultiElementInfoList.FirstOrDefault(valueContext.IsSelected);
+                                                            if (parentRevision.CFMultiElementInfoList.Any(elementContext.IsParentOfSelected))
                                                             {
                                                                 parentValues.Add(new Field { CustomFieldId = parentRevision.CustomFieldId, FieldElementId = Convert.ToInt32(parentRevision.Value) });
                                                             }
@@ -833,7 +833,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 }
                                                 else
                                                 {
-                                                    parentValues = savedValues.Where(parentContext.cr).ToList();
+                                                    parentValues = savedValues.Where(parentContext.IsValueOfParent).ToList();
                                                 }
                                                 if (parentValues != null && parentValues.Count != 0 && parentValues[0].FieldElementId.HasValue)
                                                 {
@@ -873,7 +873,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     }
                                                     if (useRevisionValues)
                                                     {
-                                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.bs).FirstOrDefault();
+                                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                                         if (revisionValue != null && dropDown.Items.FindByValue(revisionValue.Value) != null)
                                                         {
                                                             dropDown.SelectedValue = revisionValue.Value;
@@ -901,11 +901,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         }
                                         else
                                         {
-                                            List<Field> parentValues = savedValues.Where(childContext.cj).ToList();
-                                            if (useRevisionValues && revisionValues.Any(childContext.ck))
+                                            List<Field> parentValues = savedValues.Where(childContext.IsValueOfParent).ToList();
+                                            if (useRevisionValues && revisionValues.Any(childContext.IsValueOfParent))
                                             {
                                                 parentValues = new List<Field>();
-                                                CustomFieldRevisionValue parentRevision = revisionValues.FirstOrDefault(childContext.cl);
+                                                CustomFieldRevisionValue parentRevision = revisionValues.FirstOrDefault(childContext.IsValueOfParent);
                                                 parentValues.Add(new Field { CustomFieldId = parentRevision.CustomFieldId, FieldElementId = Convert.ToInt32(parentRevision.Value) });
                                             }
                                             if (parentValues == null || parentValues.Count == 0)
@@ -951,7 +951,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     }
                                                     if (useRevisionValues)
                                                     {
-                                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.bt).FirstOrDefault();
+                                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                                         if (revisionValue != null && dropDown.Items.FindByValue(revisionValue.Value) != null)
                                                         {
                                                             dropDown.SelectedValue = revisionValue.Value;
@@ -988,7 +988,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             }
                                             if (useRevisionValues)
                                             {
-                                                CustomFieldRevisionValue revisionValue = revisionValues.Where(row.bu).FirstOrDefault();
+                                                CustomFieldRevisionValue revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                                 if (revisionValue != null && dropDown.Items.FindByValue(revisionValue.Value) != null)
                                                 {
                                                     dropDown.SelectedValue = revisionValue.Value;
@@ -1050,7 +1050,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     if (triggers.Contains(idPrefix + triggerSuffix))
                                     {
                                         int parentValue = 0;
-                                        string[] matches = Array.FindAll(triggers.Split(recordSeparator.ToCharArray(), StringSplitOptions.RemoveEmptyEntries), row.bv);
+                                        string[] matches = Array.FindAll(triggers.Split(recordSeparator.ToCharArray(), StringSplitOptions.RemoveEmptyEntries), row.IsTriggerRecordOfField);
                                         if (matches.Length > 0)
                                         {
                                             string[] pair = matches[matches.Length - 1].Split(resource(4582).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
@@ -1177,7 +1177,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     }
                                     if (useRevisionValues)
                                     {
-                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.bw).FirstOrDefault();
+                                        CustomFieldRevisionValue revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                         if (revisionValue != null && radioList.Items.FindByValue(revisionValue.Value) != null)
                                         {
                                             radioList.SelectedValue = revisionValue.Value;
@@ -1235,8 +1235,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     case CFControlType.CheckBoxList:
                         {
                             CheckBoxListContext listContext = new CheckBoxListContext();
-                            listContext.de = row;
-                            listContext.df = templateContext;
+                            listContext.fieldRow = row;
+                            listContext.template = templateContext;
                             bool hasItems = false;
                             CheckBoxList checkBoxList = new CheckBoxList();
                             checkBoxList.ID = idPrefix + resource(1408);
@@ -1299,25 +1299,25 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             foreach (string parentId in row.field[parentIdsColumn].ToString().Split(listSeparator.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
                                             {
                                                 CheckBoxParentContext parentContext = new CheckBoxParentContext();
-                                                parentContext.di = listContext;
-                                                parentContext.dj = row;
-                                                parentContext.dk = templateContext;
+                                                parentContext.checkBoxList = listContext;
+                                                parentContext.fieldRow = row;
+                                                parentContext.template = templateContext;
                                                 parentContext.parent = parentId;
-                                                List<Field> parentFields = savedValues.Where(parentContext.dl).ToList();
-                                                if (useRevisionValues && revisionValues.Any(parentContext.dm))
+                                                List<Field> parentFields = savedValues.Where(parentContext.IsValueOfParent).ToList();
+                                                if (useRevisionValues && revisionValues.Any(parentContext.IsValueOfParent))
                                                 {
                                                     CheckBoxValueContext valueContext = new CheckBoxValueContext();
-                                                    valueContext.dn = parentContext;
-                                                    valueContext.dp = listContext;
-                                                    valueContext.dq = row;
-                                                    valueContext.dr = templateContext;
-                                                    valueContext.ofield = revisionValues.Where(row.bx).FirstOrDefault();
-                                                    if (valueContext.ofield != null && valueContext.ofield.MultiSelectValues != null && valueContext.ofield.MultiSelectValues.Count > 0)
+                                                    valueContext.checkBoxParent = parentContext;
+                                                    valueContext.checkBoxList = listContext;
+                                                    valueContext.fieldRow = row;
+                                                    valueContext.template = templateContext;
+                                                    valueContext.revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
+                                                    if (valueContext.revisionValue != null && valueContext.revisionValue.MultiSelectValues != null && valueContext.revisionValue.MultiSelectValues.Count > 0)
                                                     {
                                                         parentFields = new List<Field>();
-                                                        foreach (CFMultiElementInfo element in valueContext.ofield.CFMultiElementInfoList.Where(valueContext.ds).ToList())
+                                                        foreach (CFMultiElementInfo element in valueContext.revisionValue.CFMultiElementInfoList.Where(valueContext.IsChecked).ToList())
                                                         {
-                                                            parentFields.Add(new Field { CustomFieldId = valueContext.ofield.CustomFieldId, FieldElementId = element.FEParentID, MultiSelectedValues = valueContext.ofield.MultiSelectValues });
+                                                            parentFields.Add(new Field { CustomFieldId = valueContext.revisionValue.CustomFieldId, FieldElementId = element.FEParentID, MultiSelectedValues = valueContext.revisionValue.MultiSelectValues });
                                                         }
                                                     }
                                                 }
@@ -1368,7 +1368,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 List<CFMultiElementInfo> elements = CustomFieldsDB.GetMultiControlsElementsLocEditArticlesWithValuesByParentElementIDs(Article_EDITING.ArticleID, Convert.ToInt32(row.field[fieldIdColumn]), LanguageCode, parentValues);
                                                 if (useRevisionValues)
                                                 {
-                                                    CustomFieldRevisionValue revisionValue = revisionValues.Where(row.bz).FirstOrDefault();
+                                                    CustomFieldRevisionValue revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                                     if (revisionValue != null)
                                                     {
                                                         parentValues = "";
@@ -1397,17 +1397,17 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     foreach (string parentId in parentValues.Split(listSeparator.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
                                                     {
                                                         CheckBoxElementContext elementContext = new CheckBoxElementContext();
-                                                        elementContext.dt = listContext;
-                                                        elementContext.du = row;
-                                                        elementContext.dv = templateContext;
+                                                        elementContext.checkBoxList = listContext;
+                                                        elementContext.fieldRow = row;
+                                                        elementContext.template = templateContext;
                                                         elementContext.parent = parentId;
                                                         if (useRevisionValues)
                                                         {
-                                                            revisionParentIds.RemoveAll(elementContext.dw);
+                                                            revisionParentIds.RemoveAll(elementContext.IsParent);
                                                         }
-                                                        else if (!elements.Any(elementContext.dx))
+                                                        else if (!elements.Any(elementContext.BelongsToParent))
                                                         {
-                                                            elements.RemoveAll(elementContext.dy);
+                                                            elements.RemoveAll(elementContext.BelongsToParent);
                                                         }
                                                     }
                                                     if (revisionParentIds.Count > 0 && useRevisionValues)
@@ -1415,11 +1415,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         foreach (int parentId in revisionParentIds)
                                                         {
                                                             CheckBoxParentIdContext parentIdContext = new CheckBoxParentIdContext();
-                                                            parentIdContext.dz = listContext;
-                                                            parentIdContext.ea = row;
-                                                            parentIdContext.eb = templateContext;
+                                                            parentIdContext.checkBoxList = listContext;
+                                                            parentIdContext.fieldRow = row;
+                                                            parentIdContext.template = templateContext;
                                                             parentIdContext.par = parentId;
-                                                            elements.RemoveAll(parentIdContext.ec);
+                                                            elements.RemoveAll(parentIdContext.BelongsToParent);
                                                         }
                                                     }
                                                     if (elements.Any(HasParentElement))
@@ -1450,20 +1450,20 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         else
                                         {
                                             string selectedValues = "";
-                                            List<Field> parentFields = savedValues.Where(listContext.dg).ToList();
-                                            if (useRevisionValues && revisionValues.Any(listContext.dh))
+                                            List<Field> parentFields = savedValues.Where(listContext.IsValueOfParent).ToList();
+                                            if (useRevisionValues && revisionValues.Any(listContext.IsValueOfParent))
                                             {
                                                 MultiCheckBoxContext valueContext = new MultiCheckBoxContext();
-                                                valueContext.ed = listContext;
-                                                valueContext.ee = row;
-                                                valueContext.ef = templateContext;
-                                                valueContext.ofield = revisionValues.Where(row.ca).FirstOrDefault();
-                                                if (valueContext.ofield != null && valueContext.ofield.MultiSelectValues != null && valueContext.ofield.MultiSelectValues.Count > 0)
+                                                valueContext.checkBoxList = listContext;
+                                                valueContext.fieldRow = row;
+                                                valueContext.template = templateContext;
+                                                valueContext.revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
+                                                if (valueContext.revisionValue != null && valueContext.revisionValue.MultiSelectValues != null && valueContext.revisionValue.MultiSelectValues.Count > 0)
                                                 {
                                                     parentFields = new List<Field>();
-                                                    foreach (CFMultiElementInfo element in valueContext.ofield.CFMultiElementInfoList.Where(valueContext.eg).ToList())
+                                                    foreach (CFMultiElementInfo element in valueContext.revisionValue.CFMultiElementInfoList.Where(valueContext.IsChecked).ToList())
                                                     {
-                                                        parentFields.Add(new Field { CustomFieldId = valueContext.ofield.CustomFieldId, FieldElementId = element.FEParentID, MultiSelectedValues = valueContext.ofield.MultiSelectValues });
+                                                        parentFields.Add(new Field { CustomFieldId = valueContext.revisionValue.CustomFieldId, FieldElementId = element.FEParentID, MultiSelectedValues = valueContext.revisionValue.MultiSelectValues });
                                                     }
                                                 }
                                             }
@@ -1544,7 +1544,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             CustomFieldRevisionValue revisionValue = null;
                                             if (useRevisionValues)
                                             {
-                                                revisionValue = revisionValues.Where(row.cb).FirstOrDefault();
+                                                revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                             }
                                             foreach (CFMultiElementInfo element in elements)
                                             {
@@ -1609,7 +1609,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     if (triggers.Contains(idPrefix + triggerSuffix))
                                     {
                                         string parentValues = "";
-                                        string[] matches = Array.FindAll(triggers.Split(recordSeparator.ToCharArray(), StringSplitOptions.RemoveEmptyEntries), row.cc);
+                                        string[] matches = Array.FindAll(triggers.Split(recordSeparator.ToCharArray(), StringSplitOptions.RemoveEmptyEntries), row.IsTriggerRecordOfField);
                                         if (matches.Length > 0)
                                         {
                                             string[] pair = matches[matches.Length - 1].Split(resource(4582).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
@@ -1715,10 +1715,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             CustomFieldRevisionValue revisionValue = null;
                             if (useRevisionValues)
                             {
-                                revisionValue = revisionValues.Where(row.cd).FirstOrDefault();
+                                revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                             }
-                            Field savedFile = savedValues.Where(row.ce).FirstOrDefault();
-                            if (!IsPostBack && ((loadSavedValues && savedValues.Any(row.cf)) || (IS_ARTICLE_REVISION && revisionValue != null)))
+                            Field savedFile = savedValues.Where(row.IsValueOfField).FirstOrDefault();
+                            if (!IsPostBack && ((loadSavedValues && savedValues.Any(row.IsValueOfField)) || (IS_ARTICLE_REVISION && revisionValue != null)))
                             {
                                 if (IS_ARTICLE_REVISION && revisionValue != null)
                                 {
@@ -1743,7 +1743,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 string fileValue = string.Empty;
                                 if (useRevisionValues)
                                 {
-                                    revisionValue = revisionValues.Where(row.cg).FirstOrDefault();
+                                    revisionValue = revisionValues.Where(row.IsValueOfField).FirstOrDefault();
                                     if (revisionValue != null)
                                     {
                                         fileValue = revisionValue.Value ?? string.Empty;
