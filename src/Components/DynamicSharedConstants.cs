@@ -10,22 +10,22 @@ namespace EvriRen.Modules.LanraVexNews
         public const string ArticleLock = "LanraVexNews_ArticleLock_";
 
         // an article's own folder under the portal's home folder: NewsArticleImages/{articleId}/
-        public const string ContentItemCommonId = "NewsArticleImages/";
+        public const string ArticleImagesFolder = "NewsArticleImages/";
         public const string EditorImageFolder = "thumbs/";
         public const string DetailsFolder = "images/";
 
         // what the workflow and state names lose, and the suffix they gain, to become resource keys
-        public const string Workflow = " ";
-        public const string Title = ".Text";
+        public const string Space = " ";
+        public const string ResourceKeySuffix = ".Text";
 
         // the module setting OpenInTab when articles open on the editor's own page and module
-        public const string Info = "0";
+        public const string OpenInCurrentTab = "0";
 
         public const string Gallery_file_filter_extension_jpg_jpeg = "jpg,jpeg,png,gif";
 
         // a short date pattern with a two-digit day also takes one-digit days
-        public const string annan_dataformat_dd = "dd";
-        public const string annan_dataformat_ddd = "d";
+        public const string TwoDigitDayFormat = "dd";
+        public const string OneDigitDayFormat = "d";
 
         // ids of the controls of the event costs by attendee option
         public const string literal_EventPaymentByAttendes_dynamicId = "literal_EventPaymentByAttendes_";

@@ -60,7 +60,7 @@ namespace EvriRen.Modules.LanraVexNews
             }
             if (string.IsNullOrEmpty(target))
                 target = openInTab;
-            if (!string.IsNullOrEmpty(target) && target != DynamicSharedConstants.Info && target.Contains(SharedConstants.Dot))
+            if (!string.IsNullOrEmpty(target) && target != DynamicSharedConstants.OpenInCurrentTab && target.Contains(SharedConstants.Dot))
             {
                 int.TryParse(target.Substring(0, target.IndexOf(SharedConstants.Dot)), out tabId);
                 int.TryParse(target.Substring(target.IndexOf(SharedConstants.Dot) + 1), out moduleId);

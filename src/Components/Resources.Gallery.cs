@@ -20,7 +20,7 @@ namespace EvriRen.Modules.LanraVexNews
         public const string NewThumbnailFolder = "NewsArticleImages/thumbs/";
 
         // the Chameleon gallery's themes (each with its skin.xml) and layouts, under the module's folder
-        public const string Documents = "ChameleonGallery/Themes/";
+        public const string ChameleonThemesFolder = "ChameleonGallery/Themes/";
         public const string SettingsSelNode = "/skin/styles/style";
         public const string TemplateSkinPath = "ChameleonGallery/Layouts/";
         public const string TemplateSkinWildCard = "*.html";
@@ -28,6 +28,6 @@ namespace EvriRen.Modules.LanraVexNews
         public const string WidthDefaultResponsive = "100";
 
         // kept on the gallery settings panel after a postback that one of its own controls made
-        public const string DisplayNone = "display: block;";
+        public const string DisplayBlock = "display: block;";
     }
 }

@@ -5,7 +5,7 @@ namespace EvriRen.Modules.LanraVexNews
         // the folder, under the portal's home folder, of the articles' original photos (one folder per article)
         public static string GetOriginalPhotoFolderPath()
         {
-            return DynamicSharedConstants.ContentItemCommonId + "Originals/";
+            return DynamicSharedConstants.ArticleImagesFolder + "Originals/";
         }
     }
 }

@@ -22,7 +22,7 @@ namespace EvriRen.Modules.LanraVexNews.SimpleForumIntegration
         {
             var links = new List<NewsCategoryLink>();
             foreach (DataRow row in data.Tables[0].Rows)
-                links.Add(new NewsCategoryLink { NewsCategoryId = Convert.ToInt32(row["NewsCategoryID"]), NewsModuleId = Convert.ToInt32(row["ForumID"]) });
+                links.Add(new NewsCategoryLink { NewsCategoryId = Convert.ToInt32(row["NewsCategoryID"]), ForumId = Convert.ToInt32(row["ForumID"]) });
             return links;
         }
     }

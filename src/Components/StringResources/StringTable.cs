@@ -20,7 +20,7 @@ namespace EvriRen.Modules.LanraVexNews.StringResources
             { 48598, "customFieldValue" },
             { 3150, " " },
             { 9030, Literals.Style },
-            { 43230, Resources.DisplayNone },
+            { 43230, Resources.DisplayBlock },
             { 9938, DynamicSharedConstants.literal_EventPaymentByAttendes_dynamicId },
             { 10170, DynamicSharedConstants.txt_paymentByAttendee_dynamicId },
             { 48666, "Please enter the cost of every attendee option." },

@@ -7,6 +7,6 @@ namespace EvriRen.Modules.LanraVexNews.Common.Settings
     public class NewsCategoryLink
     {
         public int NewsCategoryId { get; set; }
-        public int NewsModuleId { get; set; }
+        public int ForumId { get; set; }
     }
 }

@@ -30,7 +30,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         protected void ddlChameleonGalleryThemeSelect_SelectedIndexChanged(object sender, EventArgs e)
         {
             List<ListItem> styleTypes = new List<ListItem>();
-            string fileName = Server.MapPath(_ControlPath + Resources.Documents + ddlChameleonGalleryThemeSelect.SelectedValue + "/skin.xml");
+            string fileName = Server.MapPath(_ControlPath + Resources.ChameleonThemesFolder + ddlChameleonGalleryThemeSelect.SelectedValue + "/skin.xml");
             if (File.Exists(fileName))
             {
                 XmlDocument objDom = new XmlDocument();
@@ -61,7 +61,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
 
             if (sender != null)//the selected index changed was called through the user
-                pnlGallerySettings.Attributes.Add(Literals.Style, Resources.DisplayNone);
+                pnlGallerySettings.Attributes.Add(Literals.Style, Resources.DisplayBlock);
         }
 
         #region Find layout XMLs
@@ -248,7 +248,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             //change the style type only if the user is changing it
             if (sender != null)//the selected index changed was called through the user
-                pnlGallerySettings.Attributes.Add(Literals.Style, Resources.DisplayNone);
+                pnlGallerySettings.Attributes.Add(Literals.Style, Resources.DisplayBlock);
         }
 
         /// <summary>

@@ -248,8 +248,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         }
                     }
 
-                    string workflowTitle = (string.IsNullOrEmpty((Localization.GetString(SharedConstants.Workflow + WorkflowInfo.Name.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile))) ? WorkflowInfo.Name : Localization.GetString(SharedConstants.Workflow + WorkflowInfo.Name.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile));
-                    string workflowStateTitle = (string.IsNullOrEmpty((Localization.GetString(SharedConstants.WorkflowState + CurrentWorkflowState.Title.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile))) ? CurrentWorkflowState.Title : Localization.GetString(SharedConstants.WorkflowState + CurrentWorkflowState.Title.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile));
+                    string workflowTitle = (string.IsNullOrEmpty((Localization.GetString(SharedConstants.Workflow + WorkflowInfo.Name.Replace(DynamicSharedConstants.Space, "") + DynamicSharedConstants.ResourceKeySuffix, this.LocalResourceFile))) ? WorkflowInfo.Name : Localization.GetString(SharedConstants.Workflow + WorkflowInfo.Name.Replace(DynamicSharedConstants.Space, "") + DynamicSharedConstants.ResourceKeySuffix, this.LocalResourceFile));
+                    string workflowStateTitle = (string.IsNullOrEmpty((Localization.GetString(SharedConstants.WorkflowState + CurrentWorkflowState.Title.Replace(DynamicSharedConstants.Space, "") + DynamicSharedConstants.ResourceKeySuffix, this.LocalResourceFile))) ? CurrentWorkflowState.Title : Localization.GetString(SharedConstants.WorkflowState + CurrentWorkflowState.Title.Replace(DynamicSharedConstants.Space, "") + DynamicSharedConstants.ResourceKeySuffix, this.LocalResourceFile));
                     this.spnCurrentWorkFlow.InnerText = workflowTitle + " > " + _("txtEditArticleState.Text") + workflowStateTitle;
 
                     Article articleRevision = EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.GetArticleRevision(Article_EDITING.ArticleID, Article_EDITING.RevisionHistoryEntryID, PortalSettings);
@@ -303,25 +303,25 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                             if (!string.IsNullOrEmpty(revision.ArticleImage))
                             {
-                                string articleMainPhotoFilePath = this.Server.MapPath(this.PortalSettings.HomeDirectory + DynamicSharedConstants.ContentItemCommonId + revision.ArticleID + SharedConstants.Slash + revision.ArticleImage);
+                                string articleMainPhotoFilePath = this.Server.MapPath(this.PortalSettings.HomeDirectory + DynamicSharedConstants.ArticleImagesFolder + revision.ArticleID + SharedConstants.Slash + revision.ArticleImage);
 
                                 if (File.Exists(articleMainPhotoFilePath))
                                 {
-                                    if (!Directory.Exists(this.PortalSettings.HomeDirectoryMapPath + DynamicSharedConstants.ContentItemCommonId + revision.ArticleID + SharedConstants.Slash + RevisionHistoryEntryID + SharedConstants.Slash))
+                                    if (!Directory.Exists(this.PortalSettings.HomeDirectoryMapPath + DynamicSharedConstants.ArticleImagesFolder + revision.ArticleID + SharedConstants.Slash + RevisionHistoryEntryID + SharedConstants.Slash))
                                     {
-                                        Directory.CreateDirectory(this.PortalSettings.HomeDirectoryMapPath + DynamicSharedConstants.ContentItemCommonId + revision.ArticleID + SharedConstants.Slash + RevisionHistoryEntryID + SharedConstants.Slash);
+                                        Directory.CreateDirectory(this.PortalSettings.HomeDirectoryMapPath + DynamicSharedConstants.ArticleImagesFolder + revision.ArticleID + SharedConstants.Slash + RevisionHistoryEntryID + SharedConstants.Slash);
                                     }
 
                                     string formatedFileName = revision.ArticleImage;
-                                    formatedFileName = EvriRen.Modules.LanraVexNews.StringHelpers.GetAvailableFileName(this.Server.MapPath(this.PortalSettings.HomeDirectory + DynamicSharedConstants.ContentItemCommonId + revision.ArticleID + "/" + RevisionHistoryEntryID + SharedConstants.Slash), Path.GetFileNameWithoutExtension(formatedFileName), Path.GetExtension(formatedFileName));
-                                    File.Copy(articleMainPhotoFilePath, this.PortalSettings.HomeDirectoryMapPath + DynamicSharedConstants.ContentItemCommonId + revision.ArticleID + SharedConstants.Slash + RevisionHistoryEntryID + SharedConstants.Slash + formatedFileName, true);
+                                    formatedFileName = EvriRen.Modules.LanraVexNews.StringHelpers.GetAvailableFileName(this.Server.MapPath(this.PortalSettings.HomeDirectory + DynamicSharedConstants.ArticleImagesFolder + revision.ArticleID + "/" + RevisionHistoryEntryID + SharedConstants.Slash), Path.GetFileNameWithoutExtension(formatedFileName), Path.GetExtension(formatedFileName));
+                                    File.Copy(articleMainPhotoFilePath, this.PortalSettings.HomeDirectoryMapPath + DynamicSharedConstants.ArticleImagesFolder + revision.ArticleID + SharedConstants.Slash + RevisionHistoryEntryID + SharedConstants.Slash + formatedFileName, true);
 
                                     EvriRen.Modules.LanraVexNews.NewsData.ProportionalyResizeImage(this.PortalSettings.HomeDirectoryMapPath,
                                                                                                            this.PortalSettings.HomeDirectory,
                                                                                                            formatedFileName,
                                                                                                            150,
                                                                                                            150,
-                                                                                                           DynamicSharedConstants.ContentItemCommonId + Article_EDITING.ArticleID + "/" + RevisionHistoryEntryID + SharedConstants.Slash,
+                                                                                                           DynamicSharedConstants.ArticleImagesFolder + Article_EDITING.ArticleID + "/" + RevisionHistoryEntryID + SharedConstants.Slash,
                                                                                                            10, 97, DynamicSharedConstants.EditorImageFolder, false, 95);
                                     articleRevision.ArticleImage = formatedFileName;
                                     articleRevision.ArticleImageFolder = SharedConstants.UploadFolder;
@@ -331,25 +331,25 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                 if (!string.IsNullOrEmpty(revision.DetailsArticleImage))
                                 {
-                                    string articleDetailsMainPhotoFilePath = this.Server.MapPath(this.PortalSettings.HomeDirectory + DynamicSharedConstants.ContentItemCommonId + revision.ArticleID + SharedConstants.Slash + revision.DetailsArticleImage);
+                                    string articleDetailsMainPhotoFilePath = this.Server.MapPath(this.PortalSettings.HomeDirectory + DynamicSharedConstants.ArticleImagesFolder + revision.ArticleID + SharedConstants.Slash + revision.DetailsArticleImage);
 
                                     if (File.Exists(articleDetailsMainPhotoFilePath))
                                     {
-                                        if (!Directory.Exists(this.PortalSettings.HomeDirectoryMapPath + DynamicSharedConstants.ContentItemCommonId + revision.ArticleID + SharedConstants.Slash + RevisionHistoryEntryID + SharedConstants.Slash))
+                                        if (!Directory.Exists(this.PortalSettings.HomeDirectoryMapPath + DynamicSharedConstants.ArticleImagesFolder + revision.ArticleID + SharedConstants.Slash + RevisionHistoryEntryID + SharedConstants.Slash))
                                         {
-                                            Directory.CreateDirectory(this.PortalSettings.HomeDirectoryMapPath + DynamicSharedConstants.ContentItemCommonId + revision.ArticleID + SharedConstants.Slash + RevisionHistoryEntryID + SharedConstants.Slash);
+                                            Directory.CreateDirectory(this.PortalSettings.HomeDirectoryMapPath + DynamicSharedConstants.ArticleImagesFolder + revision.ArticleID + SharedConstants.Slash + RevisionHistoryEntryID + SharedConstants.Slash);
                                         }
 
                                         string formatedFileName = revision.DetailsArticleImage;
-                                        formatedFileName = EvriRen.Modules.LanraVexNews.StringHelpers.GetAvailableFileName(this.Server.MapPath(this.PortalSettings.HomeDirectory + DynamicSharedConstants.ContentItemCommonId + revision.ArticleID + "/" + RevisionHistoryEntryID + SharedConstants.Slash), Path.GetFileNameWithoutExtension(formatedFileName), Path.GetExtension(formatedFileName));
-                                        File.Copy(articleDetailsMainPhotoFilePath, this.PortalSettings.HomeDirectoryMapPath + DynamicSharedConstants.ContentItemCommonId + revision.ArticleID + SharedConstants.Slash + RevisionHistoryEntryID + SharedConstants.Slash + formatedFileName, true);
+                                        formatedFileName = EvriRen.Modules.LanraVexNews.StringHelpers.GetAvailableFileName(this.Server.MapPath(this.PortalSettings.HomeDirectory + DynamicSharedConstants.ArticleImagesFolder + revision.ArticleID + "/" + RevisionHistoryEntryID + SharedConstants.Slash), Path.GetFileNameWithoutExtension(formatedFileName), Path.GetExtension(formatedFileName));
+                                        File.Copy(articleDetailsMainPhotoFilePath, this.PortalSettings.HomeDirectoryMapPath + DynamicSharedConstants.ArticleImagesFolder + revision.ArticleID + SharedConstants.Slash + RevisionHistoryEntryID + SharedConstants.Slash + formatedFileName, true);
 
                                         EvriRen.Modules.LanraVexNews.NewsData.ProportionalyResizeImage(this.PortalSettings.HomeDirectoryMapPath,
                                                                                                               this.PortalSettings.HomeDirectory,
                                                                                                               formatedFileName,
                                                                                                               150,
                                                                                                               150,
-                                                                                                               DynamicSharedConstants.ContentItemCommonId + Article_EDITING.ArticleID + "/" + RevisionHistoryEntryID + SharedConstants.Slash,
+                                                                                                               DynamicSharedConstants.ArticleImagesFolder + Article_EDITING.ArticleID + "/" + RevisionHistoryEntryID + SharedConstants.Slash,
                                                                                                               10, 97, DynamicSharedConstants.DetailsFolder, false, 95);
                                         articleRevision.DetailsArticleImage = formatedFileName;
                                         articleRevision.ArticleImageFolder = SharedConstants.UploadFolder;
@@ -678,8 +678,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     WorkflowInfo = Workflows.WorkflowsController.GetWorkflowViewMeta(GetModuleSettings().WorkflowId);
                     var allStates = Workflows.WorkflowsController.GetAllWorkflowStates(WorkflowInfo.Id);
 
-                    string workflowTitle = (string.IsNullOrEmpty((Localization.GetString(SharedConstants.Workflow + WorkflowInfo.Name.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile))) ? WorkflowInfo.Name : Localization.GetString(SharedConstants.Workflow + WorkflowInfo.Name.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile));
-                    string workflowStateTitle = (string.IsNullOrEmpty((Localization.GetString(SharedConstants.WorkflowState + allStates[0].Title.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile))) ? allStates[0].Title : Localization.GetString(SharedConstants.WorkflowState + allStates[0].Title.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile));
+                    string workflowTitle = (string.IsNullOrEmpty((Localization.GetString(SharedConstants.Workflow + WorkflowInfo.Name.Replace(DynamicSharedConstants.Space, "") + DynamicSharedConstants.ResourceKeySuffix, this.LocalResourceFile))) ? WorkflowInfo.Name : Localization.GetString(SharedConstants.Workflow + WorkflowInfo.Name.Replace(DynamicSharedConstants.Space, "") + DynamicSharedConstants.ResourceKeySuffix, this.LocalResourceFile));
+                    string workflowStateTitle = (string.IsNullOrEmpty((Localization.GetString(SharedConstants.WorkflowState + allStates[0].Title.Replace(DynamicSharedConstants.Space, "") + DynamicSharedConstants.ResourceKeySuffix, this.LocalResourceFile))) ? allStates[0].Title : Localization.GetString(SharedConstants.WorkflowState + allStates[0].Title.Replace(DynamicSharedConstants.Space, "") + DynamicSharedConstants.ResourceKeySuffix, this.LocalResourceFile));
                     this.spnCurrentWorkFlow.InnerText = workflowTitle + " > " + _("txtEditArticleState.Text") + workflowStateTitle;
 
 
@@ -728,12 +728,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     if (this.dateFormat.Count(x => x.Equals('d')) == 2)
                     {
-                        this.dateFormat = this.dateFormat.Replace(DynamicSharedConstants.annan_dataformat_dd, DynamicSharedConstants.annan_dataformat_ddd);
+                        this.dateFormat = this.dateFormat.Replace(DynamicSharedConstants.TwoDigitDayFormat, DynamicSharedConstants.OneDigitDayFormat);
                     }
 
                     askForLocation = GetNewsPortalConfig().MapsUserLocationRequest.ToString().ToLower();
 
-                    if (GetModuleSettings().OpenInTab == DynamicSharedConstants.Info)
+                    if (GetModuleSettings().OpenInTab == DynamicSharedConstants.OpenInCurrentTab)
                     {
                         OpenInTabId = TabId;
                         OpenInModuleId = ModuleId;

@@ -99,7 +99,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 pnlLightboxGallery.Visible = false;
                 LoadChameleonLayouts();
                 ddlChameleonGalleryThemeSelect.Items.Clear();
-                foreach (DirectoryInfo theme in new DirectoryInfo(Server.MapPath(_ControlPath + Resources.Documents)).GetDirectories())
+                foreach (DirectoryInfo theme in new DirectoryInfo(Server.MapPath(_ControlPath + Resources.ChameleonThemesFolder)).GetDirectories())
                 {
                     ddlChameleonGalleryThemeSelect.Items.Add(theme.Name);
                 }

@@ -2113,7 +2113,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             if (simpleForumCategories.Any(x => x.NewsCategoryId == articleCategoryId))
                                                             {
                                                                 var simpleForumCategoryFirst = simpleForumCategories.FirstOrDefault(x => x.NewsCategoryId == articleCategoryId);
-                                                                simpleForumId = simpleForumCategoryFirst.NewsModuleId;
+                                                                simpleForumId = simpleForumCategoryFirst.ForumId;
                                                                 break;
                                                             }
                                                         }
@@ -2131,7 +2131,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             if (simpleForumCategories.Any(x => x.NewsCategoryId == articleCategoryId))
                                                             {
                                                                 var simpleForumCategoryFirst = simpleForumCategories.FirstOrDefault(x => x.NewsCategoryId == articleCategoryId);
-                                                                simpleForumId = simpleForumCategoryFirst.NewsModuleId;
+                                                                simpleForumId = simpleForumCategoryFirst.ForumId;
                                                                 break;
                                                             }
                                                         }

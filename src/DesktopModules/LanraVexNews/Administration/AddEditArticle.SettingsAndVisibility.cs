@@ -66,7 +66,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     if (smfForums.Any(x => x.NewsCategoryId == articleCategoryId))
                                     {
                                         EvriRen.Modules.LanraVexNews.Common.Settings.NewsCategoryLink smfForum = smfForums.FirstOrDefault(CatLink => CatLink.NewsCategoryId == articleCategoryId);
-                                        intForumId = smfForum.NewsModuleId;
+                                        intForumId = smfForum.ForumId;
                                         break;
                                     }
                                 }
@@ -83,7 +83,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 if (smfForums.Any(x => x.NewsCategoryId == articleCategoryId))
                                 {
                                     EvriRen.Modules.LanraVexNews.Common.Settings.NewsCategoryLink smfForum = smfForums.FirstOrDefault(CatLink => CatLink.NewsCategoryId == articleCategoryId);
-                                    intForumId = smfForum.NewsModuleId;
+                                    intForumId = smfForum.ForumId;
                                     break;
                                 }
                             }

@@ -33,7 +33,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         private string GetWorkflowStateTitle(WorkflowStateViewMeta state)
         {
-            string title = Localization.GetString(SharedConstants.WorkflowState + state.Title.Replace(DynamicSharedConstants.Workflow, "") + DynamicSharedConstants.Title, this.LocalResourceFile);
+            string title = Localization.GetString(SharedConstants.WorkflowState + state.Title.Replace(DynamicSharedConstants.Space, "") + DynamicSharedConstants.ResourceKeySuffix, this.LocalResourceFile);
             return string.IsNullOrEmpty(title) ? state.Title : title;
         }
 
