@@ -92,7 +92,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             UpdateCharacterCounters(newsSettings.TextEditorType, newsSettings.TextEditorMaxChar, newsSettings.TextEditorArticleMaxChar, Article_EDITING);
         }
 
-        // the stored article's values into the form, as the update (Validate) reads them back
+        // the stored article's values into the form, as the update (SaveEditedArticle) reads them back
         private void FillArticleForm(Article article, SettingsController.NewsSettings newsSettings)
         {
             tbArticleTitle.Text = HttpUtility.HtmlDecode(article.Title);

@@ -254,9 +254,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         /// <summary>
         /// Method for setting the main or the details article image from a gallery media item
         /// </summary>
-        /// <param name="galid">The media id</param>
-        /// <param name="addImage">True to set the details image, false to set the main image</param>
-        private void SetArticleImageFromMedia(int galid, bool addImage)
+        /// <param name="pictureId">The media id</param>
+        /// <param name="isDetailsImage">True to set the details image, false to set the main image</param>
+        private void SetArticleImageFromMedia(int pictureId, bool isDetailsImage)
         {
             if (IsArticleEditMode)
             {
@@ -273,7 +273,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     articleImgPath += Resources.RevisionsFolder + RevisionHistoryEntryID + Resources.PictureLibarayThumbnailFolder;
                 }
                 rblSelectMainImageEmbedTypeDiv.Visible = false;
-                GalleryMedia gfi = GalleryDataAccess.LoadSingleMediaWithInfo(galid, Null.NullString);
+                GalleryMedia gfi = GalleryDataAccess.LoadSingleMediaWithInfo(pictureId, Null.NullString);
 
                 tbMainImageTitle.Text = gfi.Title;
                 tbMainImageDescription.Text = gfi.Description;
@@ -281,9 +281,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 newFileName = StringHelpers.GetAvailableFileName(Server.MapPath(articleImgPath), Path.GetFileNameWithoutExtension(newFileName), Path.GetExtension(newFileName));
                 File.Copy(Server.MapPath(gfi.MediaType == Literals.Image ? gfi.FileName : gfi.ThumbUrl), Server.MapPath(articleImgPath) + newFileName, true);
 
-                if (addImage)
+                if (isDetailsImage)
                 {
-                    hfDetailsArticlePictureID.Value = galid.ToString();
+                    hfDetailsArticlePictureID.Value = pictureId.ToString();
                     if (IS_ARTICLE_REVISION)
                         EvriRen.Modules.LanraVexNews.NewsData.ProportionalyResizeImage(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, newFileName, 150, 150, Resources.PictureLibarayFolder + Article_EDITING.ArticleID + Resources.ArticleRevisions + RevisionHistoryEntryID + Resources.PictureLibarayThumbnailFolder, 10, 97, Resources.ImageLibraryFolder, false, 95);
                     else
@@ -305,7 +305,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
                 else
                 {
-                    hfMainArticlePictureID.Value = galid.ToString();
+                    hfMainArticlePictureID.Value = pictureId.ToString();
                     if (IS_ARTICLE_REVISION)
                         EvriRen.Modules.LanraVexNews.NewsData.ProportionalyResizeImage(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, newFileName, 150, 150, Resources.PictureLibarayFolder + Article_EDITING.ArticleID + Resources.ArticleRevisions + RevisionHistoryEntryID + Resources.PictureLibarayThumbnailFolder, 10, 97, Resources.ThumbnailLibraryFolder, false, 95);
                     else
@@ -333,7 +333,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     {
                         if (!IS_ARTICLE_REVISION)
                         {
-                            GalleryDataAccess.SetAllImagesShowOptionByNewsSettings(galid);
+                            GalleryDataAccess.SetAllImagesShowOptionByNewsSettings(pictureId);
                         }
                         gvArticleMediaList.DataBind();
                     }
@@ -342,9 +342,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
             else
             {
-                hfMainArticlePictureID.Value = galid.ToString();
+                hfMainArticlePictureID.Value = pictureId.ToString();
                 rblSelectMainImageEmbedTypeDiv.Visible = false;
-                GalleryMedia gfi = GalleryDataAccess.LoadSingleMediaWithInfo(galid, Null.NullString);
+                GalleryMedia gfi = GalleryDataAccess.LoadSingleMediaWithInfo(pictureId, Null.NullString);
 
                 tbMainImageTitle.Text = gfi.Title;
                 tbMainImageDescription.Text = gfi.Description;
@@ -353,9 +353,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 newFileName = StringHelpers.GetAvailableFileName(Server.MapPath(articleImgPath), Path.GetFileNameWithoutExtension(newFileName), Path.GetExtension(newFileName));
                 File.Copy(Server.MapPath(gfi.MediaType == Literals.Image ? gfi.FileName : gfi.ThumbUrl), PortalSettings.HomeDirectoryMapPath + Resources.PictureLibarayMapFolder + newFileName, true);
 
-                if (addImage)
+                if (isDetailsImage)
                 {
-                    hfDetailsArticlePictureID.Value = galid.ToString();
+                    hfDetailsArticlePictureID.Value = pictureId.ToString();
                     EvriRen.Modules.LanraVexNews.NewsData.ProportionalyResizeImage(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, newFileName, 150, 150, Resources.PictureLibarayFolder, 10, 97, Resources.ImageLibraryFolder, false, 95);
                     imgDetailsArticleImage.ImageUrl = PortalSettings.HomeDirectory + Resources.NewImagesFolder + newFileName;
                     imgDetailsArticleImage.Visible = true;
@@ -394,7 +394,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     {
                         if (!IS_ARTICLE_REVISION)
                         {
-                            GalleryDataAccess.SetAllImagesShowOptionByNewsSettings(galid);
+                            GalleryDataAccess.SetAllImagesShowOptionByNewsSettings(pictureId);
                         }
                         gvArticleMediaList.DataBind();
                     }

@@ -451,14 +451,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             string firstReturnKey = StringResources.StringTable.GetString(48858);
             if (Request.QueryString[firstReturnKey] != null && Request.QueryString[firstReturnKey].ToLower() == StringResources.StringTable.GetString(498))
             {
-                base.Redirect(UrlResolve.GetUrl(TabId, ModuleId, StringResources.StringTable.GetString(48884), GetNewsPortalConfig().UseAdminNoSkinUrl, new List<string> { StringResources.StringTable.GetString(48914), ArticleIdValue }));
+                base.Redirect(UrlResolve.GetUrl(TabId, ModuleId, StringResources.StringTable.GetString(48884), GetNewsPortalConfig().UseAdminNoSkinUrl, new List<string> { StringResources.StringTable.GetString(48914), SocialQuery }));
                 return;
             }
 
             string secondReturnKey = StringResources.StringTable.GetString(48950);
             if (Request.QueryString[secondReturnKey] != null && Request.QueryString[secondReturnKey].ToLower() == StringResources.StringTable.GetString(498))
             {
-                base.Redirect(UrlResolve.GetUrl(TabId, ModuleId, StringResources.StringTable.GetString(48996), GetNewsPortalConfig().UseAdminNoSkinUrl, new List<string> { StringResources.StringTable.GetString(49024), ArticleIdValue }));
+                base.Redirect(UrlResolve.GetUrl(TabId, ModuleId, StringResources.StringTable.GetString(48996), GetNewsPortalConfig().UseAdminNoSkinUrl, new List<string> { StringResources.StringTable.GetString(49024), SocialQuery }));
             }
         }
     }

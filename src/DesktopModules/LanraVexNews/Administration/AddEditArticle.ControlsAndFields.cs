@@ -808,7 +808,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         #endregion
 
         private WorkflowStateViewMeta CurrentWorkflowState;
-        private int CurrentWorkflowStateId;
+        private int ParsedNumber;
         protected int editArticleId;
 
         #region Workflows
@@ -821,13 +821,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         protected string includeDocumentLocalizationJS;
         protected string includeDocumentLanguageJS;
         protected string languageDropdownCheckboxGridViewJS;
-        private int ArticleFolderId;
+        private int GalleryCategoryId;
         private bool IsWorkflowEnabled;
         private int SelectedTemplateIndex;
         private int GalleryItemsPerPage;
         private bool IsGalleryEditing;
         private bool IsCategoryChanged;
-        private string ArticleIdValue;
+        private string SocialQuery;
         protected string askForLocation;
 
         protected bool LocalizationEnabled;

@@ -327,25 +327,25 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
         }
 
-        private void ResetChildControls(int ModuleInstance, int triggeredCustomFieldID)
+        private void ResetChildControls(int templateGroupId, int triggeredCustomFieldID)
         {
             DataRow[] drs = TemplateCustomFields.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=23");
             if (drs.Length > 0)
             {
                 foreach (DataRow dr in drs)
                 {
-                    ResetCheckBoxList(ModuleInstance, Convert.ToInt32(dr["CustomFieldID"]));
+                    ResetCheckBoxList(templateGroupId, Convert.ToInt32(dr["CustomFieldID"]));
                 }
             }
         }
 
-        private void ResetCheckBoxList(int ModuleInstance, int triggeredCustomFieldID)
+        private void ResetCheckBoxList(int templateGroupId, int triggeredCustomFieldID)
         {
-            CheckBoxList cblNested = (CheckBoxList)phCustomFields.FindControl(ModuleInstance + "_" + triggeredCustomFieldID + "_cbl");
+            CheckBoxList cblNested = (CheckBoxList)phCustomFields.FindControl(templateGroupId + "_" + triggeredCustomFieldID + "_cbl");
             if (cblNested != null)
             {
-                DisableTriggeredFields(triggeredCustomFieldID, ModuleInstance, (int)CFType.CheckBoxList);
-                HtmlGenericControl rfNested = (HtmlGenericControl)phCustomFields.FindControl(ModuleInstance + "_" + triggeredCustomFieldID + "_cblrfv1_" + ModuleId);
+                DisableTriggeredFields(triggeredCustomFieldID, templateGroupId, (int)CFType.CheckBoxList);
+                HtmlGenericControl rfNested = (HtmlGenericControl)phCustomFields.FindControl(templateGroupId + "_" + triggeredCustomFieldID + "_cblrfv1_" + ModuleId);
                 if (rfNested != null)
                 {
                     rfNested.Style["display"] = "none";

@@ -123,9 +123,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
         }
 
-        List<ListItem> GetRoleItems(bool PremiumRolesOnly = false)
+        List<ListItem> GetRoleItems(bool includeAuthenticatedUsers = false)
         {
-            if (PremiumRolesOnly)
+            if (includeAuthenticatedUsers)
             {
                 if (PremiumRoleListItems.Any()) return PremiumRoleListItems;
             }
@@ -135,7 +135,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
 
             var roleCntr = new DotNetNuke.Security.Roles.RoleController();
-            if (PremiumRolesOnly)
+            if (includeAuthenticatedUsers)
             {
                 foreach (DotNetNuke.Security.Roles.RoleInfo r in roleCntr.GetPortalRoles(this.PortalId))
                     PremiumRoleListItems.Add(new ListItem(r.RoleName, r.RoleID.ToString()));
@@ -149,7 +149,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     RoleListItems.Add(new ListItem(r.RoleName, r.RoleID.ToString()));
             }
 
-            return PremiumRolesOnly ? PremiumRoleListItems : RoleListItems;
+            return includeAuthenticatedUsers ? PremiumRoleListItems : RoleListItems;
         }
 
 

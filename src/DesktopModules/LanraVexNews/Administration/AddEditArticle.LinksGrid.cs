@@ -18,13 +18,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
     {
         #region private methods
 
-        private void ReorderLinks(List<EvriRen.Modules.LanraVexNews.LinkTemp> dataSourceLinks, int directionID, int sortUsingRowIndex, int rowIndex)
+        private void ReorderLinks(List<EvriRen.Modules.LanraVexNews.LinkTemp> dataSourceLinks, int newPosition, int oldPosition, int rowIndex)
         {
-            if (directionID < 1)
+            if (newPosition < 1)
             {
                 return;
             }
-            if (directionID == sortUsingRowIndex)
+            if (newPosition == oldPosition)
             {
                 return;
             }
@@ -44,35 +44,35 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             int smallest = Convert.ToInt32(positionList.First());
             int largest = Convert.ToInt32(positionList.Last());
 
-            if (directionID > largest)
+            if (newPosition > largest)
             {
                 dataSourceLinks[rowIndex].Position = largest + 1;
             }
-            else if (directionID < smallest)
+            else if (newPosition < smallest)
             {
                 dataSourceLinks[rowIndex].Position = smallest - 1;
             }
-            else if (directionID < sortUsingRowIndex)
+            else if (newPosition < oldPosition)
             {
                 foreach (var item in dataSourceLinks)
                 {
-                    if (item.Position >= directionID && item.Position < sortUsingRowIndex)
+                    if (item.Position >= newPosition && item.Position < oldPosition)
                     {
                         item.Position = item.Position + 1;
                     }
                 }
-                dataSourceLinks[rowIndex].Position = directionID;
+                dataSourceLinks[rowIndex].Position = newPosition;
             }
-            else if (directionID > sortUsingRowIndex)
+            else if (newPosition > oldPosition)
             {
                 foreach (var item in dataSourceLinks)
                 {
-                    if (item.Position <= directionID && item.Position > sortUsingRowIndex)
+                    if (item.Position <= newPosition && item.Position > oldPosition)
                     {
                         item.Position = item.Position - 1;
                     }
                 }
-                dataSourceLinks[rowIndex].Position = directionID;
+                dataSourceLinks[rowIndex].Position = newPosition;
             }
 
             int count = 1;

@@ -28,11 +28,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             containerSocialSharingHistory.Visible = true;
             if (Request.QueryString["ReturnArticlesToRevisions"] != null && Request.QueryString["ReturnArticlesToRevisions"].ToString().ToLower() == "true")
             {
-                Redirect(EvriRen.Modules.LanraVexNews.LinkManager.UrlResolve.GetUrl(TabId, ModuleId, "ArticleRevisions", GetNewsPortalConfig().UseAdminNoSkinUrl, new List<string>() { "ReturnArticleToRevisions", ArticleIdValue }));
+                Redirect(EvriRen.Modules.LanraVexNews.LinkManager.UrlResolve.GetUrl(TabId, ModuleId, "ArticleRevisions", GetNewsPortalConfig().UseAdminNoSkinUrl, new List<string>() { "ReturnArticleToRevisions", SocialQuery }));
             }
             else if (Request.QueryString["ReturnArticlesToListing"] != null && Request.QueryString["ReturnArticlesToListing"].ToString().ToLower() == "true")
             {
-                Redirect(EvriRen.Modules.LanraVexNews.LinkManager.UrlResolve.GetUrl(TabId, ModuleId, "ArticlesAdmin", GetNewsPortalConfig().UseAdminNoSkinUrl, new List<string>() { "backedfrom", ArticleIdValue }));
+                Redirect(EvriRen.Modules.LanraVexNews.LinkManager.UrlResolve.GetUrl(TabId, ModuleId, "ArticlesAdmin", GetNewsPortalConfig().UseAdminNoSkinUrl, new List<string>() { "backedfrom", SocialQuery }));
             }
         }
         protected void btnDeleteLocalization_Click(object sender, EventArgs e)

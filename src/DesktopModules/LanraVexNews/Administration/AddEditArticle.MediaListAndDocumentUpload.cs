@@ -534,7 +534,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 if (listDocsRev == null)
                 {
                     //Serialize galleries again beacuse of the unkonw error
-                    UpdateArticleMediaandFilesDataRevision();
+                    UpdateArticleDocumentDataRevision();
                     documentsXML = ArticleRevisionsController.SelectDocumetsRevisions(RevisionHistoryEntryID);
                     listDocsRev = LanraVexnews.JsonHelper.Deserialize<List<Documents.DocumentTempRevision>>(documentsXML);
                 }

@@ -360,7 +360,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                             InsertUpdateEditorAllGalleriesPictures_Revision();
 
-                            UpdateArticleMediaandFilesDataRevision();
+                            UpdateArticleDocumentDataRevision();
 
                             UpdateArticleLinkDataRevision();
 
@@ -718,7 +718,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     Workflows.WorkflowsController.GetWorkflow(GetModuleSettings().WorkflowId);
 
-                    ArticleIdValue = CommonView.GetSocialQueryString(this.Request);
+                    SocialQuery = CommonView.GetSocialQueryString(this.Request);
 
                     this.gvArticleDocuments.Columns[4].Visible = LocalizationEnabled;
                     this.gvArticleLinks.Columns[3].Visible = LocalizationEnabled;

@@ -133,15 +133,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
             if (Request.QueryString[StringResources.StringTable.GetString(48858)] != null && Request.QueryString[StringResources.StringTable.GetString(48858)].ToString().ToLower() == StringResources.StringTable.GetString(498))
             {
-                Redirect(UrlResolve.GetUrl(TabId, ModuleId, StringResources.StringTable.GetString(48884), GetNewsPortalConfig().UseAdminNoSkinUrl, new List<string> { StringResources.StringTable.GetString(48914), ArticleIdValue }));
+                Redirect(UrlResolve.GetUrl(TabId, ModuleId, StringResources.StringTable.GetString(48884), GetNewsPortalConfig().UseAdminNoSkinUrl, new List<string> { StringResources.StringTable.GetString(48914), SocialQuery }));
             }
             else if (Request.QueryString[StringResources.StringTable.GetString(48950)] != null && Request.QueryString[StringResources.StringTable.GetString(48950)].ToString().ToLower() == StringResources.StringTable.GetString(498))
             {
-                Redirect(UrlResolve.GetUrl(TabId, ModuleId, StringResources.StringTable.GetString(48996), GetNewsPortalConfig().UseAdminNoSkinUrl, new List<string> { StringResources.StringTable.GetString(49024), ArticleIdValue }));
+                Redirect(UrlResolve.GetUrl(TabId, ModuleId, StringResources.StringTable.GetString(48996), GetNewsPortalConfig().UseAdminNoSkinUrl, new List<string> { StringResources.StringTable.GetString(49024), SocialQuery }));
             }
             else
             {
-                Redirect(DotNetNuke.Common.Globals.NavigateURL(PortalSettings.ActiveTab.TabID, "", ArticleIdValue));
+                Redirect(DotNetNuke.Common.Globals.NavigateURL(PortalSettings.ActiveTab.TabID, "", SocialQuery));
             }
         }
 

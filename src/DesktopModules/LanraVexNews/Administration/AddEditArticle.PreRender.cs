@@ -97,7 +97,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                   }
                     btnUpdateClose.Visible = true;
                     btnUpdateArticle.Visible = true;
-                    btnArticleWorkflow(Article_EDITING);
+                    ApplyWorkflowApprovalPermission(Article_EDITING);
                 }
                 else //add new mode
                 {
@@ -170,7 +170,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     resourceManager.RegisterScript("DesktopModules/LanraVexNews/library/js/UpDown.min.js");
 
-                    liAdminNavigation.Text = AdminTopButtons.GenerateHTML(PortalSettings, ModuleId, TabId, UserInfo, GetPermissions().AddEditCategories, GetPermissions().ApproveComments, false, ArticleIdValue, _ControlPath, GetNewsPortalConfig().UseAdminNoSkinUrl, GetModuleSettings().CustomResxFolder);
+                    liAdminNavigation.Text = AdminTopButtons.GenerateHTML(PortalSettings, ModuleId, TabId, UserInfo, GetPermissions().AddEditCategories, GetPermissions().ApproveComments, false, SocialQuery, _ControlPath, GetNewsPortalConfig().UseAdminNoSkinUrl, GetModuleSettings().CustomResxFolder);
 
                     if ((UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || HasDnnEditPermissions) ||
                         ((GetModuleSettings().EnableThemeChange && GetPermissions().ChangeTemplate) ||
@@ -424,13 +424,13 @@ $(function () {
 
                 if (CustomFieldItems.Count > 0)
                 {
-                    BuildCustomFieldControls(phCustomFields, CustomFieldItems);
+                    SetCustomFieldLabels(phCustomFields, CustomFieldItems);
                 }
 
 
                 if (LocalizedCustomFieldItems.Count > 0)
                 {
-                    BuildCustomFieldControls(phCustomFieldsLocalization, LocalizedCustomFieldItems);
+                    SetCustomFieldLabels(phCustomFieldsLocalization, LocalizedCustomFieldItems);
                 }
 
 

@@ -62,7 +62,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             languageDropdownCheckboxGridViewJS = string.Empty;
             IsGalleryEditing = true;
             IsCategoryChanged = true;
-            ArticleIdValue = string.Empty;
+            SocialQuery = string.Empty;
             askForLocation = "Please take a look at the data, and select the appropriate languages. If you are adding another language, feel free to add the copy of one existing localization, but then be sure to change the information to be correct for the new language.";
             LanguageCode = string.Empty;
             ThisDetailsImage = string.Empty;

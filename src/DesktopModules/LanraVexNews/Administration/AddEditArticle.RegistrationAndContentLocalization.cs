@@ -331,7 +331,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 var AL = JsonHelper.Deserialize<List<ArticleLocalization>>(jsonAL);
                 if (AL == null)
                 {
-                    SaveRevisionPreviousVersion();
+                    UpdateArticleLocalizationRevision();
                     jsonAL = ArticleRevisionsController.SelectLocalizationRevisions(RevisionHistoryEntryID);
                     AL = JsonHelper.Deserialize<List<ArticleLocalization>>(jsonAL);
                 }

@@ -2082,7 +2082,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     this._UseFriendlyUrls,
                                                     this.OpenInTabId,
                                                     this.OpenInModuleId,
-                                                    this.ArticleIdValue,
+                                                    this.SocialQuery,
                                                     this.CurrentWorkflowState,
                                                     this.GetPermissions(),
                                                     false,

@@ -26,7 +26,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 {
     public partial class AddEditArticle : AdminModuleBase
     {
-        private void BuildCustomFieldControls(PlaceHolder Container, List<ArticleGalleryItem> CustomFields)
+        private void SetCustomFieldLabels(PlaceHolder Container, List<ArticleGalleryItem> CustomFields)
         {
             foreach (var customField in CustomFields)
             {
@@ -133,11 +133,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
             get
             {
-                return JsonHelper.Serialize(dateRestriction());
+                return JsonHelper.Serialize(GetDateRestrictionTexts());
             }
         }
 
-        private Dictionary<string, string> dateRestriction()
+        private Dictionary<string, string> GetDateRestrictionTexts()
         {
             return new Dictionary<string, string>
             {
@@ -329,7 +329,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected void UpdateArticle_Click(object sender, EventArgs e)
         {
-            ArticleSaveResult vr = Validate();
+            ArticleSaveResult vr = SaveEditedArticle();
 
             if (vr.IsValid())
             {
@@ -338,7 +338,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     pnlPostSettings.Enabled = false;
                 }
 
-                Redirect(EvriRen.Modules.LanraVexNews.LinkManager.UrlResolve.GetArticleEditUrl(base.TabId, base.ModuleId, GetNewsPortalConfig().UseAdminNoSkinUrl, vr.ArticleData().ArticleID, null, new List<string>() { ArticleIdValue }));
+                Redirect(EvriRen.Modules.LanraVexNews.LinkManager.UrlResolve.GetArticleEditUrl(base.TabId, base.ModuleId, GetNewsPortalConfig().UseAdminNoSkinUrl, vr.ArticleData().ArticleID, null, new List<string>() { SocialQuery }));
             }
 
             BindPreviousVersions();
@@ -346,7 +346,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected void UpdateClose_Click(object sender, EventArgs e)
         {
-            ArticleSaveResult vr = Validate();
+            ArticleSaveResult vr = SaveEditedArticle();
 
             if (vr.IsValid())
             {
@@ -358,7 +358,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         protected void UpdateAndView_Click(object sender, EventArgs e)
         {
-            ArticleSaveResult vr = Validate();
+            ArticleSaveResult vr = SaveEditedArticle();
 
             if (vr.IsValid())
             {
@@ -366,11 +366,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 int? RecurranceID = null;
 
-                if (cbRecurringEvent.Checked && vr.ArticleData().EventArticle && Request.QueryString["eventRecurId"] != null && int.TryParse(Request.QueryString["eventRecurId"], out CurrentWorkflowStateId))
+                if (cbRecurringEvent.Checked && vr.ArticleData().EventArticle && Request.QueryString["eventRecurId"] != null && int.TryParse(Request.QueryString["eventRecurId"], out ParsedNumber))
                 {
-                    if (EvriRen.Modules.LanraVexNews.Events.EventsDataDB.IsRecurringArticleAndRecurranceIdExists(vr.ArticleData().ArticleID, CurrentWorkflowStateId))
+                    if (EvriRen.Modules.LanraVexNews.Events.EventsDataDB.IsRecurringArticleAndRecurranceIdExists(vr.ArticleData().ArticleID, ParsedNumber))
                     {
-                        RecurranceID = CurrentWorkflowStateId;
+                        RecurranceID = ParsedNumber;
                     }
                     else
                     {
@@ -383,7 +383,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     RecurranceID = 0;
                 }
 
-                Redirect(LanraVexNewsLinkManager.CreateArticleLink(_UseFriendlyUrls, base.PortalId, vr.ArticleData().ArticleID.ToString(), RecurranceID, Title, vr.ArticleData().TitleLink, vr.ArticleData().DetailType, vr.ArticleData().DetailTypeData, OpenInModuleId, OpenInTabId, ArticleIdValue, "AspxErrorPath"));
+                Redirect(LanraVexNewsLinkManager.CreateArticleLink(_UseFriendlyUrls, base.PortalId, vr.ArticleData().ArticleID.ToString(), RecurranceID, Title, vr.ArticleData().TitleLink, vr.ArticleData().DetailType, vr.ArticleData().DetailTypeData, OpenInModuleId, OpenInTabId, SocialQuery, "AspxErrorPath"));
             }
         }
 
@@ -425,9 +425,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         if (DataAccess.DeleteNewsArticleGallery(galleryOrphan))
                         {
                             // Delete the orphaned gallery directory, if it exists
-                            if (Directory.Exists(Server.MapPath(PortalSettings.HomeDirectory + ArticleManagerArtGalPath + ArticleFolderId.ToString() + "/" + galleryOrphan.ToString())))
+                            if (Directory.Exists(Server.MapPath(PortalSettings.HomeDirectory + ArticleManagerArtGalPath + GalleryCategoryId.ToString() + "/" + galleryOrphan.ToString())))
                             {
-                                Directory.Delete(Server.MapPath(PortalSettings.HomeDirectory + ArticleManagerArtGalPath + ArticleFolderId.ToString() + "/" + galleryOrphan.ToString()), true);
+                                Directory.Delete(Server.MapPath(PortalSettings.HomeDirectory + ArticleManagerArtGalPath + GalleryCategoryId.ToString() + "/" + galleryOrphan.ToString()), true);
                             }
                         }
                     }
@@ -435,7 +435,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
             }
 
-            Redirect(Globals.NavigateURL(PortalSettings.ActiveTab.TabID, "", new string[] { ArticleIdValue }));
+            Redirect(Globals.NavigateURL(PortalSettings.ActiveTab.TabID, "", new string[] { SocialQuery }));
         }
 
         protected void AddNewArticle_Click(object sender, EventArgs e)
@@ -445,7 +445,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             if (vr != null)
             {
-                Redirect(EvriRen.Modules.LanraVexNews.LinkManager.UrlResolve.GetArticleEditUrl(base.TabId, base.ModuleId, GetNewsPortalConfig().UseAdminNoSkinUrl, vr.ArticleData().ArticleID, null, new List<string>() { ArticleIdValue }));
+                Redirect(EvriRen.Modules.LanraVexNews.LinkManager.UrlResolve.GetArticleEditUrl(base.TabId, base.ModuleId, GetNewsPortalConfig().UseAdminNoSkinUrl, vr.ArticleData().ArticleID, null, new List<string>() { SocialQuery }));
             }
         }
 
@@ -456,7 +456,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             if (vr != null)
             {
-                Redirect(Globals.NavigateURL(PortalSettings.ActiveTab.TabID, "", new string[] { ArticleIdValue }));
+                Redirect(Globals.NavigateURL(PortalSettings.ActiveTab.TabID, "", new string[] { SocialQuery }));
             }
         }
 
@@ -474,7 +474,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     RecurranceID = 0;
                 }
 
-                Redirect(LanraVexNewsLinkManager.CreateArticleLink(_UseFriendlyUrls, base.PortalId, vr.ArticleData().ArticleID.ToString(), RecurranceID, Title, vr.ArticleData().TitleLink, vr.ArticleData().DetailType, vr.ArticleData().DetailTypeData, OpenInModuleId, OpenInTabId, ArticleIdValue, "AspxErrorPath"));
+                Redirect(LanraVexNewsLinkManager.CreateArticleLink(_UseFriendlyUrls, base.PortalId, vr.ArticleData().ArticleID.ToString(), RecurranceID, Title, vr.ArticleData().TitleLink, vr.ArticleData().DetailType, vr.ArticleData().DetailTypeData, OpenInModuleId, OpenInTabId, SocialQuery, "AspxErrorPath"));
             }
         }
     }

@@ -27,11 +27,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
     {
         #region [ Custom Fields Related Methods ]
 
-        private void SaveCustomFieldValues(DataSet cfDataSet, int articleId, int ddlTemplateGroup, int targetArticleIdForRevision,
-             bool isUsing_datalist)
+        private void SaveCustomFieldValues(DataSet cfDataSet, int articleId, int templateGroupId, int revisionHistoryEntryId,
+             bool revisionDataRestored)
         {
             CustomFieldsRevisionData customFieldsRevisionData;
-            int _TemplateGroupID = ddlTemplateGroup;
+            int _TemplateGroupID = templateGroupId;
 
             if (phCustomFields.Controls.Count < 1)
                 return;
@@ -58,7 +58,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         "ctlTextBox");
                         if (txtControl != null)
                         {
-                            if (targetArticleIdForRevision != 0)
+                            if (revisionHistoryEntryId != 0)
                             {
                                 var _cfrevval = new CustomFieldRevisionValue
                                 {
@@ -90,7 +90,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 contents = eControl.Value.ToString().Trim();
                             }
 
-                            if (targetArticleIdForRevision != 0)
+                            if (revisionHistoryEntryId != 0)
                             {
                                 var _cfrevval = new CustomFieldRevisionValue
                                 {
@@ -125,7 +125,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             {
                                 if (iControl.Text.Trim().Length == 0)
                                 {
-                                    if (targetArticleIdForRevision == 0)
+                                    if (revisionHistoryEntryId == 0)
                                         CustomFieldsDB.DeleteCustomFieldArticleValue(
                                             Convert.ToInt32(cf[CFDATA_CustomFieldID]),
                                             articleId);
@@ -135,7 +135,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     int key;
                                     if (int.TryParse(iControl.Text.Trim(), out key))
                                     {
-                                        if (targetArticleIdForRevision != 0)
+                                        if (revisionHistoryEntryId != 0)
                                         {
                                             var _cfrevval = new CustomFieldRevisionValue
                                             {
@@ -174,7 +174,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             {
                                 if (DControl.Text.Trim().Length == 0)
                                 {
-                                    if (targetArticleIdForRevision == 0)
+                                    if (revisionHistoryEntryId == 0)
                                         CustomFieldsDB.DeleteCustomFieldArticleValue(
                                             Convert.ToInt32(cf[CFDATA_CustomFieldID]),
                                             articleId);
@@ -186,7 +186,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         CultureInfo.CurrentCulture,
                                         out key))
                                     {
-                                        if (targetArticleIdForRevision != 0)
+                                        if (revisionHistoryEntryId != 0)
                                         {
                                             var _cfrevval = new CustomFieldRevisionValue
                                             {
@@ -224,7 +224,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             {
                                 if (cControl.Text.Trim().Length == 0)
                                 {
-                                    if (targetArticleIdForRevision == 0)
+                                    if (revisionHistoryEntryId == 0)
                                         CustomFieldsDB.DeleteCustomFieldArticleValue(
                                             Convert.ToInt32(cf[CFDATA_CustomFieldID]),
                                             articleId);
@@ -236,7 +236,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         CultureInfo.CurrentCulture,
                                         out key))
                                     {
-                                        if (targetArticleIdForRevision != 0)
+                                        if (revisionHistoryEntryId != 0)
                                         {
                                             var _cfrevval = new CustomFieldRevisionValue
                                             {
@@ -271,11 +271,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                             if (!Convert.ToBoolean(cf["RequiredField"]) && string.IsNullOrEmpty(emailControl.Text))
                             {
-                                if (targetArticleIdForRevision == 0)
+                                if (revisionHistoryEntryId == 0)
                                     CustomFieldsDB.InsertUpdateCustomFieldText(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId,
                                         string.Empty);
                             }
-                            else if (targetArticleIdForRevision != 0)
+                            else if (revisionHistoryEntryId != 0)
                             {
                                 var _cfrevval = new CustomFieldRevisionValue
                                 {
@@ -302,7 +302,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                             if (!Convert.ToBoolean(cf["RequiredField"]) && string.IsNullOrEmpty(urlControl.Text))
                             {
-                                if (targetArticleIdForRevision == 0)
+                                if (revisionHistoryEntryId == 0)
                                     CustomFieldsDB.InsertUpdateCustomFieldText(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId,
                                         string.Empty);
                             }
@@ -314,7 +314,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 else
                                     link = "http://" + urlControl.Text;
 
-                                if (targetArticleIdForRevision != 0)
+                                if (revisionHistoryEntryId != 0)
                                 {
                                     var _cfrevval = new CustomFieldRevisionValue
                                     {
@@ -343,7 +343,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                             if (!Convert.ToBoolean(cf["RequiredField"]) && string.IsNullOrEmpty(dControl.Text))
                             {
-                                if (targetArticleIdForRevision == 0)
+                                if (revisionHistoryEntryId == 0)
                                     CustomFieldsDB.InsertUpdateDeleteCustomFieldDateTime(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId,
                                         default(DateTime?));
                             }
@@ -381,7 +381,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     }
                                 }
 
-                                if (targetArticleIdForRevision != 0)
+                                if (revisionHistoryEntryId != 0)
                                 {
                                     var _cfrevval = new CustomFieldRevisionValue
                                     {
@@ -411,7 +411,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                              "ctlCheckBox");
                         if (cbControl != null)
                         {
-                            if (targetArticleIdForRevision != 0)
+                            if (revisionHistoryEntryId != 0)
                             {
                                 var _cfrevval = new CustomFieldRevisionValue
                                 {
@@ -431,7 +431,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         break;
 
                     case CFControlType.DropDownList:
-                        if (targetArticleIdForRevision == 0)
+                        if (revisionHistoryEntryId == 0)
                             CustomFieldsDB.CleanCustomFieldMultivaluesByArticle(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId);
 
                         var ddlControl =
@@ -442,7 +442,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         if (ddlControl != null && !String.IsNullOrEmpty(ddlControl.SelectedValue) &&
                             int.TryParse(ddlControl.SelectedValue, out key1))
                         {
-                            if (targetArticleIdForRevision != 0)
+                            if (revisionHistoryEntryId != 0)
                             {
                                 var _cfrevval = new CustomFieldRevisionValue
                                 {
@@ -466,14 +466,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             (RadioButtonList)
                                 phCustomFields.FindControl(_TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
                                                            "ctlRblist");
-                        if (targetArticleIdForRevision == 0)
+                        if (revisionHistoryEntryId == 0)
                             CustomFieldsDB.CleanCustomFieldMultivaluesByArticle(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId);
 
                         int key2;
                         if (rblControl != null && !String.IsNullOrEmpty(rblControl.SelectedValue) &&
                             int.TryParse(rblControl.SelectedValue, out key2))
                         {
-                            if (targetArticleIdForRevision != 0)
+                            if (revisionHistoryEntryId != 0)
                             {
                                 var _cfrevval = new CustomFieldRevisionValue
                                 {
@@ -498,7 +498,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 phCustomFields.FindControl(_TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
                                                            "_cbl");
 
-                        if (targetArticleIdForRevision == 0)
+                        if (revisionHistoryEntryId == 0)
                             CustomFieldsDB.CleanCustomFieldMultivaluesByArticle(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId);
 
                         if (cblControl != null)
@@ -517,7 +517,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 int key4;
                                 if (cbox.Selected && int.TryParse(cbox.Value, out key4))
                                 {
-                                    if (targetArticleIdForRevision != 0)
+                                    if (revisionHistoryEntryId != 0)
                                     {
                                         _cfrevval.MultiSelectValues.Add(key4.ToString());
                                     }
@@ -536,7 +536,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     case CFControlType.CustomUserControlFileUpload:
                         {
                             string url = PortalSettings.HomeDirectory + Utils.DataFolderName + articleId + Utils.FilesFolderName;
-                            if (!isUsing_datalist)
+                            if (!revisionDataRestored)
                             {
                                 string selectedExistupload = String.Empty;
                                 if (hfUploadFieldState.Value.Contains(Utils.NameIndicatorExistingUploadField + cf[CFDATA_CustomFieldID].ToString() + ":"))
@@ -551,7 +551,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                 if (xupload == null || (!xupload.HasFile && selectedExistupload != Utils.NoFileChooseOption))
                                 {
-                                    if (targetArticleIdForRevision == 0)
+                                    if (revisionHistoryEntryId == 0)
                                     {
                                         string fileName = CustomFieldsDB.GetCustomFieldTextValue(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId);
 
@@ -602,7 +602,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     fileName = StringHelpers.GetAvailableFileName(Server.MapPath(url), fileName, fileExt);
 
                                     xupload.SaveAs(Server.MapPath(url + fileName));
-                                    if (targetArticleIdForRevision != 0)
+                                    if (revisionHistoryEntryId != 0)
                                     {
                                         var _cfrevval = new CustomFieldRevisionValue
                                         {
@@ -653,9 +653,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
 
             //save the data as revision
-            if (targetArticleIdForRevision != 0)
+            if (revisionHistoryEntryId != 0)
             {
-                ArticleRevisionsController.UpdateArticleCustomFieldsRevisions(targetArticleIdForRevision,
+                ArticleRevisionsController.UpdateArticleCustomFieldsRevisions(revisionHistoryEntryId,
                     JsonHelper.Serialize(customFieldsRevisionData));
             }
         }

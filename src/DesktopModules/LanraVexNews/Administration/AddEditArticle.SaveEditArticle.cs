@@ -20,7 +20,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 	public partial class AddEditArticle : AdminModuleBase
 	{
 		#region Event Handlers
-		private ArticleSaveResult Validate() {
+		private ArticleSaveResult SaveEditedArticle() {
 			ArticleSaveResult editArticleTransferClass = new ArticleSaveResult();
 
 			lblPubDateError.Visible = false;
@@ -1144,7 +1144,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					{
 						try
 						{
-							Notifications.EdsNotifications.PostNotifications(this.Page, PortalSettings, UserInfo, GetNewsPortalConfig(), GetModuleSettings(), art, GetNotificationResourceFile(), IsArticleEditMode, _UseFriendlyUrls, OpenInTabId, OpenInModuleId, ArticleIdValue, wfBeforeSubmit, GetPermissions(), false, cbRejectArticle.Checked ? DotNetNuke.Services.Localization.Localization.GetString("RejectMessage", GetNotificationResourceFile()) + "<br/>" + HttpUtility.HtmlEncode(tbRejectMessage.Text) : "", null, false);
+							Notifications.EdsNotifications.PostNotifications(this.Page, PortalSettings, UserInfo, GetNewsPortalConfig(), GetModuleSettings(), art, GetNotificationResourceFile(), IsArticleEditMode, _UseFriendlyUrls, OpenInTabId, OpenInModuleId, SocialQuery, wfBeforeSubmit, GetPermissions(), false, cbRejectArticle.Checked ? DotNetNuke.Services.Localization.Localization.GetString("RejectMessage", GetNotificationResourceFile()) + "<br/>" + HttpUtility.HtmlEncode(tbRejectMessage.Text) : "", null, false);
 						}
 						catch (Exception ex)
 						{
@@ -2835,7 +2835,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 						try
 						{
-							Notifications.EdsNotifications.PostNotifications(this.Page, PortalSettings, UserInfo, GetNewsPortalConfig(), GetModuleSettings(), art, GetNotificationResourceFile(), IsArticleEditMode, _UseFriendlyUrls, OpenInTabId, OpenInModuleId, ArticleIdValue, wfBeforeSubmit, GetPermissions(), publishedState, cbRejectArticle.Checked ? DotNetNuke.Services.Localization.Localization.GetString("RejectMessage", GetNotificationResourceFile()) + "<br/>" + HttpUtility.HtmlEncode(tbRejectMessage.Text) : "", wc, articleAlreadyInArchive);
+							Notifications.EdsNotifications.PostNotifications(this.Page, PortalSettings, UserInfo, GetNewsPortalConfig(), GetModuleSettings(), art, GetNotificationResourceFile(), IsArticleEditMode, _UseFriendlyUrls, OpenInTabId, OpenInModuleId, SocialQuery, wfBeforeSubmit, GetPermissions(), publishedState, cbRejectArticle.Checked ? DotNetNuke.Services.Localization.Localization.GetString("RejectMessage", GetNotificationResourceFile()) + "<br/>" + HttpUtility.HtmlEncode(tbRejectMessage.Text) : "", wc, articleAlreadyInArchive);
 						}
 						catch (Exception ex)
 						{

@@ -28,9 +28,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 {
     public partial class AddEditArticle : AdminModuleBase
     {
-        private void CreateSimpleForumTopic(ref Article c)
+        private void CreateSimpleForumTopic(ref Article article)
         {
-            if (c.SimpleForumTopicId == null)
+            if (article.SimpleForumTopicId == null)
             {
                 if (GetModuleSettings().AllowComments)
                 {
@@ -89,13 +89,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             }
 
                         }
-                        int simpleForumTopicId = SimpleForumController.AddNewForumTopic(PortalSettings, c, intForumId, (int)GetModuleSettings().SimpleForumDefaultCategory);
+                        int simpleForumTopicId = SimpleForumController.AddNewForumTopic(PortalSettings, article, intForumId, (int)GetModuleSettings().SimpleForumDefaultCategory);
                         if (simpleForumTopicId != 0)
                         {
 
                             //we need to do this here not in objController because its called from other places.
-                            DataAccess.UpdateArticleTopicId(c.ArticleID, simpleForumTopicId);
-                            c.SimpleForumTopicId = simpleForumTopicId;
+                            DataAccess.UpdateArticleTopicId(article.ArticleID, simpleForumTopicId);
+                            article.SimpleForumTopicId = simpleForumTopicId;
                         }
 
 
@@ -113,11 +113,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
         }
 
-        private void SaveEventPostSettings(int EventId)
+        private void SaveEventPostSettings(int articleId)
         {
             if (cbSendInvitations.Checked || cbSendReminders.Checked)
             {
-                if (!EventsDataDB.PostSettingsExist(EventId, cbRecurringEvent.Checked))
+                if (!EventsDataDB.PostSettingsExist(articleId, cbRecurringEvent.Checked))
                 {
                     //get portal settings
                     if (EventsDataDB.PortalPostSettingsExist(PortalId))
@@ -138,7 +138,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 PostSetting = (byte)PostSettings.ReminderOnly;
                             }
                         }
-                        EventsDataDB.AddPortalPostSettingsToEvent(PortalId, EventId, cbRecurringEvent.Checked, PostSetting);
+                        EventsDataDB.AddPortalPostSettingsToEvent(PortalId, articleId, cbRecurringEvent.Checked, PostSetting);
                     }
 
 
@@ -192,11 +192,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             }
 
             //number of tickets
-            if (Int32.TryParse(tbxMaxNumberOfTickets.Text, out CurrentWorkflowStateId))
+            if (Int32.TryParse(tbxMaxNumberOfTickets.Text, out ParsedNumber))
             {
-                if (CurrentWorkflowStateId > 0)
+                if (ParsedNumber > 0)
                 {
-                    a.MaxNumberOfTickets = CurrentWorkflowStateId;
+                    a.MaxNumberOfTickets = ParsedNumber;
                 }
                 else
                 {
@@ -217,14 +217,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
             if (rblEnableRegistrationType.SelectedValue != Null.NullString)
             {
-                if (Int32.TryParse(tbxEnableDaysBeforeStartDate.Text, out CurrentWorkflowStateId))
+                if (Int32.TryParse(tbxEnableDaysBeforeStartDate.Text, out ParsedNumber))
                 {
-                    if (CurrentWorkflowStateId >= 0)
+                    if (ParsedNumber >= 0)
                     {
                         int days = 365 * 24 * 60;
                         try
                         {
-                            days = CurrentWorkflowStateId * 24 * 60;
+                            days = ParsedNumber * 24 * 60;
                         }
                         catch
                         {
@@ -239,14 +239,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             //disable reg days
             if (rblDisableRegistrationType.SelectedValue != Null.NullString)
             {
-                if (Int32.TryParse(tbxDisableDaysBeforeStartDate.Text, out CurrentWorkflowStateId))
+                if (Int32.TryParse(tbxDisableDaysBeforeStartDate.Text, out ParsedNumber))
                 {
-                    if (CurrentWorkflowStateId >= 0)
+                    if (ParsedNumber >= 0)
                     {
                         int days = 365 * 24 * 60;
                         try
                         {
-                            days = CurrentWorkflowStateId * 24 * 60;
+                            days = ParsedNumber * 24 * 60;
                         }
                         catch
                         {
@@ -260,15 +260,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
             }
             //ticket settings
-            if (rblTicketsUserCanRegister.SelectedValue != Null.NullString && Int32.TryParse(tbxEventRegisterMinTickets.Text, out CurrentWorkflowStateId) && CurrentWorkflowStateId > 0)
+            if (rblTicketsUserCanRegister.SelectedValue != Null.NullString && Int32.TryParse(tbxEventRegisterMinTickets.Text, out ParsedNumber) && ParsedNumber > 0)
             {
-                a.EventRegisterMinTickets = CurrentWorkflowStateId;
+                a.EventRegisterMinTickets = ParsedNumber;
 
-                if (Int32.TryParse(tbxEventRegisterMaxTickets.Text, out CurrentWorkflowStateId))
+                if (Int32.TryParse(tbxEventRegisterMaxTickets.Text, out ParsedNumber))
                 {
-                    if (CurrentWorkflowStateId > 0)
+                    if (ParsedNumber > 0)
                     {
-                        a.EventRegisterMaxTickets = CurrentWorkflowStateId;
+                        a.EventRegisterMaxTickets = ParsedNumber;
                     }
 
 
@@ -285,9 +285,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 
             //registration type
-            if (Int32.TryParse(rblRegistrationType.SelectedValue, out CurrentWorkflowStateId) && CurrentWorkflowStateId >= 0 && CurrentWorkflowStateId <= 1)
+            if (Int32.TryParse(rblRegistrationType.SelectedValue, out ParsedNumber) && ParsedNumber >= 0 && ParsedNumber <= 1)
             {
-                a.RegistrationType = (byte)CurrentWorkflowStateId;
+                a.RegistrationType = (byte)ParsedNumber;
             }
             else
             {
@@ -296,9 +296,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 
 
-            if (rblEventRegistrationRole.SelectedValue == "Roles" && Int32.TryParse(ddlEventRegistrationRoles.SelectedValue, out CurrentWorkflowStateId) && CurrentWorkflowStateId >= 0)
+            if (rblEventRegistrationRole.SelectedValue == "Roles" && Int32.TryParse(ddlEventRegistrationRoles.SelectedValue, out ParsedNumber) && ParsedNumber >= 0)
             {
-                a.EventRegistrationRole = CurrentWorkflowStateId;
+                a.EventRegistrationRole = ParsedNumber;
             }
             else
             {
@@ -314,12 +314,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             a.ShowRegistredUsersRole = null;
             if (rblShowRegistredUsersTo.SelectedValue == "2")
             {
-                if (Int32.TryParse(ddlShowRegistredUsersRole.SelectedValue, out CurrentWorkflowStateId))
+                if (Int32.TryParse(ddlShowRegistredUsersRole.SelectedValue, out ParsedNumber))
                 {
-                    if (CurrentWorkflowStateId >= 0)
+                    if (ParsedNumber >= 0)
                     {
                         a.ShowRegistredUsersTo = (byte)EventRegistrationPermissionListTypes.Role;
-                        a.ShowRegistredUsersRole = CurrentWorkflowStateId;
+                        a.ShowRegistredUsersRole = ParsedNumber;
                     }
                 }
 
@@ -622,7 +622,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             pnlDisplayArticleGallery.Visible = true;
 
             //insert a gallery
-            curentActiveGalleryId.Value = hfGalID.Value = GalleryDataAccess.InsertGallery(PortalId, ArticleFolderId, tbArticleTitle.Text, "", UserId).ToString();
+            curentActiveGalleryId.Value = hfGalID.Value = GalleryDataAccess.InsertGallery(PortalId, GalleryCategoryId, tbArticleTitle.Text, "", UserId).ToString();
 
             odsArticleImages.SelectParameters[0].DefaultValue = hfGalID.Value;
             gvArticleMediaList.DataSourceID = odsArticleImages.ID;

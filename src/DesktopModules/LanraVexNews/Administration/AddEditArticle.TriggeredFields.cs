@@ -291,7 +291,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
             }
         }
         
-        private void DisableTriggeredFields(int parentID, int AID, int customFieldTypeID) {
+        private void DisableTriggeredFields(int parentID, int templateGroupId, int customFieldTypeID) {
             DataRow[] childCustomfields = TemplateCustomFields.Tables[0].Select(("ParentIDs LIKE '%," 
                             + (parentID + (",%' AND CustomFieldID <> " 
                             + parentID)))) ;
@@ -299,10 +299,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                 foreach (DataRow cf in childCustomfields) {
                     switch (customFieldTypeID) {
                         case 20:
-                            DropDownList ddl = ((DropDownList)(phCustomFields.FindControl((AID + ("_" 
+                            DropDownList ddl = ((DropDownList)(phCustomFields.FindControl((templateGroupId + ("_" 
                                             + (cf["CustomFieldId"].ToString() + "_ddl"))))));
                             if ((ddl != null)) {
-                                DisableTriggeredFields(System.Convert.ToInt32(cf["CustomFieldId"]), AID, 20);
+                                DisableTriggeredFields(System.Convert.ToInt32(cf["CustomFieldId"]), templateGroupId, 20);
                                 if ((ddl.Items.FindByValue("-1") != null)) {
                                     ListItem tmp_li = ddl.Items.FindByValue("-1");
                                     ddl.Items.Clear();
@@ -324,11 +324,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                             }
                             break;
                         case 23:
-                            CheckBoxList cbl = ((CheckBoxList)(phCustomFields.FindControl((AID + ("_" 
+                            CheckBoxList cbl = ((CheckBoxList)(phCustomFields.FindControl((templateGroupId + ("_" 
                                             + (cf["CustomFieldId"].ToString() + "_cbl"))))));
                             if ((cbl != null)) {
-                                DisableTriggeredFields(System.Convert.ToInt32(cf["CustomFieldId"]), AID, 23);
-                                HtmlGenericControl div_ch_ctrl = ((HtmlGenericControl)(phCustomFields.FindControl((AID + ("_" 
+                                DisableTriggeredFields(System.Convert.ToInt32(cf["CustomFieldId"]), templateGroupId, 23);
+                                HtmlGenericControl div_ch_ctrl = ((HtmlGenericControl)(phCustomFields.FindControl((templateGroupId + ("_" 
                                                 + (cf["CustomFieldId"].ToString() + ("_cblrfv1_" 
                                                 + base.ModuleId))))))) ;
                                 if ((div_ch_ctrl != null)) {

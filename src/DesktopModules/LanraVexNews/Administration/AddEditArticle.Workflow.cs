@@ -51,7 +51,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         }
 
         // only the users who may finish the article's current state approve or reject it
-        private void btnArticleWorkflow(Article article)
+        private void ApplyWorkflowApprovalPermission(Article article)
         {
             if (!article.WorkflowId.HasValue || CurrentWorkflowState == null || WorkflowInfo.WorkflowType == Workflowtype.DirectPublish)
                 return;
@@ -133,7 +133,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         }
 
         // the revision starts from the article's documents
-        private void UpdateArticleMediaandFilesDataRevision()
+        private void UpdateArticleDocumentDataRevision()
         {
             List<DocumentTempRevision> documents = DocumentController.GetArticleDocumentsForEdit(Article_EDITING.ArticleID)
                 .Select(d => new DocumentTempRevision { DocumentTemp = d }).ToList();
@@ -149,7 +149,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         }
 
         // the revision starts from the article's localizations
-        private void SaveRevisionPreviousVersion()
+        private void UpdateArticleLocalizationRevision()
         {
             ArticleRevisionsDB.UpdateArticleRevisionLocalizations(RevisionHistoryEntryID, JsonHelper.Serialize(DataAccess.GetArticleLocalization(Article_EDITING.ArticleID)));
         }
