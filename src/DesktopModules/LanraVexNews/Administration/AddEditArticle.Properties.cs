@@ -167,17 +167,17 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         #region "Methods"
         private int GetTemplateGroupId()
         {
-            if (ViewState["ArticleMod"] == null)
+            if (ViewState["TemplateGroupId"] == null)
             {
-                ViewState["ArticleMod"] = 0;
+                ViewState["TemplateGroupId"] = 0;
             }
 
-            return (int)ViewState["ArticleMod"];
+            return (int)ViewState["TemplateGroupId"];
         }
 
         private void SetTemplateGroupId(int value)
         {
-            ViewState["ArticleMod"] = value;
+            ViewState["TemplateGroupId"] = value;
         }
 
         protected bool EnableDetailsImage
@@ -197,28 +197,28 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
         private List<DocumentTemp> GetDocumentTemps()
         {
-            if (ViewState["LinkDocumentsDraggable_qMY"] == null)
-                ViewState["LinkDocumentsDraggable_qMY"] = new List<DocumentTemp>();
+            if (ViewState["DocumentTemps"] == null)
+                ViewState["DocumentTemps"] = new List<DocumentTemp>();
 
-            return (List<DocumentTemp>)ViewState["LinkDocumentsDraggable_qMY"];
+            return (List<DocumentTemp>)ViewState["DocumentTemps"];
         }
 
         private void SetDocumentTemps(List<DocumentTemp> value)
         {
-            ViewState["LinkDocumentsDraggable_qMY"] = value;
+            ViewState["DocumentTemps"] = value;
         }
 
         private List<LinkTemp> GetLinkTemps()
         {
-            if (ViewState["FqUqmTT8uNXexETxRO_qMY"] == null)
-                ViewState["FqUqmTT8uNXexETxRO_qMY"] = new List<LinkTemp>();
+            if (ViewState["LinkTemps"] == null)
+                ViewState["LinkTemps"] = new List<LinkTemp>();
 
-            return (List<LinkTemp>)ViewState["FqUqmTT8uNXexETxRO_qMY"];
+            return (List<LinkTemp>)ViewState["LinkTemps"];
         }
 
         private void SetLinkTemps(List<LinkTemp> value)
         {
-            ViewState["FqUqmTT8uNXexETxRO_qMY"] = value;
+            ViewState["LinkTemps"] = value;
         }
 
         protected Article Article_EDITING
