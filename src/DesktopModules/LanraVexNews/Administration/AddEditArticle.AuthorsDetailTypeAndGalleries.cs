@@ -80,9 +80,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 }
 
-                authorList.Sort(delegate(ListItem l1, ListItem l2)
+                authorList.Sort(delegate(ListItem first, ListItem second)
                 {
-                    return l1.Text.CompareTo(l2.Text);
+                    return first.Text.CompareTo(second.Text);
                 });
 
                 authorList.Insert(0, new ListItem(_(17003), "-1"));
@@ -372,7 +372,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
             if (ddlGaleries.SelectedIndex > 0)
             {
-                string GalID = ddlGaleries.SelectedValue;
+                string galleryId = ddlGaleries.SelectedValue;
 
                 IntegratedGalleries = (ViewState["IncGalleryList"] as List<ArticleIntegratedGallery>);
                 if (IntegratedGalleries == null)
@@ -382,7 +382,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 bool addInc = true;
                 foreach (ArticleIntegratedGallery g in IntegratedGalleries)
                 {
-                    if (GalID == g.GalleryID.ToString())
+                    if (galleryId == g.GalleryID.ToString())
                     {
                         addInc = false;
                     }
@@ -391,7 +391,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 if (addInc)
                 {
                     pnlIncludedGalleries.Visible = true;
-                    IntegratedGalleries.Add(new ArticleIntegratedGallery() { ArticleID = -1, GalleryID = Convert.ToInt32(GalID), GalleryName = ddlGaleries.SelectedItem.Text });
+                    IntegratedGalleries.Add(new ArticleIntegratedGallery() { ArticleID = -1, GalleryID = Convert.ToInt32(galleryId), GalleryName = ddlGaleries.SelectedItem.Text });
                     repIncludedGalleries.DataSource = IntegratedGalleries;
                     repIncludedGalleries.DataBind();
                     ViewState["IncGalleryList"] = IntegratedGalleries;
@@ -405,10 +405,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             this.EditingSharedCustomGallery =  false;
             this.ViewState["display"] = "default";
 
-            int GPID=0;         
+            int galleryId=0;         
             this.gvArticleMediaList.DataSourceID = odsArticleImages.ID;
 
-            if(int.TryParse(hfGalID.Value, out GPID))
+            if(int.TryParse(hfGalID.Value, out galleryId))
             {
                 this.curentActiveGalleryId.Value = hfGalID.Value;
                 this.odsArticleImages.SelectParameters[0].DefaultValue = hfGalID.Value;

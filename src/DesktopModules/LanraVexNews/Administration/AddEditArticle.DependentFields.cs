@@ -20,24 +20,24 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 DropDownList ddl = ((DropDownList)sender);
                 if (ddl != null)
                 {
-                    int triggerdByCustomFieldID = 0;
-                    int triggeredCustomFieldID = 0;
+                    int templateGroupId = 0;
+                    int changedFieldId = 0;
                     String[] s = ddl.ID.Split("_".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                    if (s.Length > 1 && Int32.TryParse(s[0], out triggerdByCustomFieldID) && Int32.TryParse(s[1], out triggeredCustomFieldID))
+                    if (s.Length > 1 && Int32.TryParse(s[0], out templateGroupId) && Int32.TryParse(s[1], out changedFieldId))
                     {
-                        if (hfLastSelectedIndexChanged.Value != "" && Convert.ToInt32(hfLastSelectedIndexChanged.Value) == triggeredCustomFieldID)
+                        if (hfLastSelectedIndexChanged.Value != "" && Convert.ToInt32(hfLastSelectedIndexChanged.Value) == changedFieldId)
                         {
                             if (String.IsNullOrEmpty(ddl.SelectedValue) || ddl.SelectedValue == "0")
                             {
-                                DataRow[] drs = TemplateCustomFields.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=20");
+                                DataRow[] drs = TemplateCustomFields.Tables[0].Select("ParentCustomFieldID=" + changedFieldId.ToString() + " AND CustomFieldID<>" + changedFieldId.ToString() + " AND CustomFieldTypeID=20");
                                 if (drs.Length > 0)
                                 {
                                     foreach (DataRow dr in drs)
                                     {
-                                        DropDownList ddlRecursive = (DropDownList)phCustomFields.FindControl(triggerdByCustomFieldID + "_" + dr["CustomFieldID"].ToString() + "_ddl");
+                                        DropDownList ddlRecursive = (DropDownList)phCustomFields.FindControl(templateGroupId + "_" + dr["CustomFieldID"].ToString() + "_ddl");
                                         if (ddlRecursive != null)
                                         {
-                                            DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), triggerdByCustomFieldID, 20);
+                                            DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), templateGroupId, 20);
                                             if (ddlRecursive.Items.FindByValue("0") != null)
                                             {
                                                 ListItem li = ddlRecursive.Items.FindByValue("0");
@@ -55,14 +55,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             }
                             else
                             {
-                                List<CFMultiElementInfo> ddlMultiElementInfos = CustomFieldsDB.GetMultiControlsElementsByParent(triggeredCustomFieldID, Convert.ToInt32(ddl.SelectedValue), (int)CFType.DropDownList, triggerdByCustomFieldID, String.Empty, LanguageCode);
+                                List<CFMultiElementInfo> ddlMultiElementInfos = CustomFieldsDB.GetMultiControlsElementsByParent(changedFieldId, Convert.ToInt32(ddl.SelectedValue), (int)CFType.DropDownList, templateGroupId, String.Empty, LanguageCode);
                                 if (ddlMultiElementInfos.Any())
                                 {
                                     String selval = String.Empty;
                                     for (int i = 0; i < ddlMultiElementInfos.Count; i++)
                                     {
                                         CFMultiElementInfo multiElementInfo = ddlMultiElementInfos[i];
-                                        DropDownList ddlRecursive = (DropDownList)phCustomFields.FindControl(triggerdByCustomFieldID + "_" + multiElementInfo.CustomFieldID + "_ddl");
+                                        DropDownList ddlRecursive = (DropDownList)phCustomFields.FindControl(templateGroupId + "_" + multiElementInfo.CustomFieldID + "_ddl");
                                         if (ddlRecursive != null)
                                         {
                                             selval = ddlRecursive.SelectedValue;
@@ -101,14 +101,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             }
                                             for (int k = 0; k < LastTriggeredByList.Count; k++)
                                             {
-                                                if (LastTriggeredByList[k].CustomFieldTypeID == (int)CFType.DropDownList && LastTriggeredByList[k].TriggerdByCustomFieldID == triggeredCustomFieldID && LastTriggeredByList[k].TriggeredCustomFieldID == multiElementInfo.CustomFieldID)
+                                                if (LastTriggeredByList[k].CustomFieldTypeID == (int)CFType.DropDownList && LastTriggeredByList[k].TriggerdByCustomFieldID == changedFieldId && LastTriggeredByList[k].TriggeredCustomFieldID == multiElementInfo.CustomFieldID)
                                                 {
                                                     LastTriggeredByList.RemoveAt(k);
                                                     break;
                                                 }
                                             }
                                             CFLastTriggerdByList newCFLastTriggerdBy = new CFLastTriggerdByList();
-                                            newCFLastTriggerdBy.TriggerdByCustomFieldID = triggeredCustomFieldID;
+                                            newCFLastTriggerdBy.TriggerdByCustomFieldID = changedFieldId;
                                             newCFLastTriggerdBy.TriggerdBySelectedValue = Convert.ToInt32(ddl.SelectedValue);
                                             newCFLastTriggerdBy.TriggeredCustomFieldID = multiElementInfo.CustomFieldID;
                                             newCFLastTriggerdBy.CustomFieldTypeID = 20;
@@ -119,15 +119,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                             if (String.IsNullOrEmpty(ddlRecursive.SelectedValue) || ddlRecursive.SelectedValue == "0")
                                             {
-                                                DataRow[] drsRecursive = TemplateCustomFields.Tables[0].Select("ParentCustomFieldID=" + multiElementInfo.CustomFieldID + " AND CustomFieldID<>" + multiElementInfo.CustomFieldID + " AND CustomFieldTypeID=20");
-                                                if (drsRecursive.Length > 0)
+                                                DataRow[] grandchildRows = TemplateCustomFields.Tables[0].Select("ParentCustomFieldID=" + multiElementInfo.CustomFieldID + " AND CustomFieldID<>" + multiElementInfo.CustomFieldID + " AND CustomFieldTypeID=20");
+                                                if (grandchildRows.Length > 0)
                                                 {
-                                                    foreach (DataRow dr in drsRecursive)
+                                                    foreach (DataRow dr in grandchildRows)
                                                     {
-                                                        DropDownList ddlCRecursive = (DropDownList)phCustomFields.FindControl(triggerdByCustomFieldID + "_" + dr["CustomFieldID"].ToString() + "_ddl");
+                                                        DropDownList ddlCRecursive = (DropDownList)phCustomFields.FindControl(templateGroupId + "_" + dr["CustomFieldID"].ToString() + "_ddl");
                                                         if (ddlCRecursive != null)
                                                         {
-                                                            DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), triggerdByCustomFieldID, 20);
+                                                            DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), templateGroupId, 20);
                                                             if (ddlCRecursive.Items.FindByValue("0") != null)
                                                             {
                                                                 ListItem li = ddlCRecursive.Items.FindByValue("0");
@@ -157,15 +157,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 }
                                 else
                                 {
-                                    DataRow[] drss = TemplateCustomFields.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=20");
-                                    if (drss.Length > 0)
+                                    DataRow[] childRows = TemplateCustomFields.Tables[0].Select("ParentCustomFieldID=" + changedFieldId.ToString() + " AND CustomFieldID<>" + changedFieldId.ToString() + " AND CustomFieldTypeID=20");
+                                    if (childRows.Length > 0)
                                     {
-                                        foreach (DataRow dr in drss)
+                                        foreach (DataRow dr in childRows)
                                         {
-                                            DropDownList ddlRecursive = (DropDownList)phCustomFields.FindControl(triggerdByCustomFieldID + "_" + dr["CustomFieldID"].ToString() + "_ddl");
+                                            DropDownList ddlRecursive = (DropDownList)phCustomFields.FindControl(templateGroupId + "_" + dr["CustomFieldID"].ToString() + "_ddl");
                                             if (ddlRecursive != null)
                                             {
-                                                DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), triggerdByCustomFieldID, 20);
+                                                DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), templateGroupId, 20);
                                                 if (ddlRecursive.Items.FindByValue("0") != null)
                                                 {
                                                     ListItem li = ddlRecursive.Items.FindByValue("0");
@@ -195,28 +195,28 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 CheckBoxList cbl = ((CheckBoxList)sender);
                 if (cbl != null)
                 {
-                    int triggerdByCustomFieldID = 0;
-                    int triggeredCustomFieldID = 0;
+                    int templateGroupId = 0;
+                    int changedFieldId = 0;
                     String[] s = cbl.ID.Split("_".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                    if (s.Length > 1 && Int32.TryParse(s[0], out triggerdByCustomFieldID) && Int32.TryParse(s[1], out triggeredCustomFieldID))
+                    if (s.Length > 1 && Int32.TryParse(s[0], out templateGroupId) && Int32.TryParse(s[1], out changedFieldId))
                     {
                         List<int> selectedValuesList = new List<int>();
                         for (int i = 0; i < cbl.Items.Count; i++)
                         {
-                            int selValues = 0;
-                            if (cbl.Items[i].Selected && Int32.TryParse(cbl.Items[i].Value, out selValues) && !selectedValuesList.Contains(selValues))
+                            int selectedValue = 0;
+                            if (cbl.Items[i].Selected && Int32.TryParse(cbl.Items[i].Value, out selectedValue) && !selectedValuesList.Contains(selectedValue))
                             {
-                                selectedValuesList.Add(selValues);
+                                selectedValuesList.Add(selectedValue);
                             }
                         }
                         if (selectedValuesList.Count > 0)
                         {
                             String selectedCBLItems = StringHelpers.ToString(selectedValuesList, ',');
-                            List<CFMultiElementInfo> cblMultiElementInfos = CustomFieldsDB.GetMultiControlsElementsByParent(triggeredCustomFieldID, 0, (int)CFType.CheckBoxList, triggerdByCustomFieldID, selectedCBLItems, LanguageCode);
+                            List<CFMultiElementInfo> cblMultiElementInfos = CustomFieldsDB.GetMultiControlsElementsByParent(changedFieldId, 0, (int)CFType.CheckBoxList, templateGroupId, selectedCBLItems, LanguageCode);
                             if (cblMultiElementInfos.Any())
                             {
                                 List<int> deleteChildCheckBoxes = new List<int>();
-                                DataRow[] drChilds = TemplateCustomFields.Tables[0].Select("ParentCustomFieldID=" + triggeredCustomFieldID.ToString() + " AND CustomFieldID<>" + triggeredCustomFieldID.ToString() + " AND CustomFieldTypeID=23");
+                                DataRow[] drChilds = TemplateCustomFields.Tables[0].Select("ParentCustomFieldID=" + changedFieldId.ToString() + " AND CustomFieldID<>" + changedFieldId.ToString() + " AND CustomFieldTypeID=23");
                                 for (int i = 0; i < drChilds.Length; i++)
                                 {
                                     DataRow dr = drChilds[i];
@@ -225,17 +225,17 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 for (int i = 0; i < cblMultiElementInfos.Count; i++)
                                 {
                                     CFMultiElementInfo multiElementInfo = cblMultiElementInfos[i];
-                                    CheckBoxList cblNested = (CheckBoxList)phCustomFields.FindControl(triggerdByCustomFieldID + "_" + multiElementInfo.CustomFieldID + "_cbl");
+                                    CheckBoxList cblNested = (CheckBoxList)phCustomFields.FindControl(templateGroupId + "_" + multiElementInfo.CustomFieldID + "_cbl");
                                     if (cblNested != null)
                                     {
                                         deleteChildCheckBoxes.Remove(multiElementInfo.CustomFieldID);
                                         List<int> selectedNestedCBLItems = new List<int>();
                                         for (int j = 0; j < cblNested.Items.Count; j++)
                                         {
-                                            int selValues = 0;
-                                            if (cblNested.Items[j].Selected && Int32.TryParse(cblNested.Items[j].Value, out selValues) && !selectedNestedCBLItems.Contains(selValues))
+                                            int selectedValue = 0;
+                                            if (cblNested.Items[j].Selected && Int32.TryParse(cblNested.Items[j].Value, out selectedValue) && !selectedNestedCBLItems.Contains(selectedValue))
                                             {
-                                                selectedNestedCBLItems.Add(selValues);
+                                                selectedNestedCBLItems.Add(selectedValue);
                                             }
                                         }
                                         cblNested.Items.Clear();
@@ -243,13 +243,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         {
                                             cblNested.Items.Clear();
                                             cblNested.Enabled = false;
-                                            HtmlGenericControl rfNested = (HtmlGenericControl)phCustomFields.FindControl(triggerdByCustomFieldID + "_" + multiElementInfo.CustomFieldID + "_cblrfv1_" + ModuleId);
+                                            HtmlGenericControl rfNested = (HtmlGenericControl)phCustomFields.FindControl(templateGroupId + "_" + multiElementInfo.CustomFieldID + "_cblrfv1_" + ModuleId);
                                             if (rfNested != null)
                                             {
                                                 rfNested.Style["display"] = "none";
                                             }
 
-                                            DisableTriggeredFields(multiElementInfo.CustomFieldID, triggerdByCustomFieldID, 23);
+                                            DisableTriggeredFields(multiElementInfo.CustomFieldID, templateGroupId, 23);
                                         }
                                         else
                                         {
@@ -262,11 +262,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     break;
                                                 }
                                                 i++;
-                                                ListItem lstNested = new ListItem();
-                                                lstNested.Text = "&nbsp;" + cblMultiElementInfos[j].Text + "<br />";
-                                                lstNested.Value = cblMultiElementInfos[j].FieldElementID.ToString();
-                                                lstNested.Attributes.Add("onclick", "javascript:ResetCountCheckboxes(" + ModuleId + "," + (int)CFType.CheckBoxList + "," + triggerdByCustomFieldID + "," + triggeredCustomFieldID + "," + multiElementInfo.CustomFieldID + ",this.checked,this);");
-                                                cblNested.Items.Add(lstNested);
+                                                ListItem nestedItem = new ListItem();
+                                                nestedItem.Text = "&nbsp;" + cblMultiElementInfos[j].Text + "<br />";
+                                                nestedItem.Value = cblMultiElementInfos[j].FieldElementID.ToString();
+                                                nestedItem.Attributes.Add("onclick", "javascript:ResetCountCheckboxes(" + ModuleId + "," + (int)CFType.CheckBoxList + "," + templateGroupId + "," + changedFieldId + "," + multiElementInfo.CustomFieldID + ",this.checked,this);");
+                                                cblNested.Items.Add(nestedItem);
                                             }
                                             if (selectedNestedCBLItems.Count > 0)
                                             {
@@ -282,7 +282,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     }
                                                 }
                                             }
-                                            HtmlGenericControl rfNested = (HtmlGenericControl)phCustomFields.FindControl(triggerdByCustomFieldID + "_" + multiElementInfo.CustomFieldID + "_cblrfv1_" + ModuleId);
+                                            HtmlGenericControl rfNested = (HtmlGenericControl)phCustomFields.FindControl(templateGroupId + "_" + multiElementInfo.CustomFieldID + "_cblrfv1_" + ModuleId);
                                             if (rfNested != null)
                                             {
                                                 rfNested.Style["display"] = "inline";
@@ -290,14 +290,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         }
                                         for (int k = 0; k < LastTriggeredByList.Count; k++)
                                         {
-                                            if (LastTriggeredByList[k].CustomFieldTypeID == (int)CFType.CheckBoxList && LastTriggeredByList[k].TriggerdByCustomFieldID == triggeredCustomFieldID && LastTriggeredByList[k].TriggeredCustomFieldID == multiElementInfo.CustomFieldID)
+                                            if (LastTriggeredByList[k].CustomFieldTypeID == (int)CFType.CheckBoxList && LastTriggeredByList[k].TriggerdByCustomFieldID == changedFieldId && LastTriggeredByList[k].TriggeredCustomFieldID == multiElementInfo.CustomFieldID)
                                             {
                                                 LastTriggeredByList.RemoveAt(k);
                                                 break;
                                             }
                                         }
                                         CFLastTriggerdByList newCFLastTriggerdBy = new CFLastTriggerdByList();
-                                        newCFLastTriggerdBy.TriggerdByCustomFieldID = triggeredCustomFieldID;
+                                        newCFLastTriggerdBy.TriggerdByCustomFieldID = changedFieldId;
                                         newCFLastTriggerdBy.TriggerdBySelectedValues = selectedCBLItems;
                                         newCFLastTriggerdBy.TriggeredCustomFieldID = multiElementInfo.CustomFieldID;
                                         newCFLastTriggerdBy.CustomFieldTypeID = 23;
@@ -309,18 +309,18 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 }
                                 foreach (int customfieldid in deleteChildCheckBoxes)
                                 {
-                                    ResetCheckBoxList(triggerdByCustomFieldID, customfieldid);
+                                    ResetCheckBoxList(templateGroupId, customfieldid);
                                 }
                             }
                             else
                             {
-                                ResetChildControls(triggerdByCustomFieldID, triggeredCustomFieldID);
+                                ResetChildControls(templateGroupId, changedFieldId);
                                 return;
                             }
                         }
                         else
                         {
-                            ResetChildControls(triggerdByCustomFieldID, triggeredCustomFieldID);
+                            ResetChildControls(templateGroupId, changedFieldId);
                         }
                     }
                 }

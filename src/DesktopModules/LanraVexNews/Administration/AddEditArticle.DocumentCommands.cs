@@ -58,23 +58,23 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 
                     case "moveupDocument":
-                        int id = Convert.ToInt32(e.CommandArgument);
+                        int moveUpDocumentId = Convert.ToInt32(e.CommandArgument);
                         if (IS_ARTICLE_REVISION)
                         {
-                            ArticleRevisionsController.UpdateDocumentaRevisionPosition(this.RevisionHistoryEntryID,id,1);
+                            ArticleRevisionsController.UpdateDocumentaRevisionPosition(this.RevisionHistoryEntryID,moveUpDocumentId,1);
                         }
                         else
                         {
-                            DocumentController.ExchangeArticleDocumentsPositions(Article_EDITING.ArticleID, id, 1);
+                            DocumentController.ExchangeArticleDocumentsPositions(Article_EDITING.ArticleID, moveUpDocumentId, 1);
                         }
                         BindArticleDocuments(Article_EDITING.ArticleID);
                         break;
 
                     case "movedownDocument":
-                        int cmdargumentid = Convert.ToInt32(e.CommandArgument);
+                        int moveDownDocumentId = Convert.ToInt32(e.CommandArgument);
                         if (IS_ARTICLE_REVISION)
                         {
-                            ArticleRevisionsController.UpdateDocumentaRevisionPosition(this.RevisionHistoryEntryID,cmdargumentid, 0);
+                            ArticleRevisionsController.UpdateDocumentaRevisionPosition(this.RevisionHistoryEntryID,moveDownDocumentId, 0);
                         }
                         else
                         {
@@ -100,7 +100,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     List<DocumentTempRevision> documentRevision = JsonHelper.Deserialize<List<DocumentTempRevision>>(documentRevisionSerialized);
                                     if (documentRevision != null)
                                     {
-                                        if (documentRevision.Any(dr => dr.DocumentTemp.DocumentId == ad.DocumentID))
+                                        if (documentRevision.Any(x => x.DocumentTemp.DocumentId == ad.DocumentID))
                                         {
                                             DocumentTempRevision chosen = documentRevision.FirstOrDefault(x => x.DocumentTemp.DocumentId == ad.DocumentID);
                                             int Indexdocument = documentRevision.IndexOf(chosen);
@@ -108,9 +108,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             chosen.DocumentTemp.Title = System.Web.HttpUtility.HtmlEncode(title.Text);
                                             chosen.DocumentTemp.Description = System.Web.HttpUtility.HtmlEncode(description.Text);
                                             chosen.DocumentTemp.Target = (Byte)Convert.ToInt16(target.SelectedValue);
-                                            TextBox position = (TextBox)gvr.FindControl("txtDocumentPosition");
+                                            TextBox positionBox = (TextBox)gvr.FindControl("txtDocumentPosition");
                                             int pos;
-                                            if (position != null && StringHelpers.TryParseIntSql(position.Text, out pos) && pos > 0)
+                                            if (positionBox != null && StringHelpers.TryParseIntSql(positionBox.Text, out pos) && pos > 0)
                                             {
                                                 chosen.DocumentTemp.Position = pos;
                                             }
@@ -371,9 +371,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     int docid = DocumentController.UpdateArticleDocument(ad);
                                     if (docid != 0 && gvArticleDocuments.Rows.Count > 1)
                                     {
-                                        TextBox position = (TextBox)gvr.FindControl("txtDocumentPosition");
+                                        TextBox positionBox = (TextBox)gvr.FindControl("txtDocumentPosition");
                                         int pos;
-                                        if (position != null && StringHelpers.TryParseIntSql(position.Text, out pos) && pos > 0 && pos != ad.Position)
+                                        if (positionBox != null && StringHelpers.TryParseIntSql(positionBox.Text, out pos) && pos > 0 && pos != ad.Position)
                                         {
                                             DocumentDataDB.SetCustomPositionAndReOrder(Article_EDITING.ArticleID, docid, pos);
                                         }
@@ -533,8 +533,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         d.Visible = (gvr.FindControl("ckIsVisible") as CheckBox).Checked;
                                     }
                                     previousPosition = d.Position;
-                                    TextBox position = (TextBox)gvr.FindControl("txtDocumentPosition");
-                                    StringHelpers.TryParseIntSql(position.Text, out newPosition);
+                                    TextBox positionBox = (TextBox)gvr.FindControl("txtDocumentPosition");
+                                    StringHelpers.TryParseIntSql(positionBox.Text, out newPosition);
                                     gvr.Dispose();
                                     title.Dispose();
                                     description.Dispose();

@@ -250,12 +250,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     if (gvArticleDocuments.Rows.Count != 1)
                     {
-                        LinkButton linkButton = (LinkButton)gvArticleDocuments.Rows[0].FindControl("btnMoveUp");
+                        LinkButton moveUpButton = (LinkButton)gvArticleDocuments.Rows[0].FindControl("btnMoveUp");
 
-                        if (linkButton != null)
+                        if (moveUpButton != null)
                         {
-                            linkButton.Visible = false;
-                            linkButton.Dispose();
+                            moveUpButton.Visible = false;
+                            moveUpButton.Dispose();
                         }
                     }
                 }
@@ -263,49 +263,49 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     if (gvArticleDocuments.Rows.Count == 1)
                     {
-                        LinkButton linkButton = (LinkButton)gvArticleDocuments.Rows[0].FindControl("btnMoveUp");
+                        LinkButton moveUpButton = (LinkButton)gvArticleDocuments.Rows[0].FindControl("btnMoveUp");
 
-                        if (linkButton != null)
+                        if (moveUpButton != null)
                         {
-                            linkButton.Visible = false;
-                            linkButton.Dispose();
+                            moveUpButton.Visible = false;
+                            moveUpButton.Dispose();
                         }
 
-                        LinkButton linkButton2 = (LinkButton)gvArticleDocuments.Rows[0].FindControl("btnMoveDown");
+                        LinkButton moveDownButton = (LinkButton)gvArticleDocuments.Rows[0].FindControl("btnMoveDown");
 
-                        if (linkButton2 != null)
+                        if (moveDownButton != null)
                         {
-                            linkButton2.Visible = false;
-                            linkButton2.Dispose();
+                            moveDownButton.Visible = false;
+                            moveDownButton.Dispose();
                         }
                     }
                     else
                     {
-                        LinkButton linkButton = (LinkButton)gvArticleDocuments.Rows[0].FindControl("btnMoveUp");
+                        LinkButton moveUpButton = (LinkButton)gvArticleDocuments.Rows[0].FindControl("btnMoveUp");
 
-                        if (linkButton != null)
+                        if (moveUpButton != null)
                         {
-                            linkButton.Visible = false;
-                            linkButton.Dispose();
+                            moveUpButton.Visible = false;
+                            moveUpButton.Dispose();
                         }
 
-                        LinkButton linkButton2 = (LinkButton)gvArticleDocuments.Rows[gvArticleDocuments.Rows.Count - 1].FindControl("btnMoveDown");
+                        LinkButton moveDownButton = (LinkButton)gvArticleDocuments.Rows[gvArticleDocuments.Rows.Count - 1].FindControl("btnMoveDown");
 
-                        if (linkButton2 != null)
+                        if (moveDownButton != null)
                         {
-                            linkButton2.Visible = false;
-                            linkButton2.Dispose();
+                            moveDownButton.Visible = false;
+                            moveDownButton.Dispose();
                         }
                     }
                 }
                 else if (gvArticleDocuments.PageIndex == gvArticleDocuments.PageCount - 1)
                 {
-                    LinkButton linkButton = (LinkButton)gvArticleDocuments.Rows[gvArticleDocuments.Rows.Count - 1].FindControl("btnMoveDown");
+                    LinkButton moveDownButton = (LinkButton)gvArticleDocuments.Rows[gvArticleDocuments.Rows.Count - 1].FindControl("btnMoveDown");
 
-                    if (linkButton != null)
+                    if (moveDownButton != null)
                     {
-                        linkButton.Visible = false;
-                        linkButton.Dispose();
+                        moveDownButton.Visible = false;
+                        moveDownButton.Dispose();
                     }
                 }
             }
@@ -339,7 +339,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             else
             {
                 var uploadedDocs = JsonHelper.Deserialize<List<ArticleDocument>>(hfUploadedDocs.Value);
-                var temp = GetDocumentTemps();
+                var documentTemps = GetDocumentTemps();
 
                 foreach (ArticleDocument doc in uploadedDocs)
                 {
@@ -360,9 +360,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         adtemp.DisplayName = base.UserInfo.DisplayName;
                         adtemp.NumberOfDownloads = 0;
                         adtemp.Target = (byte)doc.Target;
-                        adtemp.Position = (temp.Max(dc => (int?)dc.Position) ?? 0) + 1;
+                        adtemp.Position = (documentTemps.Max(dc => (int?)dc.Position) ?? 0) + 1;
 
-                        temp.Add(adtemp);
+                        documentTemps.Add(adtemp);
                     }
                     catch (Exception f)
                     {
@@ -373,11 +373,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
 
                 lblDocUploadmessage.Text = "";
-                gvArticleDocuments.DataSource = temp;
+                gvArticleDocuments.DataSource = documentTemps;
                 gvArticleDocuments.DataBind();
-                SetDocumentTemps(temp);
+                SetDocumentTemps(documentTemps);
                 if (GetPermissions().DocumentLimit != null)
-                    ApplyDocumentLimit(temp);
+                    ApplyDocumentLimit(documentTemps);
 
                 hfUploadedDocs.Value = string.Empty;
             }
@@ -423,8 +423,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 
                 var fi = DotNetNuke.Services.FileSystem.FileManager.Instance.GetFile(int.Parse(urlAddDocumentsFromServer.Url.Substring(7)));
-                var filnmeraw = fi.FileName.Replace(" ", "");
-                var extension = Path.GetExtension(filnmeraw).ToLower();
+                var fileNameWithoutSpaces = fi.FileName.Replace(" ", "");
+                var extension = Path.GetExtension(fileNameWithoutSpaces).ToLower();
 
                 if (extension == ".png" || extension == ".jpg" || extension == ".jpeg")
                 {
@@ -445,7 +445,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     Directory.CreateDirectory(selectedFilePath);
 
 
-                string fileName = Path.GetFileNameWithoutExtension(filnmeraw);
+                string fileName = Path.GetFileNameWithoutExtension(fileNameWithoutSpaces);
                 int fileCount = 0;
                 string fileNewName = fileName + extension;
                 while (File.Exists(selectedFilePath + fileNewName))
@@ -464,7 +464,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
 
                 //success!
-                SaveUploadedDocument(filnmeraw, fileNewName, lblAddDocumentsFromServerMessage, true);
+                SaveUploadedDocument(fileNameWithoutSpaces, fileNewName, lblAddDocumentsFromServerMessage, true);
             }
         }
     }

@@ -226,18 +226,18 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                                     try
                                                     {
-                                                        TextBox PageControl3 = (TextBox)row.FindControl("txtType1");
-                                                        if (PageControl3 != null)
+                                                        TextBox articleIdBox = (TextBox)row.FindControl("txtType1");
+                                                        if (articleIdBox != null)
                                                         {
                                                             int aid = 0;
 
-                                                            if (Int32.TryParse(PageControl3.Text, out aid))
+                                                            if (Int32.TryParse(articleIdBox.Text, out aid))
                                                             {
                                                                 NewsDataController newsController = new NewsDataController(PortalSettings, UserInfo, GetNewsPortalConfig().DaylightSavingTime);
 
-                                                                Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions(), aid);
+                                                                Article linkedArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions(), aid);
 
-                                                                if (tempArticle != null)
+                                                                if (linkedArticle != null)
                                                                 {
                                                                     LINK_TEMP_REVISION.LinkTemp.ArticleID = aid;
                                                                     edited = true;
@@ -399,17 +399,17 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                             try
                                             {
-                                                TextBox PageControl3 = (TextBox)row.FindControl("txtType1");
-                                                if (PageControl3 != null)
+                                                TextBox articleIdBox = (TextBox)row.FindControl("txtType1");
+                                                if (articleIdBox != null)
                                                 {
                                                     int aid = 0;
 
-                                                    if (Int32.TryParse(PageControl3.Text, out aid))
+                                                    if (Int32.TryParse(articleIdBox.Text, out aid))
                                                     {
                                                         NewsDataController newsController = new NewsDataController(PortalSettings, UserInfo, GetNewsPortalConfig().DaylightSavingTime);
-                                                        Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions(), aid);
+                                                        Article linkedArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions(), aid);
 
-                                                        if (tempArticle != null)
+                                                        if (linkedArticle != null)
                                                         {
                                                             TEMP_LINK.ArticleID = aid;
                                                             edited = true;
@@ -490,25 +490,25 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 switch (e.CommandName)
                 {
                     case "DeleteRecord":
-                        int DeleteLinkPosition, withinloop = 0;
+                        int DeleteLinkPosition, storedLinkId = 0;
 
                         DeleteLinkPosition = Convert.ToInt32(gvArticleLinks.DataKeys[Convert.ToInt32(e.CommandArgument)]["Position"].ToString());
 
-                        List<LinkTemp> catLinkTempDelete = GetLinkTemps();
+                        List<LinkTemp> linksForDelete = GetLinkTemps();
 
-                        LinkTemp tempArticleLinkTempD = catLinkTempDelete.Where(q => q.Position.Equals(DeleteLinkPosition)).FirstOrDefault();
+                        LinkTemp linkToDelete = linksForDelete.Where(q => q.Position.Equals(DeleteLinkPosition)).FirstOrDefault();
 
-                        if (tempArticleLinkTempD != null)
+                        if (linkToDelete != null)
                         {
-                            catLinkTempDelete.Remove(tempArticleLinkTempD);
-                            gvArticleLinks.DataSource = catLinkTempDelete;
+                            linksForDelete.Remove(linkToDelete);
+                            gvArticleLinks.DataSource = linksForDelete;
                             gvArticleLinks.DataBind();
                             int? limit = GetPermissions().LinkLimit;
                             if (limit.HasValue)
                             {
-                                ApplyLinkCountLimit(catLinkTempDelete);
+                                ApplyLinkCountLimit(linksForDelete);
                             }
-                            SetLinkTemps(catLinkTempDelete);
+                            SetLinkTemps(linksForDelete);
                         }
                         return;
                     case "MoveUp":
@@ -516,24 +516,24 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                         MoveUpPosition = Convert.ToInt32(gvArticleLinks.DataKeys[Convert.ToInt32(e.CommandArgument)]["Position"].ToString());
 
-                        List<LinkTemp> catLinkTemp = GetLinkTemps();
+                        List<LinkTemp> linksForMoveUp = GetLinkTemps();
 
-                        int index1 = catLinkTemp.FindIndex(p => p.Position == MoveUpPosition);
-                        int indexDown1 = index1;
-                        if (indexDown1 > 0)
+                        int moveUpFoundIndex = linksForMoveUp.FindIndex(p => p.Position == MoveUpPosition);
+                        int moveUpIndex = moveUpFoundIndex;
+                        if (moveUpIndex > 0)
                         {
-                            int TEMPPOS = catLinkTemp[indexDown1].Position;
+                            int TEMPPOS = linksForMoveUp[moveUpIndex].Position;
 
-                            catLinkTemp[indexDown1].Position = catLinkTemp[indexDown1 - 1].Position;
+                            linksForMoveUp[moveUpIndex].Position = linksForMoveUp[moveUpIndex - 1].Position;
 
-                            catLinkTemp[indexDown1 - 1].Position = TEMPPOS;
+                            linksForMoveUp[moveUpIndex - 1].Position = TEMPPOS;
 
-                            catLinkTemp = catLinkTemp.OrderBy(p => p.Position).ToList();
+                            linksForMoveUp = linksForMoveUp.OrderBy(p => p.Position).ToList();
 
-                            gvArticleLinks.DataSource = catLinkTemp;
+                            gvArticleLinks.DataSource = linksForMoveUp;
                             gvArticleLinks.DataBind();
 
-                            SetLinkTemps(catLinkTemp);
+                            SetLinkTemps(linksForMoveUp);
 
                         }
                         return;
@@ -542,24 +542,24 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                         MoveDownPosition = Convert.ToInt32(gvArticleLinks.DataKeys[Convert.ToInt32(e.CommandArgument)]["Position"].ToString());
 
-                        List<LinkTemp> catLinkTemp3 = GetLinkTemps();
+                        List<LinkTemp> linksForMoveDown = GetLinkTemps();
 
-                        int index2 = catLinkTemp3.FindIndex(p => p.Position == MoveDownPosition);
-                        int indexDown2 = index2;
-                        if (indexDown2 >= 0 && ((indexDown2 + 1) < catLinkTemp3.Count))
+                        int moveDownFoundIndex = linksForMoveDown.FindIndex(p => p.Position == MoveDownPosition);
+                        int moveDownIndex = moveDownFoundIndex;
+                        if (moveDownIndex >= 0 && ((moveDownIndex + 1) < linksForMoveDown.Count))
                         {
-                            int TEMPPOS = catLinkTemp3[indexDown2].Position;
+                            int TEMPPOS = linksForMoveDown[moveDownIndex].Position;
 
-                            catLinkTemp3[indexDown2].Position = catLinkTemp3[indexDown2 + 1].Position;
+                            linksForMoveDown[moveDownIndex].Position = linksForMoveDown[moveDownIndex + 1].Position;
 
-                            catLinkTemp3[indexDown2 + 1].Position = TEMPPOS;
+                            linksForMoveDown[moveDownIndex + 1].Position = TEMPPOS;
 
-                            catLinkTemp3 = catLinkTemp3.OrderBy(p => p.Position).ToList();
+                            linksForMoveDown = linksForMoveDown.OrderBy(p => p.Position).ToList();
 
-                            gvArticleLinks.DataSource = catLinkTemp3;
+                            gvArticleLinks.DataSource = linksForMoveDown;
                             gvArticleLinks.DataBind();
 
-                            SetLinkTemps(catLinkTemp3);
+                            SetLinkTemps(linksForMoveDown);
 
                         }
                         return;
@@ -571,16 +571,16 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             GridViewRow row = gvArticleLinks.Rows[Convert.ToInt32(e.CommandArgument)];
 
                             bool editablefromweb = false;
-                            Nullable<int> oldPosition = null;
-                            int c = 0, newPosition = 0, oldpos = 0;
+                            Nullable<int> editedLinkIndex = null;
+                            int index = 0, currentPosition = 0, requestedPosition = 0;
 
 
-                            List<LinkTemp> catLinkTemp2 = GetLinkTemps();
+                            List<LinkTemp> linksForEdit = GetLinkTemps();
 
-                            foreach (LinkTemp TEMP_LINK in catLinkTemp2) {
+                            foreach (LinkTemp TEMP_LINK in linksForEdit) {
                                 if (TEMP_LINK.Position == EditLinkPosition) {
 
-                                    oldPosition = c;
+                                    editedLinkIndex = index;
                                     TextBox TEMP_LINK_Title = (TextBox)row.FindControl("txtTitle");
                                     TextBox TEMP_LINK_TextBox_Description = (TextBox)row.FindControl("txtDescription");
 
@@ -677,22 +677,22 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                             try
                                             {
-                                                TextBox PageControl3 = (TextBox)row.FindControl("txtType1");
-                                                if (PageControl3 != null)
+                                                TextBox articleIdBox = (TextBox)row.FindControl("txtType1");
+                                                if (articleIdBox != null)
                                                 {
                                                     int aid = 0;
 
 
-                                                    if (Int32.TryParse(PageControl3.Text, out aid))
+                                                    if (Int32.TryParse(articleIdBox.Text, out aid))
                                                     {
                                                         NewsDataController newsController = new NewsDataController(PortalSettings, UserInfo, GetNewsPortalConfig().DaylightSavingTime);
-                                                        Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions(), aid);
+                                                        Article linkedArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions(), aid);
 
-                                                        if (tempArticle != null)
+                                                        if (linkedArticle != null)
                                                         {
                                                             TEMP_LINK.ArticleID = aid;
 
-                                                            TEMP_LINK.ExistingArticleData = "<Article Title=\"" + HttpUtility.HtmlAttributeEncode(tempArticle.Title) + "\" Link=\"" + HttpUtility.HtmlAttributeEncode(tempArticle.TitleLink) + "\" DetailType=\"" + HttpUtility.HtmlAttributeEncode(tempArticle.DetailType) + "\" DetailLink=\"" + HttpUtility.HtmlAttributeEncode(tempArticle.DetailTypeData) + "\"></Article>";
+                                                            TEMP_LINK.ExistingArticleData = "<Article Title=\"" + HttpUtility.HtmlAttributeEncode(linkedArticle.Title) + "\" Link=\"" + HttpUtility.HtmlAttributeEncode(linkedArticle.TitleLink) + "\" DetailType=\"" + HttpUtility.HtmlAttributeEncode(linkedArticle.DetailType) + "\" DetailLink=\"" + HttpUtility.HtmlAttributeEncode(linkedArticle.DetailTypeData) + "\"></Article>";
                                                         }
                                                         else
                                                         {
@@ -718,7 +718,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 
                                     editablefromweb = false;
-                                    string limi = "";
+                                    string selectedLocales = "";
                                     if (LocalizationEnabled)
                                     {
                                         ListBox TempLinkListBox = (ListBox)row.FindControl("ListLinkLocales");
@@ -733,30 +733,30 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     TEMP_LINK.SelectedLocalesText = li.Text;
                                                     break;
                                                 }
-                                                limi += li.Value + NEW_LINE;
+                                                selectedLocales += li.Value + NEW_LINE;
                                             }
                                         }
-                                        if ((!editablefromweb) && (limi.Length > 0))
+                                        if ((!editablefromweb) && (selectedLocales.Length > 0))
                                         {
-                                            limi = limi.Remove(limi.Length - 1, 1);
-                                            TEMP_LINK.SelectedLocales = limi;
-                                            TEMP_LINK.SelectedLocalesText = limi;
+                                            selectedLocales = selectedLocales.Remove(selectedLocales.Length - 1, 1);
+                                            TEMP_LINK.SelectedLocales = selectedLocales;
+                                            TEMP_LINK.SelectedLocalesText = selectedLocales;
                                         }
 
                                     }
 
-                                    if ((TEMP_LINK.LinkID != GLOBAL) && int.TryParse(TEMP_LINK.LinkID, out withinloop))
+                                    if ((TEMP_LINK.LinkID != GLOBAL) && int.TryParse(TEMP_LINK.LinkID, out storedLinkId))
                                     {
-                                        Link TEMP_LINK_WEB = NewsLinksDB.GetArticleLinkForAddControl(withinloop, UserId);
-                                        if (TEMP_LINK_WEB.LinkID != 0)
+                                        Link storedLink = NewsLinksDB.GetArticleLinkForAddControl(storedLinkId, UserId);
+                                        if (storedLink.LinkID != 0)
                                         {
                                             bool edited = false;
-                                            TEMP_LINK_WEB.Title = HttpUtility.HtmlEncode(TEMP_LINK_Title.Text);
-                                            TEMP_LINK_WEB.Description = HttpUtility.HtmlEncode(TEMP_LINK_TextBox_Description.Text);
-                                            TEMP_LINK_WEB.Target = (LinkTarget)Convert.ToInt16(TEMP_LINK_DropDownList_Target.SelectedValue);
-                                            TEMP_LINK_WEB.Visible = TEMP_LINK.Visible;
+                                            storedLink.Title = HttpUtility.HtmlEncode(TEMP_LINK_Title.Text);
+                                            storedLink.Description = HttpUtility.HtmlEncode(TEMP_LINK_TextBox_Description.Text);
+                                            storedLink.Target = (LinkTarget)Convert.ToInt16(TEMP_LINK_DropDownList_Target.SelectedValue);
+                                            storedLink.Visible = TEMP_LINK.Visible;
 
-                                            TEMP_LINK_WEB.AllLanguages = true;
+                                            storedLink.AllLanguages = true;
 
                                             List<LinkLocale> locales = new List<LinkLocale>();
 
@@ -776,7 +776,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 if (!editablefromweb)
                                                 {
                                                     bool hasNone = true;
-                                                    TEMP_LINK_WEB.AllLanguages = false;
+                                                    storedLink.AllLanguages = false;
                                                     foreach (ListItem li in TempLinkListBox.Items)
                                                     {
                                                         if (li.Selected)
@@ -790,7 +790,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                                     if (hasNone)
                                                     {
-                                                        TEMP_LINK_WEB.AllLanguages = true;
+                                                        storedLink.AllLanguages = true;
                                                     }
                                                 }
                                             }
@@ -807,24 +807,24 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         {
                                                             if (WebsiteLink.Text.Contains(IDENTIFY_PROTOCOL))
                                                             {
-                                                                TEMP_LINK_WEB.URL = WebsiteLink.Text;
+                                                                storedLink.URL = WebsiteLink.Text;
                                                             }
                                                             else
                                                             {
-                                                                TEMP_LINK_WEB.URL = PROTOCOL_HTTP + WebsiteLink.Text;
+                                                                storedLink.URL = PROTOCOL_HTTP + WebsiteLink.Text;
                                                             }
-                                                            if (Uri.IsWellFormedUriString(TEMP_LINK_WEB.URL, UriKind.RelativeOrAbsolute))
+                                                            if (Uri.IsWellFormedUriString(storedLink.URL, UriKind.RelativeOrAbsolute))
                                                             {
-                                                                UriBuilder linkuri = new UriBuilder(TEMP_LINK_WEB.URL);
+                                                                UriBuilder linkuri = new UriBuilder(storedLink.URL);
                                                                 if (linkuri.Uri.IsDefaultPort)
                                                                 {
-                                                                    TEMP_LINK_WEB.URL = linkuri.Uri.Host + linkuri.Uri.PathAndQuery + linkuri.Uri.Fragment;
+                                                                    storedLink.URL = linkuri.Uri.Host + linkuri.Uri.PathAndQuery + linkuri.Uri.Fragment;
                                                                 }
                                                                 else
                                                                 {
-                                                                    TEMP_LINK_WEB.URL = linkuri.Uri.Host + ":" + linkuri.Uri.Port + linkuri.Uri.PathAndQuery + linkuri.Uri.Fragment;
+                                                                    storedLink.URL = linkuri.Uri.Host + ":" + linkuri.Uri.Port + linkuri.Uri.PathAndQuery + linkuri.Uri.Fragment;
                                                                 }
-                                                                TEMP_LINK_WEB.Protocol = linkuri.Uri.Scheme;
+                                                                storedLink.Protocol = linkuri.Uri.Scheme;
 
                                                                 edited = true;
                                                             }
@@ -852,7 +852,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             int tabid = 0;
                                                             if (Int32.TryParse(PageControl.Url, out tabid))
                                                             {
-                                                                TEMP_LINK_WEB.TabID = tabid;
+                                                                storedLink.TabID = tabid;
                                                                 edited = true;
                                                             }
                                                             else
@@ -874,19 +874,19 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                                     try
                                                     {
-                                                        TextBox PageControl3 = (TextBox)row.FindControl("txtType1");
-                                                        if (PageControl3 != null)
+                                                        TextBox articleIdBox = (TextBox)row.FindControl("txtType1");
+                                                        if (articleIdBox != null)
                                                         {
                                                             int aid = 0;
 
-                                                            if (Int32.TryParse(PageControl3.Text, out aid))
+                                                            if (Int32.TryParse(articleIdBox.Text, out aid))
                                                             {
                                                                 NewsDataController newsController = new NewsDataController(PortalSettings, UserInfo, GetNewsPortalConfig().DaylightSavingTime);
-                                                                Article tempArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions(), aid);
+                                                                Article linkedArticle = newsController.GetArticle(PortalId, GetModuleSettings(), GetPermissions(), aid);
 
-                                                                if (tempArticle != null)
+                                                                if (linkedArticle != null)
                                                                 {
-                                                                    TEMP_LINK_WEB.ArticleID = aid;
+                                                                    storedLink.ArticleID = aid;
                                                                     edited = true;
                                                                 }
                                                                 else
@@ -912,12 +912,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             }
                                             if (edited)
                                             {
-                                                int LinkID = NewsLinksDB.UpdateLink(TEMP_LINK_WEB);
+                                                int LinkID = NewsLinksDB.UpdateLink(storedLink);
                                                 if (LinkID != 0)
                                                 {
-                                                    NewsLinksDB.DeleteLinkLocales(TEMP_LINK_WEB.LinkID);
+                                                    NewsLinksDB.DeleteLinkLocales(storedLink.LinkID);
 
-                                                    if (!TEMP_LINK_WEB.AllLanguages)
+                                                    if (!storedLink.AllLanguages)
                                                     {
                                                         foreach (LinkLocale link in locales)
                                                         {
@@ -934,25 +934,25 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         }
                                     }
 
-                                    newPosition = TEMP_LINK.Position;
+                                    currentPosition = TEMP_LINK.Position;
                                     TextBox txtLinkPosition = (TextBox)row.FindControl("txtLinkPosition");
-                                    int.TryParse(txtLinkPosition.Text, out oldpos);
+                                    int.TryParse(txtLinkPosition.Text, out requestedPosition);
 
                                     break;
                                 }
-                                c++;
+                                index++;
                             }
 
-                            if (oldPosition != null)
+                            if (editedLinkIndex != null)
                             {
 
-                                if (oldpos != newPosition)
+                                if (requestedPosition != currentPosition)
                                 {
-                                    ReorderLinks(catLinkTemp2, oldpos, newPosition, oldPosition.Value);
+                                    ReorderLinks(linksForEdit, requestedPosition, currentPosition, editedLinkIndex.Value);
                                 }
                             }
 
-                            SetLinkTemps(catLinkTemp2.OrderBy(p => p.Position).ToList());
+                            SetLinkTemps(linksForEdit.OrderBy(p => p.Position).ToList());
                         }
                         catch {
                         }

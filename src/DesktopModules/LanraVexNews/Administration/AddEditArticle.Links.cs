@@ -388,9 +388,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 List<LinkTemp> LinkTempList = new List<LinkTemp>();
                 if (listRevisions != null)
                 {
-                    foreach (LinkTempRevision LinksAdjust in listRevisions)
+                    foreach (LinkTempRevision linkRevision in listRevisions)
                     {
-                        if (!LinksAdjust.Deleted) { LinkTempList.Add(LinksAdjust.LinkTemp); }
+                        if (!linkRevision.Deleted) { LinkTempList.Add(linkRevision.LinkTemp); }
                     }
                     gvArticleLinks.DataSource = LinkTempList;
                     gvArticleLinks.DataBind();

@@ -28,13 +28,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             {
                 return;
             }
-            int t = dataSourceLinks.Count;
-            if (t < 2)
+            int linkCount = dataSourceLinks.Count;
+            if (linkCount < 2)
             {
                 return;
             }
 
-            List<int> positionList = new List<int>(t);
+            List<int> positionList = new List<int>(linkCount);
             foreach (var item in dataSourceLinks)
             {
                 positionList.Add(item.Position);
@@ -236,10 +236,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             string[] languageSelected = t.SelectedLocales.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                             foreach (string language in languageSelected)
                             {
-                                string al = language.Trim();
-                                if (ddlLanguages.Items.FindByValue(al) != null)
+                                string localeCode = language.Trim();
+                                if (ddlLanguages.Items.FindByValue(localeCode) != null)
                                 {
-                                    ddlLanguages.Items.FindByValue(al).Selected = true;
+                                    ddlLanguages.Items.FindByValue(localeCode).Selected = true;
                                 }
                             }
                         }
@@ -282,11 +282,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     if (this.gvArticleLinks.Rows.Count != 1)
                     {
-                        LinkButton lnkDownButton = (LinkButton)this.gvArticleLinks.Rows[0].FindControl("lnkDown");
-                        if (lnkDownButton != null)
+                        LinkButton moveUpButton = (LinkButton)this.gvArticleLinks.Rows[0].FindControl("lnkDown");
+                        if (moveUpButton != null)
                         {
-                            lnkDownButton.Visible = false;
-                            lnkDownButton.Dispose();
+                            moveUpButton.Visible = false;
+                            moveUpButton.Dispose();
                         }
                     }
                 }
@@ -294,43 +294,43 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     if (this.gvArticleLinks.Rows.Count == 1)
                     {
-                        LinkButton lnkDownButton = (LinkButton)this.gvArticleLinks.Rows[0].FindControl("lnkDown");
-                        if (lnkDownButton != null)
+                        LinkButton moveUpButton = (LinkButton)this.gvArticleLinks.Rows[0].FindControl("lnkDown");
+                        if (moveUpButton != null)
                         {
-                            lnkDownButton.Visible = false;
-                            lnkDownButton.Dispose();
+                            moveUpButton.Visible = false;
+                            moveUpButton.Dispose();
                         }
-                        LinkButton lnkUpButton = (LinkButton)this.gvArticleLinks.Rows[0].FindControl("lnkUp");
-                        if (lnkUpButton != null)
+                        LinkButton moveDownButton = (LinkButton)this.gvArticleLinks.Rows[0].FindControl("lnkUp");
+                        if (moveDownButton != null)
                         {
-                            lnkUpButton.Visible = false;
-                            lnkUpButton.Dispose();
+                            moveDownButton.Visible = false;
+                            moveDownButton.Dispose();
                         }
                     }
                     else
                     {
-                        LinkButton lnkDownButton = (LinkButton)this.gvArticleLinks.Rows[0].FindControl("lnkDown");
-                        if (lnkDownButton != null)
+                        LinkButton moveUpButton = (LinkButton)this.gvArticleLinks.Rows[0].FindControl("lnkDown");
+                        if (moveUpButton != null)
                         {
-                            lnkDownButton.Visible = false;
-                            lnkDownButton.Dispose();
+                            moveUpButton.Visible = false;
+                            moveUpButton.Dispose();
                         }
 
-                        LinkButton lnkUpButton = (LinkButton)this.gvArticleLinks.Rows[this.gvArticleLinks.Rows.Count - 1].FindControl("lnkUp");
-                        if (lnkUpButton != null)
+                        LinkButton moveDownButton = (LinkButton)this.gvArticleLinks.Rows[this.gvArticleLinks.Rows.Count - 1].FindControl("lnkUp");
+                        if (moveDownButton != null)
                         {
-                            lnkUpButton.Visible = false;
-                            lnkUpButton.Dispose();
+                            moveDownButton.Visible = false;
+                            moveDownButton.Dispose();
                         }
                     }
                 }
                 else if (this.gvArticleLinks.PageIndex == this.gvArticleLinks.PageCount - 1)
                 {
-                    LinkButton lnkUpButton = (LinkButton)this.gvArticleLinks.Rows[this.gvArticleLinks.Rows.Count - 1].FindControl("lnkUp");
-                    if (lnkUpButton != null)
+                    LinkButton moveDownButton = (LinkButton)this.gvArticleLinks.Rows[this.gvArticleLinks.Rows.Count - 1].FindControl("lnkUp");
+                    if (moveDownButton != null)
                     {
-                        lnkUpButton.Visible = false;
-                        lnkUpButton.Dispose();
+                        moveDownButton.Visible = false;
+                        moveDownButton.Dispose();
                     }
                 }
             }
@@ -427,8 +427,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         }
         private void ApplyDocumentLimit(List<EvriRen.Modules.LanraVexNews.Documents.DocumentTemp> dataSourceDocuments)
         {
-            int id = dataSourceDocuments.Count;
-            if (id >= GetPermissions().DocumentLimit && GetPermissions().DocumentLimit != null)
+            int documentCount = dataSourceDocuments.Count;
+            if (documentCount >= GetPermissions().DocumentLimit && GetPermissions().DocumentLimit != null)
             {
                 this.rblAddDocumentType.Visible = false;
                 this.divAddDocuments.Visible = false;
@@ -444,8 +444,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         }
         private void ApplyLinkCountLimit(List<EvriRen.Modules.LanraVexNews.LinkTemp> dataSourceLinks)
         {
-            int id = dataSourceLinks.Count;
-            if (id >= GetPermissions().LinkLimit && GetPermissions().LinkLimit != null)
+            int linkCount = dataSourceLinks.Count;
+            if (linkCount >= GetPermissions().LinkLimit && GetPermissions().LinkLimit != null)
             {
                 this.rblCreateLinkType.Visible = false;
                 this.divAddLinks.Visible = false;

@@ -166,8 +166,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             {
                                 foreach (System.Data.DataRow dr in dsCustomFields.Tables[0].Rows)
                                 {
-                                    int tmpFieldType = Convert.ToInt32(dr["FieldType"]);
-                                    switch (tmpFieldType)
+                                    int fieldType = Convert.ToInt32(dr["FieldType"]);
+                                    switch (fieldType)
                                     {
                                         case (int)EvriRen.Modules.LanraVexNews.CustomFields.CustomFieldsDB.FieldTypes.TEXT_BOX:
 
@@ -217,7 +217,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     string sharingResxPath = "DesktopModules/LanraVexNews/App_LocalResources/AddEditArticle.ascx.resx";
 
                     int type = 0;
-                    int journalid = 0;
+                    int journalTypeId = 0;
                     StringBuilder sb = new StringBuilder();
                     sb.AppendLine("<h3 class=\"yt-producer-content-section-title\">");
                     foreach (DataRow articlerow in datSocialSharingHistory.Tables[0].Rows)
@@ -225,8 +225,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         sb.AppendLine("<div>");
                         sb.AppendLine(EvriRen.Modules.LanraVexNews.StringHelpers.ConvertFromUTCAndRemoveDST(Convert.ToDateTime(articlerow["CreatedDate"]), PortalSettings.TimeZone) + "<br />");
 
-                        journalid = Convert.ToInt32(articlerow["JournalTypeiD"]);
-                        JournalTypeInfo journaltype = JournalController.Instance.GetJournalTypeById(journalid);
+                        journalTypeId = Convert.ToInt32(articlerow["JournalTypeiD"]);
+                        JournalTypeInfo journaltype = JournalController.Instance.GetJournalTypeById(journalTypeId);
                         if (journaltype != null)
                         {
                             sb.AppendLine(Localization.GetString(journaltype.JournalType, resxPath) + "<br />");

@@ -24,14 +24,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                         fileName = fileName.Remove(fileName.IndexOf('?'));//delete resize parameters
 
                     //find thumb name
-                    int num = fileName.LastIndexOf('/') + 1;
-                    string thumbName = fileName.Insert(num, "thumbs/");
+                    int nameStart = fileName.LastIndexOf('/') + 1;
+                    string thumbName = fileName.Insert(nameStart, "thumbs/");
                     //find picture name
-                    string pictName = fileName.Substring(num);
-                    string imagePic = fileName.Substring(num);
+                    string pictName = fileName.Substring(nameStart);
+                    string galleryThumbName = fileName.Substring(nameStart);
 
                     pictName = PortalSettings.HomeDirectory + "contentimages/" + Article_EDITING.ArticleID + "/gallery/" + pictName;
-                    imagePic = PortalSettings.HomeDirectory + "contentimages/" + Article_EDITING.ArticleID + "/gallery/thumbs/" + imagePic;
+                    galleryThumbName = PortalSettings.HomeDirectory + "contentimages/" + Article_EDITING.ArticleID + "/gallery/thumbs/" + galleryThumbName;
 
                     LanraVexNews.FileHelper.DeleteFile(Server.MapPath(fileName));//delete picture
                     if (thumbName.Contains("//thumbs/")) {
@@ -40,7 +40,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
 
                     LanraVexNews.FileHelper.DeleteFile(Server.MapPath(thumbName));
                     EvriRen.Modules.LanraVexNews.FileHelper.DeleteFile(Server.MapPath(pictName));
-                    EvriRen.Modules.LanraVexNews.FileHelper.DeleteFile(Server.MapPath(imagePic));
+                    EvriRen.Modules.LanraVexNews.FileHelper.DeleteFile(Server.MapPath(galleryThumbName));
 
                 }
                 else {

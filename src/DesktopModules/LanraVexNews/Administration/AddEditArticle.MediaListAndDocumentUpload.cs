@@ -405,14 +405,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             Directory.CreateDirectory(articleDocumentsDirPath);
 
                         var attachmentFileNameWithoutExt = System.IO.Path.GetFileNameWithoutExtension(fileName);
-                        int att = 0;
+                        int copyNumber = 0;
                         var attachmentFileName = attachmentFileNameWithoutExt + fileExtension + ".resources";
 
                         while (File.Exists(articleDocumentsDirPath + attachmentFileName))
                         {
-                            attachmentFileName = attachmentFileNameWithoutExt + att.ToString() +
+                            attachmentFileName = attachmentFileNameWithoutExt + copyNumber.ToString() +
                                                  fileExtension + ".resources";
-                            att++;
+                            copyNumber++;
                         }
 
                         try
@@ -528,15 +528,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
         {
             if (IS_ARTICLE_REVISION)
             {
-                string documentsXML = ArticleRevisionsController.SelectDocumetsRevisions(RevisionHistoryEntryID);
-                List<Documents.DocumentTempRevision> listDocsRev = LanraVexnews.JsonHelper.Deserialize<List<Documents.DocumentTempRevision>>(documentsXML);
+                string documentsJson = ArticleRevisionsController.SelectDocumetsRevisions(RevisionHistoryEntryID);
+                List<Documents.DocumentTempRevision> listDocsRev = LanraVexnews.JsonHelper.Deserialize<List<Documents.DocumentTempRevision>>(documentsJson);
 
                 if (listDocsRev == null)
                 {
                     //Serialize galleries again beacuse of the unkonw error
                     UpdateArticleDocumentDataRevision();
-                    documentsXML = ArticleRevisionsController.SelectDocumetsRevisions(RevisionHistoryEntryID);
-                    listDocsRev = LanraVexnews.JsonHelper.Deserialize<List<Documents.DocumentTempRevision>>(documentsXML);
+                    documentsJson = ArticleRevisionsController.SelectDocumetsRevisions(RevisionHistoryEntryID);
+                    listDocsRev = LanraVexnews.JsonHelper.Deserialize<List<Documents.DocumentTempRevision>>(documentsJson);
                 }
 
                 //order by position

@@ -80,7 +80,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     _states = Workflows.WorkflowsController.GetArticleWorkflowStates((int)Article_EDITING.WorkflowId, Article_EDITING.ArticleID, this.UserId);
 
-                    bool isEditorWebViewSelectableByArticle = false;
+                    bool isNotDirectPublish = false;
 
                     CurrentWorkflowState = _states[0];
 
@@ -151,7 +151,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         lblApproveDirectPublish.Visible = false;
 
                         SetUpWorkflowBoxInfo(_states, CurrentWorkflowState);
-                        isEditorWebViewSelectableByArticle = true;
+                        isNotDirectPublish = true;
                         SetWorkflowNoteField(CurrentWorkflowState);
                     }
 
@@ -254,7 +254,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                     Article articleRevision = EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.GetArticleRevision(Article_EDITING.ArticleID, Article_EDITING.RevisionHistoryEntryID, PortalSettings);
 
-                    if (Article_EDITING.Published && isEditorWebViewSelectableByArticle != false || articleRevision != null)
+                    if (Article_EDITING.Published && isNotDirectPublish != false || articleRevision != null)
                     {
                         if (articleRevision != null)
                         {
@@ -263,7 +263,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                         if (Article_EDITING.Published)
                         {
-                            if (isEditorWebViewSelectableByArticle == true)
+                            if (isNotDirectPublish == true)
                             {
                                 this.IS_ARTICLE_REVISION = true;
 
@@ -597,12 +597,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 if (IsArticleEditMode)
                 {
-                    bool isDirectPublishArticleForArticlePerm = Article_EDITING.HasPermissions;
+                    bool usesArticlePermissions = Article_EDITING.HasPermissions;
 
                     if (!CanEditArticle && EvriRen.Modules.LanraVexNews.DataAccess.CanUserEditArticleByArticlePermission(this.UserId, Article_EDITING.ArticleID))
                     {
                         GetPermissions().PermissionsPerArticle(GetPermissions());
-                        isDirectPublishArticleForArticlePerm = true;
+                        usesArticlePermissions = true;
                         CanEditArticle = true;
                         GetEditableCategories().Clear();
 
@@ -648,7 +648,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         }
                     }
 
-                    if (GetModuleSettings().UserCanEditOnlyTheirArticles && !UserInfo.IsInRole(PortalSettings.AdministratorRoleName) && !isDirectPublishArticleForArticlePerm)
+                    if (GetModuleSettings().UserCanEditOnlyTheirArticles && !UserInfo.IsInRole(PortalSettings.AdministratorRoleName) && !usesArticlePermissions)
                     {
                         if (Article_EDITING.UserID != null)
                         {

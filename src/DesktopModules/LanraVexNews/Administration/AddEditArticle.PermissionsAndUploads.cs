@@ -183,10 +183,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     return;
                 }
 
-                List<ArticleCustomPermissionByUser> d = new List<ArticleCustomPermissionByUser>();
+                List<ArticleCustomPermissionByUser> userPermissions = new List<ArticleCustomPermissionByUser>();
                 foreach (GridViewRow row in gvUserPermissions.Rows)
                 {
-                    d.Add(new ArticleCustomPermissionByUser
+                    userPermissions.Add(new ArticleCustomPermissionByUser
                     {
                         UserId = Convert.ToInt32(((HiddenField)row.FindControl(StringResources.StringTable.GetString(38700))).Value),
                         Name = ((Label)row.FindControl(StringResources.StringTable.GetString(54722))).Text,
@@ -211,7 +211,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
                 }
 
-                d.Add(new ArticleCustomPermissionByUser
+                userPermissions.Add(new ArticleCustomPermissionByUser
                 {
                     UserId = item_user.UserID,
                     Name = item_user.DisplayName,
@@ -221,7 +221,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     DocumentDownload = false
                 });
 
-                gvUserPermissions.DataSource = d;
+                gvUserPermissions.DataSource = userPermissions;
                 gvUserPermissions.DataBind();
                 tbUserNameToAdd.Text = string.Empty;
             }
@@ -233,8 +233,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             {
                 pnlAddPerArticlePermissions.Visible = true;
 
-                List<ArticleCustomPermissionByRole> d1 = new List<ArticleCustomPermissionByRole>();
-                d1.Add(new ArticleCustomPermissionByRole
+                List<ArticleCustomPermissionByRole> defaultPermissions = new List<ArticleCustomPermissionByRole>();
+                defaultPermissions.Add(new ArticleCustomPermissionByRole
                 {
                     RoleId = PortalSettings.AdministratorRoleId,
                     Name = PortalSettings.AdministratorRoleName,
@@ -243,7 +243,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     EventRegistration = true,
                     DocumentDownload = true,
                 });
-                d1.Add(new ArticleCustomPermissionByRole
+                defaultPermissions.Add(new ArticleCustomPermissionByRole
                 {
                     RoleId = 0,
                     Name = _(StringResources.StringTable.GetString(54796)),
@@ -253,16 +253,16 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     DocumentDownload = true,
                 });
 
-                gvPermissionDefault.DataSource = d1;
+                gvPermissionDefault.DataSource = defaultPermissions;
                 gvPermissionDefault.DataBind();
 
-                List<ArticleCustomPermissionByRole> d2 = new List<ArticleCustomPermissionByRole>();
+                List<ArticleCustomPermissionByRole> rolePermissions = new List<ArticleCustomPermissionByRole>();
                 if (GetNewsPortalConfig().CustomRoles == true)
                 {
                     Dictionary<int, string> portalRoles = SettingsDB.GetAllCustomPortalRoles(PortalId, PortalSettings.AdministratorRoleId);
                     foreach (var portalRole in portalRoles)
                     {
-                        d2.Add(new ArticleCustomPermissionByRole
+                        rolePermissions.Add(new ArticleCustomPermissionByRole
                         {
                             RoleId = portalRole.Key,
                             Name = portalRole.Value,
@@ -281,7 +281,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     {
                         if (portalRole.RoleName != PortalSettings.AdministratorRoleName)
                         {
-                            d2.Add(new ArticleCustomPermissionByRole
+                            rolePermissions.Add(new ArticleCustomPermissionByRole
                             {
                                 RoleId = portalRole.RoleID,
                                 Name = portalRole.RoleName,
@@ -294,7 +294,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
                 }
 
-                gvRolePremissions.DataSource = d2;
+                gvRolePremissions.DataSource = rolePermissions;
                 gvRolePremissions.DataBind();
             }
             else
@@ -308,12 +308,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             int recordToRemove = 0;
             if (e.CommandName == StringResources.StringTable.GetString(51434) && int.TryParse(e.CommandArgument.ToString(), out recordToRemove))
             {
-                List<ArticleCustomPermissionByUser> d = new List<ArticleCustomPermissionByUser>();
+                List<ArticleCustomPermissionByUser> userPermissions = new List<ArticleCustomPermissionByUser>();
                 foreach (GridViewRow row in gvUserPermissions.Rows)
                 {
                     if (recordToRemove != Convert.ToInt32(((HiddenField)row.FindControl(StringResources.StringTable.GetString(38700))).Value))
                     {
-                        d.Add(new ArticleCustomPermissionByUser
+                        userPermissions.Add(new ArticleCustomPermissionByUser
                         {
                             UserId = Convert.ToInt32(((HiddenField)row.FindControl(StringResources.StringTable.GetString(38700))).Value),
                             Name = ((Label)row.FindControl(StringResources.StringTable.GetString(54722))).Text,
@@ -325,7 +325,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
                 }
 
-                gvUserPermissions.DataSource = d;
+                gvUserPermissions.DataSource = userPermissions;
                 gvUserPermissions.DataBind();
             }
         }

@@ -244,19 +244,19 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
 
                   if (BuiltTemplateGroupId != 0 && LastTriggeredByList.Count > 0)
                   {
-                    foreach (CFLastTriggerdByList LastTriggerdByList in LastTriggeredByList)
+                    foreach (CFLastTriggerdByList lastTrigger in LastTriggeredByList)
                     {
-                      if(LastTriggerdByList.CustomFieldTypeID == 20)
+                      if(lastTrigger.CustomFieldTypeID == 20)
                       {
-                        string thisActiveTrigger = BuiltTemplateGroupId + "_" + LastTriggerdByList.TriggeredCustomFieldID + "_"
-                            + "_" + LastTriggerdByList.TriggerdByCustomFieldID + "|" + LastTriggerdByList.TriggerdBySelectedValue + ";";
+                        string thisActiveTrigger = BuiltTemplateGroupId + "_" + lastTrigger.TriggeredCustomFieldID + "_"
+                            + "_" + lastTrigger.TriggerdByCustomFieldID + "|" + lastTrigger.TriggerdBySelectedValue + ";";
 
                         if (!hfCFLastTriggerdByList.Value.Contains(thisActiveTrigger))
                         {
-                          if (hfCFLastTriggerdByList.Value.Contains(BuiltTemplateGroupId + "_" + LastTriggerdByList.TriggeredCustomFieldID + "__"))
+                          if (hfCFLastTriggerdByList.Value.Contains(BuiltTemplateGroupId + "_" + lastTrigger.TriggeredCustomFieldID + "__"))
                           {
                             //remove old value from the hidden field and continue with upserting the hidden field for the new active selection
-                            int index = hfCFLastTriggerdByList.Value.IndexOf(BuiltTemplateGroupId + "_" + LastTriggerdByList.TriggeredCustomFieldID + "__");
+                            int index = hfCFLastTriggerdByList.Value.IndexOf(BuiltTemplateGroupId + "_" + lastTrigger.TriggeredCustomFieldID + "__");
                             string first = hfCFLastTriggerdByList.Value.Substring(0, index);
                             string last = hfCFLastTriggerdByList.Value.Substring(hfCFLastTriggerdByList.Value.IndexOf(";", index) + 1);
                             hfCFLastTriggerdByList.Value = first + last;
@@ -265,10 +265,10 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                           hfCFLastTriggerdByList.Value += thisActiveTrigger;
                         }
                       }
-                      else if(LastTriggerdByList.CustomFieldTypeID == 23)
+                      else if(lastTrigger.CustomFieldTypeID == 23)
                       {
-                        string thisActiveTrigger = BuiltTemplateGroupId + "_" + LastTriggerdByList.TriggeredCustomFieldID + "_"
-                                + "_" + LastTriggerdByList.TriggerdByCustomFieldID + "|" + LastTriggerdByList.TriggerdBySelectedValues + ";";
+                        string thisActiveTrigger = BuiltTemplateGroupId + "_" + lastTrigger.TriggeredCustomFieldID + "_"
+                                + "_" + lastTrigger.TriggerdByCustomFieldID + "|" + lastTrigger.TriggerdBySelectedValues + ";";
 
                         if (!hfCFLastTriggerdByList.Value.Contains(thisActiveTrigger))
                         {
@@ -281,10 +281,10 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
 
                     if (DynamicControls.Count > 0)
                     {
-                        foreach (Control C in DynamicControls)
+                        foreach (Control control in DynamicControls)
                         {
-                          ScriptManager.RegisterStartupScript(C, C.GetType(), C.ClientID, "ddlParentDependentCFrequest_Fired();build_ddlParentDependentCFrequest('"
-                            + C.ClientID + "');", true);
+                          ScriptManager.RegisterStartupScript(control, control.GetType(), control.ClientID, "ddlParentDependentCFrequest_Fired();build_ddlParentDependentCFrequest('"
+                            + control.ClientID + "');", true);
                         }
                     }
                 }
@@ -292,9 +292,9 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                 {
                     if (DynamicControls.Count > 0)
                     {
-                        foreach (Control C in DynamicControls)
+                        foreach (Control control in DynamicControls)
                         {
-                          ScriptManager.RegisterStartupScript(C, C.GetType(), C.ClientID, "ddlParentDependentCFrequest_Fired();build_ddlParentDependentCFrequest('" + C.ClientID + "');", true);
+                          ScriptManager.RegisterStartupScript(control, control.GetType(), control.ClientID, "ddlParentDependentCFrequest_Fired();build_ddlParentDependentCFrequest('" + control.ClientID + "');", true);
 
                         }
                     }
@@ -306,11 +306,11 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                     includeLanguageListboxFunctions = "script";
                 }
 
-                StringBuilder scrMgr = new StringBuilder();
+                StringBuilder autocompleteScript = new StringBuilder();
                 HtmlGenericControl includeSearchFunctionality = new HtmlGenericControl("script");
                 includeSearchFunctionality.Attributes.Add("type", "text/javascript");
 
-                scrMgr.Append(@"
+                autocompleteScript.Append(@"
 $(function () {
 " + (GetPermissions().Links ?
     @"    //setup links autocomplete field
@@ -390,7 +390,7 @@ $(function () {
 " : "")
 + @"});");
 
-                includeSearchFunctionality.InnerHtml = scrMgr.ToString();
+                includeSearchFunctionality.InnerHtml = autocompleteScript.ToString();
                 phincludeAutoComplete.Controls.Add(includeSearchFunctionality);
 
                 hfPreviousCFTemplateID.Value = "";
@@ -399,9 +399,9 @@ $(function () {
                     hfPreviousCFTemplateID.Value += i + ",";
                 }
 
-                LinkType CreativeLinkType = (EvriRen.Modules.LanraVexNews.LinkType)Convert.ToByte(rblCreateLinkType.SelectedValue);
+                LinkType selectedLinkType = (EvriRen.Modules.LanraVexNews.LinkType)Convert.ToByte(rblCreateLinkType.SelectedValue);
 
-                RegisterLinkTypeScript(CreativeLinkType);
+                RegisterLinkTypeScript(selectedLinkType);
 
                 if (GetPermissions().DocumentUpload)
                 {
@@ -438,11 +438,11 @@ $(function () {
                 {
                     foreach (string UploadTriggerid in FileUploadIdPrefixes)
                     {
-                        HtmlInputButton HIB = (HtmlInputButton)phCustomFields.FindControl(UploadTriggerid + "_BTN");
-                        FileUpload FU = (FileUpload)phCustomFields.FindControl(UploadTriggerid + "ctlUpload");
-                        if (HIB != null && FU != null)
+                        HtmlInputButton uploadButton = (HtmlInputButton)phCustomFields.FindControl(UploadTriggerid + "_BTN");
+                        FileUpload fileUpload = (FileUpload)phCustomFields.FindControl(UploadTriggerid + "ctlUpload");
+                        if (uploadButton != null && fileUpload != null)
                         {
-                            HIB.Attributes.Add("onclick", "javascript: var $fu = $('#" + FU.ClientID + "'); $fu.click(); return false;");
+                            uploadButton.Attributes.Add("onclick", "javascript: var $fu = $('#" + fileUpload.ClientID + "'); $fu.click(); return false;");
                         }
                     }
                 }
@@ -452,45 +452,45 @@ $(function () {
                 {
                     foreach (ArticleLinkItem CFimage in FileUploadFields)
                     {
-                        HtmlInputButton HIBUPLOAD = (HtmlInputButton)phCustomFields.FindControl(CFimage.IdWithoutIndex + "_BTNUPLOAD");
-                        HtmlInputButton HIBBROWSELIBRARY = (HtmlInputButton)phCustomFields.FindControl(CFimage.IdWithoutIndex + "_BTNLIBRARY");
-                        Panel PNLBROWSE = (Panel)phCustomFields.FindControl(CFimage.IdWithoutIndex + "_BROWSEDVIEW");
-                        Panel PNLUPLOAD = (Panel)phCustomFields.FindControl(CFimage.IdWithoutIndex + "_UPLOADVIEW");
+                        HtmlInputButton uploadButton = (HtmlInputButton)phCustomFields.FindControl(CFimage.IdWithoutIndex + "_BTNUPLOAD");
+                        HtmlInputButton libraryButton = (HtmlInputButton)phCustomFields.FindControl(CFimage.IdWithoutIndex + "_BTNLIBRARY");
+                        Panel browsePanel = (Panel)phCustomFields.FindControl(CFimage.IdWithoutIndex + "_BROWSEDVIEW");
+                        Panel uploadPanel = (Panel)phCustomFields.FindControl(CFimage.IdWithoutIndex + "_UPLOADVIEW");
 
-                        if (HIBUPLOAD != null && HIBBROWSELIBRARY != null && PNLBROWSE != null && PNLUPLOAD != null)
+                        if (uploadButton != null && libraryButton != null && browsePanel != null && uploadPanel != null)
                         {
-                            HIBUPLOAD.Attributes.Add("onclick", "javascript: cfUploadImages(this, " + CFimage.CustomFieldId + ", "
-                                + PNLUPLOAD.ClientID + ", " + PNLBROWSE.ClientID + "); return false;");
-                            HIBBROWSELIBRARY.Attributes.Add("onclick", "javascript: cfUploadImages(this, " + CFimage.CustomFieldId + ", "
-                                + PNLBROWSE.ClientID + ", " + PNLUPLOAD.ClientID + "); return false;");
+                            uploadButton.Attributes.Add("onclick", "javascript: cfUploadImages(this, " + CFimage.CustomFieldId + ", "
+                                + uploadPanel.ClientID + ", " + browsePanel.ClientID + "); return false;");
+                            libraryButton.Attributes.Add("onclick", "javascript: cfUploadImages(this, " + CFimage.CustomFieldId + ", "
+                                + browsePanel.ClientID + ", " + uploadPanel.ClientID + "); return false;");
 
                             //show or hide either the browsed custom library upload panel or browse panel based on custom library upload 
 
                             if (hfUploadFieldState.Value.Contains(";" + CFimage.CustomFieldId + "~"))
                             {
-                                string Start = hfUploadFieldState.Value.Substring(hfUploadFieldState.Value.IndexOf(";" + CFimage.CustomFieldId + "~") + 2 + CFimage.CustomFieldId.ToString().Length);
+                                string fieldState = hfUploadFieldState.Value.Substring(hfUploadFieldState.Value.IndexOf(";" + CFimage.CustomFieldId + "~") + 2 + CFimage.CustomFieldId.ToString().Length);
 
-                                if (Start.Contains(";"))
+                                if (fieldState.Contains(";"))
                                 {
-                                    Start = Start.Substring(0, Start.IndexOf(";"));
+                                    fieldState = fieldState.Substring(0, fieldState.IndexOf(";"));
 
-                                    if (Start == "U")
+                                    if (fieldState == "U")
                                     {
-                                        PNLBROWSE.Style[HtmlTextWriterStyle.Display] = "none";
-                                        PNLUPLOAD.Style[HtmlTextWriterStyle.Display] = "";
+                                        browsePanel.Style[HtmlTextWriterStyle.Display] = "none";
+                                        uploadPanel.Style[HtmlTextWriterStyle.Display] = "";
                                     }
                                     else
                                     {
-                                        PNLBROWSE.Style[HtmlTextWriterStyle.Display] = "";
-                                        PNLUPLOAD.Style[HtmlTextWriterStyle.Display] = "none";
+                                        browsePanel.Style[HtmlTextWriterStyle.Display] = "";
+                                        uploadPanel.Style[HtmlTextWriterStyle.Display] = "none";
                                     }
                                 }
                             }
                             else
                             {
-                                PNLBROWSE.Style[HtmlTextWriterStyle.Display] = "";
-                                HIBBROWSELIBRARY.Style[HtmlTextWriterStyle.Display] = "none";
-                                PNLUPLOAD.Style[HtmlTextWriterStyle.Display] = "none";
+                                browsePanel.Style[HtmlTextWriterStyle.Display] = "";
+                                libraryButton.Style[HtmlTextWriterStyle.Display] = "none";
+                                uploadPanel.Style[HtmlTextWriterStyle.Display] = "none";
                             }
 
                         }

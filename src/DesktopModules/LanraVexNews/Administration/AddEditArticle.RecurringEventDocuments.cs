@@ -37,8 +37,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             // whether editing an article or a revision
             if (IsArticleEditMode == true)
             {
-                FileInfo fileExists = new FileInfo(Server.MapPath(base.PortalSettings.HomeDirectory + "NewsArticleDocuments/" + Article_EDITING.ArticleID + "/" + sDocumentPath));
-                if (fileExists.Exists)
+                FileInfo documentFile = new FileInfo(Server.MapPath(base.PortalSettings.HomeDirectory + "NewsArticleDocuments/" + Article_EDITING.ArticleID + "/" + sDocumentPath));
+                if (documentFile.Exists)
                 {
                     ArticleDocument newDoc = new ArticleDocument();
                     newDoc.PortalID = base.PortalId;
@@ -48,7 +48,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     newDoc.FileExtension = System.IO.Path.GetExtension(sFilename).ToLower();
                     newDoc.Title = HttpUtility.HtmlEncode(sFilename);
                     newDoc.Description = null;
-                    newDoc.FileSize = fileExists.Length;
+                    newDoc.FileSize = documentFile.Length;
                     // documents include whether they apply to all languages
                     newDoc.AllLanguages = true;
                     // set the default visibility to false if this is a revision
@@ -109,7 +109,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         // Document Insert FAILED - try delete file
                         try
                         {
-                            fileExists.Delete();
+                            documentFile.Delete();
                         }
                         catch { }
 
@@ -146,10 +146,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 // This performs the process for adding a new document to the article documents
                 // when editing a revision.
 
-                FileInfo newDocPath = new FileInfo(Server.MapPath(base.PortalSettings.HomeDirectory + "NewsArticleDocuments/" + Path.GetFileName(hfGUID.Value) + "/" + sDocumentPath));
-                if (newDocPath.Exists)
+                FileInfo newDocumentFile = new FileInfo(Server.MapPath(base.PortalSettings.HomeDirectory + "NewsArticleDocuments/" + Path.GetFileName(hfGUID.Value) + "/" + sDocumentPath));
+                if (newDocumentFile.Exists)
                 {
-                    var newDOCTEMPPath =
+                    var newDocumentPath =
                         base.PortalSettings.HomeDirectory + "NewsArticleDocuments/" + Path.GetFileName(hfGUID.Value) + "/" + sDocumentPath;
 
                     // Append the new document to the document collection
@@ -158,14 +158,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     try
                     {
                         var newTempDoc = new DocumentTemp();
-                        newTempDoc.DocEntryID = newDOCTEMPPath;
+                        newTempDoc.DocEntryID = newDocumentPath;
                         newTempDoc.TitleAsFilename = true;
                         newTempDoc.Title = System.IO.Path.GetFileNameWithoutExtension(sFilename);
-                        newTempDoc.FilePath = newDOCTEMPPath;
+                        newTempDoc.FilePath = newDocumentPath;
                         newTempDoc.FileName = System.IO.Path.GetFileNameWithoutExtension(sFilename);
                         newTempDoc.FileExtension = System.IO.Path.GetExtension(sFilename).ToLower();
                         newTempDoc.DateUploaded = DateTime.UtcNow;
-                        newTempDoc.FileSize = newDocPath.Length;
+                        newTempDoc.FileSize = newDocumentFile.Length;
                         newTempDoc.SelectedLocales = "";
                         newTempDoc.InUseByOther = false;
                         newTempDoc.DisplayName = base.UserInfo.DisplayName;

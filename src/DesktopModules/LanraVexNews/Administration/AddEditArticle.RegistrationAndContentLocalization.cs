@@ -114,9 +114,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 var cftmps = CustomFieldsDB.GetCustomFieldTemplates(PortalId, CFTemplateType.Articles);
                 if (cftmps.Count > 0)
                 {
-                    foreach (var tmp in cftmps)
+                    foreach (var template in cftmps)
                     {
-                        ddlRegistrationCFtemplateID.Items.Add(new ListItem(tmp.Name, tmp.Id.ToString()));
+                        ddlRegistrationCFtemplateID.Items.Add(new ListItem(template.Name, template.Id.ToString()));
                     }
                 }
 
@@ -248,12 +248,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         break;
                                     case 2:
 
-                                        var richValue = (DNNRichTextEditControl)phCustomFieldsLocalization.FindControl(GetTemplateGroupId() + "_" + dr["CustomFieldsID"].ToString() + "_cfTEC");
+                                        var richTextEditor = (DNNRichTextEditControl)phCustomFieldsLocalization.FindControl(GetTemplateGroupId() + "_" + dr["CustomFieldsID"].ToString() + "_cfTEC");
 
-                                        if (richValue != null)
+                                        if (richTextEditor != null)
                                         {
 
-                                            richValue.Value = dr["CFCDefaultValue"] != DBNull.Value ? dr["CFCDefaultValue"].ToString() : "";
+                                            richTextEditor.Value = dr["CFCDefaultValue"] != DBNull.Value ? dr["CFCDefaultValue"].ToString() : "";
                                         }
 
                                         break;
@@ -340,12 +340,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
             else
             {
                 lblLocalizedLanguages.Text = string.Empty;
-                var language = DataAccess.GetArticleLocalizedLanguages(Article_EDITING.ArticleID);
-                if (language.Count > 0)
+                var localizedLanguages = DataAccess.GetArticleLocalizedLanguages(Article_EDITING.ArticleID);
+                if (localizedLanguages.Count > 0)
                 {
-                    foreach (KeyValuePair<string, string> ls in language)
+                    foreach (KeyValuePair<string, string> localizedLanguage in localizedLanguages)
                     {
-                        lblLocalizedLanguages.Text += ls.Value + ", ";
+                        lblLocalizedLanguages.Text += localizedLanguage.Value + ", ";
                     }
                     lblLocalizedLanguages.Text = lblLocalizedLanguages.Text.Remove(lblLocalizedLanguages.Text.Length - 2);
                 }

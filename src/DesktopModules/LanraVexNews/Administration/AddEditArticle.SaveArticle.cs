@@ -73,7 +73,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 }
 
                 var EventDatesOk = true;
-                EventDateRange PEDatesManager = new EventDateRange();
+                EventDateRange eventDateRange = new EventDateRange();
 
                 if (this.GetPermissions().Events && this.cbIsArticleEvent.Checked)
                 {
@@ -143,8 +143,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             }
                             else
                             {
-                                PEDatesManager.EventStartDate = startDateTemp;
-                                PEDatesManager.EventEndDate = endDateTemp;
+                                eventDateRange.EventStartDate = startDateTemp;
+                                eventDateRange.EventEndDate = endDateTemp;
                             }
 
                             if (cbRecurringEvent.Checked)
@@ -177,7 +177,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     }
                 }
 
-                var errorInPubExpDates = true;
+                var publishExpireDatesOk = true;
                 DateTime publishDate = DateTime.SpecifyKind(TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, PortalSettings.TimeZone), DateTimeKind.Unspecified);
                 DateTime expireDate = publishDate.AddYears(1000);
                 if (this.GetPermissions().PublishExpire)
@@ -199,7 +199,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         }
                         catch
                         {
-                            errorInPubExpDates = false;
+                            publishExpireDatesOk = false;
                             lblPubDateError.Visible = true;
                         }
 
@@ -214,7 +214,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         }
                         else //  date on the right position but cannot be parsed
                         {
-                            errorInPubExpDates = false;
+                            publishExpireDatesOk = false;
                             lblPubDateError.Visible = true;
                         }
                     }
@@ -244,7 +244,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             }
                             catch
                             {
-                                errorInPubExpDates = false;
+                                publishExpireDatesOk = false;
                                 lblExpireDateError.Visible = true;
                             }
 
@@ -259,7 +259,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             }
                             else //  date on the right position but cannot be parsed
                             {
-                                errorInPubExpDates = false;
+                                publishExpireDatesOk = false;
                                 lblExpireDateError.Visible = true;
                             }
                         }
@@ -394,7 +394,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     lblPubDateError.Visible = true;
                     lblExpireDateError.Visible = true;
-                    errorInPubExpDates = false;
+                    publishExpireDatesOk = false;
                     lblMainEditMessage.Visible = true;
                     lblMainEditMessage.Text = _("Expiration date must be later than Publish date.");
                     lblMainEditMessage.CssClass = "EDNNNormalRed";
@@ -415,23 +415,23 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             if (googleTokensArray.Length >= 8)
                             {
                                 //  latitude
-                                var latitudeTokensArray = googleTokensArray[1].Split(':');
-                                if (latitudeTokensArray.Length >= 2)
+                                var coordinateParts = googleTokensArray[1].Split(':');
+                                if (coordinateParts.Length >= 2)
                                 {
-                                    var longitudeTokensArray = googleTokensArray[2].Split(':');
-                                    if (longitudeTokensArray.Length >= 2)
+                                    var mapTypeParts = googleTokensArray[2].Split(':');
+                                    if (mapTypeParts.Length >= 2)
                                     {
-                                        var zoomTokensArray = googleTokensArray[3].Split(':');
-                                        if (zoomTokensArray.Length >= 2)
+                                        var mapZoomParts = googleTokensArray[3].Split(':');
+                                        if (mapZoomParts.Length >= 2)
                                         {
-                                            var mapTypeTokensArray = googleTokensArray[4].Split(':');
-                                            if (mapTypeTokensArray.Length >= 2)
+                                            var scrollwheelParts = googleTokensArray[4].Split(':');
+                                            if (scrollwheelParts.Length >= 2)
                                             {
-                                                var blockIDTokensArray = googleTokensArray[5].Split(':');
-                                                if (blockIDTokensArray.Length >= 2)
+                                                var mapWidthParts = googleTokensArray[5].Split(':');
+                                                if (mapWidthParts.Length >= 2)
                                                 {
-                                                    var zoomControlChecked = googleTokensArray[6].Split(':');
-                                                    if (zoomControlChecked.Length < 2)
+                                                    var mapHeightParts = googleTokensArray[6].Split(':');
+                                                    if (mapHeightParts.Length < 2)
                                                         googletokenOk = false;
                                                 }
                                                 else
@@ -480,7 +480,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     if (EventDatesOk)
                     {
-                        if (errorInPubExpDates)
+                        if (publishExpireDatesOk)
                         {
                             if (googletokenOk)
                             {
@@ -488,8 +488,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 {
                                     var article = new Article();
 
-                                    var detailsFile = "";
-                                    var detailsFolder = "";
+                                    var detailMediaType = "";
+                                    var detailMediaData = "";
 
                                     int articleGalleryID = 0;
                                     int? newArticleGalleryId = null;
@@ -669,52 +669,52 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     GalleryMedia gm = GalleryDataAccess.LoadSingleMediaWithInfo(MainImageID, ""); //  media type, embed id
                                                     if (gm.MediaType == "image")
                                                     {
-                                                        detailsFile = "Image";
-                                                        detailsFolder = gm.FileName;
+                                                        detailMediaType = "Image";
+                                                        detailMediaData = gm.FileName;
                                                     }
                                                     else if (gm.MediaType == "Video")
                                                     {
-                                                        detailsFile = "Video";
-                                                        detailsFolder = gm.FileName;
+                                                        detailMediaType = "Video";
+                                                        detailMediaData = gm.FileName;
                                                     }
                                                     else if (gm.Info == "Facebook")
                                                     {
-                                                        string fileTemp = gm.FileName;
-                                                        detailsFile = "Facebook";
-                                                        fileTemp = fileTemp.Substring(fileTemp.IndexOf("src") + 5);
-                                                        detailsFolder = fileTemp.Substring(0, fileTemp.IndexOf('\"'));
-                                                        if (detailsFolder.Contains("autoplay=1"))
-                                                            detailsFolder = detailsFolder.Replace("autoplay=1", "autoplay=0");
+                                                        string embedSource = gm.FileName;
+                                                        detailMediaType = "Facebook";
+                                                        embedSource = embedSource.Substring(embedSource.IndexOf("src") + 5);
+                                                        detailMediaData = embedSource.Substring(0, embedSource.IndexOf('\"'));
+                                                        if (detailMediaData.Contains("autoplay=1"))
+                                                            detailMediaData = detailMediaData.Replace("autoplay=1", "autoplay=0");
                                                     }
                                                     else if (gm.Info == "You Tube Link")
                                                     {
-                                                        string fileTemp = gm.ShortEmbedUrl;
-                                                        detailsFile = "YouTube";
-                                                        detailsFolder = fileTemp.Substring(fileTemp.IndexOf("watch?v=") + 8);
+                                                        string embedSource = gm.ShortEmbedUrl;
+                                                        detailMediaType = "YouTube";
+                                                        detailMediaData = embedSource.Substring(embedSource.IndexOf("watch?v=") + 8);
                                                     }
                                                     else if (gm.Info.Contains("Vimeo"))
                                                     {
-                                                        string fileTemp = gm.ShortEmbedUrl;
-                                                        detailsFile = "vimeo_video";
-                                                        detailsFolder = fileTemp.Substring(fileTemp.IndexOf("vimeo.com") + 1);
+                                                        string embedSource = gm.ShortEmbedUrl;
+                                                        detailMediaType = "vimeo_video";
+                                                        detailMediaData = embedSource.Substring(embedSource.IndexOf("vimeo.com") + 1);
                                                     }
-                                                    if (detailsFolder.Contains("?"))   // a single link is expected here - no parameters allowed
-                                                        detailsFolder = detailsFolder.Substring(0, detailsFolder.IndexOf("?")); // cut it out
-                                                    else if (detailsFolder.Contains("&amp;")) // a single link is expected here - no parameters allowed
-                                                        detailsFolder = detailsFolder.Substring(0, detailsFolder.IndexOf("&amp;")); // cut it out
+                                                    if (detailMediaData.Contains("?"))   // a single link is expected here - no parameters allowed
+                                                        detailMediaData = detailMediaData.Substring(0, detailMediaData.IndexOf("?")); // cut it out
+                                                    else if (detailMediaData.Contains("&amp;")) // a single link is expected here - no parameters allowed
+                                                        detailMediaData = detailMediaData.Substring(0, detailMediaData.IndexOf("&amp;")); // cut it out
                                                     if (rblSelectMainImageEmbedType.SelectedValue == "Video")
                                                     {
                                                         if (gm.MediaType == "image")
-                                                            detailsFile = "main_article_image_in_video_detail";
+                                                            detailMediaType = "main_article_image_in_video_detail";
                                                         else if (gm.MediaType == "Facebook")
-                                                            detailsFile = "main_article_image_in_video_detail_iframe";
+                                                            detailMediaType = "main_article_image_in_video_detail_iframe";
                                                         else
-                                                            detailsFile = "main_article_image_in_video_detail_html5";
+                                                            detailMediaType = "main_article_image_in_video_detail_html5";
                                                     }
                                                 }
                                             }
                                             else //  default
-                                                detailsFile = "Image";
+                                                detailMediaType = "Image";
 
                                             article.ArticleImage = this.ViewState[CST_IMAGE] as string;
                                             article.DetailsArticleImage = this.ViewState[CST_DETAILSIMAGE] as string;
@@ -776,8 +776,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                     article.EventArticle = this.GetPermissions().Events && this.cbIsArticleEvent.Checked;
 
-                                    article.DetailMediaType = detailsFile;
-                                    article.DetailMediaData = detailsFolder;
+                                    article.DetailMediaType = detailMediaType;
+                                    article.DetailMediaData = detailMediaData;
 
                                     article.AuthorAliasName = this.tbAuthorAliasName.Text;
 
@@ -892,13 +892,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             }
 
                                             //  categories used for simple forum posting
-                                            var lstForumIDs = new List<int>();
+                                            var categoryIds = new List<int>();
 
                                             //  insert selected categories for article
                                             try
                                             {
                                                 foreach (TreeNode tn in this.tvCatAndSubCat.Nodes)
-                                                    this.AddCheckedNodesToCategory(tn, article.ArticleID, ref lstForumIDs);
+                                                    this.AddCheckedNodesToCategory(tn, article.ArticleID, ref categoryIds);
                                             }
                                             catch (Exception e)
                                             {
@@ -1035,12 +1035,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                     gravityGallerySettings.ShowLinkToGravityGallery = true;
                                                                     if (this.ddlGravityGalleryInstances.SelectedValue != "-1")
                                                                     {
-                                                                        var tabModuleIds = 0;
+                                                                        var gravityModuleId = 0;
                                                                         var tabModuleIdsArray = this.ddlGravityGalleryInstances.SelectedValue.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
-                                                                        if (int.TryParse(tabModuleIdsArray[0], out parsedValue) && int.TryParse(tabModuleIdsArray[1], out tabModuleIds))
+                                                                        if (int.TryParse(tabModuleIdsArray[0], out parsedValue) && int.TryParse(tabModuleIdsArray[1], out gravityModuleId))
                                                                         {
                                                                             gravityGallerySettings.GravityModuleTabId = parsedValue;
-                                                                            gravityGallerySettings.GravityModuleModuleId = tabModuleIds;
+                                                                            gravityGallerySettings.GravityModuleModuleId = gravityModuleId;
                                                                         }
                                                                     }
                                                                 }
@@ -1097,11 +1097,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                         if (this.ddlChameleonGravityGalleryInstances.SelectedValue != "-1")
                                                                         {
                                                                             var tabModuleIdsArray = this.ddlChameleonGravityGalleryInstances.SelectedValue.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
-                                                                            var tabModuleIds = 0;
-                                                                            if (int.TryParse(tabModuleIdsArray[0], out settingsIntegerValue) && int.TryParse(tabModuleIdsArray[1], out tabModuleIds))
+                                                                            var gravityModuleId = 0;
+                                                                            if (int.TryParse(tabModuleIdsArray[0], out settingsIntegerValue) && int.TryParse(tabModuleIdsArray[1], out gravityModuleId))
                                                                             {
                                                                                 chameleonSettings.GravityModuleTabId = settingsIntegerValue;
-                                                                                chameleonSettings.GravityModuleModuleId = tabModuleIds;
+                                                                                chameleonSettings.GravityModuleModuleId = gravityModuleId;
                                                                             }
                                                                         }
                                                                     }
@@ -1471,33 +1471,33 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             if (DateTime.TryParse(this.tbxRecurringEndByDate.Text, out parsedDate))
                                                                 articleEvent.RecurringEndByDate = DateTimeHelper.ConvertDateTimeToUTC(parsedDate, PortalSettings, TimeZoneOffsetMinutes);
                                                             else
-                                                                articleEvent.RecurringEndByDate = DateTimeHelper.ConvertDateTimeToUTC(PEDatesManager.EventStartDate, PortalSettings, TimeZoneOffsetMinutes).AddYears(1);
+                                                                articleEvent.RecurringEndByDate = DateTimeHelper.ConvertDateTimeToUTC(eventDateRange.EventStartDate, PortalSettings, TimeZoneOffsetMinutes).AddYears(1);
                                                         }
                                                     }
 
-                                                    articleEvent.StartDate = PEDatesManager.EventStartDate;
-                                                    articleEvent.EndDate = PEDatesManager.EventEndDate;
+                                                    articleEvent.StartDate = eventDateRange.EventStartDate;
+                                                    articleEvent.EndDate = eventDateRange.EventEndDate;
 
                                                     //  start and end day offsets for displaying multi day events
-                                                    if (articleEvent.StartDate.Day != PEDatesManager.EventStartDate.Day)
+                                                    if (articleEvent.StartDate.Day != eventDateRange.EventStartDate.Day)
                                                     {
-                                                        if (articleEvent.StartDate.Date < PEDatesManager.EventStartDate.Date)
+                                                        if (articleEvent.StartDate.Date < eventDateRange.EventStartDate.Date)
                                                         {
                                                             articleEvent.StartDateOffsetByDay = false;
                                                         }
-                                                        else if (articleEvent.StartDate.Date > PEDatesManager.EventStartDate.Date)
+                                                        else if (articleEvent.StartDate.Date > eventDateRange.EventStartDate.Date)
                                                         {
                                                             articleEvent.StartDateOffsetByDay = true;
                                                         }
                                                     }
 
-                                                    if (articleEvent.EndDate.Day != PEDatesManager.EventStartDate.Day)
+                                                    if (articleEvent.EndDate.Day != eventDateRange.EventStartDate.Day)
                                                     {
-                                                        if (articleEvent.EndDate.Date < PEDatesManager.EventStartDate.Date)
+                                                        if (articleEvent.EndDate.Date < eventDateRange.EventStartDate.Date)
                                                         {
                                                             articleEvent.EndDateOffsetByDay = false;
                                                         }
-                                                        else if (articleEvent.EndDate.Date > PEDatesManager.EventStartDate.Date)
+                                                        else if (articleEvent.EndDate.Date > eventDateRange.EventStartDate.Date)
                                                         {
                                                             articleEvent.EndDateOffsetByDay = true;
                                                         }
@@ -1602,22 +1602,22 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     if (googlemaptokenArray.Length >= 8)
                                                     {
                                                         //  save googlemap settings here
-                                                        var latitudeToken = googlemaptokenArray[1].Split(':')[0];
-                                                        var latitudeValue = googlemaptokenArray[1].Split(':')[1];
+                                                        var longitude = googlemaptokenArray[1].Split(':')[0];
+                                                        var latitude = googlemaptokenArray[1].Split(':')[1];
 
-                                                        var longitudeValue = googlemaptokenArray[2].Split(':')[1];
+                                                        var mapType = googlemaptokenArray[2].Split(':')[1];
 
-                                                        var zoomValue = googlemaptokenArray[3].Split(':')[1];
+                                                        var mapZoom = googlemaptokenArray[3].Split(':')[1];
 
-                                                        var maptypeValue = googlemaptokenArray[4].Split(':')[1];
+                                                        var scrollwheel = googlemaptokenArray[4].Split(':')[1];
 
-                                                        var showControlValue = googlemaptokenArray[5].Split(':')[1];
+                                                        var mapWidth = googlemaptokenArray[5].Split(':')[1];
 
-                                                        var draggableValue = googlemaptokenArray[6].Split(':')[1];
+                                                        var mapHeight = googlemaptokenArray[6].Split(':')[1];
 
-                                                        var completeToken = googlemaptokenArray[7];
+                                                        var pointData = googlemaptokenArray[7];
 
-                                                        DataAccess.InsertUpdateGoogleMapData(this.PortalId, this.UserId, article.ArticleID, 0, latitudeToken, latitudeValue, longitudeValue, Convert.ToInt32(zoomValue), maptypeValue, Convert.ToInt32(showControlValue), Convert.ToInt32(draggableValue), completeToken, this.hfGooglemapTokenGenerated.Value);
+                                                        DataAccess.InsertUpdateGoogleMapData(this.PortalId, this.UserId, article.ArticleID, 0, longitude, latitude, mapType, Convert.ToInt32(mapZoom), scrollwheel, Convert.ToInt32(mapWidth), Convert.ToInt32(mapHeight), pointData, this.hfGooglemapTokenGenerated.Value);
                                                     }
                                                 }
                                             }
@@ -1815,10 +1815,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                             break;
                                                                         case LinkType.ARTICLE:
                                                                             var newsDataController = new NewsDataController(this.PortalSettings, this.UserInfo, this.GetNewsPortalConfig().DaylightSavingTime);
-                                                                            var article1 = newsDataController.GetArticle(this.PortalId, this.GetModuleSettings(), this.GetPermissions(), linkTemp.ArticleID);
-                                                                            if (article1 != null)
+                                                                            var linkedArticle = newsDataController.GetArticle(this.PortalId, this.GetModuleSettings(), this.GetPermissions(), linkTemp.ArticleID);
+                                                                            if (linkedArticle != null)
                                                                             {
-                                                                                link.ArticleID = article1.ArticleID;
+                                                                                link.ArticleID = linkedArticle.ArticleID;
                                                                                 addLink = true;
                                                                             }
                                                                             break;
@@ -1871,18 +1871,18 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 {
                                                     try
                                                     {
-                                                        var newArticles = this.tbTags.Text.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                                                        var tagWords = this.tbTags.Text.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                                                         var tagsToAdd = new List<string>();
                                                         var tagToAdd = string.Empty;
-                                                        foreach (string na in newArticles)
+                                                        foreach (string tagWord in tagWords)
                                                         {
-                                                            tagToAdd = StringHelpers.CleanInvalidHexadecimalChars(na.Trim());
+                                                            tagToAdd = StringHelpers.CleanInvalidHexadecimalChars(tagWord.Trim());
                                                             if (tagToAdd.Length > 0 && !tagsToAdd.Contains(tagToAdd))
                                                                 tagsToAdd.Add(tagToAdd);
                                                         }
-                                                        foreach (string nt in tagsToAdd)
+                                                        foreach (string tagName in tagsToAdd)
                                                         {
-                                                            int newTagId = DataAccess.AddNewTag(this.PortalId, nt);
+                                                            int newTagId = DataAccess.AddNewTag(this.PortalId, tagName);
                                                             if (newTagId != 0)
                                                             {
                                                                 DataAccess.AddLanraVexNewsTagsItems(article.ArticleID, newTagId);
@@ -1986,17 +1986,17 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                             {
                                                                 if (this.CheckUserIsInJournalViewRole())
                                                                 {
-                                                                    int groupIndex = 0;
+                                                                    int journalGroupId = 0;
                                                                     foreach (ListItem groupItem in this.lbSocialSecurityGroups.Items)
                                                                     {
                                                                         if (groupItem.Selected)
                                                                         {
-                                                                            if (int.TryParse(groupItem.Value, out groupIndex))
-                                                                                DataAccess.InsertSocialNetworkPostTemp(this.ModuleId, article.ArticleID, 3, groupIndex, userId);
-                                                                            groupIndex++;
+                                                                            if (int.TryParse(groupItem.Value, out journalGroupId))
+                                                                                DataAccess.InsertSocialNetworkPostTemp(this.ModuleId, article.ArticleID, 3, journalGroupId, userId);
+                                                                            journalGroupId++;
                                                                         }
                                                                     }
-                                                                    if (groupIndex == 0)
+                                                                    if (journalGroupId == 0)
                                                                         DataAccess.InsertSocialNetworkPostTemp(this.ModuleId, article.ArticleID, 3, 0, userId);
                                                                 }
                                                                 this.cbPostToJournal.Checked = false;
@@ -2039,19 +2039,19 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                 //  post individually for every selected group
                                                                 if (this.CheckUserIsInJournalViewRole())
                                                                 {
-                                                                    int groupIndex = 0;
+                                                                    int journalGroupId = 0;
                                                                     foreach (ListItem groupItem in this.lbSocialSecurityGroups.Items)
                                                                     {
                                                                         if (groupItem.Selected)
                                                                         {
-                                                                            if (int.TryParse(groupItem.Value, out groupIndex))
+                                                                            if (int.TryParse(groupItem.Value, out journalGroupId))
                                                                             {
-                                                                                EDSJournalController.PostToJournal(PortalSettings, this.GetModuleSettings(), PortalId, TabId, DateTime.UtcNow, LanraVexNewsLinkManager.CreateSocialArticleLink(PortalSettings, article, groupIndex, SocialNetworkType.JournalGroup, "", ModuleId, TabId, PortalId, this.GetModuleSettings().ModuleToOpenFacebookDetails, this.GetModuleSettings().ModuleToOpenTwitterDetails, this.GetModuleSettings().ModuleToOpenLinkedInDetails, this.GetModuleSettings().ModuleToOpenGroupActivity, this.GetModuleSettings().ModuleToOpenUserActivity, this.GetModuleSettings().OpenInTab), groupIndex, article, this.UserInfo);
+                                                                                EDSJournalController.PostToJournal(PortalSettings, this.GetModuleSettings(), PortalId, TabId, DateTime.UtcNow, LanraVexNewsLinkManager.CreateSocialArticleLink(PortalSettings, article, journalGroupId, SocialNetworkType.JournalGroup, "", ModuleId, TabId, PortalId, this.GetModuleSettings().ModuleToOpenFacebookDetails, this.GetModuleSettings().ModuleToOpenTwitterDetails, this.GetModuleSettings().ModuleToOpenLinkedInDetails, this.GetModuleSettings().ModuleToOpenGroupActivity, this.GetModuleSettings().ModuleToOpenUserActivity, this.GetModuleSettings().OpenInTab), journalGroupId, article, this.UserInfo);
                                                                             }
-                                                                            groupIndex++;
+                                                                            journalGroupId++;
                                                                         }
                                                                     }
-                                                                    if (groupIndex == 0)
+                                                                    if (journalGroupId == 0)
                                                                     {
                                                                         EDSJournalController.PostToJournal(PortalSettings, this.GetModuleSettings(), PortalId, TabId, DateTime.UtcNow, LanraVexNewsLinkManager.CreateSocialArticleLink(PortalSettings, article, 0, SocialNetworkType.Journal, "", ModuleId, TabId, PortalId, this.GetModuleSettings().ModuleToOpenFacebookDetails, this.GetModuleSettings().ModuleToOpenTwitterDetails, this.GetModuleSettings().ModuleToOpenLinkedInDetails, this.GetModuleSettings().ModuleToOpenGroupActivity, this.GetModuleSettings().ModuleToOpenUserActivity, this.GetModuleSettings().OpenInTab), 0, article, this.UserInfo);
                                                                     }
@@ -2108,7 +2108,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         var simpleForumCategories = EvriRen.Modules.LanraVexNews.SimpleForumIntegration.SimpleForumIntegratinDataDB.GetPortalNewsCategorySimpleForumLinks(this.PortalId);
 
                                                         //  choose first one which was selected
-                                                        foreach (int articleCategoryId in lstForumIDs)
+                                                        foreach (int articleCategoryId in categoryIds)
                                                         {
                                                             if (simpleForumCategories.Any(x => x.NewsCategoryId == articleCategoryId))
                                                             {
@@ -2126,7 +2126,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         var simpleForumCategories = EvriRen.Modules.LanraVexNews.SimpleForumIntegration.SimpleForumIntegratinDataDB.GetModuleNewsCategorySimpleForumLinks(this.ModuleId);
 
                                                         //  choose first one which was selected
-                                                        foreach (int articleCategoryId in lstForumIDs)
+                                                        foreach (int articleCategoryId in categoryIds)
                                                         {
                                                             if (simpleForumCategories.Any(x => x.NewsCategoryId == articleCategoryId))
                                                             {

@@ -132,8 +132,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 }
                                 else
                                 {
-                                    int key;
-                                    if (int.TryParse(iControl.Text.Trim(), out key))
+                                    int integerValue;
+                                    if (int.TryParse(iControl.Text.Trim(), out integerValue))
                                     {
                                         if (revisionHistoryEntryId != 0)
                                         {
@@ -142,7 +142,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 CustomFieldId = Convert.ToInt32(cf[CFDATA_CustomFieldID]),
                                                 Id = _TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
                                                      "ctlTextBox",
-                                                Value = key.ToString()
+                                                Value = integerValue.ToString()
                                             };
 
                                             customFieldsRevisionData.CustomFieldRevisionValueList.Add(_cfrevval);
@@ -150,7 +150,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         else
                                             CustomFieldsDB.InsertUpdateCustomFieldInt(
                                                 Convert.ToInt32(cf[CFDATA_CustomFieldID]),
-                                                articleId, key);
+                                                articleId, integerValue);
                                     }
                                 }
                             }
@@ -181,10 +181,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 }
                                 else
                                 {
-                                    decimal key;
+                                    decimal decimalValue;
                                     if (Decimal.TryParse(DControl.Text.Trim(), NumberStyles.Any,
                                         CultureInfo.CurrentCulture,
-                                        out key))
+                                        out decimalValue))
                                     {
                                         if (revisionHistoryEntryId != 0)
                                         {
@@ -193,7 +193,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 CustomFieldId = Convert.ToInt32(cf[CFDATA_CustomFieldID]),
                                                 Id = _TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
                                                      "ctlTextBox",
-                                                DecimalValue = key,
+                                                DecimalValue = decimalValue,
                                             };
 
                                             customFieldsRevisionData.CustomFieldRevisionValueList.Add(_cfrevval);
@@ -201,7 +201,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         else
                                             CustomFieldsDB.InsertUpdateCustomFieldDecimal(
                                                 Convert.ToInt32(cf[CFDATA_CustomFieldID]),
-                                                articleId, key);
+                                                articleId, decimalValue);
                                     }
                                 }
                             }
@@ -231,10 +231,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 }
                                 else
                                 {
-                                    decimal key;
+                                    decimal currencyValue;
                                     if (Decimal.TryParse(cControl.Text.Trim(), NumberStyles.Any,
                                         CultureInfo.CurrentCulture,
-                                        out key))
+                                        out currencyValue))
                                     {
                                         if (revisionHistoryEntryId != 0)
                                         {
@@ -243,7 +243,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 CustomFieldId = Convert.ToInt32(cf[CFDATA_CustomFieldID]),
                                                 Id = _TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
                                                      "ctlTextBox",
-                                                DecimalValue = key,
+                                                DecimalValue = currencyValue,
                                             };
 
                                             customFieldsRevisionData.CustomFieldRevisionValueList.Add(_cfrevval);
@@ -251,7 +251,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         else
                                             CustomFieldsDB.InsertUpdateCustomFieldDecimal(
                                                 Convert.ToInt32(cf[CFDATA_CustomFieldID]),
-                                                articleId, key);
+                                                articleId, currencyValue);
                                     }
                                 }
                             }
@@ -438,9 +438,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             (DropDownList)
                                 phCustomFields.FindControl(_TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
                                                            "_ddl");
-                        int key1;
+                        int dropDownValue;
                         if (ddlControl != null && !String.IsNullOrEmpty(ddlControl.SelectedValue) &&
-                            int.TryParse(ddlControl.SelectedValue, out key1))
+                            int.TryParse(ddlControl.SelectedValue, out dropDownValue))
                         {
                             if (revisionHistoryEntryId != 0)
                             {
@@ -449,13 +449,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     CustomFieldId = Convert.ToInt32(cf[CFDATA_CustomFieldID]),
                                     Id = _TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
                                          "_ddl",
-                                    Value = key1.ToString()
+                                    Value = dropDownValue.ToString()
                                 };
                                 _cfrevval.CFMultiElementInfoList = CustomFieldsDB.GetMultiControlsElementsLoc(_cfrevval.CustomFieldId, "");
                                 customFieldsRevisionData.CustomFieldRevisionValueList.Add(_cfrevval);
                             }
                             else
-                                CustomFieldsDB.UpdateCustomFieldDdlSelectedVal(key1,
+                                CustomFieldsDB.UpdateCustomFieldDdlSelectedVal(dropDownValue,
                                     Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId);
                         }
 
@@ -469,9 +469,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         if (revisionHistoryEntryId == 0)
                             CustomFieldsDB.CleanCustomFieldMultivaluesByArticle(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId);
 
-                        int key2;
+                        int radioValue;
                         if (rblControl != null && !String.IsNullOrEmpty(rblControl.SelectedValue) &&
-                            int.TryParse(rblControl.SelectedValue, out key2))
+                            int.TryParse(rblControl.SelectedValue, out radioValue))
                         {
                             if (revisionHistoryEntryId != 0)
                             {
@@ -480,13 +480,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     CustomFieldId = Convert.ToInt32(cf[CFDATA_CustomFieldID]),
                                     Id = _TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() +
                                          "ctlRblist",
-                                    Value = key2.ToString()
+                                    Value = radioValue.ToString()
                                 };
                                 _cfrevval.CFMultiElementInfoList = CustomFieldsDB.GetMultiControlsElementsLoc(_cfrevval.CustomFieldId, "");
                                 customFieldsRevisionData.CustomFieldRevisionValueList.Add(_cfrevval);
                             }
                             else
-                                CustomFieldsDB.UpdateCustomFieldDdlSelectedVal(key2,
+                                CustomFieldsDB.UpdateCustomFieldDdlSelectedVal(radioValue,
                                     Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId);
                         }
 
@@ -514,15 +514,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             _cfrevval.MultiSelectValues = new List<string>();
                             foreach (ListItem cbox in cblControl.Items)
                             {
-                                int key4;
-                                if (cbox.Selected && int.TryParse(cbox.Value, out key4))
+                                int checkedValue;
+                                if (cbox.Selected && int.TryParse(cbox.Value, out checkedValue))
                                 {
                                     if (revisionHistoryEntryId != 0)
                                     {
-                                        _cfrevval.MultiSelectValues.Add(key4.ToString());
+                                        _cfrevval.MultiSelectValues.Add(checkedValue.ToString());
                                     }
                                     else
-                                        CustomFieldsDB.InsertCustomFieldDdlSelectedVal(key4,
+                                        CustomFieldsDB.InsertCustomFieldDdlSelectedVal(checkedValue,
                                             Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId);
 
                                 }
@@ -560,26 +560,26 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                         CustomFieldsDB.InsertUpdateCustomFieldText(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId, string.Empty);
 
-                                        var getController =
+                                        var changeButton =
                                             (HtmlInputButton)phCustomFields.FindControl(_TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() + Utils.AttachIndicatorExisting);
 
-                                        if (getController != null)
+                                        if (changeButton != null)
                                         {
-                                            getController.Style["display"] = "none";
+                                            changeButton.Style["display"] = "none";
                                         }
                                     }
                                 }
                                 else if (selectedExistupload == Utils.NoFileChooseOption)
                                 {
-                                    var logJson = ArticleRevisionsController.SelectCustomFieldsRevisions(RevisionHistoryEntryID);
-                                    CustomFieldsRevisionData cfJson = null;
-                                    if (!string.IsNullOrEmpty(logJson))
+                                    var customFieldsRevisionJson = ArticleRevisionsController.SelectCustomFieldsRevisions(RevisionHistoryEntryID);
+                                    CustomFieldsRevisionData savedRevisionData = null;
+                                    if (!string.IsNullOrEmpty(customFieldsRevisionJson))
                                     {
-                                        cfJson = JsonHelper.Deserialize<CustomFieldsRevisionData>(logJson);
-                                        if (IS_ARTICLE_REVISION && cfJson != null && cfJson.CustomFieldRevisionValueList != null && cfJson.CustomFieldRevisionValueList.Count > 0)
+                                        savedRevisionData = JsonHelper.Deserialize<CustomFieldsRevisionData>(customFieldsRevisionJson);
+                                        if (IS_ARTICLE_REVISION && savedRevisionData != null && savedRevisionData.CustomFieldRevisionValueList != null && savedRevisionData.CustomFieldRevisionValueList.Count > 0)
                                         {
-                                            CustomFieldRevisionValue _cfrevval = cfJson.CustomFieldRevisionValueList
-                                              .Where(di => di.CustomFieldId == Convert.ToInt32(cf[CFDATA_CustomFieldID]))
+                                            CustomFieldRevisionValue _cfrevval = savedRevisionData.CustomFieldRevisionValueList
+                                              .Where(x => x.CustomFieldId == Convert.ToInt32(cf[CFDATA_CustomFieldID]))
                                               .FirstOrDefault();
                                             if (_cfrevval != null)
                                                 customFieldsRevisionData.CustomFieldRevisionValueList.Add(_cfrevval);
@@ -618,11 +618,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         CustomFieldsDB.InsertUpdateCustomFieldText(Convert.ToInt32(cf[CFDATA_CustomFieldID]), articleId,
                                             fileName);
 
-                                    var getcontrol = (Panel)phCustomFields.FindControl(_TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() + Utils.AttachIndicatorExisting + "c");
-                                    if (getcontrol != null)
+                                    var fileNamePanel = (Panel)phCustomFields.FindControl(_TemplateGroupID + "_" + cf[CFDATA_CustomFieldID].ToString() + Utils.AttachIndicatorExisting + "c");
+                                    if (fileNamePanel != null)
                                     {
-                                        getcontrol.Controls.Clear();
-                                        getcontrol.Controls.Add(new LiteralControl(Utils.FileNameTxtPrefix + fileName));
+                                        fileNamePanel.Controls.Clear();
+                                        fileNamePanel.Controls.Add(new LiteralControl(Utils.FileNameTxtPrefix + fileName));
                                     }
 
                                     if (xupload != null && xupload.HasFile && !hfUploadFieldState.Value.Contains(Utils.NameIndicatorExistingUploadField + cf[CFDATA_CustomFieldID].ToString() + ":"))

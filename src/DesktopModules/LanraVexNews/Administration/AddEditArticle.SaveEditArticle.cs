@@ -129,23 +129,23 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 						string[] tokenPart = hfGooglemapTokenGenerated.Value.Trim().Split('|');
 						if (tokenPart.Length >= 8)
 						{
-							string[] tokenPartTemp = tokenPart[1].Split(':');
-							if (tokenPartTemp.Length >= 2)
+							string[] coordinateParts = tokenPart[1].Split(':');
+							if (coordinateParts.Length >= 2)
 							{
-								string[] tokenPartTemp1 = tokenPart[2].Split(':');
-								if (tokenPartTemp1.Length >= 2)
+								string[] mapTypeParts = tokenPart[2].Split(':');
+								if (mapTypeParts.Length >= 2)
 								{
-									string[] tokenPartTemp2 = tokenPart[3].Split(':');
-									if (tokenPartTemp2.Length >= 2)
+									string[] mapZoomParts = tokenPart[3].Split(':');
+									if (mapZoomParts.Length >= 2)
 									{
-										string[] tokenPartTemp3 = tokenPart[4].Split(':');
-										if (tokenPartTemp3.Length >= 2)
+										string[] scrollwheelParts = tokenPart[4].Split(':');
+										if (scrollwheelParts.Length >= 2)
 										{
-											string[] tokenPartTemp4 = tokenPart[5].Split(':');
-											if (tokenPartTemp4.Length >= 2)
+											string[] mapWidthParts = tokenPart[5].Split(':');
+											if (mapWidthParts.Length >= 2)
 											{
-												string[] tokenPartTemp5 = tokenPart[6].Split(':');
-												if (tokenPartTemp5.Length < 2)
+												string[] mapHeightParts = tokenPart[6].Split(':');
+												if (mapHeightParts.Length < 2)
 												{
 													isValidToken = false;
 												}
@@ -532,12 +532,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 				art.LastModified = DateTime.UtcNow;
 
-				Workflow wc = WorkflowsController.GetWorkflow(art.WorkflowId.Value);
-				if (wc.WorkflowType == Workflowtype.Basic) {
+				Workflow workflow = WorkflowsController.GetWorkflow(art.WorkflowId.Value);
+				if (workflow.WorkflowType == Workflowtype.Basic) {
 					art.Approved = cbApproveArticle.Checked;
 					art.Active = cbApproveArticle.Checked;
 				}
-				else if (wc.WorkflowType == Workflowtype.Simple) {
+				else if (workflow.WorkflowType == Workflowtype.Simple) {
 					art.Approved = cbApproveArticle.Checked;
 					art.Active = cbApproveArticle.Checked;
 				}
@@ -834,24 +834,24 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 							if (tokenPart.Length >= 8)
 							{
 								//Token
-								string[] tokenPartTemp = tokenPart[1].Split(':');
-								string Longitude = tokenPartTemp[0];
-								string Latitute = tokenPartTemp[1];
+								string[] coordinateParts = tokenPart[1].Split(':');
+								string Longitude = coordinateParts[0];
+								string Latitute = coordinateParts[1];
 
-								string[] tokenPartTemp1 = tokenPart[2].Split(':');
-								string MapType = tokenPartTemp1[1];
+								string[] mapTypeParts = tokenPart[2].Split(':');
+								string MapType = mapTypeParts[1];
 
-								string[] tokenPartTemp2 = tokenPart[3].Split(':');
-								string MapZoom = tokenPartTemp2[1];
+								string[] mapZoomParts = tokenPart[3].Split(':');
+								string MapZoom = mapZoomParts[1];
 
-								string[] tokenPartTemp3 = tokenPart[4].Split(':');
-								string Scrollwheel = tokenPartTemp3[1];
+								string[] scrollwheelParts = tokenPart[4].Split(':');
+								string Scrollwheel = scrollwheelParts[1];
 
-								string[] tokenPartTemp4 = tokenPart[5].Split(':');
-								string MapWidth = tokenPartTemp4[1];
+								string[] mapWidthParts = tokenPart[5].Split(':');
+								string MapWidth = mapWidthParts[1];
 
-								string[] tokenPartTemp5 = tokenPart[6].Split(':');
-								string MapHeight = tokenPartTemp5[1];
+								string[] mapHeightParts = tokenPart[6].Split(':');
+								string MapHeight = mapHeightParts[1];
 
 								string PointData = tokenPart[7];
 
@@ -906,17 +906,17 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 						if (GetPermissions().Tags)
 						{
 							Func<Tag, bool> condition = null;
-							string[] nanwAdded = tbTags.Text.Split(DataAccess.TagDelimiter.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+							string[] tagWords = tbTags.Text.Split(DataAccess.TagDelimiter.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 							List<Tag> tagList = new List<Tag>();
 
 							string trimedword = string.Empty;
-							foreach (string item in nanwAdded)
+							foreach (string item in tagWords)
 							{
 								trimedword = StringHelpers.CleanInvalidHexadecimalChars(item.Trim());
 
 								if (trimedword.Length > 0)
 								{
-									if (!tagList.Any(condition ?? (condition = Tag => Tag.Name.Equals(trimedword, StringComparison.InvariantCultureIgnoreCase))))
+									if (!tagList.Any(condition ?? (condition = x => x.Name.Equals(trimedword, StringComparison.InvariantCultureIgnoreCase))))
 									{
 										tagList.Add(new Tag()
 										{
@@ -1020,11 +1020,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					}
 
 					//Moving to the next stage
-					wfs = WorkflowsController.GetArticleWorkflowStates(Article_EDITING.WorkflowId.Value, Article_EDITING.ArticleID, UserId).Where(WF => WF.StateStatus == ArticleWorkflowStateStatus.Pending).ToList();
+					wfs = WorkflowsController.GetArticleWorkflowStates(Article_EDITING.WorkflowId.Value, Article_EDITING.ArticleID, UserId).Where(state => state.StateStatus == ArticleWorkflowStateStatus.Pending).ToList();
 					if (wfs.Count == 0)
 					{
 						wfs.Add(
-							WorkflowsController.GetAllWorkflowStates(art.WorkflowId.Value).Where(WF => WF.SortOrder > -1 && WF.SortOrder < (WF.SmallestSortOrder + 3)).FirstOrDefault()
+							WorkflowsController.GetAllWorkflowStates(art.WorkflowId.Value).Where(state => state.SortOrder > -1 && state.SortOrder < (state.SmallestSortOrder + 3)).FirstOrDefault()
 						);
 					}
 					WorkflowArticleState initState = new WorkflowArticleState() {
@@ -1124,8 +1124,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 						//If there are no approved states, set the first state as pending
 						List<WorkflowStateViewMeta> allStates = WorkflowsController.GetArticleWorkflowStates(Article_EDITING.WorkflowId.Value, Article_EDITING.ArticleID, UserId);
-						var wfsLIst = allStates.Where(wf => wf.StateStatus == ArticleWorkflowStateStatus.Approved).ToList();
-						if (wfsLIst != null && wfsLIst.Count == 0) {
+						var approvedStates = allStates.Where(wf => wf.StateStatus == ArticleWorkflowStateStatus.Approved).ToList();
+						if (approvedStates != null && approvedStates.Count == 0) {
 							WorkflowArticleState pending = new WorkflowArticleState() {
 								ArticleId = Article_EDITING.ArticleID,
 								Status = ArticleWorkflowStateStatus.Pending,
@@ -1167,11 +1167,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 				if (IS_ARTICLE_REVISION || SAVE_REVISION_DATA)
 				{
 					//Gallery media
-					string temp = ArticleRevisionsDB.SelectGalleryImageRevisions(RevisionHistoryEntryID);
+					string galleryMediaRevisionJson = ArticleRevisionsDB.SelectGalleryImageRevisions(RevisionHistoryEntryID);
 					List<ArticleRevisions.GalleryMediaRevision> galleryMediaRevision = new List<ArticleRevisions.GalleryMediaRevision>();
-					if (!String.IsNullOrEmpty(temp))
+					if (!String.IsNullOrEmpty(galleryMediaRevisionJson))
 					{
-						galleryMediaRevision = JsonConvert.DeserializeObject<List<ArticleRevisions.GalleryMediaRevision>>(temp);
+						galleryMediaRevision = JsonConvert.DeserializeObject<List<ArticleRevisions.GalleryMediaRevision>>(galleryMediaRevisionJson);
 					}
 
 					if (galleryMediaRevision != null && galleryMediaRevision.Count > 0)
@@ -1225,10 +1225,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					}
 
 					//Documents
-					string temp2 = ArticleRevisionsController.SelectDocumetsRevisions(RevisionHistoryEntryID);
-					List<Documents.DocumentTempRevision> documDataTempResult = JsonHelper.Deserialize<List<Documents.DocumentTempRevision>>(temp2);
+					string documentsRevisionJson = ArticleRevisionsController.SelectDocumetsRevisions(RevisionHistoryEntryID);
+					List<Documents.DocumentTempRevision> documentRevisions = JsonHelper.Deserialize<List<Documents.DocumentTempRevision>>(documentsRevisionJson);
 
-					foreach (Documents.DocumentTempRevision itemRev in documDataTempResult)
+					foreach (Documents.DocumentTempRevision itemRev in documentRevisions)
 					{
 						if (itemRev.Deleted)
 						{
@@ -1310,11 +1310,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 								string[] rlsForDelete = itemRev.DocumentTemp.SelectedRolePermissions.Split(DataAccess.TagDelimiter.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 								foreach (string item in rlsForDelete)
 								{
-									int RID;
-									if (Int32.TryParse(item, out RID))
+									int roleId;
+									if (Int32.TryParse(item, out roleId))
 									{
 										atLeastOneRoleIsValid = false;
-										Documents.DocumentController.InsertDocumentRolePermission(Document.DocumentID, RID);
+										Documents.DocumentController.InsertDocumentRolePermission(Document.DocumentID, roleId);
 									}
 									else if (item == "regusersOnly")
 									{
@@ -1342,10 +1342,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					DirectoryHelper.Delete(PortalSettings.HomeDirectoryMapPath + "News/" + art.ArticleID + "/" + RevisionHistoryEntryID + "/", true);
 
 					//Links
-					string temp3 = ArticleRevisionsController.SelectLinksRevisions(RevisionHistoryEntryID);
-					List<LinkTempRevision> linkDataTempResult = JsonHelper.Deserialize<List<LinkTempRevision>>(temp3);
+					string linksRevisionJson = ArticleRevisionsController.SelectLinksRevisions(RevisionHistoryEntryID);
+					List<LinkTempRevision> linkRevisions = JsonHelper.Deserialize<List<LinkTempRevision>>(linksRevisionJson);
 
-					foreach (LinkTempRevision itemLnkRev in linkDataTempResult)
+					foreach (LinkTempRevision itemLnkRev in linkRevisions)
 					{
 						if (itemLnkRev.Deleted)
 						{
@@ -1401,8 +1401,8 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 					}
 
 					//Localization
-					string ldata = ArticleRevisionsController.SelectLocalizationRevisions(RevisionHistoryEntryID);
-					List<ArticleLocalization> lArticleResults = JsonHelper.Deserialize<List<ArticleLocalization>>(ldata);
+					string localizationRevisionsJson = ArticleRevisionsController.SelectLocalizationRevisions(RevisionHistoryEntryID);
+					List<ArticleLocalization> lArticleResults = JsonHelper.Deserialize<List<ArticleLocalization>>(localizationRevisionsJson);
 					if (lArticleResults != null && lArticleResults.Count > 0)
 					{
 						foreach (ArticleLocalization item in lArticleResults)
@@ -1454,7 +1454,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 							}
 						}
 					}
-					int? authorId1 = art.UserID;
+					int? restoredAuthorId = art.UserID;
 
 					if ((UserInfo.IsSuperUser || UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || HasDnnEditPermissions) && ddlAuthors.SelectedValue != "-1") {
 						int sSelecterAuthorId = 0;
@@ -1463,10 +1463,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 						}
 					}
 					else {
-						authorId1 = resultArticle.UserID;
+						restoredAuthorId = resultArticle.UserID;
 					}
 
-					art.UserID = authorId1;
+					art.UserID = restoredAuthorId;
 				}
 
 				//Change locales for selected locale for the edit mode
@@ -1545,15 +1545,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 				{
 					ArticleRevisionsController.DeleteArticleRevisions(art.ArticleID);
 
-					List<WorkflowStateViewMeta> astviewList = WorkflowsController.GetAllWorkflowStates(art.WorkflowId.Value);
+					List<WorkflowStateViewMeta> workflowStates = WorkflowsController.GetAllWorkflowStates(art.WorkflowId.Value);
 
-					if (wc.WorkflowType == Workflowtype.Basic) {
+					if (workflow.WorkflowType == Workflowtype.Basic) {
 						WorkflowArticleStateLog log = new WorkflowArticleStateLog() {
 							ArticleId = art.ArticleID,
 							EditStatus = ArticleWorkflowStateEditedStatus.Approved,
 							UserId = UserId,
 							DateFinished = DateTime.UtcNow,
-							StateId = astviewList[0].StateId
+							StateId = workflowStates[0].StateId
 						};
 						WorkflowsController.InsertArticleWorkflowStateLog(log);
 						WorkflowsController.DeleteAllArticleWorkflowStates(art.ArticleID);
@@ -1715,12 +1715,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 												gSettings.ShowLinkToGravityGallery = true;
 												if (ddlGravityGalleryInstances.SelectedValue != "-1")
 												{
-													int temp1 = 0;
+													int gravityModuleId = 0;
 													string[] selectGravityGallery = ddlGravityGalleryInstances.SelectedValue.Split(Constants.STR_UnderScore.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-													if (int.TryParse(selectGravityGallery[0], out gravityTempId) && int.TryParse(selectGravityGallery[1], out temp1))
+													if (int.TryParse(selectGravityGallery[0], out gravityTempId) && int.TryParse(selectGravityGallery[1], out gravityModuleId))
 													{
 														gSettings.GravityModuleTabId = gravityTempId;
-														gSettings.GravityModuleModuleId = temp1;
+														gSettings.GravityModuleModuleId = gravityModuleId;
 													}
 												}
 											}
@@ -1731,9 +1731,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 											GravityGalleryController.InsertUpdateSettings(gSettings);
 
-											foreach (ArticleIntegratedGallery gaID in IntegratedGalleries)
+											foreach (ArticleIntegratedGallery gallery in IntegratedGalleries)
 											{
-												if (int.TryParse(gaID.GalleryID.ToString(), out gravityTempId) && gravityTempId > 0)
+												if (int.TryParse(gallery.GalleryID.ToString(), out gravityTempId) && gravityTempId > 0)
 												{
 													NewsGalleryContentController.AddGalleryToArticle(art.ArticleID, gravityTempId);
 												}
@@ -1789,12 +1789,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 													cSettings.ShowLinkToGravityGallery = true;
 													if (ddlChameleonGravityGalleryInstances.SelectedValue != "-1")
 													{
-														int temp1 = 0;
+														int gravityModuleId = 0;
 														string[] selectGravityGallery = ddlChameleonGravityGalleryInstances.SelectedValue.Split(Constants.STR_UnderScore.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-														if (int.TryParse(selectGravityGallery[0], out tempId) && int.TryParse(selectGravityGallery[1], out temp1))
+														if (int.TryParse(selectGravityGallery[0], out tempId) && int.TryParse(selectGravityGallery[1], out gravityModuleId))
 														{
 															cSettings.GravityModuleTabId = tempId;
-															cSettings.GravityModuleModuleId = temp1;
+															cSettings.GravityModuleModuleId = gravityModuleId;
 														}
 													}
 												}
@@ -1813,13 +1813,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 														cSettings = cController.GetSettings(PortalId, null, art.ArticleID, true);
 													}
 												}
-												foreach (ArticleIntegratedGallery gaID in IntegratedGalleries)
+												foreach (ArticleIntegratedGallery gallery in IntegratedGalleries)
 												{
-													if (int.TryParse(gaID.GalleryID.ToString(), out tempId) && tempId > 0)
+													if (int.TryParse(gallery.GalleryID.ToString(), out tempId) && tempId > 0)
 													{
-														DataSet dsevs = DataAccess.GetImagesFromGallery(tempId);
+														DataSet galleryImages = DataAccess.GetImagesFromGallery(tempId);
 														NewsGalleryContentController.AddGalleryToArticle(art.ArticleID, tempId);
-														foreach (DataRow item in dsevs.Tables[0].Rows)
+														foreach (DataRow item in galleryImages.Tables[0].Rows)
 														{
 															try
 															{
@@ -1840,7 +1840,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 															{
 															}
 														}
-														dsevs.Dispose();
+														galleryImages.Dispose();
 													}
 												}
 											}
@@ -1896,13 +1896,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 												lSettings.GalleryLightbox = (GalleryLightboxType)Enum.Parse(typeof(GalleryLightboxType), rblGalleryLightbox.SelectedValue);
 
 												lController.InsertUpdateSettings(lSettings);
-												foreach (ArticleIntegratedGallery galID in IntegratedGalleries)
+												foreach (ArticleIntegratedGallery gallery in IntegratedGalleries)
 												{
-													if (int.TryParse(galID.GalleryID.ToString(), out tempId) && tempId > 0)
+													if (int.TryParse(gallery.GalleryID.ToString(), out tempId) && tempId > 0)
 													{
-														DataSet dsevs = DataAccess.GetImagesFromGallery(tempId);
+														DataSet galleryImages = DataAccess.GetImagesFromGallery(tempId);
 														NewsGalleryContentController.AddGalleryToArticle(art.ArticleID, tempId);
-														foreach (DataRow item in dsevs.Tables[0].Rows)
+														foreach (DataRow item in galleryImages.Tables[0].Rows)
 														{
 															try
 															{
@@ -1921,7 +1921,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 															{
 															}
 														}
-														dsevs.Dispose();
+														galleryImages.Dispose();
 													}
 												}
 											}
@@ -1967,9 +1967,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 												aSettings.ShowDescription = cbGIDisplayItemDescription.Checked;
 
 												aController.InsertUpdateSettings(aSettings);
-												foreach (ArticleIntegratedGallery galID in IntegratedGalleries)
+												foreach (ArticleIntegratedGallery gallery in IntegratedGalleries)
 												{
-													if (int.TryParse(galID.GalleryID.ToString(), out tempId) && tempId > 0)
+													if (int.TryParse(gallery.GalleryID.ToString(), out tempId) && tempId > 0)
 													{
 														NewsGalleryContentController.AddGalleryToArticle(art.ArticleID, tempId);
 													}
@@ -2016,9 +2016,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 												vSettings.ShowDescription = cbGIDisplayItemDescription.Checked;
 
 												vController.InsertUpdateSettings(vSettings);
-												foreach (ArticleIntegratedGallery galID in IntegratedGalleries)
+												foreach (ArticleIntegratedGallery gallery in IntegratedGalleries)
 												{
-													if (int.TryParse(galID.GalleryID.ToString(), out tempId) && tempId > 0)
+													if (int.TryParse(gallery.GalleryID.ToString(), out tempId) && tempId > 0)
 													{
 														NewsGalleryContentController.AddGalleryToArticle(art.ArticleID, tempId);
 													}
@@ -2408,17 +2408,17 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 											DataAccess.AddUserToArticle(art.ArticleID, null, cbShowToUnauthorizedUser.Checked, false, cbEventRegistrationToUnauthorizedUser.Checked, cbDocumentDownloadToUnauthorizedUser.Checked);
 										}
 										// Users
-										int tempValue = 0;
+										int userId = 0;
 										foreach (GridViewRow item in gvUserPermissions.Rows)
 										{
 											HiddenField hfUserId = (HiddenField)item.FindControl("hfUserId");
-											if (int.TryParse(hfUserId.Value, out tempValue))
+											if (int.TryParse(hfUserId.Value, out userId))
 											{
 												try
 												{
 													if (((CheckBox)item.FindControl("cbShowUser")).Checked || ((CheckBox)item.FindControl("cbAddPermission")).Checked)
 													{
-														DataAccess.AddUserToArticle(art.ArticleID, tempValue, ((CheckBox)item.FindControl("cbAddPermission")).Checked || ((CheckBox)item.FindControl("cbShowUser")).Checked, ((CheckBox)item.FindControl("cbAddPermission")).Checked, ((CheckBox)item.FindControl("cbEventRegistration")).Checked, ((CheckBox)item.FindControl("cbDocumentDownloadPermission")).Checked);
+														DataAccess.AddUserToArticle(art.ArticleID, userId, ((CheckBox)item.FindControl("cbAddPermission")).Checked || ((CheckBox)item.FindControl("cbShowUser")).Checked, ((CheckBox)item.FindControl("cbAddPermission")).Checked, ((CheckBox)item.FindControl("cbEventRegistration")).Checked, ((CheckBox)item.FindControl("cbDocumentDownloadPermission")).Checked);
 													}
 												}
 												catch
@@ -2430,13 +2430,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 										foreach (GridViewRow item in gvRolePremissions.Rows)
 										{
 											HiddenField hfRoleId = (HiddenField)item.FindControl("hfRoleId");
-											if (int.TryParse(hfRoleId.Value, out tempValue))
+											if (int.TryParse(hfRoleId.Value, out userId))
 											{
 												try
 												{
 													if (((CheckBox)item.FindControl("cbShowUser")).Checked || ((CheckBox)item.FindControl("cbAddPermission")).Checked)
 													{
-														DataAccess.AddRoleToArticle(result, tempValue, ((CheckBox)item.FindControl("cbAddPermission")).Checked || ((CheckBox)item.FindControl("cbShowUser")).Checked, ((CheckBox)item.FindControl("cbAddPermission")).Checked, ((CheckBox)item.FindControl("cbEventRegistration")).Checked, ((CheckBox)item.FindControl("cbDocumentDownloadPermission")).Checked);
+														DataAccess.AddRoleToArticle(result, userId, ((CheckBox)item.FindControl("cbAddPermission")).Checked || ((CheckBox)item.FindControl("cbShowUser")).Checked, ((CheckBox)item.FindControl("cbAddPermission")).Checked, ((CheckBox)item.FindControl("cbEventRegistration")).Checked, ((CheckBox)item.FindControl("cbDocumentDownloadPermission")).Checked);
 													}
 												}
 												catch
@@ -2533,24 +2533,24 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 									if (tokenPart.Length >= 8)
 									{
 										//Token
-										string[] tokenPartTemp = tokenPart[1].Split(':');
-										string Longitude = tokenPartTemp[0];
-										string Latitute = tokenPartTemp[1];
+										string[] coordinateParts = tokenPart[1].Split(':');
+										string Longitude = coordinateParts[0];
+										string Latitute = coordinateParts[1];
 
-										string[] tokenPartTemp1 = tokenPart[2].Split(':');
-										string MapType = tokenPartTemp1[1];
+										string[] mapTypeParts = tokenPart[2].Split(':');
+										string MapType = mapTypeParts[1];
 
-										string[] tokenPartTemp2 = tokenPart[3].Split(':');
-										string MapZoom = tokenPartTemp2[1];
+										string[] mapZoomParts = tokenPart[3].Split(':');
+										string MapZoom = mapZoomParts[1];
 
-										string[] tokenPartTemp3 = tokenPart[4].Split(':');
-										string Scrollwheel = tokenPartTemp3[1];
+										string[] scrollwheelParts = tokenPart[4].Split(':');
+										string Scrollwheel = scrollwheelParts[1];
 
-										string[] tokenPartTemp4 = tokenPart[5].Split(':');
-										string MapWidth = tokenPartTemp4[1];
+										string[] mapWidthParts = tokenPart[5].Split(':');
+										string MapWidth = mapWidthParts[1];
 
-										string[] tokenPartTemp5 = tokenPart[6].Split(':');
-										string MapHeight = tokenPartTemp5[1];
+										string[] mapHeightParts = tokenPart[6].Split(':');
+										string MapHeight = mapHeightParts[1];
 
 										string PointData = tokenPart[7];
 
@@ -2572,16 +2572,16 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 							if (GetPermissions().Tags)
 							{
 								string[] newTagList = tbTags.Text.Split(DataAccess.TagDelimiter.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-								List<string> tbTagListNanws = new List<string>();
+								List<string> tagsToAdd = new List<string>();
 
 								string trimedword = string.Empty;
 								foreach (string item in newTagList)
 								{
 									trimedword = StringHelpers.CleanInvalidHexadecimalChars(item.Trim());
 
-									if (trimedword.Length > 0 && !tbTagListNanws.Contains(trimedword))
+									if (trimedword.Length > 0 && !tagsToAdd.Contains(trimedword))
 									{
-										tbTagListNanws.Add(trimedword);
+										tagsToAdd.Add(trimedword);
 									}
 								}
 
@@ -2590,9 +2590,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 									int tagCount = art.TagList.Count;
 									for (int i = 0; i < tagCount; i++)
 									{
-										if (tbTagListNanws.Contains(art.TagList[i].Name))
+										if (tagsToAdd.Contains(art.TagList[i].Name))
 										{
-											tbTagListNanws.Remove(art.TagList[i].Name);
+											tagsToAdd.Remove(art.TagList[i].Name);
 											art.TagList.RemoveAt(i);
 											i--;
 											tagCount--;
@@ -2619,10 +2619,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 								}
 
 								//Add new items and tags
-								if (tbTagListNanws.Count > 0)
+								if (tagsToAdd.Count > 0)
 								{
 									areTagsChanged = true;
-									foreach (string item in tbTagListNanws)
+									foreach (string item in tagsToAdd)
 									{
 										int tagsId = DataAccess.AddNewTag(PortalId, item);
 										if (tagsId != 0)
@@ -2646,11 +2646,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 								if (authorId != 0) //Articles created by anonymous users by session gallery should be visible for all
 								{
 									int selItemId = 0;
-									foreach (ListItem itemjj in lbSocialSecurityGroups.Items)
+									foreach (ListItem groupItem in lbSocialSecurityGroups.Items)
 									{
-										if (itemjj.Selected == true)
+										if (groupItem.Selected == true)
 										{
-											if (Int32.TryParse(itemjj.Value, out selItemId))
+											if (Int32.TryParse(groupItem.Value, out selItemId))
 											{
 												DataAccess.InsertNewsSocialGroupItem(selItemId, art.ArticleID);
 											}
@@ -2747,19 +2747,19 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 												{
 													if (CheckUserIsInJournalViewRole())
 													{
-														int selItemIdi1 = 0;
-														foreach (ListItem itemjj in lbSocialSecurityGroups.Items)
+														int journalGroupId = 0;
+														foreach (ListItem groupItem in lbSocialSecurityGroups.Items)
 														{
-															if (itemjj.Selected == true)
+															if (groupItem.Selected == true)
 															{
-																if (Int32.TryParse(itemjj.Value, out selItemIdi1))
+																if (Int32.TryParse(groupItem.Value, out journalGroupId))
 																{
-																	DataAccess.InsertSocialNetworkPostTemp(ModuleId, art.ArticleID, 3, selItemIdi1, socialAuthorId);
+																	DataAccess.InsertSocialNetworkPostTemp(ModuleId, art.ArticleID, 3, journalGroupId, socialAuthorId);
 																}
-																selItemIdi1++;
+																journalGroupId++;
 															}
 														}
-														if (selItemIdi1 == 0)
+														if (journalGroupId == 0)
 														{
 															DataAccess.InsertSocialNetworkPostTemp(ModuleId, art.ArticleID, 3, 0, socialAuthorId);
 														}
@@ -2799,19 +2799,19 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 												{
 													if (CheckUserIsInJournalViewRole())
 													{
-														int selItemIdi2 = 0;
-														foreach (ListItem itemjj in lbSocialSecurityGroups.Items)
+														int journalGroupId = 0;
+														foreach (ListItem groupItem in lbSocialSecurityGroups.Items)
 														{
-															if (itemjj.Selected == true)
+															if (groupItem.Selected == true)
 															{
-																if (Int32.TryParse(itemjj.Value, out selItemIdi2))
+																if (Int32.TryParse(groupItem.Value, out journalGroupId))
 																{
-																	EDSJournalController.PostToJournal(PortalSettings, GetModuleSettings(), PortalId, TabId, DateTime.UtcNow, LanraVexNewsLinkManager.CreateSocialArticleLink(PortalSettings, art, selItemIdi2, SocialNetworkType.JournalGroup, "", ModuleId, TabId, PortalId, newsSettings.ModuleToOpenFacebookDetails, newsSettings.ModuleToOpenTwitterDetails, newsSettings.ModuleToOpenLinkedInDetails, newsSettings.ModuleToOpenGroupActivity, newsSettings.ModuleToOpenUserActivity, newsSettings.OpenInTab), selItemIdi2, art, UserInfo);
+																	EDSJournalController.PostToJournal(PortalSettings, GetModuleSettings(), PortalId, TabId, DateTime.UtcNow, LanraVexNewsLinkManager.CreateSocialArticleLink(PortalSettings, art, journalGroupId, SocialNetworkType.JournalGroup, "", ModuleId, TabId, PortalId, newsSettings.ModuleToOpenFacebookDetails, newsSettings.ModuleToOpenTwitterDetails, newsSettings.ModuleToOpenLinkedInDetails, newsSettings.ModuleToOpenGroupActivity, newsSettings.ModuleToOpenUserActivity, newsSettings.OpenInTab), journalGroupId, art, UserInfo);
 																}
-																selItemIdi2++;
+																journalGroupId++;
 															}
 														}
-														if (selItemIdi2 == 0)
+														if (journalGroupId == 0)
 														{
 															EDSJournalController.PostToJournal(PortalSettings, GetModuleSettings(), PortalId, TabId, DateTime.UtcNow, LanraVexNewsLinkManager.CreateSocialArticleLink(PortalSettings, art, 0, SocialNetworkType.Journal, "", ModuleId, TabId, PortalId, newsSettings.ModuleToOpenFacebookDetails, newsSettings.ModuleToOpenTwitterDetails, newsSettings.ModuleToOpenLinkedInDetails, newsSettings.ModuleToOpenGroupActivity, newsSettings.ModuleToOpenUserActivity, newsSettings.OpenInTab), 0, art, UserInfo);
 														}
@@ -2835,7 +2835,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 						try
 						{
-							Notifications.EdsNotifications.PostNotifications(this.Page, PortalSettings, UserInfo, GetNewsPortalConfig(), GetModuleSettings(), art, GetNotificationResourceFile(), IsArticleEditMode, _UseFriendlyUrls, OpenInTabId, OpenInModuleId, SocialQuery, wfBeforeSubmit, GetPermissions(), publishedState, cbRejectArticle.Checked ? DotNetNuke.Services.Localization.Localization.GetString("RejectMessage", GetNotificationResourceFile()) + "<br/>" + HttpUtility.HtmlEncode(tbRejectMessage.Text) : "", wc, articleAlreadyInArchive);
+							Notifications.EdsNotifications.PostNotifications(this.Page, PortalSettings, UserInfo, GetNewsPortalConfig(), GetModuleSettings(), art, GetNotificationResourceFile(), IsArticleEditMode, _UseFriendlyUrls, OpenInTabId, OpenInModuleId, SocialQuery, wfBeforeSubmit, GetPermissions(), publishedState, cbRejectArticle.Checked ? DotNetNuke.Services.Localization.Localization.GetString("RejectMessage", GetNotificationResourceFile()) + "<br/>" + HttpUtility.HtmlEncode(tbRejectMessage.Text) : "", workflow, articleAlreadyInArchive);
 						}
 						catch (Exception ex)
 						{
@@ -2928,9 +2928,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 							if (rblEventPaymentType.SelectedValue == "0")
 							{
 								CurrentArticleEvent.PaymentByType = PaymentByType.FixedPrice;
-								Decimal dmlTemp;
-								Decimal.TryParse(tbxEventCost.Text.Trim(), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture, out dmlTemp);
-								CurrentArticleEvent.FixedPrice = Math.Round(dmlTemp, 2, MidpointRounding.AwayFromZero);
+								Decimal fixedPrice;
+								Decimal.TryParse(tbxEventCost.Text.Trim(), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture, out fixedPrice);
+								CurrentArticleEvent.FixedPrice = Math.Round(fixedPrice, 2, MidpointRounding.AwayFromZero);
 							}
 							else if (rblEventPaymentType.SelectedValue == "1")
 							{

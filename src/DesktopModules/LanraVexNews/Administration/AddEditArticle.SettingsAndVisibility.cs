@@ -36,13 +36,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     if (GetModuleSettings().CommentsSource == EvriRen.Modules.LanraVexNews.Common.Settings.CommentsSources.SimpleForum)
                     {
-                        List<int> AllCategories = new List<int>();
+                        List<int> checkedCategoryIds = new List<int>();
                         try
                         {
                             // get checked categories ids
                             foreach (TreeNode n in tvCatAndSubCat.Nodes)
                             {
-                                CollectCheckedNodeValues(n, ref AllCategories);
+                                CollectCheckedNodeValues(n, ref checkedCategoryIds);
                             }//foreach
                         }
                         catch (Exception exc)
@@ -61,7 +61,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                 //get all the PM smf forums used by the articles cats
                                 List<EvriRen.Modules.LanraVexNews.Common.Settings.NewsCategoryLink> smfForums = SimpleForumIntegratinDataDB.GetPortalNewsCategorySimpleForumLinks(PortalId);
                                 // use a forumId that its cat an articlecat is associated to
-                                foreach (int articleCategoryId in AllCategories)
+                                foreach (int articleCategoryId in checkedCategoryIds)
                                 {
                                     if (smfForums.Any(x => x.NewsCategoryId == articleCategoryId))
                                     {
@@ -78,7 +78,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             //get all the cat smf forums used by the articles cats
                             List<EvriRen.Modules.LanraVexNews.Common.Settings.NewsCategoryLink> smfForums = SimpleForumIntegratinDataDB.GetModuleNewsCategorySimpleForumLinks(ModuleId);
                             // use a forumId that its cat an articlecat is associated to
-                            foreach (int articleCategoryId in AllCategories)
+                            foreach (int articleCategoryId in checkedCategoryIds)
                             {
                                 if (smfForums.Any(x => x.NewsCategoryId == articleCategoryId))
                                 {
@@ -221,16 +221,16 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     if (ParsedNumber >= 0)
                     {
-                        int days = 365 * 24 * 60;
+                        int minutes = 365 * 24 * 60;
                         try
                         {
-                            days = ParsedNumber * 24 * 60;
+                            minutes = ParsedNumber * 24 * 60;
                         }
                         catch
                         {
                             //bypasssing the conversion error , 365 days is enough
                         }
-                        a.EnableDaysBeforeStartDate = days;
+                        a.EnableDaysBeforeStartDate = minutes;
                     }
 
                 }
@@ -243,10 +243,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 {
                     if (ParsedNumber >= 0)
                     {
-                        int days = 365 * 24 * 60;
+                        int minutes = 365 * 24 * 60;
                         try
                         {
-                            days = ParsedNumber * 24 * 60;
+                            minutes = ParsedNumber * 24 * 60;
                         }
                         catch
                         {
@@ -254,7 +254,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                             //bypasssing the conversion error , 365 days is enough
                         }
-                        a.DisableDaysBeforeStartDate = days;
+                        a.DisableDaysBeforeStartDate = minutes;
                     }
 
                 }

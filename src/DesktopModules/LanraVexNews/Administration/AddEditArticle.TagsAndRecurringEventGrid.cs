@@ -130,17 +130,17 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 && DotNetNuke.Entities.Host.Host.AllowedExtensionWhitelist.IsAllowedExtension(fileExtension))
               {
 
-                var uploadFolder2 = PortalSettings.HomeDirectoryMapPath + Utility.GetOriginalPhotoFolderPath() + Article_EDITING.ArticleID + @"/";
+                var uploadFolder = PortalSettings.HomeDirectoryMapPath + Utility.GetOriginalPhotoFolderPath() + Article_EDITING.ArticleID + @"/";
 
-                if (Directory.Exists(uploadFolder2) == false)
+                if (Directory.Exists(uploadFolder) == false)
                 {
-                  Directory.CreateDirectory(uploadFolder2);
+                  Directory.CreateDirectory(uploadFolder);
                 }
                 string fileNameWithoutExtension = System.IO.Path.GetFileNameWithoutExtension(fileName);
 
                 int fileNumber = 0;
                 var saveAsFileName = fileNameWithoutExtension + fileExtension;
-                while (System.IO.File.Exists(uploadFolder2 + saveAsFileName) == true)
+                while (System.IO.File.Exists(uploadFolder + saveAsFileName) == true)
                 {
                   saveAsFileName = fileNameWithoutExtension + fileNumber.ToString() + fileExtension;
                   fileNumber++;
@@ -149,14 +149,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                 try
                 {
-                  fuRecurringEventDocFileUpload.SaveAs((uploadFolder2 + saveAsFileName));
+                  fuRecurringEventDocFileUpload.SaveAs((uploadFolder + saveAsFileName));
                 }
                 catch
                 {
 
                 }
 
-                var savedFile = new FileInfo(uploadFolder2 + saveAsFileName);
+                var savedFile = new FileInfo(uploadFolder + saveAsFileName);
                 if (savedFile.Exists == true)
                 {
 
@@ -568,16 +568,16 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                   if (string.IsNullOrEmpty(recurringEventDatesRestrictionPayment.DateRestrictionPaymentJson) == false)
                   {
-                    var options = new DateRestrictionPayment(
+                    var dateRestrictionPayment = new DateRestrictionPayment(
                       PortalSettings,
                       UserInfo,
                       GetNewsPortalConfig(),
                       recurringEventDatesRestrictionPayment.DateRestrictionPaymentJson,
                       GetPaymentResourceFile());
-                    options.ConvertToCurrentCulture();
-                    hfRecurringDateCostMatrix.Value = DataContractHelper.Serialize(options.MatrixMembers);
-                    options.ConvertToViewSpecificData();
-                    hfRecurringDateCostMatrixViewSpecific.Value = DataContractHelper.Serialize(options.MatrixMembers);
+                    dateRestrictionPayment.ConvertToCurrentCulture();
+                    hfRecurringDateCostMatrix.Value = DataContractHelper.Serialize(dateRestrictionPayment.MatrixMembers);
+                    dateRestrictionPayment.ConvertToViewSpecificData();
+                    hfRecurringDateCostMatrixViewSpecific.Value = DataContractHelper.Serialize(dateRestrictionPayment.MatrixMembers);
                   }
                 }
               }

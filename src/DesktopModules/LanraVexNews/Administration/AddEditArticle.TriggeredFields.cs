@@ -30,10 +30,10 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                             IsImageChanged = isCFTypeUserDropDownList;
                         }
                         if (isCFTypeUserDropDownList || IsImageChanged) {
-                            int tmp_CFGroupeID;
+                            int templateGroupId;
                             if ((Request.Form[ddlCFgroup.UniqueID] != null)) {
-                                if (Int32.TryParse(Request.Form[ddlCFgroup.UniqueID].ToString(), out tmp_CFGroupeID)) {
-                                    SetTemplateGroupId(tmp_CFGroupeID);
+                                if (Int32.TryParse(Request.Form[ddlCFgroup.UniqueID].ToString(), out templateGroupId)) {
+                                    SetTemplateGroupId(templateGroupId);
                                 } 
                                 else {
                                     if (this.IsArticleEditMode) {
@@ -154,21 +154,21 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                             SelectedTemplateGroupId = GetTemplateGroupId();
                         }
                         if ((Request.Form[hfPreviousCFTemplateID.UniqueID] != null)) {
-                            int tmp_pcfid = 0;
-                            string[] tmp_pcfids = Request.Form[hfPreviousCFTemplateID.UniqueID].ToString().Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                            if (tmp_pcfids.Length > 0) {
-                                foreach (string id in tmp_pcfids) {
-                                    if (Int32.TryParse(id, out tmp_pcfid)) {
-                                        if ((tmp_pcfid != GetTemplateGroupId())) {
-                                            BuildCustomFieldsTable(tmp_pcfid, true);
-                                            BuildLocalizedCustomFields(tmp_pcfid);
+                            int previousTemplateId = 0;
+                            string[] previousTemplateIds = Request.Form[hfPreviousCFTemplateID.UniqueID].ToString().Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                            if (previousTemplateIds.Length > 0) {
+                                foreach (string id in previousTemplateIds) {
+                                    if (Int32.TryParse(id, out previousTemplateId)) {
+                                        if ((previousTemplateId != GetTemplateGroupId())) {
+                                            BuildCustomFieldsTable(previousTemplateId, true);
+                                            BuildLocalizedCustomFields(previousTemplateId);
                                         }
                                         else {
                                             BuildCustomFieldsTable(GetTemplateGroupId(), false);
                                             BuildLocalizedCustomFields(GetTemplateGroupId());
                                         }
-                                        if (!LoadedTemplateGroupIds.Contains(tmp_pcfid)) {
-                                            LoadedTemplateGroupIds.Add(tmp_pcfid);
+                                        if (!LoadedTemplateGroupIds.Contains(previousTemplateId)) {
+                                            LoadedTemplateGroupIds.Add(previousTemplateId);
                                         }
                                     }
                                 }
@@ -199,15 +199,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                     }
                 }
                 else {
-                    bool PublishDateSelected = false;
+                    bool selectedArticleLoaded = false;
                     if (!this.IsArticleEditMode 
                                 && (Request.QueryString["selectedarticle"] != null)) {
-                        int SelectedPublishDate_ID;
-                        if (Int32.TryParse(Request.QueryString["selectedarticle"].ToString(), out SelectedPublishDate_ID)) {
+                        int selectedArticleId;
+                        if (Int32.TryParse(Request.QueryString["selectedarticle"].ToString(), out selectedArticleId)) {
                             if ((Article_EDITING == null)) {
-                                PublishDateSelected = true;
+                                selectedArticleLoaded = true;
                             }
-                            Article_EDITING = NewsDataController.GetArticle(SelectedPublishDate_ID, PortalId, PortalSettings, GetNewsPortalConfig().DaylightSavingTime);
+                            Article_EDITING = NewsDataController.GetArticle(selectedArticleId, PortalId, PortalSettings, GetNewsPortalConfig().DaylightSavingTime);
                         }
                     }
                     if ((GetModuleSettings().CFUserSelectionType == 0) 
@@ -281,7 +281,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                     else {
                         pnlCustomFieldsSelect.Visible = false;
                     }
-                    if (PublishDateSelected) {
+                    if (selectedArticleLoaded) {
                         Article_EDITING = null;
                     }
                 }
@@ -304,9 +304,9 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                             if ((ddl != null)) {
                                 DisableTriggeredFields(System.Convert.ToInt32(cf["CustomFieldId"]), templateGroupId, 20);
                                 if ((ddl.Items.FindByValue("-1") != null)) {
-                                    ListItem tmp_li = ddl.Items.FindByValue("-1");
+                                    ListItem emptyItem = ddl.Items.FindByValue("-1");
                                     ddl.Items.Clear();
-                                    ddl.Items.Add(tmp_li);
+                                    ddl.Items.Add(emptyItem);
                                     ddl.Enabled = false;
                                 }
                                 else {

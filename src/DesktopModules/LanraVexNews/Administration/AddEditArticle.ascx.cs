@@ -47,12 +47,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     tcLit.CssClass = "dnnLabel dnnCustomFieldsLabel";
                     Literal li = new Literal();
                     li.ID = TemplateCFGroupID + "_" + row["CFID"].ToString() + "_cfLIT";
-                    ArticleGalleryItem RepeaterFieldsCFLocalize = new ArticleGalleryItem();
+                    ArticleGalleryItem item = new ArticleGalleryItem();
 
-                    RepeaterFieldsCFLocalize.LID = li.ID;
-                    RepeaterFieldsCFLocalize.CFD_Name = HttpUtility.HtmlEncode((row["FrontLabel"].ToString()));
-                    RepeaterFieldsCFLocalize.Text = HttpUtility.HtmlEncode(row["Value"].ToString());
-                    RepeaterFieldsCFLocalize.CFControlType = (CFControlType)Convert.ToInt32(row["ControlTypeID"]);
+                    item.LID = li.ID;
+                    item.CFD_Name = HttpUtility.HtmlEncode((row["FrontLabel"].ToString()));
+                    item.Text = HttpUtility.HtmlEncode(row["Value"].ToString());
+                    item.CFControlType = (CFControlType)Convert.ToInt32(row["ControlTypeID"]);
 
                     tcLit.Controls.Add(li);
                     tr.Cells.Add(tcLit);
@@ -65,7 +65,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         case CFControlType.Text:
                             TextBox c = new TextBox();
                             c.ID = TemplateCFGroupID + "_" + row["CFID"].ToString() + "_cfTbx";
-                            RepeaterFieldsCFLocalize.BID = TemplateCFGroupID + "_" + row["CFID"].ToString() + "_cfTbx";
+                            item.BID = TemplateCFGroupID + "_" + row["CFID"].ToString() + "_cfTbx";
                             c.Text = (row["DefaultValue"] != DBNull.Value) ? row["DefaultValue"].ToString() : "";
                             tcControl.Controls.Add(c);
                             if (Convert.ToBoolean(row["Validation_IsRequired"]))
@@ -85,14 +85,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         case CFControlType.HTML:
                             DotNetNuke.UI.WebControls.DNNRichTextEditControl te = new DotNetNuke.UI.WebControls.DNNRichTextEditControl();
                             te.ID = TemplateCFGroupID + "_" + row["CFID"].ToString() + "_cfTEC";
-                            RepeaterFieldsCFLocalize.BID = TemplateCFGroupID + "_" + row["CFID"].ToString() + "_cfTEC";
+                            item.BID = TemplateCFGroupID + "_" + row["CFID"].ToString() + "_cfTEC";
                             te.Value = (row["DefaultValue"] != DBNull.Value) ? row["DefaultValue"].ToString() : "";
                             te.CssClass = "dnnFormMessage dnnFormInfo dnnSecondaryText";
                             tcControl.Controls.Add(te);
                             break;
                     }
 
-                    LocalizedCustomFieldItems.Add(RepeaterFieldsCFLocalize);
+                    LocalizedCustomFieldItems.Add(item);
 
                     tr.Cells.Add(tcControl);
                     t.Rows.Add(tr);
