@@ -215,7 +215,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         string controlIdPrefix = GetTemplateGroupId() + StringResources.StringTable.GetString(1342) + row[StringResources.StringTable.GetString(1348)].ToString();
                         switch (fieldType)
                         {
-                            case 1:
+                            case (int)CustomFieldsDB.FieldTypes.TEXT_BOX:
                                 TextBox textBox = (TextBox)phCustomFieldsLocalization.FindControl(controlIdPrefix + StringResources.StringTable.GetString(2426));
                                 if (textBox != null)
                                 {
@@ -223,7 +223,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                     textBox.Text = textValue != DBNull.Value ? textValue.ToString() : "";
                                 }
                                 break;
-                            case 2:
+                            case (int)CustomFieldsDB.FieldTypes.TEXT_HTML:
                                 DotNetNuke.UI.WebControls.DNNRichTextEditControl richText = (DotNetNuke.UI.WebControls.DNNRichTextEditControl)phCustomFieldsLocalization.FindControl(controlIdPrefix + StringResources.StringTable.GetString(2456));
                                 if (richText != null)
                                 {

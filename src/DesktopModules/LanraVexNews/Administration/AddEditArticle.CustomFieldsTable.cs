@@ -841,7 +841,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     CustomFieldsParentHiddenField parentField = new CustomFieldsParentHiddenField();
                                                     parentField.CustomFieldID = Convert.ToInt32(parentContext.parent);
                                                     parentField.SelectedValue = selectedValue;
-                                                    parentField.CustomFieldTypeID = 20;
+                                                    parentField.CustomFieldTypeID = (int)CFType.DropDownList;
                                                     if (!CustomFieldParentFields.Contains(parentField))
                                                     {
                                                         CustomFieldParentFields.Add(parentField);
@@ -850,7 +850,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     trigger.TriggerdByCustomFieldID = Convert.ToInt32(parentContext.parent);
                                                     trigger.TriggerdBySelectedValue = selectedValue;
                                                     trigger.TriggeredCustomFieldID = Convert.ToInt32(row.field[fieldIdColumn]);
-                                                    trigger.CustomFieldTypeID = 20;
+                                                    trigger.CustomFieldTypeID = (int)CFType.DropDownList;
                                                     if (!LastTriggeredByList.Contains(trigger))
                                                     {
                                                         LastTriggeredByList.Add(trigger);
@@ -921,13 +921,13 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     CustomFieldsParentHiddenField parentField = new CustomFieldsParentHiddenField();
                                                     parentField.CustomFieldID = childContext.childeSingleParentId;
                                                     parentField.SelectedValue = selectedValue;
-                                                    parentField.CustomFieldTypeID = 20;
+                                                    parentField.CustomFieldTypeID = (int)CFType.DropDownList;
                                                     CustomFieldParentFields.Add(parentField);
                                                     CFLastTriggerdByList trigger = new CFLastTriggerdByList();
                                                     trigger.TriggerdByCustomFieldID = childContext.childeSingleParentId;
                                                     trigger.TriggerdBySelectedValue = selectedValue;
                                                     trigger.TriggeredCustomFieldID = Convert.ToInt32(row.field[fieldIdColumn]);
-                                                    trigger.CustomFieldTypeID = 20;
+                                                    trigger.CustomFieldTypeID = (int)CFType.DropDownList;
                                                     if (!LastTriggeredByList.Contains(trigger))
                                                     {
                                                         LastTriggeredByList.Add(trigger);
@@ -1345,7 +1345,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         CustomFieldsParentHiddenField hiddenField = new CustomFieldsParentHiddenField();
                                                         hiddenField.CustomFieldID = Convert.ToInt32(parentContext.parent);
                                                         hiddenField.SelectedValues = selectedValues;
-                                                        hiddenField.CustomFieldTypeID = 23;
+                                                        hiddenField.CustomFieldTypeID = (int)CFType.CheckBoxList;
                                                         if (!CustomFieldParentFields.Contains(hiddenField))
                                                         {
                                                             CustomFieldParentFields.Add(hiddenField);
@@ -1354,7 +1354,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         trigger.TriggerdByCustomFieldID = Convert.ToInt32(parentContext.parent);
                                                         trigger.TriggerdBySelectedValues = selectedValues;
                                                         trigger.TriggeredCustomFieldID = Convert.ToInt32(row.field[fieldIdColumn]);
-                                                        trigger.CustomFieldTypeID = 23;
+                                                        trigger.CustomFieldTypeID = (int)CFType.CheckBoxList;
                                                         if (!LastTriggeredByList.Contains(trigger))
                                                         {
                                                             LastTriggeredByList.Add(trigger);
@@ -1486,7 +1486,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     CustomFieldsParentHiddenField hiddenField = new CustomFieldsParentHiddenField();
                                                     hiddenField.CustomFieldID = listContext.childeSingleParentId;
                                                     hiddenField.SelectedValues = selectedValues;
-                                                    hiddenField.CustomFieldTypeID = 23;
+                                                    hiddenField.CustomFieldTypeID = (int)CFType.CheckBoxList;
                                                     if (!CustomFieldParentFields.Contains(hiddenField))
                                                     {
                                                         CustomFieldParentFields.Add(hiddenField);
@@ -1495,7 +1495,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                     trigger.TriggerdByCustomFieldID = listContext.childeSingleParentId;
                                                     trigger.TriggerdBySelectedValues = selectedValues;
                                                     trigger.TriggeredCustomFieldID = Convert.ToInt32(row.field[fieldIdColumn]);
-                                                    trigger.CustomFieldTypeID = 23;
+                                                    trigger.CustomFieldTypeID = (int)CFType.CheckBoxList;
                                                     if (!LastTriggeredByList.Contains(trigger))
                                                     {
                                                         LastTriggeredByList.Add(trigger);

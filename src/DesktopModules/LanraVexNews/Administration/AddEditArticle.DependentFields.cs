@@ -37,7 +37,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         DropDownList ddlRecursive = (DropDownList)phCustomFields.FindControl(templateGroupId + "_" + dr["CustomFieldID"].ToString() + "_ddl");
                                         if (ddlRecursive != null)
                                         {
-                                            DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), templateGroupId, 20);
+                                            DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), templateGroupId, (int)CFType.DropDownList);
                                             if (ddlRecursive.Items.FindByValue("0") != null)
                                             {
                                                 ListItem li = ddlRecursive.Items.FindByValue("0");
@@ -111,7 +111,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             newCFLastTriggerdBy.TriggerdByCustomFieldID = changedFieldId;
                                             newCFLastTriggerdBy.TriggerdBySelectedValue = Convert.ToInt32(ddl.SelectedValue);
                                             newCFLastTriggerdBy.TriggeredCustomFieldID = multiElementInfo.CustomFieldID;
-                                            newCFLastTriggerdBy.CustomFieldTypeID = 20;
+                                            newCFLastTriggerdBy.CustomFieldTypeID = (int)CFType.DropDownList;
                                             if (!LastTriggeredByList.Contains(newCFLastTriggerdBy))
                                             {
                                                 LastTriggeredByList.Add(newCFLastTriggerdBy);
@@ -127,7 +127,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                         DropDownList ddlCRecursive = (DropDownList)phCustomFields.FindControl(templateGroupId + "_" + dr["CustomFieldID"].ToString() + "_ddl");
                                                         if (ddlCRecursive != null)
                                                         {
-                                                            DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), templateGroupId, 20);
+                                                            DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), templateGroupId, (int)CFType.DropDownList);
                                                             if (ddlCRecursive.Items.FindByValue("0") != null)
                                                             {
                                                                 ListItem li = ddlCRecursive.Items.FindByValue("0");
@@ -165,7 +165,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                             DropDownList ddlRecursive = (DropDownList)phCustomFields.FindControl(templateGroupId + "_" + dr["CustomFieldID"].ToString() + "_ddl");
                                             if (ddlRecursive != null)
                                             {
-                                                DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), templateGroupId, 20);
+                                                DisableTriggeredFields(Convert.ToInt32(dr["CustomFieldID"]), templateGroupId, (int)CFType.DropDownList);
                                                 if (ddlRecursive.Items.FindByValue("0") != null)
                                                 {
                                                     ListItem li = ddlRecursive.Items.FindByValue("0");
@@ -249,7 +249,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                 rfNested.Style["display"] = "none";
                                             }
 
-                                            DisableTriggeredFields(multiElementInfo.CustomFieldID, templateGroupId, 23);
+                                            DisableTriggeredFields(multiElementInfo.CustomFieldID, templateGroupId, (int)CFType.CheckBoxList);
                                         }
                                         else
                                         {
@@ -300,7 +300,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         newCFLastTriggerdBy.TriggerdByCustomFieldID = changedFieldId;
                                         newCFLastTriggerdBy.TriggerdBySelectedValues = selectedCBLItems;
                                         newCFLastTriggerdBy.TriggeredCustomFieldID = multiElementInfo.CustomFieldID;
-                                        newCFLastTriggerdBy.CustomFieldTypeID = 23;
+                                        newCFLastTriggerdBy.CustomFieldTypeID = (int)CFType.CheckBoxList;
                                         if (!LastTriggeredByList.Contains(newCFLastTriggerdBy))
                                         {
                                             LastTriggeredByList.Add(newCFLastTriggerdBy);

@@ -61,11 +61,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         int moveUpDocumentId = Convert.ToInt32(e.CommandArgument);
                         if (IS_ARTICLE_REVISION)
                         {
-                            ArticleRevisionsController.UpdateDocumentaRevisionPosition(this.RevisionHistoryEntryID,moveUpDocumentId,1);
+                            ArticleRevisionsController.UpdateDocumentaRevisionPosition(this.RevisionHistoryEntryID,moveUpDocumentId,(int)Enums.UpOrDown.Up);
                         }
                         else
                         {
-                            DocumentController.ExchangeArticleDocumentsPositions(Article_EDITING.ArticleID, moveUpDocumentId, 1);
+                            DocumentController.ExchangeArticleDocumentsPositions(Article_EDITING.ArticleID, moveUpDocumentId, (int)Enums.UpOrDown.Up);
                         }
                         BindArticleDocuments(Article_EDITING.ArticleID);
                         break;
@@ -74,11 +74,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                         int moveDownDocumentId = Convert.ToInt32(e.CommandArgument);
                         if (IS_ARTICLE_REVISION)
                         {
-                            ArticleRevisionsController.UpdateDocumentaRevisionPosition(this.RevisionHistoryEntryID,moveDownDocumentId, 0);
+                            ArticleRevisionsController.UpdateDocumentaRevisionPosition(this.RevisionHistoryEntryID,moveDownDocumentId, (int)Enums.UpOrDown.Down);
                         }
                         else
                         {
-                            DocumentController.ExchangeArticleDocumentsPositions(Article_EDITING.ArticleID, Convert.ToInt32(e.CommandArgument), 0);
+                            DocumentController.ExchangeArticleDocumentsPositions(Article_EDITING.ArticleID, Convert.ToInt32(e.CommandArgument), (int)Enums.UpOrDown.Down);
                         }
                         BindArticleDocuments(Article_EDITING.ArticleID);
                         break;

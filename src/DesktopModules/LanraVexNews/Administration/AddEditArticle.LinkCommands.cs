@@ -46,11 +46,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             MoveUpLinkID = Convert.ToInt32(gvArticleLinks.DataKeys[Convert.ToInt32(e.CommandArgument)]["LinkID"].ToString());
                             if (IS_ARTICLE_REVISION)
                             {
-                                EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateLinkRevisionPosition(RevisionHistoryEntryID, MoveUpLinkID, 1);
+                                EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateLinkRevisionPosition(RevisionHistoryEntryID, MoveUpLinkID, (int)Enums.UpOrDown.Up);
                             }
                             else
                             {
-                                EvriRen.Modules.LanraVexNews.NewsLinksDB.ExchangeArticleLinkPositions(Article_EDITING.ArticleID, MoveUpLinkID, 1);
+                                EvriRen.Modules.LanraVexNews.NewsLinksDB.ExchangeArticleLinkPositions(Article_EDITING.ArticleID, MoveUpLinkID, (int)Enums.UpOrDown.Up);
                             }
                             BindArticleLinks(Article_EDITING.ArticleID);
                             return;
@@ -61,11 +61,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             MoveDownLinkID = Convert.ToInt32(gvArticleLinks.DataKeys[Convert.ToInt32(e.CommandArgument)]["LinkID"].ToString());
                             if (IS_ARTICLE_REVISION)
                             {
-                                EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateLinkRevisionPosition(RevisionHistoryEntryID, MoveDownLinkID, 0);
+                                EvriRen.Modules.LanraVexNews.ArticleRevisions.ArticleRevisionsController.UpdateLinkRevisionPosition(RevisionHistoryEntryID, MoveDownLinkID, (int)Enums.UpOrDown.Down);
                             }
                             else
                             {
-                                EvriRen.Modules.LanraVexNews.NewsLinksDB.ExchangeArticleLinkPositions(Article_EDITING.ArticleID, MoveDownLinkID, 0);
+                                EvriRen.Modules.LanraVexNews.NewsLinksDB.ExchangeArticleLinkPositions(Article_EDITING.ArticleID, MoveDownLinkID, (int)Enums.UpOrDown.Down);
                             }
                             BindArticleLinks(Article_EDITING.ArticleID);
                             return;

@@ -199,7 +199,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 _link.LinkID = "-1";
                 _link.Title = tbxLinkTitle.Text;
                 _link.Description = tbxLinkDescription.Text;
-                _link.Target = 0;
+                _link.Target = (byte)LinkTarget.Self;
 
                 _link.Type = Convert.ToByte(rblCreateLinkType.SelectedValue);
 
@@ -209,7 +209,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                 switch (type)
                 {
                     case LinkType.ExternalLink:
-                        _link.Target = 1;
+                        _link.Target = (byte)LinkTarget.NewWindow;
                         try
                         {
                             if (tbxCustomLink.Text.Contains("://"))

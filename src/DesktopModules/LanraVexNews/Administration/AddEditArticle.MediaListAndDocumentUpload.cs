@@ -89,12 +89,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                     SetArticleImageFromMedia(Convert.ToInt32(e.CommandArgument.ToString()), true);
                     return;
                 case "changePosition":
-                    DataAccess.ExchangeGalleryPicturePositions(Convert.ToInt32(e.CommandArgument), 1, this.RevisionHistoryEntryID);
+                    DataAccess.ExchangeGalleryPicturePositions(Convert.ToInt32(e.CommandArgument), (int)Enums.UpOrDown.Up, this.RevisionHistoryEntryID);
                     gvArticleMediaList.SelectedIndex = -1;
                     BindArticleImages();
                     return;
                 case "changePositionR":
-                    DataAccess.ExchangeGalleryPicturePositions(Convert.ToInt32(e.CommandArgument), 0, this.RevisionHistoryEntryID);
+                    DataAccess.ExchangeGalleryPicturePositions(Convert.ToInt32(e.CommandArgument), (int)Enums.UpOrDown.Down, this.RevisionHistoryEntryID);
                     gvArticleMediaList.SelectedIndex = -1;
                     BindArticleImages();
                     return;

@@ -218,7 +218,7 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                         {
                             foreach (CustomFieldsParentHiddenField CFParentHidden in CustomFieldParentFields)
                             {
-                              if (CFParentHidden.CustomFieldTypeID == 20)
+                              if (CFParentHidden.CustomFieldTypeID == (int)CFType.DropDownList)
                               {
                                 DropDownList ddlSelect = (DropDownList)phCustomFields.FindControl(BuiltTemplateGroupId + "_" + CFParentHidden.CustomFieldID + "_ddl");
                                 if (ddlSelect != null)
@@ -226,7 +226,7 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                                     hfParenSelectedValue.Value += ddlSelect.ClientID + "|" + CFParentHidden.SelectedValue + ";";
                                 }
                               }
-                              else if (CFParentHidden.CustomFieldTypeID == 23)
+                              else if (CFParentHidden.CustomFieldTypeID == (int)CFType.CheckBoxList)
                               {
                                 CheckBoxList cblSelect = (CheckBoxList)phCustomFields.FindControl(BuiltTemplateGroupId + "_" + CFParentHidden.CustomFieldID + "_cbl");
                                 if (cblSelect != null)
@@ -246,7 +246,7 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                   {
                     foreach (CFLastTriggerdByList lastTrigger in LastTriggeredByList)
                     {
-                      if(lastTrigger.CustomFieldTypeID == 20)
+                      if(lastTrigger.CustomFieldTypeID == (int)CFType.DropDownList)
                       {
                         string thisActiveTrigger = BuiltTemplateGroupId + "_" + lastTrigger.TriggeredCustomFieldID + "_"
                             + "_" + lastTrigger.TriggerdByCustomFieldID + "|" + lastTrigger.TriggerdBySelectedValue + ";";
@@ -265,7 +265,7 @@ $interval = window.setInterval(activateLanguageDropDownCheckbox, 2000);
                           hfCFLastTriggerdByList.Value += thisActiveTrigger;
                         }
                       }
-                      else if(lastTrigger.CustomFieldTypeID == 23)
+                      else if(lastTrigger.CustomFieldTypeID == (int)CFType.CheckBoxList)
                       {
                         string thisActiveTrigger = BuiltTemplateGroupId + "_" + lastTrigger.TriggeredCustomFieldID + "_"
                                 + "_" + lastTrigger.TriggerdByCustomFieldID + "|" + lastTrigger.TriggerdBySelectedValues + ";";

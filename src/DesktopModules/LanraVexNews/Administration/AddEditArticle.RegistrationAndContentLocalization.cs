@@ -237,7 +237,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                             {
                                 switch (Convert.ToInt32(dr["FieldTypeID"]))
                                 {
-                                    case 1:
+                                    case (int)CustomFieldsDB.FieldTypes.TEXT_BOX:
                                         var txtControl = (TextBox)phCustomFieldsLocalization.FindControl(GetTemplateGroupId() + "_" + dr["CustomFieldsID"].ToString() + "_cfTbx");
 
                                         if (txtControl != null)
@@ -246,7 +246,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                         }
 
                                         break;
-                                    case 2:
+                                    case (int)CustomFieldsDB.FieldTypes.TEXT_HTML:
 
                                         var richTextEditor = (DNNRichTextEditControl)phCustomFieldsLocalization.FindControl(GetTemplateGroupId() + "_" + dr["CustomFieldsID"].ToString() + "_cfTEC");
 

@@ -1977,11 +1977,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
                                                             //  insert to temp and wait for approval or publish date
                                                             if (this.cbPostToLinkedIn.Checked)
-                                                                DataAccess.InsertSocialNetworkPostTemp(this.ModuleId, article.ArticleID, 4, targetProfileId, fwdAuthorId);
+                                                                DataAccess.InsertSocialNetworkPostTemp(this.ModuleId, article.ArticleID, (int)SocialNetworkType.LinkedIn, targetProfileId, fwdAuthorId);
                                                             if (this.cbPostToTwitter.Checked)
-                                                                DataAccess.InsertSocialNetworkPostTemp(this.ModuleId, article.ArticleID, 2, targetProfileId, fwdAuthorId);
+                                                                DataAccess.InsertSocialNetworkPostTemp(this.ModuleId, article.ArticleID, (int)SocialNetworkType.Twitter, targetProfileId, fwdAuthorId);
                                                             if (this.cbPostToFacebook.Checked)
-                                                                DataAccess.InsertSocialNetworkPostTemp(this.ModuleId, article.ArticleID, 1, targetProfileId, fwdAuthorId);
+                                                                DataAccess.InsertSocialNetworkPostTemp(this.ModuleId, article.ArticleID, (int)SocialNetworkType.Facebook, targetProfileId, fwdAuthorId);
                                                             if (this.cbPostToJournal.Checked)
                                                             {
                                                                 if (this.CheckUserIsInJournalViewRole())
@@ -1992,12 +1992,12 @@ namespace EvriRen.Modules.LanraVexNews.Administration
                                                                         if (groupItem.Selected)
                                                                         {
                                                                             if (int.TryParse(groupItem.Value, out journalGroupId))
-                                                                                DataAccess.InsertSocialNetworkPostTemp(this.ModuleId, article.ArticleID, 3, journalGroupId, userId);
+                                                                                DataAccess.InsertSocialNetworkPostTemp(this.ModuleId, article.ArticleID, (int)SocialNetworkType.Journal, journalGroupId, userId);
                                                                             journalGroupId++;
                                                                         }
                                                                     }
                                                                     if (journalGroupId == 0)
-                                                                        DataAccess.InsertSocialNetworkPostTemp(this.ModuleId, article.ArticleID, 3, 0, userId);
+                                                                        DataAccess.InsertSocialNetworkPostTemp(this.ModuleId, article.ArticleID, (int)SocialNetworkType.Journal, 0, userId);
                                                                 }
                                                                 this.cbPostToJournal.Checked = false;
                                                             }

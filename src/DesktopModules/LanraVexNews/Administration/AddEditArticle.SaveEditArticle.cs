@@ -2174,7 +2174,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 													CurrentArticleEvent.RecurringType = EventRecurringType.Monthly;
 													if (rblMonthlyRecurringEventType.SelectedValue == "0")
 													{
-														CurrentArticleEvent.RecurringMonthType = 0;
+														CurrentArticleEvent.RecurringMonthType = (byte)EvriRen.Modules.LanraVexNews.Events.MonthRecurringType.MonthlyType1;
 
 														if (int.TryParse(ddlRepeatedOnEvery.SelectedValue, out auxTempValue) && auxTempValue > 0 && auxTempValue < 6)
 														{
@@ -2203,7 +2203,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 													}
 													else
 													{
-														CurrentArticleEvent.RecurringMonthType = 1;
+														CurrentArticleEvent.RecurringMonthType = (byte)EvriRen.Modules.LanraVexNews.Events.MonthRecurringType.MonthyType2;
 
 														if (int.TryParse(tbxRepeatedOnDay.Text, out auxTempValue) && auxTempValue > 0 && auxTempValue < 32)
 														{
@@ -2228,7 +2228,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 													CurrentArticleEvent.RecurringType = EventRecurringType.Yearly;
 													if (rblYearlyRecurringEventType.SelectedValue == "0")
 													{
-														CurrentArticleEvent.RecurringYearType = 0;
+														CurrentArticleEvent.RecurringYearType = (byte)EvriRen.Modules.LanraVexNews.Events.YearRecurringType.YearlyType1;
 														if (int.TryParse(ddlSimpleMonthOfYear.SelectedValue, out auxTempValue) && auxTempValue > 0 && auxTempValue < 13)
 														{
 															CurrentArticleEvent.RecurringYearMonth = (byte)auxTempValue;
@@ -2248,7 +2248,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 													}
 													else
 													{
-														CurrentArticleEvent.RecurringYearType = 1;
+														CurrentArticleEvent.RecurringYearType = (byte)EvriRen.Modules.LanraVexNews.Events.YearRecurringType.YearlyType2;
 														if (int.TryParse(ddlComplexMonthOfYear.SelectedValue, out auxTempValue) && auxTempValue > 0 && auxTempValue < 13)
 														{
 															CurrentArticleEvent.RecurringYearMonth = (byte)auxTempValue;
@@ -2294,7 +2294,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 
 											if (rblRecurringEndType.SelectedValue == "1")
 											{
-												CurrentArticleEvent.RecurringEndType = 1;
+												CurrentArticleEvent.RecurringEndType = (byte)EvriRen.Modules.LanraVexNews.Events.EventRecurringEndType.OccurreneceCount;
 												if (int.TryParse(tbxEndsAfterOcurrences.Text, out auxTempValue) && auxTempValue > 0)
 												{
 													CurrentArticleEvent.EndsAfterOccurrences = auxTempValue;
@@ -2306,7 +2306,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 											}
 											else if (rblRecurringEndType.SelectedValue == "2")
 											{
-												CurrentArticleEvent.RecurringEndType = 2;
+												CurrentArticleEvent.RecurringEndType = (byte)EvriRen.Modules.LanraVexNews.Events.EventRecurringEndType.TillDate;
 												DateTime dteRecurringEndByDate;
 												if (DateTime.TryParse(tbxRecurringEndByDate.Text, out dteRecurringEndByDate))
 												{
@@ -2733,15 +2733,15 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 												}
 												if (cbPostToLinkedIn.Checked)
 												{
-													DataAccess.InsertSocialNetworkPostTemp(ModuleId, art.ArticleID, 4, socialGroupId, socialId);
+													DataAccess.InsertSocialNetworkPostTemp(ModuleId, art.ArticleID, (int)SocialNetworkType.LinkedIn, socialGroupId, socialId);
 												}
 												if (cbPostToTwitter.Checked)
 												{
-													DataAccess.InsertSocialNetworkPostTemp(ModuleId, art.ArticleID, 2, socialGroupId, socialId);
+													DataAccess.InsertSocialNetworkPostTemp(ModuleId, art.ArticleID, (int)SocialNetworkType.Twitter, socialGroupId, socialId);
 												}
 												if (cbPostToFacebook.Checked)
 												{
-													DataAccess.InsertSocialNetworkPostTemp(ModuleId, art.ArticleID, 1, socialGroupId, socialId);
+													DataAccess.InsertSocialNetworkPostTemp(ModuleId, art.ArticleID, (int)SocialNetworkType.Facebook, socialGroupId, socialId);
 												}
 												if (cbPostToJournal.Checked)
 												{
@@ -2754,14 +2754,14 @@ namespace EvriRen.Modules.LanraVexNews.Administration
 															{
 																if (Int32.TryParse(groupItem.Value, out journalGroupId))
 																{
-																	DataAccess.InsertSocialNetworkPostTemp(ModuleId, art.ArticleID, 3, journalGroupId, socialAuthorId);
+																	DataAccess.InsertSocialNetworkPostTemp(ModuleId, art.ArticleID, (int)SocialNetworkType.Journal, journalGroupId, socialAuthorId);
 																}
 																journalGroupId++;
 															}
 														}
 														if (journalGroupId == 0)
 														{
-															DataAccess.InsertSocialNetworkPostTemp(ModuleId, art.ArticleID, 3, 0, socialAuthorId);
+															DataAccess.InsertSocialNetworkPostTemp(ModuleId, art.ArticleID, (int)SocialNetworkType.Journal, 0, socialAuthorId);
 														}
 													}
 													cbPostToJournal.Checked = false;

@@ -298,11 +298,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
             if (childCustomfields.Length > 0) {
                 foreach (DataRow cf in childCustomfields) {
                     switch (customFieldTypeID) {
-                        case 20:
+                        case (int)CFType.DropDownList:
                             DropDownList ddl = ((DropDownList)(phCustomFields.FindControl((templateGroupId + ("_" 
                                             + (cf["CustomFieldId"].ToString() + "_ddl"))))));
                             if ((ddl != null)) {
-                                DisableTriggeredFields(System.Convert.ToInt32(cf["CustomFieldId"]), templateGroupId, 20);
+                                DisableTriggeredFields(System.Convert.ToInt32(cf["CustomFieldId"]), templateGroupId, (int)CFType.DropDownList);
                                 if ((ddl.Items.FindByValue("-1") != null)) {
                                     ListItem emptyItem = ddl.Items.FindByValue("-1");
                                     ddl.Items.Clear();
@@ -314,7 +314,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                                     ddl.Enabled = false;
                                 }
                                 for (int i = 0; (i < LastTriggeredByList.Count); i = (i + 1)) {
-                                    if ((LastTriggeredByList[i].CustomFieldTypeID == 20 
+                                    if ((LastTriggeredByList[i].CustomFieldTypeID == (int)CFType.DropDownList 
                                                 && (LastTriggeredByList[i].TriggerdByCustomFieldID == parentID 
                                                 && (LastTriggeredByList[i].TriggeredCustomFieldID == System.Convert.ToInt32(cf["CustomFieldId"]))))) {
                                         LastTriggeredByList.RemoveAt(i);
@@ -323,11 +323,11 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                                 }
                             }
                             break;
-                        case 23:
+                        case (int)CFType.CheckBoxList:
                             CheckBoxList cbl = ((CheckBoxList)(phCustomFields.FindControl((templateGroupId + ("_" 
                                             + (cf["CustomFieldId"].ToString() + "_cbl"))))));
                             if ((cbl != null)) {
-                                DisableTriggeredFields(System.Convert.ToInt32(cf["CustomFieldId"]), templateGroupId, 23);
+                                DisableTriggeredFields(System.Convert.ToInt32(cf["CustomFieldId"]), templateGroupId, (int)CFType.CheckBoxList);
                                 HtmlGenericControl div_ch_ctrl = ((HtmlGenericControl)(phCustomFields.FindControl((templateGroupId + ("_" 
                                                 + (cf["CustomFieldId"].ToString() + ("_cblrfv1_" 
                                                 + base.ModuleId))))))) ;
@@ -337,7 +337,7 @@ namespace EvriRen.Modules.LanraVexNews.Administration {
                                 cbl.Items.Clear();
                                 cbl.Enabled = false;
                                 for (int i = 0; (i < LastTriggeredByList.Count); i = (i + 1)) {
-                                    if ((LastTriggeredByList[i].CustomFieldTypeID == 23 
+                                    if ((LastTriggeredByList[i].CustomFieldTypeID == (int)CFType.CheckBoxList 
                                                 && (LastTriggeredByList[i].TriggerdByCustomFieldID == parentID 
                                                 && (LastTriggeredByList[i].TriggeredCustomFieldID == System.Convert.ToInt32(cf["CustomFieldId"]))))) {
                                         LastTriggeredByList.RemoveAt(i);
