@@ -34,8 +34,8 @@ INSERT INTO LanraVexNews_Categories (PortalID, CategoryName, Position) VALUES (0
 INSERT INTO LanraVexNews_GalleryCategories (PortalID, CategoryName) VALUES (0, 'Article galleries');
 
 -- Articles
--- the article area: replaces the placeholder LanraVexNews_Articles of Schema.sql; LanraVexNews_Categories and
--- LanraVexNews_ArticleCategories stay as Schema.sql has them.
+-- the article area: articles, categories' names per language, tags, author profiles, the history of an article's texts
+-- and the search index (LanraVexNews_Categories and LanraVexNews_ArticleCategories are above).
 
 CREATE TABLE LanraVexNews_Articles (
     ArticleID INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -438,7 +438,7 @@ INSERT INTO LanraVexNews_WorkflowStateRoles (StateID, RoleName) VALUES (4, 'Edit
 -- Gallery
 -- Gallery: galleries and their media, the galleries shown in an article, and the gallery display settings.
 
--- fuller LanraVexNews_Gallery (replaces the one in Schema.sql; same columns plus description, owner and date)
+-- the galleries, with description, owner and date
 CREATE TABLE LanraVexNews_Gallery (
     GalleryID INTEGER PRIMARY KEY AUTOINCREMENT,
     PortalID INTEGER NOT NULL,
