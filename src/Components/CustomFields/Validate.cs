@@ -15,7 +15,7 @@ namespace EvriRen.Modules.LanraVexNews.CustomFields
         public string Info { get; private set; }
 
         public Validate(PortalSettings portalSettings, PermissionsController.Permissions permissions, SettingsController.NewsModuleSettings settings, PlaceHolder customFields,
-            DataSet fields, bool showCustomFields, string uploadFieldState, int templateGroupId, int? galleryId, string invalidValueMessage)
+            DataSet fields, bool showCustomFields, string uploadFieldState, int templateGroupId, int? timeZoneOffsetMinutes, string invalidValueMessage)
         {
             IsValid = true;
             Info = string.Empty;
