@@ -22,26 +22,22 @@ namespace EvriRen.Modules.LanraVexNews.CustomFields
         }
 
         // the value stored in a revision for this field
-        bool IsThisField(CustomFieldRevisionValue value)
+        public bool IsValueOfField(CustomFieldRevisionValue value)
         {
             return value.CustomFieldId == FieldId;
         }
 
         // the value stored for the article for this field
-        bool IsThisField(Field value)
+        public bool IsValueOfField(Field value)
         {
             return value.CustomFieldId == FieldId;
         }
 
         // a record "group_field__parent|value" of hfCFLastTriggerdByList about this field
-        bool IsThisFieldTrigger(string record)
+        public bool IsTriggerRecordOfField(string record)
         {
             return record.StartsWith(template.templateGroupId + "_" + FieldId + "__");
         }
-
-        public bool IsValueOfField(CustomFieldRevisionValue value) { return IsThisField(value); }
-        public bool IsValueOfField(Field value) { return IsThisField(value); }
-        public bool IsTriggerRecordOfField(string record) { return IsThisFieldTrigger(record); }
     }
 
     // a dropdown that depends on one parent field
